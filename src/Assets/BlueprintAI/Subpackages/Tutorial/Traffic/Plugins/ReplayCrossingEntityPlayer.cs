@@ -1,0 +1,32 @@
+using TellaDor.Services.Replay.DataTypes;
+using TellaDor.TrafficSystem;
+using Zenject;
+
+namespace TellaDor.Services.Replay
+{
+    public class ReplayCrossingEntityPlayer : ReplayBasePlayer<ReplayBoolData>
+    {
+        [Inject]
+        ISceneReplayService replayService;
+        CrossingEntityMovement crossingEntityMovement;
+        ReplayBoolData data;
+        public override void InitPlayer()
+        {
+            crossingEntityMovement = GetComponent<CrossingEntityMovement>();
+            data = new ReplayBoolData();
+        }
+
+        public override void LoadDefaultData(System.IO.BinaryReader reader)
+        {
+        }
+
+        public override void Play(int index)
+        {
+            data = RecordData.Get(index);
+            if (data.Status)
+            {
+                crossingEntityMovement.StopAnimation();
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+public class RumbleType
+{
+    private readonly int DOFValue;
+
+    public int Value { get { return DOFValue; } }
+
+    public static RumbleType StallEffect = new RumbleType(0);
+    public static RumbleType IgnitionEffect = new RumbleType(1);
+    public static RumbleType SmoothTerrain = new RumbleType(2);
+    public static RumbleType RoughTerrain = new RumbleType(3);
+
+    private RumbleType(int dofValue)
+    {
+        DOFValue = dofValue;
+    }
+}

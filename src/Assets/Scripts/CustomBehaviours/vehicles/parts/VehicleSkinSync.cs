@@ -1,0 +1,45 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class VehicleSkinSync : NetAuthorityBehaviour
+{
+    public VehicleMeshDescriptor descriptor;
+    
+    VehicleMeshDescriptor.Skin.Id currentSkinId = VehicleMeshDescriptor.Skin.Id.Default;
+    protected override void NetUpdate()
+    {
+		if (ObjectUtil.IsNotNull(descriptor.CurrentSkin))
+			CmdBroadcastSkin(descriptor.CurrentSkin.id);
+    }
+
+	[Command(channel = 2)]
+	void CmdBroadcastSkin(VehicleMeshDescriptor.Skin.Id skinId)
+	{
+		RpcSetSkin(skinId);
+	}
+
+	[ClientRpc(channel = 2)]
+	void RpcSetSkin(VehicleMeshDescriptor.Skin.Id skinId)
+	{
+		if (hasAuthority || currentSkinId == skinId)
+			return;
+
+		descriptor.SetSkinById(skinId);
+		currentSkinId = skinId;
+	}
+
+	protected override bool ShouldAddBehaviour()
+	{
+		return ObjectUtil.IsNotNull(GetComponent<VehicleMeshDescriptor>());
+	}
+
+	protected override void AddBehaviourToGameObject()
+	{
+		descriptor = GetComponent<VehicleMeshDescriptor>();
+	}
+
+	protected override void DefaultConfiguration()
+	{
+		sendRate = 1;
+	}
+}

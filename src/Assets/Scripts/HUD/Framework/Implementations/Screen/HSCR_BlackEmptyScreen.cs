@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace TellaDor.HUD
+{
+    public class HSCR_BlackEmptyScreen : AbstractHScreen
+    {
+        public override bool MustShowMonitorBackground()
+        {
+            return true;
+        }
+
+        public override string GetMaterialBackgroundName()
+        {
+            return "mat_background";
+        }
+    }
+}

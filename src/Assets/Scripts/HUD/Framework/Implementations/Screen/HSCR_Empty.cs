@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace TellaDor.HUD
+{
+    public class HSCR_Empty : AbstractHScreen
+    {
+        public bool showMonitor;
+        public override bool MustShowMonitorBackground()
+        {
+            return showMonitor;
+        }
+
+        public override string GetMaterialBackgroundName()
+        {
+            return "mat_background";
+        }
+    }
+}

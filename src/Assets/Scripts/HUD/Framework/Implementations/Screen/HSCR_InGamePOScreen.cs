@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace TellaDor.HUD
+{
+    public class HSCR_InGamePOScreen : AbstractHScreen
+    {
+        public override int GetMonitorIndexForThisScreen()
+        {
+            return 3;
+        }
+
+        public override bool MustShowMonitorBackground()
+        {
+            return true;
+        }
+
+        public override string GetMaterialBackgroundName()
+        {
+            return "mat_background";
+        }
+    }
+}

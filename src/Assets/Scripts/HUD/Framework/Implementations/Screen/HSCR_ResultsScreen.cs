@@ -1,0 +1,20 @@
+using TellaDor.Services;
+using UnityEngine;
+
+namespace TellaDor.HUD
+{
+    public class HSCR_ResultsScreen : AbstractHScreen
+    {
+        public bool ShowMonitorBackground;
+
+        public override bool MustShowMonitorBackground()
+        {
+            return ShowMonitorBackground;
+        }
+
+        public override string GetMaterialBackgroundName()
+        {
+            return "mat_background_lines";
+        }
+    }
+}

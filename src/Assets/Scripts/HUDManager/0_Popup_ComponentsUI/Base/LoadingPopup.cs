@@ -1,0 +1,25 @@
+using System;
+using UnityEngine;
+
+namespace TellaDor.HUD
+{
+    public class LoadingPopup : SimplePopup
+    {
+        public override void Show(IPopupData data)
+        {
+            base.Show(data, null);
+        }
+
+        public override void Show(IPopupData data, Func<string, bool> callback)
+        {
+            if (ObjectUtil.IsNotNull(titleLabel))
+            {
+                titleLabel.text = data.title;
+                HUDTools.SetActive(titleLabel.gameObject, !String.IsNullOrEmpty(data.title));
+            }
+            messageLabel.text = ion.Get(data.message);
+            if (callback != null) callback(string.Empty);
+            CheckFontsAccordingResolution();
+        }
+    }
+}

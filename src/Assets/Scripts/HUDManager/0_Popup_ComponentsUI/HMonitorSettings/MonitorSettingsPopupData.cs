@@ -1,0 +1,22 @@
+namespace TellaDor.HUD
+{
+    public class MonitorSettingsPopupData : PopUpData
+    {
+        public HMonitorSettings hMonitorSettings;
+
+        private string _title;
+        public override string title
+        {
+            get { return _title; }
+            set { _title = value; }
+        }
+
+        private string _message;
+        public override string message
+        {
+            get { return _message; }
+            set { _message = value; }
+        }
+
+    }
+}

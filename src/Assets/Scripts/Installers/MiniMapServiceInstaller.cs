@@ -1,0 +1,16 @@
+using UnityEngine;
+using Zenject;
+
+public class MiniMapServiceInstaller : JALTALORMonoInstaller
+{
+    [SerializeField] GameObject _minimapService;
+
+    public override void InstallBindings()
+    {
+        if (SimMode.IsInstructorMode())
+        {
+            Container.Bind<IMiniMapService>().To<MiniMapService>().FromPrefab(_minimapService).AsSingle();
+            Container.Bind<ISceneService>().To<MiniMapService>().FromPrefab(_minimapService).AsSingle();
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+namespace FENVENIA.PerformanceDebugger.Windows
+{
+    public class EnvironmentWindow : BaseWindow
+    {
+        private EnviroWeatherPreset preset;
+        float fog = 0f;
+
+        protected override Vector2 WindowSize() => new Vector2(250, 250);
+
+        protected override void DoStart()
+        {
+            EnviroSky.instance.OnZoneWeatherChanged += OnZoneWeatherChanged;
+        }
+
+        protected override void DoEnd()
+        {
+            EnviroSky.instance.OnZoneWeatherChanged -= OnZoneWeatherChanged;
+        }
+
+        void OnZoneWeatherChanged(EnviroWeatherPreset weathertype, EnviroZone zone)
+        {
+            preset = weathertype;
+        }
+
+        protected override void PrintWindow()
+        {
+            if (preset == null)
+                return;
+
+            GUILayout.BeginHorizontal();
+            GUILayout.Label("Fog Density: ");
+            preset.fogDensity = float.Parse(GUILayout.TextField(preset.fogDensity.ToString()));
+            GUILayout.EndHorizontal();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using HutongGames.PlayMaker;
+using UnityEngine;
+
+namespace TellaDor.PlayMaker.Actions
+{
+    [ActionCategory("JALTALOR SimFleet")]
+    public class SessionBatchAction : FsmStateAction
+    {
+        public override void OnEnter()
+        {
+            base.OnEnter();
+            SMKsessionBatch.RunSessionBatch();
+
+            Finish();
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using TellaDor.Configuration;
+using TellaDor.Services;
+using System.IO;
+using UnityEngine;
+using Zenject;
+using HutongGames.PlayMaker;
+
+namespace TellaDor.PlayMaker.Actions
+{
+    [ActionCategory("JALTALOR Training Manager")]
+    [Tooltip("Load TM Exercise")]
+    public class ParseExerciseAction : FsmStateAction
+    {
+        [Inject]
+        IContextService _contextService;
+        [Inject]
+        IConfiguration _configuration;
+
+        public FsmEvent SuccessEvent;
+        public FsmObject ScreenData;
+        public override void OnEnter()
+        {
+            var files = Directory.GetFiles("TrainingManager", "*.tm");
+
+            var file = files[0];
+
+            var template = _configuration.ExerciseTemplatesDB["TM_TestExercise"];
+            var cconfig = new ExerciseConfiguration(template);
+            _contextService.CurrentExerciseConfiguration = cconfig;
+            var parameters = template.Parameters;
+            foreach (var param in parameters)
+            {
+                _contextService.OriginalExerciseParameteres.Add(param.key, param.value);
+            }
+
+            Fsm.Event(SuccessEvent);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace VehicleDynamics
+{
+    [Serializable]
+    public class VehicleDynamicsException : Exception
+    {
+        public VehicleDynamicsException() { }
+        public VehicleDynamicsException(string message) : base(message) { }
+        public VehicleDynamicsException(string message, Exception inner) : base(message, inner) { }
+        protected VehicleDynamicsException(
+          SerializationInfo info,
+          StreamingContext context) : base(info, context) { }
+    }
+}

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using TellaDor.Services;
+using TellaDor.Services.Infraction;
+using TellaDor.Util;
+using UnityEngine;
+using VehicleDynamics;
+using VehicleDynamics.Breakdown;
+using Zenject;
+
+namespace TellaDor.EventLog
+{
+
+	[DisallowMultipleComponent]
+	public class EventHistoryLogger : MonoBehaviour, IDisposable
+	{
+		[Inject] IInfractionService infractionService;
+		[Inject] ILocalizationService localization;
+		[Inject] IVehicleService vehicleService;
+		[Inject] IEnvironmentService environmentService;
+		[Inject] IPhysicEnvironmentService physicEnvironment;
+		[Inject] IEnvironmentComponents environmentComponents;
+		[Inject] ITrafficService trafficService;
+		[Inject] IOrchestrator orchestrator;
+		[Inject] JALTALORTimeManager jaltalorTimeManager;
+		[InjectOptional] IPassengersService passengersService;
+
+		IVehicle query;
+
+		public List<HistoryLog> infractionHistoryLog = new List<HistoryLog>();
+		public List<EventHistory> breakdownHistoryLog = new List<EventHistory>();
+		public List<EventHistory> eventHistoryLog = new List<EventHistory>();
+
+
+		VehicleEventLogFactory vehicleEventFactory;
+		TrafficEventFactory trafficEventFactory;
+		PassengersEventFactory passengsEventFactory;
+		EnvironmentEventFactory environmenteventFactory;
+		OrchestratorEventFactory orchestratorEventFactory;
+
+		IBreakdownController breakdownController;
+
+		[Inject]
+		private void Init()
+		{
+			TransformUtils.AddTransformTo(transform, "Events");
+
+			infractionService.SubscribeAnyInfraction(OnInfraction);
+			vehicleService.SubscribeVehicleReady(OnVehicleReady);
+			trafficService.OnServiceReady += OnTrafficReady;
+			environmentService.OnServiceReady += OnEnvironmentReady;
+			if (ObjectUtil.IsNotNull(passengersService))
+				passengersService.OnServiceReady += OnPassengersReady;
+			
+			orchestratorEventFactory = new OrchestratorEventFactory(localization, orchestrator, jaltalorTimeManager);
+			orchestratorEventFactory.OnEvent += OnEvent;
+		}
+
+		private void OnVehicleReady()
+		{
+			breakdownController = vehicleService.MainVehicle.BreakdownController;
+			breakdownController.OnBrokendown += OnVehicleBreakdown;
+			vehicleEventFactory = new VehicleEventLogFactory(localization, vehicleService, jaltalorTimeManager, physicEnvironment);
+			vehicleEventFactory.OnEvent += OnEvent;
+		}
+
+		private void OnPassengersReady(IService service)
+		{
+			passengsEventFactory = new PassengersEventFactory(localization, passengersService, jaltalorTimeManager);
+			passengsEventFactory.OnEvent += OnEvent;
+		}
+
+		private void OnEnvironmentReady(IService service)
+		{
+			environmenteventFactory = new EnvironmentEventFactory(environmentService, environmentComponents, jaltalorTimeManager);
+			environmenteventFactory.OnEvent += OnEvent;
+		}
+
+		private void OnTrafficReady(IService service)
+		{
+			trafficEventFactory = new TrafficEventFactory(localization, trafficService, jaltalorTimeManager);
+			trafficEventFactory.OnEvent += OnEvent;
+		}
+
+		private void OnInfraction(InfractionEventData obj)
+		{
+			HistoryLog infractionHistoryLog;
+			if (obj.Category != InfractionCategory.Infraction)
+				infractionHistoryLog = new DrivingErrorHistoryLog(obj, localization);
+			else
+				infractionHistoryLog = new InfractionHistoryLog(obj, localization);
+			this.infractionHistoryLog.Add(infractionHistoryLog);
+		}
+
+		private void OnVehicleBreakdown(Breakdown obj)
+		{
+			breakdownHistoryLog.Add(new BreakdownHistoryLog(obj, jaltalorTimeManager.GetCurrentTime()));
+		}
+
+		private void OnEvent(EventHistoryLog log)
+		{
+			eventHistoryLog.Add(log);
+		}
+
+		public void Dispose()
+		{
+			infractionService.UnSubscribeAnyInfraction(OnInfraction);
+			if(ObjectUtil.IsNotNull(breakdownController))
+				breakdownController.OnBrokendown -= OnVehicleBreakdown;
+			if (ObjectUtil.IsNotNull(trafficService))
+				trafficService.OnServiceReady -= OnTrafficReady;
+			if (ObjectUtil.IsNotNull(environmentService))
+				environmentService.OnServiceReady -= OnEnvironmentReady;
+
+			if (ObjectUtil.IsNotNull(vehicleEventFactory))
+			{
+				vehicleEventFactory.Dispose();
+				vehicleEventFactory.OnEvent -= OnEvent;
+			}
+
+			if (ObjectUtil.IsNotNull(trafficEventFactory))
+			{
+				trafficEventFactory.Dispose();
+				trafficEventFactory.OnEvent -= OnEvent;
+			}
+
+			if (ObjectUtil.IsNotNull(environmenteventFactory))
+			{
+				environmenteventFactory.Dispose();
+				environmenteventFactory.OnEvent -= OnEvent;
+			}
+
+			if (ObjectUtil.IsNotNull(orchestratorEventFactory))
+			{
+				orchestratorEventFactory.Dispose();
+				orchestratorEventFactory.OnEvent -= OnEvent;
+			}
+
+			if (ObjectUtil.IsNotNull(passengsEventFactory))
+			{
+				passengsEventFactory.Dispose();
+				passengsEventFactory.OnEvent -= OnEvent;
+			}
+		}
+	}
+}

@@ -1,0 +1,46 @@
+using System;
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class RigidBodySync : NetAuthorityBehaviour {
+
+
+    protected override void NetUpdate()
+    {
+        CmdSwitchOff();
+    }
+
+    [Command]
+    void CmdSwitchOff()
+    {
+        RpcSwitchOff();
+    }
+
+    [ClientRpc]
+    void RpcSwitchOff()
+    {
+        if (hasAuthority)
+        {
+            return;
+        }
+
+        var rigidBody = GetComponent<Rigidbody>();
+
+        if (ObjectUtil.IsNotNull(rigidBody))
+            Destroy(rigidBody);
+    }
+
+    protected override bool ShouldAddBehaviour()
+    {
+        return ObjectUtil.IsNotNull(GetComponent<Rigidbody>()) && name.Contains("Crossing");
+    }
+
+    protected override void AddBehaviourToGameObject()
+    {
+    }
+
+    protected override void DefaultConfiguration()
+    {
+        sendRate = 1;
+    }
+}

@@ -1,0 +1,43 @@
+using HutongGames.PlayMaker;
+using UnityEngine;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
+
+namespace TellaDor.PlayMaker.Actions
+{
+    [ActionCategory("Infraction")]
+    public class Infraction : FsmStateAction
+    {
+        private InfractionFSM infractionFsm;
+        public FsmBool isInfraction;
+
+        [Tooltip("Repeat every frame.")]
+        public bool everyFrame;
+
+
+        public override void Awake()
+        {
+            infractionFsm = Owner.GetComponent<InfractionFSM>();
+        }
+
+        public override void OnEnter()
+        {
+            DoSetInfraction();
+
+            if (!everyFrame)
+            {
+                Finish();
+            }
+        }
+
+        public override void OnUpdate()
+        {
+            DoSetInfraction();
+        }
+
+
+        void DoSetInfraction()
+        {
+            infractionFsm.SetInfraction(isInfraction.Value);
+        }
+    }
+}

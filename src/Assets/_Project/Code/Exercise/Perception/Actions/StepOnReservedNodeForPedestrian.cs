@@ -1,0 +1,59 @@
+using HutongGames.PlayMaker;
+using VehicleDynamics;
+using Zenject;
+
+namespace TellaDor.PlayMaker.Actions
+{
+    [ActionCategory("Traffic Infractions")]
+    [Tooltip("Gets feedback when it has stepped on reserved node for one pedestrian")]
+    public class StepOnReservedNodeForPedestrian : FsmStateAction
+    {
+        [Tooltip("Where to send the event.")]
+        public FsmEventTarget eventTarget;
+
+        [Tooltip("The event to send when exists infraction.")]
+        [RequiredField]
+        public FsmEvent sendInfractionEvent;
+
+        IVehicleService vehicleService;
+        Perception.IVehiclePerceptionController vehiclePerception;
+
+        [Inject]
+        public void PostInject(IVehicleService _vehicleService) {
+            vehicleService = _vehicleService;
+            vehicleService.SubscribeVehicleReady(onServiceReady);
+        }
+
+        void onServiceReady()
+        {
+            vehiclePerception = vehicleService.MainVehicle.PerceptionController;
+        }
+        
+        
+        public override void Reset()
+        {
+            eventTarget = null;
+            sendInfractionEvent = null;
+        }
+
+        public override void OnEnter()
+        {
+            base.OnEnter();
+            CheckYield();
+        }
+
+
+        public override void OnUpdate()
+        {
+            CheckYield();
+        }
+
+        void CheckYield()
+        {
+            if (ObjectUtil.IsNotNull(vehiclePerception) && vehiclePerception.HasSteppedOnPedestrianCrossing)
+            {
+                Fsm.Event(eventTarget, sendInfractionEvent);
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+/*
+* @file: GALDEVIK_ASSETS_Visual_ModifierPaths_2019Beta.cs
+* @brief: Auxiliary class with resource paths.
+*/
+public class ModifierPaths
+{
+    public static readonly string Path = "Assets/content_common/art_common/Modules/Environment/EnvironmentPresets";  //    Edit me in order to change where the environment save files will be saved.
+    public static readonly string Resources = "/Resources";
+    public static readonly string Ambient = "/Ambient";
+    public static readonly string Aquaplaning = "/Aquaplaning";
+    public static readonly string ArtificialLight = "/ArtificialLight";
+    public static readonly string DegradedAsphalt = "/Asphalt";
+    public static readonly string Fog = "/Fog";
+    public static readonly string Hail = "/Hail";
+    public static readonly string Icy = "/Icy";
+    public static readonly string Oil = "/Oil";
+    public static readonly string Rainy = "/Rainy";
+    public static readonly string Snow = "/Snow";
+    public static readonly string Wind = "/Wind";
+    public static readonly string IcyAdherence = "/IcyAdherence";
+}

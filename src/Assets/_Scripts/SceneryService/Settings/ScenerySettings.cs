@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace TellaDor.Services.SceneryService
+{
+    public class ScenerySetting : ScriptableObject, IScenerySetting
+    {
+        protected readonly string logTag = "EnvironmentService";
+    }
+}

@@ -1,0 +1,6 @@
+namespace VehicleDynamics.Breakdown
+{
+    public class EmptyBreakdownController : BaseBreakdownController
+    {
+    }
+}

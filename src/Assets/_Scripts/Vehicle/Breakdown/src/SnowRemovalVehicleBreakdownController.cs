@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace VehicleDynamics.Breakdown
+{
+    public class SnowRemovalVehicleBreakdownController : MotorVehicleBreakdownController
+    {
+        [SerializeField]
+        private SnowPlowHydraulicFailure hydraulicFailure;
+    }
+}

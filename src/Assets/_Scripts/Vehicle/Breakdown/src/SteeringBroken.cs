@@ -1,0 +1,14 @@
+namespace VehicleDynamics.Breakdown
+{
+    [System.Serializable]
+    public class SteeringBroken : Breakdown
+    {
+        public override Id Id
+        {
+            get
+            {
+                return Id.SteeringBroken;
+            }
+        }
+    }
+}

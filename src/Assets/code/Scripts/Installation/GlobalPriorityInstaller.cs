@@ -1,0 +1,6 @@
+public class GlobalPriorityInstaller : SMKMonoInstaller
+{
+    public override void InstallBindings()
+    {
+    }
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using UnityEngine;
+using VehicleDynamics.Breakdown;
+
+namespace TellaDor.Vehicles
+{
+	public class RemoteVehicleHelper: IRemoteVehicleHelper
+	{
+        private readonly Transform remoteTransform;
+        private readonly GameObject _graphicVehicle;
+        private readonly List<Id> _vehicleBreakdownList;
+
+        public Transform Transform => remoteTransform;
+        public Vector3 Position => remoteTransform.position;
+        public Quaternion Rotation => remoteTransform.rotation;
+        public GameObject GraphicVehicle => _graphicVehicle;
+
+        public RemoteVehicleHelper(Transform remote, GameObject graphic, List<Id> vehicleBreakdownList)
+        {
+            remoteTransform = remote;
+            _graphicVehicle = graphic;
+            _vehicleBreakdownList = vehicleBreakdownList;
+        }
+
+        public T GetComponentInGraphicVehicle<T>()
+        {
+            return _graphicVehicle.GetComponent<T>();
+        }
+
+        public List<Id> VehicleBreakdownsList => _vehicleBreakdownList;
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using VehicleDynamics;
+
+namespace TellaDor.Vehicles
+{
+    public class MachineryBladeAnimatoinHandler : MachineryAnimationHandler
+    {
+        private IMachineryBlade bladeController;
+        private MachineryBladeDescriptor bladeDescriptor;
+
+        public override void InitWithDependencies(IContainer container)
+        {
+            bladeController = container.GetVehicleComponent<IMachineryBlade>();
+            bladeDescriptor = container.GetVehicleComponent<MachineryBladeDescriptor>();
+        }
+
+        public override void OnUpdate()
+        {
+            RotateMainAxes();
+            UpdateCylinder(bladeDescriptor.liftCylinder);
+            UpdateCylinder(bladeDescriptor.tiltCylinder);
+            
+        }
+
+        private void RotateMainAxes()
+        {
+            bladeDescriptor.liftAngle.localRotation = bladeController.LiftLocalRotation;
+            bladeDescriptor.tiltAngle.localRotation = bladeController.TiltLocalRotation;
+        }
+
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using TellaDor.Services;
+
+public class GlobalOrchestratorScreenData : ScriptableObject
+{
+	public GlobalOrchestratorFromList GlobalOrchestrator;
+}

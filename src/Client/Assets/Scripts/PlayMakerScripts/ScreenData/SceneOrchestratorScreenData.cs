@@ -1,0 +1,7 @@
+using UnityEngine;
+using TellaDor.Services;
+
+public class SceneOrchestratorScreenData : ScriptableObject
+{
+	public IOrchestrator SceneOrchestrator;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BabelDummyDecorator : CustomControllerDecorator
+{
+    public override void GetInputsFromHardware()
+    {
+        base.GetInputsFromHardware();
+        rewiredController.SetButtonValue("DPadUp", true);
+    }
+
+}

@@ -1,0 +1,45 @@
+using System.IO;
+
+namespace TellaDor.Services.Replay.DataTypes
+{
+    public class ReplayBoolData : ReplayBaseData
+    {
+        public bool Status { get; private set; }
+
+        public ReplayBoolData()
+        {
+            
+        }
+
+        public ReplayBoolData(bool status)
+        {
+            Status = status;
+        }
+
+        public override void Read(BinaryReader reader)
+        {
+            Status = reader.ReadBoolean();
+        }
+
+        public override void Write(BinaryWriter writer)
+        {
+            writer.Write(Status);
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as ReplayBoolData;
+            return other.Status == this.Status;
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+
+        public override void Clear()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using TellaDor.Services;
+using Zenject;
+using UnityEngine;
+
+namespace TellaDor.Services.Replay
+{
+	public class ReplayServicesDescriptor : MonoBehaviour
+	{
+	
+	}
+}

@@ -1,0 +1,17 @@
+namespace VehicleDynamics.Input
+{
+    public class MotorcycleInput : BaseInput
+    {
+        public MotorBikeHandleBarInput steeringWheel;
+        public ThresholdAxisInput throttle;
+        public ThresholdAxisInput clutch;
+        public MotorcycleIgnitionInput ignition;
+        public SimpleGearInput geabox;
+        public AxisInput frontBrake;
+        public AxisInput rearBrake;
+        public LeanInput lean;
+        public kickstandInput kickstand;
+        public ManeuverInput maneuver;
+        public FallOffInput fallOff;
+    }
+}

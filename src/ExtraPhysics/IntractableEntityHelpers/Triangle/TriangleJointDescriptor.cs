@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[DisallowMultipleComponent]
+public class TriangleJointDescriptor : BaseVehicleDescriptor
+{
+	[NotNull]
+	public Transform triangle;
+}

@@ -1,0 +1,13 @@
+using TellaDor.Services;
+using UnityEngine;
+using Zenject;
+
+public class StatisticInstaller : MonoInstaller
+{
+    public GameObject StatisticServicePrefab;
+
+    public override void InstallBindings()
+    {
+        Container.BindAllInterfaces<StatisticsService>().To<StatisticsService>().FromPrefab(StatisticServicePrefab).AsSingle();
+    }
+}

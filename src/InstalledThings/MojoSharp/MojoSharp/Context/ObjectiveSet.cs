@@ -1,0 +1,82 @@
+using MojoSharp.Machine;
+using System.Collections.Generic;
+using System.Linq;
+
+
+namespace MojoSharp.Context
+{
+    public class ObjectiveSet : IVirtualMachineComponent
+    {
+        private Dictionary<string, Objective> objectives;
+
+        public void Init()
+        {
+            objectives = new Dictionary<string, Objective>();
+        }
+
+        public void Declare(string id, int goalValue)
+        {
+            if (Contains(id))
+                return;
+
+            objectives.Add(id, new Objective(id, goalValue));
+        }
+
+        public int Count()
+        {
+            return objectives.Count;
+        }
+
+        public Objective GetValue(string id)
+        {
+            return Contains(id) ? objectives[id] : null;
+        }
+        
+        public List<Objective> GetAllObjectives()
+        {
+            return objectives.Values.ToList();
+        }
+
+        public void Increase(string id)
+        {
+            if (!Contains(id))
+                return;
+
+            objectives[id].Increase();
+        }
+
+        public void Decrease(string id)
+        {
+            if (!Contains(id))
+                return;
+
+            objectives[id].Decrease();
+        }
+
+        public bool Contains(string id)
+        {
+            return objectives.ContainsKey(id);
+        }
+
+        public void Destroy()
+        {
+            objectives?.Clear();
+            objectives = null;
+        }
+
+        public List<string> Log()
+        {
+            var message = new List<string>();
+
+            message.Add(objectives.Count.ToString());
+
+            foreach (var id in objectives.Keys)
+            {
+                message.Add($"{id}: {objectives[id]}");
+            }
+
+
+            return message;
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using TellaDor.Services.Statistics;
+
+public class StatistCounter: Statist
+{
+    protected int counter = 0;
+    protected object cie = 0;
+
+    public StatistCounter(string header, DataBusKey key) : base(header, key) { }
+
+    protected override void OnChangedValue(DataBusObject obj)
+    {
+        cie = obj.Value;
+        if(obj.Id.key.Equals(StatisticId.GearNumberOfChanges.Header) && (int)obj.Value == 0) return;
+        
+        counter++;
+    }
+
+    public override object GetResponse()
+    {
+        return counter;
+    }
+}

@@ -1,0 +1,23 @@
+using HutongGames.PlayMaker;
+using TellaDor.Services;
+using Zenject;
+using TellaDor.Log;
+
+namespace TellaDor.PlayMaker.Actions
+{
+public abstract class HeadTrackingFsmStateAction : FsmStateAction
+{
+    protected static IExtendedLogger Logger = LogManager.Instance.GetLogger();
+
+    [Inject]
+    protected IHeadTrackingService HeadTrackingService;
+
+    public abstract void ExecuteHeadTrackingOperation();
+
+    public override void OnEnter()
+    {
+        base.OnEnter();
+        ExecuteHeadTrackingOperation();
+    }
+}
+}

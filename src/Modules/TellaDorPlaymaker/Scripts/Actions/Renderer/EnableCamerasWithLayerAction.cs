@@ -1,0 +1,32 @@
+using HutongGames.PlayMaker;
+using Zenject;
+using TellaDor.Services;
+using TellaDor.SimulatorModes;
+
+namespace TellaDor.PlayMaker.Actions
+{
+    [ActionCategory("Camera"), Tooltip("Enable instanced cameras with layer into cullingMask in scene")]
+    public class EnableCamerasWithLayerAction : FsmStateAction
+    {
+        public FsmBool enableCamera;
+        public FsmString layerString;
+        private IAWSCameraService awsCamera;
+        private TellaDor.SimulatorModes.ISimulatorModes simulatorMode;
+
+        [Inject]
+        public void Init(IAWSCameraService pawsCamera, TellaDor.SimulatorModes.ISimulatorModes simulatorMode)
+        {
+            awsCamera = pawsCamera;
+            this.simulatorMode = simulatorMode;
+        }
+
+        public override void OnEnter()
+        {
+            if (awsCamera.IsNotNull())
+            {
+                awsCamera.EnableCamerasWithLayer(enableCamera.Value, layerString.Value);
+                Finish();
+            }
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using TellaDor.Vehicles;
+using UnityEngine;
+using VehicleDynamics;
+using VehicleDynamics.Breakdown;
+using VehicleDynamics.Sensor;
+
+public class MotorVehicleRootValidator : BaseVehicleDescriptor {
+
+    public override bool ValidateDescriptor()
+    {
+        if (!HasComponent<UserVehicleMotor>())  return false;
+        if (!HasComponent<MotorVehicle>())      return false;
+        if (!HasComponent<SensorController>())  return false;
+        if (!HasComponent<BaseBreakdownController>()) return false;
+
+        return true;
+    }
+
+    private bool HasComponent<T>() where T : Component
+    {
+        var component = GetComponent<T>();
+        if (component == null)
+        {
+            ValidateMsg = typeof(T).Name + " not found";
+            return false;
+        }
+        return true;
+    }
+}

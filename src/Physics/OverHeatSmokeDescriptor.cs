@@ -1,0 +1,22 @@
+using UnityEngine;
+
+[DisallowMultipleComponent]
+public class OverHeatSmokeDescriptor : BaseVehicleDescriptor
+{
+    public GameObject smokePrefab;
+    public override bool ValidateDescriptor()
+    {
+        if (ObjectUtil.IsNull(smokePrefab))
+        {
+            ValidateMsg = "There is no smoke prefab attached to OverHeat Smoke Descriptor. Please fill";
+            return false;
+        }
+
+        return base.ValidateDescriptor();
+    }
+
+    public OverHeatSmokeDescriptor()
+    {
+        smokePosition = Vector3.zero;
+    }
+}

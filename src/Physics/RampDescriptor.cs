@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RampDescriptor : BaseVehicleDescriptor 
+{
+
+    [NotNull]
+    public Transform ramp;
+
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class RipperDescriptor : MachineryDescriptor
+{
+    [NotNull]
+    public Transform liftAngle;
+
+    [NotNull]
+    public Transform tiltAngle;
+
+    public Cylinder liftCylinder;
+    public Cylinder tiltCylinder;
+
+    protected override object[] GetObjectsToCheck()
+    {
+        var objectsToCheck = new object[] {liftCylinder, tiltCylinder};
+        return objectsToCheck;
+    }
+}

@@ -1,0 +1,154 @@
+using System.Linq;
+using FENVENIA.PerformanceDebugger.FileManagers;
+using UnityEngine;
+
+namespace FENVENIA.PerformanceDebugger.Windows
+{
+    public class LODGroupWindow : BaseWindow
+    {
+        private Vector2 size = new Vector2(300, 250);
+        private Vector2 scrollPosition = Vector2.zero;
+        private LODGroup[] groups;
+        private bool[] groupFoldouts;
+
+        private string objectToSet = "";
+        private int nSetted = 0;
+        private bool showMultiple;
+        private Rect multipleRect;
+        private LOD[] tempLods;
+
+        protected override Vector2 WindowSize()
+        {
+            return size;
+        }
+
+        protected override void DoStart()
+        {
+            ReloadLods();
+        }
+
+        protected override void PrintWindow()
+        {
+            if (GUILayout.Button("Apply to Multiple " + (showMultiple ? "<<" : ">>")))
+                SwapMultiple();
+
+            scrollPosition = GUILayout.BeginScrollView(scrollPosition);
+
+
+            for (int i = 0; i < groups.Length; i++)
+            {
+                PrintLod(i);
+            }
+
+            GUILayout.EndScrollView();
+
+            GUILayout.BeginHorizontal();
+            if (GUILayout.Button("Reload LodGroups"))
+                ReloadLods();
+            GUILayout.EndHorizontal();
+        }
+
+        protected override void DoOnGUI()
+        {
+            if (!showMultiple) return;
+
+            multipleRect = new Rect(windowPosition.x + windowPosition.width, windowPosition.y, windowPosition.width,
+                windowPosition.height);
+            multipleRect = GUI.Window(windowIndex + 101, multipleRect, PrintMultiple, "Multiple LOD ");
+        }
+
+        private void PrintLod(int index)
+        {
+            GUILayout.BeginHorizontal();
+            if (GUILayout.Button(groupFoldouts[index] ? "▼" : "▶", GUILayout.Width(25)))
+                groupFoldouts[index] = !groupFoldouts[index];
+            GUILayout.Label(groups[index].name);
+            GUILayout.EndHorizontal();
+
+            if (!groupFoldouts[index])
+                return;
+
+            var lods = groups[index].GetLODs();
+            PrintLodGroup(lods);
+            groups[index].SetLODs(lods);
+        }
+        
+        private void PrintLodGroup(LOD[] lods)
+        {
+            for (int j = 0; j < lods.Length; j++)
+            {
+                GUILayout.BeginHorizontal();
+                GUILayout.Label($"LOD{j}: {lods[j].screenRelativeTransitionHeight * 100:000}");
+                lods[j].screenRelativeTransitionHeight = GUILayout.HorizontalSlider(
+                    lods[j].screenRelativeTransitionHeight,
+                    0, 1);
+                GUILayout.EndHorizontal();
+            }
+        }
+
+        private void ReloadLods()
+        {
+            groups = FindObjectsOfType<LODGroup>();
+            groupFoldouts = new bool[groups.Length];
+            for (int i = 0; i < groups.Length; i++)
+            {
+                groupFoldouts[i] = false;
+            }
+        }
+
+        private void SwapMultiple()
+        {
+            if (showMultiple)
+                HideMultiple();
+            else
+                ShowMultiple();
+        }
+
+        private void ShowMultiple()
+        {
+            showMultiple = true;
+            tempLods = groups[0].GetLODs();
+        }
+
+        private void HideMultiple()
+        {
+            showMultiple = false;
+            tempLods = null;
+        }
+
+        private void PrintMultiple(int id)
+        {
+            GUILayout.BeginHorizontal();
+            objectToSet = GUILayout.TextArea(objectToSet);
+            GUILayout.EndHorizontal();
+            
+            PrintLodGroup(tempLods);
+
+            GUILayout.BeginHorizontal();
+            if (GUILayout.Button("Apply"))
+                ApplyLodToAll();
+
+            GUILayout.Label($"Setted To: {nSetted}");
+            GUILayout.EndHorizontal();
+        }
+
+        private void ApplyLodToAll()
+        {
+            var select = groups.Where(g => g.name.Contains(objectToSet));
+
+            var selectedLodGroups = select.ToList();
+            
+            foreach (LODGroup group in selectedLodGroups)
+            {
+                group.SetLODs(tempLods);
+            }
+
+            nSetted = selectedLodGroups.Count;
+        }
+
+        public override void DoSave(string fileName)
+        {
+            LODGroupFileManager.Write(fileName, groups);
+        }
+    }
+}

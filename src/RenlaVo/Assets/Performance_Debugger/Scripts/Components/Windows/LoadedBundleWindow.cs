@@ -1,0 +1,48 @@
+using Sirenix.Utilities;
+using TellaDor.Services;
+using UnityEngine;
+using Zenject;
+
+namespace FENVENIA.PerformanceDebugger.Windows
+{
+    public class LoadedBundleWindow : BaseWindow
+    {
+        private Vector2 windowSize = new Vector2(350, 500);
+        private Vector2 scrollGlobal = Vector2.zero;
+
+        [Inject]
+        private IBundleService bundleService;
+        private string[] loadedBundles;
+
+        protected override Vector2 WindowSize()
+        {
+            return windowSize;
+        }
+
+        protected override void DoStart()
+        {
+            GetLoadedBundles();
+        }
+
+        void GetLoadedBundles()
+        {
+            loadedBundles = bundleService.GetLoadedAssetBundlesName();
+        }
+
+        protected override void PrintWindow()
+        {
+            if (GUILayout.Button("Refresh"))
+            {
+                GetLoadedBundles();
+            }
+
+            GUILayout.BeginHorizontal(GUI.skin.box);
+            GUILayout.Label("Loaded Bundles");
+            GUILayout.EndHorizontal();
+
+            scrollGlobal = GUILayout.BeginScrollView(scrollGlobal);
+            loadedBundles.ForEach(b => GUILayout.Label(b));
+            GUILayout.EndScrollView();
+        }
+    }
+}

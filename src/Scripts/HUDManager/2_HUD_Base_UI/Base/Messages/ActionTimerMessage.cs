@@ -1,0 +1,12 @@
+namespace TellaDor.HUD
+{
+    public class ActionTimerMessage : BasicMessageData
+    {
+        public float completionTime;
+
+        public ActionTimerMessage(float completionTime)
+        {
+            this.completionTime = completionTime;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace TellaDor.HUD
+{
+	[System.Obsolete ("Not used core 2.0", false)]
+	public class GenericMainMenuComponent
+	{
+	}
+}

@@ -1,0 +1,28 @@
+namespace MojoSharp.Machine
+{
+    public abstract class Class
+    {
+        protected VirtualMachine VM;
+
+        protected Stack Stack;
+
+        protected int DeltaTime => (int)((float)MainThread.GetValue("DeltaTime") * 1000);
+
+        protected Context.Context Context;
+
+        protected MainThreadHelper MainThread;
+
+        protected void WaitUntilNextFrame()
+        {
+            MojoSharp.Utils.ThreadUtils.Sleep(DeltaTime);
+        }
+
+        protected Class(VirtualMachine vm, Stack stack, Context.Context context, MainThreadHelper mainThread)
+        {
+            VM = vm;
+            Stack = stack;
+            Context = context;
+            MainThread = mainThread;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ResourceSystem.AssetBundleSystem
+{
+    public class AssetBundleMap : BaseAssetBundleMap<MapElement>
+    {
+    }
+}

@@ -1,0 +1,20 @@
+namespace RouteCreator
+{
+    public class AllLanes : Node
+    {
+        protected internal override void Expand(ExpandStream expandStream)
+        {
+            base.Expand(expandStream);
+            for (var i = 0; i < lanes.Length; i++)
+            {
+                this.Create<Lane>().Expand(new ExpandStream(i, -1));
+            }
+        }
+
+        protected internal override void EvaluateRouteUpstream(Upstream upstream)
+        {
+            upstream.SetUpstreamNode(this);
+            Parent.EvaluateRouteUpstream(upstream);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using MyBox;
+using UIWidgets;
+using TrainingManager.UI;
+using UnityEngine.UI;
+using TellaDor.Configuration;
+using TellaDor.Localization;
+using TellaDor.Services;
+using UniRx;
+using UnityEngine;
+
+
+namespace TrainingManager.UI
+{
+	public class TableExerciseGoals : ListViewCustom<TableRowExerciseGoalComponent, TMGoal>
+	{
+	}
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace TellaDor.Services.VR
+{
+    public class FakeHeadTrackingService : AbstractHeadTrackingService
+    {
+        public override event ServiceReady OnServiceReady;
+
+		public override event ServiceInitializationFailed OnServiceFailed;
+
+		public override void ResetCentering()
+        {
+        }
+
+		public override void GlobalInitialization()
+		{
+            IsServiceReady = true;
+            if (null != OnServiceReady)
+                OnServiceReady(this);
+        }
+	}
+}

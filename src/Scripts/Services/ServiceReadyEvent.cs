@@ -1,0 +1,8 @@
+using System;
+
+namespace TellaDor.Services
+{
+    public class ServiceReadyEvent : EventArgs
+    {
+    }
+}

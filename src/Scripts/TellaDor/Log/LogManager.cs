@@ -1,0 +1,20 @@
+using UnityEngine;
+using Debug = UnityEngine.Debug;
+
+namespace TellaDor.Log
+{
+    public class LogManager : Singleton<LogManager>
+    {
+        ExtendedLogger extendedLogger = new ExtendedLogger(new FileLogHandler());
+
+        public IExtendedLogger GetLogger()
+        {
+            return extendedLogger;
+        }
+
+        public void Shutdown()
+        {
+            extendedLogger.CloseLogger();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+public class NoJointPivotDescriptor : CameraPivotDescritor
+{
+    public override bool ValidateDescriptor()
+    {
+        
+        return true;
+    }
+}

@@ -1,0 +1,8 @@
+public class PICameraPivotDescritor : CameraPivotDescritor
+{
+    public override bool ValidateDescriptor()
+    {
+        //NO JOINT NEEDED
+        return true;
+    }
+}

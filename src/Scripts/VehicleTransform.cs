@@ -1,0 +1,48 @@
+using UnityEngine;
+using VehiclePhysics;
+
+namespace VehicleDynamics {
+    public class VehicleTransform : IVehicleTransform, IVehiclePhysicsReliant, IComponent {
+        Transform vehicle;
+
+        public void SetVehiclePhysics( VehicleBase vehiclebase )
+        {
+            vehicle = vehiclebase.transform;
+        }
+
+        public Vector3 Position
+        {
+            get
+            {
+                return vehicle.position;
+            }
+        }
+
+        public Vector3 Forward
+        {
+            get
+            {
+                return vehicle.forward;
+            }
+        }
+
+        public Vector3 Up {
+            get {
+                return vehicle.up;
+            }
+        }
+
+        public Transform Transform
+        {
+            get
+            {
+                return vehicle;
+            }
+        }
+
+        public Vector3 LocalToWorld( Vector3 local )
+        {
+            return vehicle.TransformPoint( local );
+        }
+    }
+}

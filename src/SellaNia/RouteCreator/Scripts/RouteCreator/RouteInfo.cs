@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace RouteCreator
+{
+    [System.Serializable]
+    public class RouteInfo
+    {
+        public string name = string.Empty;
+        public int[] vehicleType;
+        public int loopType;
+        public float speed;
+        public int amount;
+        public float frecuency;
+    }
+}

@@ -1,0 +1,28 @@
+using TellaDor.Services;
+
+public class EndExerciseStatist: Statist
+{
+    private object finalStatistic;
+
+    public EndExerciseStatist(string header, DataBusKey key, string locution) : base(header, key, locution) { }
+
+    public override void SubscribeBus(IDataBusService busService)
+    {
+        this.busService = busService;
+    }
+
+    public override void OnDisable() { }
+
+    public override void OnFinalValue()
+    {
+        if(ObjectUtil.IsNotNull(busService) && busService.IsServiceReady)
+        {
+            busService.TryRead(_key.key, out DataBusObject db);
+            finalStatistic = db.Value;
+        }
+    }
+
+    protected override void OnChangedValue(DataBusObject obj) { }
+
+    public override object GetResponse() { return finalStatistic; }
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+using HutongGames.PlayMaker;
+
+namespace TellaDor.Services.AWSCamera
+{
+    [ActionCategory("JALTALOR Camera Behaviours")]
+    public class CloneCameraAction : BaseCameraBehaviourAction
+    {
+        private GameObject cachedObject;
+        private Transform myTransform;
+        private GameObject cachedTarget;
+        private Transform targetTransform;
+        private SimpleCameraBehaviourData sfData;
+
+        public override void OnEnter()
+        {
+            base.OnEnter();
+
+            UnityEngine.Object data = cameraBehaviourData.Value;
+            sfData = (SimpleCameraBehaviourData)data;
+
+            cachedObject = Fsm.GetOwnerDefaultTarget(gameObject);
+            myTransform = cachedObject.transform;
+
+            cachedTarget = sfData.Target;
+            targetTransform = cachedTarget.transform;
+        }
+
+        public override void OnLateUpdate()
+        {
+            TransformUtils.CopyTransform(myTransform, targetTransform);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+
+namespace VehicleDatabase
+{
+    using VehicleDatabase.DataModel;
+
+    public static class VehicleDatabaseHelper
+    {
+        public static List<string> GetAllMenuKeys()
+        {
+            return ReflectionUtils.GetAllStaticFields<string>(typeof(MenuKey));
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System.Collections;
+using System.Collections.Generic;
+using TellaDor;
+using TellaDor.Exceptions;
+using UnityEngine;
+using Zenject;
+
+public class DiscreteInfraction : InfractionFSM
+{
+    private bool isInfringing;
+
+    public override void SetInfraction(bool isInfraction)
+    {
+        if (_initialized && isInfraction)
+        {
+            isInfringing = true;
+            FireInfractionEvent();
+            StartCoroutine(SetInfractionToFalse());
+        }
+    }
+
+    public override bool IsInfringing()
+    {
+        return isInfringing;
+    }
+
+    public override void Init()
+    {
+        _initialized = true;
+    }
+
+    private IEnumerator SetInfractionToFalse()
+    {
+        yield return null;
+        isInfringing = false;
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Xml.Serialization;
+using Zenject;
+
+
+namespace TellaDor.Configuration
+{
+    public class InterfaceToSingleBindingDefinition : ToSingleBindingDefinition
+    {
+        [XmlAttribute]
+        public string interfaceType;
+
+        public new void Bind(DiContainer container)
+        {
+            Type type1 = Type.GetType(interfaceType);
+            Type type2 = Type.GetType(implementationType);
+
+
+            if (string.IsNullOrEmpty(identifier))
+                container.Bind(type1).AsSingle(type2);
+            else
+                container.Bind(type1).WithId(identifier).AsSingle(type2);
+        }
+    }
+}

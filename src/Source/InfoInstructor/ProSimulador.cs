@@ -1,0 +1,17 @@
+using TellaDor.Log;
+using TellaDor.Devices;
+using TellaDor.Exceptions;
+using System;
+using System.Runtime.InteropServices;
+using ConversionManager=TellaDor.Conversion.ConversionManager;
+
+public class ProSimulador
+{
+#region ProSimulador Communications
+	[DllImport("WebServices/ProSimuladorCOM", CallingConvention = CallingConvention.Cdecl)]
+	public static extern IntPtr sendSOAPMessage(string request);
+
+    [DllImport("WebServices/ProSimuladorCOM", CallingConvention = CallingConvention.Cdecl)]
+	public static extern void sendLog(string serialNumber, string hwid, string title, string message, string timeStamp, string tag);
+#endregion
+}

@@ -1,0 +1,9 @@
+using System;
+
+public class SMKWrongXMLException: System.Exception
+	{
+		public SMKWrongXMLException(string s): base(s)
+		{
+
+		}
+	}

@@ -1,0 +1,46 @@
+using Zenject;
+using UnityEngine;
+
+namespace TellaDor.Services.EnvironmentService
+{
+	public class ObjectsByEnv : MonoBehaviour
+	{
+        [Inject] IEnvironmentService _envService;
+        [SerializeField] EnvironmentParams.TModifiers _modifier;
+
+        void Start()
+        {
+            if (_envService.IsServiceReady)
+                SubscribeToChanges();
+            else
+                _envService.OnServiceReady += OnServiceReady;
+        }
+
+        void OnServiceReady(IService service) => SubscribeToChanges();
+
+        void SubscribeToChanges()
+        {
+            _envService.OnModifierEnabled += OnModifierEnabled;
+            _envService.OnModifierDisabled += OnModifierDisabled;
+        }
+
+        void OnModifierEnabled(IModifierEnvironment environmentModifier)
+        {
+            if (environmentModifier.ModifierType.Equals(_modifier))
+                enabled = true;
+        }     
+
+        void OnModifierDisabled(IModifierEnvironment environmentModifier)
+        {
+            if (environmentModifier.ModifierType.Equals(_modifier))
+                enabled = false;
+        }  
+
+        void OnDestroy()
+        {
+            _envService.OnServiceReady -= OnServiceReady;
+            _envService.OnModifierEnabled -= OnModifierEnabled;
+            _envService.OnModifierDisabled -= OnModifierDisabled;
+        }
+	}
+}

@@ -1,0 +1,37 @@
+using Zenject;
+using TellaDor.Services;
+using TellaDor.Services.AWSCamera;
+using UnityEngine;
+
+public class TestAWSCameraInstaller : MonoInstaller
+{
+	public LogicCameraSetting[] CameraSettings;
+
+	public SmoothFollowCameraBehaviourData smoothFollowCameraBehaviourData;
+    public OrbitBehaviourData orbitBehaviourData;
+	public FreeBehaviourData freeBehaviourData;
+
+	public GameObject logicCameraTemplate;
+
+	public LogicCameraLayer[] TestChangeLayers;
+	
+	public override void InstallBindings()
+    {
+		Container.BindIFactory<LogicCameraSetting, CamParams, ILogicCamera>().FromFactory<LogicCameraFactory>();
+		Container.BindInstance(logicCameraTemplate).WhenInjectedInto<IFactory<LogicCameraSetting, CamParams, ILogicCamera>>();
+
+		Container.Bind<IAWSCameraSystem>().To<AWSCameraSystem>().AsSingle();
+
+		Container.BindInstance(CameraSettings);
+
+		Container.Bind<PivotHandler>().AsSingle();
+
+		Container.Bind<AWSCameraSystem>().AsSingle();
+
+		Container.BindInstance(smoothFollowCameraBehaviourData);
+		Container.BindInstance(orbitBehaviourData);
+		Container.BindInstance(freeBehaviourData);
+		
+		Container.BindInstance(TestChangeLayers);
+	}
+}

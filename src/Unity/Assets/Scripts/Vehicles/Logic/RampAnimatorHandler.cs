@@ -1,0 +1,26 @@
+using TellaDor.Vehicles;
+
+namespace VehicleDynamics
+{
+    public class RampAnimatorHandler : IUserVehicleBehaviourDeprecated
+    {
+        private IRampControl ramp;
+        private RampDescriptor descriptor;
+        
+        public RampAnimatorHandler(IRampControl ramp, RampDescriptor descriptor)
+        {
+            this.ramp = ramp;
+            this.descriptor = descriptor;
+        }
+        
+        public void Update()
+        {
+            descriptor.ramp.localPosition = ramp.LocalPosition;
+            descriptor.ramp.localRotation = ramp.LocalRotation;
+        }
+
+        public void OnFixedUpdate()
+        {
+        }
+    }
+}

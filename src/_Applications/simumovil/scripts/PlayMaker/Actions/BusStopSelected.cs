@@ -1,0 +1,47 @@
+using UnityEngine;
+using HutongGames.PlayMaker;
+using TellaDor.Services;
+
+namespace TellaDor.PlayMaker.Actions
+{
+    [ActionCategory("Passengers")]
+    public class BusStopSelected : FsmStateAction
+    {
+        [Zenject.InjectOptional]
+        private IPassengersService passengersService;
+
+        [UIHint(UIHint.Variable)]
+        public FsmBool isBusStopSelected;
+
+        [HutongGames.PlayMaker.Tooltip("Repeat every frame.")]
+        public bool everyFrame;
+
+        public override void Reset()
+        {
+            isBusStopSelected = null;
+            everyFrame = false;
+        }
+
+        public override void OnEnter()
+        {
+            base.OnEnter();
+            DoBusStopSelected();
+
+            if (!everyFrame)
+                Finish();
+        }
+
+        public override void OnUpdate()
+        {
+            DoBusStopSelected();
+        }
+
+        private void DoBusStopSelected()
+        {
+            if (ObjectUtil.IsNull(passengersService))
+                return;
+
+            isBusStopSelected.Value = passengersService.GetSelectedBusStop() != null;
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+
+namespace TellaDor
+{
+    [System.Serializable]
+    public abstract class BasicParameterValue
+    {
+        public int id;
+
+        public abstract string value { get; set; }
+
+        public BasicParameterValue(int id, string value)
+        {
+            this.id = id;
+            this.value = value;
+        }
+
+        public T GetValue<T>()
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return (T)Convert.ChangeType("0", Type.GetTypeCode(typeof(T)));
+            }
+            else
+            {
+                return (T)Convert.ChangeType(value, Type.GetTypeCode(typeof(T)));
+            }
+        }
+
+        public void SetValue(object value)
+        {
+            string valueConverted = (string)Convert.ChangeType(value, Type.GetTypeCode(typeof(string)));
+            this.value = valueConverted;
+        }
+    }
+}

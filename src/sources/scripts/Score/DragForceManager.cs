@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+
+public partial class DragForceManager : MonoBehaviour
+{
+    [FormerlySerializedAs("airDensity")] public float density;
+    
+    [Header("Gust")] 
+    public bool hasGusts;
+
+    [SerializeField] public ComplexNoise noise;
+    
+    public Vector3 FinalVelocity { get; private set; }
+    public float GustModifier { get; private set; }
+
+    public Vector3 Direction { get; private set; }
+    public float FinalSpeed { get; private set; }
+
+    public Space space = Space.World;
+
+    public Vector3 ForceFluidDependent { get; private set; }
+
+    public bool HasVelocity { get; private set; }
+
+    public void FixedUpdate()
+    {
+        HasVelocity = mainVelocity != Vector3.zero;
+
+        if (!HasVelocity)
+        {
+            ForceFluidDependent = Vector3.zero;
+            Direction = Vector3.zero;
+            transform.rotation = Quaternion.identity;
+            FinalSpeed = 0;
+            return;
+        }
+
+        Direction = mainVelocity.normalized;
+        transform.rotation = Quaternion.LookRotation(Direction);
+        CalculateGust();
+        
+        FinalVelocity = mainVelocity * GustModifier;
+        FinalSpeed = FinalVelocity.magnitude;
+        ForceFluidDependent = 0.5f * density * (FinalVelocity * FinalSpeed);
+    }
+
+    void CalculateGust()
+    {
+        if (!hasGusts)
+        {
+            GustModifier = 1;
+            return;
+        }
+
+        noise.Update(Time.time);
+        GustModifier = noise.finalValue;
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using VehiclePhysics;
+
+[RequireComponent(typeof(VPPerformanceDisplay))]
+public class RalleriaDisplay : MonoBehaviour
+{
+    VPPerformanceDisplay display;
+    RalleriaDiagnosticsChart ralleriaDiagnostics;
+
+    private void Awake()
+    {
+        ralleriaDiagnostics = new RalleriaDiagnosticsChart();
+        display = GetComponent<VPPerformanceDisplay>();
+    }
+
+    void Start()
+    {
+        display.customChart = ralleriaDiagnostics;
+    }
+}
