@@ -1,0 +1,5 @@
+// Stand-in for Unity (UnityEngine): math. Seed, to be completed.
+namespace UnityEngine
+{
+    public struct Vector2 { }
+}
