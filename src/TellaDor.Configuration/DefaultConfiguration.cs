@@ -164,7 +164,7 @@ namespace TellaDor.Configuration
 		void LoadProductExercise()
 		{
 			foreach (string exercise in ProductExercises) {
-				ExerciseTemplateDB templateDB = ExerciseTemplateDB.LoadExerciseTemplateFile (Application.dataPath + "/configuration/data/ExercisesTemplates/" + exercise + ".xml", doSelect: false);
+				ExerciseTemplateDB templateDB = ExerciseTemplateDB.LoadExerciseTemplateFile (Application.dataPath + "/configuration/data/ExercisesTemplates/" + exercise + ".xml", isTmExercise: false);
 				_exerciseTemplates.Add (exercise, templateDB.GetTemplate(exercise));
 			}
 		}

@@ -226,7 +226,7 @@ namespace TellaDor.Services
 			if(CheckInstance())
 			{
 				if(OnServiceFailed != null)
-					OnServiceFailed(this, JALTALORExceptionType.SERVICE_INITIALIZING_FAIL, 1
+					OnServiceFailed(this, SMKExceptionType.SERVICE_INITIALIZING_FAIL, 1
 						, string.Format("Service {0} has been instanced twice", ServiceName));
 				return;
 			}
@@ -382,7 +382,7 @@ namespace TellaDor.Services
 				data.Pivot = pivot;
 				_cameraSystem.ChangeBehaviour(mainCamera, data);
 			}
-			else throw new JALTALORException(JALTALORExceptionType.NONEXISTENT_INFORMATION, 6, string.Format("Behaviour of type [{0}] not found", behaviour.ToString()));
+			else throw new SMKException(SMKExceptionType.NONEXISTENT_INFORMATION, 6, string.Format("Behaviour of type [{0}] not found", behaviour.ToString()));
 		}
 
 		public void ChangeBehaviour(LogicCamera cam, CAMERA_BEHAVIOUR behaviour, GameObject target, Pivot pivot)
@@ -394,7 +394,7 @@ namespace TellaDor.Services
 				data.Pivot = pivot;
 				_cameraSystem.ChangeBehaviour(cam, data);
 			}
-			else throw new JALTALORException(JALTALORExceptionType.NONEXISTENT_INFORMATION, 6, string.Format("Behaviour of type [{0}] not found", behaviour));
+			else throw new SMKException(SMKExceptionType.NONEXISTENT_INFORMATION, 6, string.Format("Behaviour of type [{0}] not found", behaviour));
 		}
 
 
@@ -421,7 +421,7 @@ namespace TellaDor.Services
 			{
 				if(ObjectUtil.IsNotNull(OnServiceFailed))
 				{
-					OnServiceFailed(this, JALTALORExceptionType.NONEXISTENT_INFORMATION, 2 
+					OnServiceFailed(this, SMKExceptionType.NONEXISTENT_INFORMATION, 2 
 						, "Create ExternalCameras failed");
 				}
 				logger.LogError(logTag,"Create ExternalCameras failed");
@@ -512,7 +512,7 @@ namespace TellaDor.Services
 			{
 				if(ObjectUtil.IsNotNull(OnServiceFailed))
 				{
-					OnServiceFailed(this, JALTALORExceptionType.NONEXISTENT_INFORMATION, 1 
+					OnServiceFailed(this, SMKExceptionType.NONEXISTENT_INFORMATION, 1 
 						, "Failed subscription to cameras of InputService");
 				}
 				logger.LogError(logTag,"Failed subscription to cameras of InputService");

@@ -104,7 +104,7 @@ public static class StringUtils
 			return value.Substring(0,1).ToUpperInvariant() + value.Substring(1, value.Length - 1);
 		return value.ToUpperInvariant();
 	}
-	public static string RemoveNamespaceFromClassName(string className)
+	public static string RemoveNamespaceFromClassName(this string className)
 	{
         return GetLastSubstring(className, '.');
 	}

@@ -25,9 +25,9 @@ namespace TellaDor.Services.Orchestrator.Plugins
 
         IEnumerable<GameObject> GetInjectables()
         {
-            IEnumerable<GameObject> iObjectsToInject = FindObjectsOfType<MultiTag>().Where(multitag => multitag.ContainsTag(Tags.SceneInjectable)
+            IEnumerable<GameObject> iObjectsToInject = UnityEngine.Object.FindObjectsOfType<MultiTag>().Where(multitag => multitag.ContainsTag(Tags.SceneInjectable)
                                 ).Select(multiTag => multiTag.gameObject);
-            IEnumerable<GameObject> iCullingObjects = FindObjectsOfType<BaseCullingBehaviour>().Select(culling => culling.gameObject);
+            IEnumerable<GameObject> iCullingObjects = UnityEngine.Object.FindObjectsOfType<BaseCullingBehaviour>().Select(culling => culling.gameObject);
             return iObjectsToInject.Union(iCullingObjects);  
         }
 

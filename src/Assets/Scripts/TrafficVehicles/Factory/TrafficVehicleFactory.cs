@@ -24,7 +24,7 @@ public class TrafficVehicleFactory : VehicleFactory.BaseTrafficVehicleFactory
         var carapplication = root.GetComponent<SMKTrafficSimpleCar>();
         var AI = root.GetComponent<SMKTrafficAI>();
         var physicsdescriptor = physics.GetComponent<SMKTrafficVehiclePhysicsDescriptor>();
-        var graphicsdescriptor= graphics.GetComponent<SMKTrafficVehicleGraphicsDescriptor>();
+        var graphicsdescriptor= graphics.GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>();
         var wheelpivotdescriptor = graphics.GetComponent<WheelsPivotDescriptor>();
 
         carapplication.GraphicsDescriptor = graphicsdescriptor;

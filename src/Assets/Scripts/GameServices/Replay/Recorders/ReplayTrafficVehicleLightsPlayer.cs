@@ -6,7 +6,7 @@ namespace TellaDor.Services.Replay
 {
     public class ReplayTrafficVehicleLightsPlayer : ReplayBasePlayer<ReplayMultipleBoolData>
     {
-        private SMKTrafficVehicleGraphicsDescriptor descriptor;
+        private JALTALORTrafficVehicleGraphicsDescriptor descriptor;
         private int length;
 
         private Renderer _renderer;
@@ -15,7 +15,7 @@ namespace TellaDor.Services.Replay
 
         public override void InitPlayer()
         {
-            descriptor = GetComponent<SMKTrafficVehicleGraphicsDescriptor>();
+            descriptor = GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>();
             _renderer = descriptor.ChasisRenderer;
             _materialPropertyBlock = new MaterialPropertyBlock();
         }

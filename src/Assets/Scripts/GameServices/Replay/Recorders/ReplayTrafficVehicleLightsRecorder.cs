@@ -9,7 +9,7 @@ namespace TellaDor.Services.Replay
 {
     public class ReplayTrafficVehicleLightsRecorder : ReplayBaseRecorder
     {
-        private SMKTrafficVehicleGraphicsDescriptor descriptor;
+        private JALTALORTrafficVehicleGraphicsDescriptor descriptor;
         private ReplayMultipleBoolData currentStatus;
 
         private List<bool> tempData = new List<bool>(6);
@@ -20,7 +20,7 @@ namespace TellaDor.Services.Replay
 
         protected override void Init()
         {
-            descriptor = GetComponent<SMKTrafficVehicleGraphicsDescriptor>();
+            descriptor = GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>();
 
             for (var index = 0; index < tempData.Capacity; index++)
             {
@@ -86,7 +86,7 @@ namespace TellaDor.Services.Replay
 
         public override bool ShouldAddRecorder()
         {
-            var descriptor = GetComponent<SMKTrafficVehicleGraphicsDescriptor>();
+            var descriptor = GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>();
             return ObjectUtil.IsNotNull(descriptor) && ObjectUtil.IsNotNull(descriptor.DipLight);
         }
 

@@ -12,7 +12,7 @@ namespace TellaDor.Services.Replay
 
         public override void InitPlayer()
         {
-            particles = GetComponent<SMKTrafficVehicleGraphicsDescriptor>().DustParticleSystem;
+            particles = GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>().DustParticleSystem;
         }
 
         public override void LoadDefaultData(BinaryReader reader)

@@ -13,7 +13,7 @@ namespace TellaDor.Services.Replay
 
         protected override void Init()
         {
-            particles = GetComponent<SMKTrafficVehicleGraphicsDescriptor>().DustParticleSystem;
+            particles = GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>().DustParticleSystem;
             status = GetCurrentStatus();
             currentStatus = GetCurrentStatus();
         }
@@ -41,7 +41,7 @@ namespace TellaDor.Services.Replay
 
         public override bool ShouldAddRecorder()
         {
-            var descriptor = GetComponent<SMKTrafficVehicleGraphicsDescriptor>();
+            var descriptor = GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>();
             return ObjectUtil.IsNotNull(descriptor) && ObjectUtil.IsNotNull(descriptor.DustParticleSystem);
         }
     }

@@ -81,7 +81,7 @@ namespace TellaDor.Services.Replay
             base.DefaultConfiguration();
             MemoryReservationInKiloBytes = 6000;
 
-            if (ObjectUtil.IsNotNull(GetComponent<SMKTrafficVehicleGraphicsDescriptor>()))
+            if (ObjectUtil.IsNotNull(GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>()))
             {
                 Rate = 7;
                 MemoryReservationInKiloBytes = 2000;

@@ -59,7 +59,7 @@ public class TrafficParticleEmmiter : MonoBehaviour, IInitializeInScene, IFinali
         _simplecar = GetComponent<SMKTrafficSimpleCar>();
         _trafficAI = GetComponent<SMKTrafficAI>();
 
-        var graphicsdescriptor = GetComponentInChildren<SMKTrafficVehicleGraphicsDescriptor>();
+        var graphicsdescriptor = GetComponentInChildren<JALTALORTrafficVehicleGraphicsDescriptor>();
 
         if (graphicsdescriptor != null)
         {

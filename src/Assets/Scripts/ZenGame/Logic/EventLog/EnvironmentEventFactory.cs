@@ -11,7 +11,7 @@ namespace TellaDor.EventLog
 
 		private IEnvironmentService environmentService;
 		private IEnvironmentComponents environmentComponents;
-		private JALTALORTimeManager _jaltalorTimeManager;
+		private SMKTimeManager _jaltalorTimeManager;
 		private Dictionary<EnvironmentParams.TDaytime, string> daytimeDictionary = new Dictionary<EnvironmentParams.TDaytime, string>()
 		{
 			{ EnvironmentParams.TDaytime.DAY, EnvironmentLocalizationKeys.LOC_DAY },
@@ -94,7 +94,7 @@ namespace TellaDor.EventLog
 			INTENSITY = 228,
 		}
 
-		public EnvironmentEventFactory(IEnvironmentService environmentService, IEnvironmentComponents environmentComponents, JALTALORTimeManager jaltalorTimeManager)
+		public EnvironmentEventFactory(IEnvironmentService environmentService, IEnvironmentComponents environmentComponents, SMKTimeManager jaltalorTimeManager)
 		{
 			this.environmentService = environmentService;
 			this.environmentComponents = environmentComponents;

@@ -22,7 +22,7 @@ namespace TellaDor.EventLog
 		[Inject] IEnvironmentComponents environmentComponents;
 		[Inject] ITrafficService trafficService;
 		[Inject] IOrchestrator orchestrator;
-		[Inject] JALTALORTimeManager jaltalorTimeManager;
+		[Inject] SMKTimeManager jaltalorTimeManager;
 		[InjectOptional] IPassengersService passengersService;
 
 		IVehicle query;

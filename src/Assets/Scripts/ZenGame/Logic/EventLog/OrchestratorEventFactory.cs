@@ -10,11 +10,11 @@ namespace TellaDor.EventLog
 		private IOrchestrator orchestrator;
 
 		public event Action<EventHistoryLog> OnEvent;
-		private JALTALORTimeManager _jaltalorTimeManager;
+		private SMKTimeManager _jaltalorTimeManager;
 
 		private string INITIAL_EVENT_BODY = "Initial Event";
 
-		public OrchestratorEventFactory(ILocalizationService localization, IOrchestrator orchestrator, JALTALORTimeManager jaltalorTimeManager)
+		public OrchestratorEventFactory(ILocalizationService localization, IOrchestrator orchestrator, SMKTimeManager jaltalorTimeManager)
 		{
 			this.localization = localization;
 			this.orchestrator = orchestrator;

@@ -6,13 +6,13 @@ namespace TellaDor.EventLog
 	public class PassengersEventFactory : IEventFactory
 	{
 		private ILocalizationService localization;
-		private JALTALORTimeManager _jaltalorTimeManager;
+		private SMKTimeManager _jaltalorTimeManager;
 
 		public event Action<EventHistoryLog> OnEvent;
 
 		private IPassengersService _passengersService;
 
-		public PassengersEventFactory(ILocalizationService localization, IPassengersService passengersService, JALTALORTimeManager jaltalorTimeManager)
+		public PassengersEventFactory(ILocalizationService localization, IPassengersService passengersService, SMKTimeManager jaltalorTimeManager)
 		{
 			this.localization = localization;
 			_jaltalorTimeManager = jaltalorTimeManager;

@@ -7,11 +7,11 @@ namespace TellaDor.EventLog
 	{
 		private ILocalizationService localization;
 		private ITrafficService trafficService;
-		private JALTALORTimeManager _jaltalorTimeManager;
+		private SMKTimeManager _jaltalorTimeManager;
 
 		public event Action<EventHistoryLog> OnEvent;
 
-		public TrafficEventFactory(ILocalizationService localization, ITrafficService trafficService, JALTALORTimeManager jaltalorTimeManager)
+		public TrafficEventFactory(ILocalizationService localization, ITrafficService trafficService, SMKTimeManager jaltalorTimeManager)
 		{
 			this.localization = localization;
 			this.trafficService = trafficService;

@@ -17,7 +17,7 @@ namespace TellaDor.Configuration
             Type type2 = Type.GetType(implementationType);
 
 			if (string.IsNullOrEmpty(identifier))
-                throw new JALTALORException(0, 100, "Identifier for InterfaceToSinglePrefabBindingDefinition cannot be null");
+                throw new SMKException(0, 100, "Identifier for InterfaceToSinglePrefabBindingDefinition cannot be null");
             else
                 container.Bind(type1).WithId(identifier).FromPrefabResource(prefab);
         }

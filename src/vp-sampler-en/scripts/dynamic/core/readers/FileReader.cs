@@ -123,7 +123,7 @@ public class FileReader
         else
         {
             dictionary = null;
-            throw new JALTALORException(0, 1, "Localization TextAsset null");
+            throw new SMKException(0, 1, "Localization TextAsset null");
         }
 
         return true;

@@ -4,10 +4,10 @@ using UnityEngine;
 
 namespace TellaDor.Services.Replay {
     public class ReplayCyclistAnimationPlayer : ReplayBasePlayer<ReplayFloatData> {
-        private SMKTrafficVehicleGraphicsDescriptor descriptor;
+        private JALTALORTrafficVehicleGraphicsDescriptor descriptor;
 
         public override void InitPlayer() {
-            descriptor = GetComponent<SMKTrafficVehicleGraphicsDescriptor>();
+            descriptor = GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>();
             AnimatorUtils.InitAnimatorWithoutWarnings(descriptor.VehicleAnimator);
         }
 

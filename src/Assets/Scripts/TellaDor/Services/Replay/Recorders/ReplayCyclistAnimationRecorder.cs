@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace TellaDor.Services.Replay {
     public class ReplayCyclistAnimationRecorder : ReplayBaseRecorder {
-        private SMKTrafficVehicleGraphicsDescriptor descriptor;
+        private JALTALORTrafficVehicleGraphicsDescriptor descriptor;
         
         private ReplayFloatData currentStatus;
         
@@ -14,7 +14,7 @@ namespace TellaDor.Services.Replay {
         }
         
         protected override void Init() {
-            descriptor = GetComponent<SMKTrafficVehicleGraphicsDescriptor>();
+            descriptor = GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>();
             AnimatorUtils.InitAnimatorWithoutWarnings(descriptor.VehicleAnimator);
             
             currentStatus = GetAnimatorStatus();
@@ -32,7 +32,7 @@ namespace TellaDor.Services.Replay {
         }
 
         public override bool ShouldAddRecorder() {
-            if(ObjectUtil.IsNull(GetComponent<SMKTrafficVehicleGraphicsDescriptor>())) return false;
+            if(ObjectUtil.IsNull(GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>())) return false;
             return (gameObject.name.Contains("Cyclist") || gameObject.name.Contains("Vespa")) && !gameObject.name.Contains("Crossing");
         }
 

@@ -20,7 +20,7 @@ public static class AppQuit
         if (BabelInput.Exists())
         {
             BabelInput.CloseBabel ();
-            JALTALOR3DOFHandler.Close3DOF ();
+            SMK3DOFHandler.Close3DOF ();
         }
         yield return CoroutineUtils.WaitForSeconds(CloseDelay);
 
