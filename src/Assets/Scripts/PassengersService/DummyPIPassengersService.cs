@@ -1,3 +1,4 @@
+using TellaDor;
 using TellaDor.Services;
 using TellaDor.Services.Passengers;
 using System;

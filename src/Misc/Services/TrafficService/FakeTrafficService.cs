@@ -1,3 +1,4 @@
+using TellaDor;
 using System;
 using System.Collections.Generic;
 using TellaDor.Services;
