@@ -1,0 +1,21 @@
+using System;
+
+// The project's data bus (LiveDataBusService, ReplayDataBusService): values written by key, read back, and
+// callbacks on every write or only on a change.
+namespace TellaDor.Services
+{
+    public interface IDataBusService : ISceneService
+    {
+        DataBusObject Read(DataBusKey id);
+        T Read<T>(DataBusKey id);
+        bool TryRead(DataBusKey id, out DataBusObject data);
+        bool TryRead(string key, out DataBusObject data);
+        bool TryRead<T>(DataBusKey id, out T data);
+        void Write(DataBusKey id, object data);
+
+        void SubscribeOnWriteValue(DataBusKey id, Action<DataBusObject> callback);
+        void UnsubscribeOnWriteValue(DataBusKey id, Action<DataBusObject> callback);
+        void SubscribeOnChangeValue(DataBusKey id, Action<DataBusObject> callback);
+        void UnsubscribeOnChangeValue(DataBusKey id, Action<DataBusObject> callback);
+    }
+}
