@@ -1,3 +1,4 @@
+using TellaDor.Services;
 using ResourceSystem.AssetBundleSystem;
 using ResourceSystem.AssetBundleSystem.Tellador;
 using TellaDor.Log;

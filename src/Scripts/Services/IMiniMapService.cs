@@ -1,0 +1,15 @@
+using TellaDor.Exceptions;
+using UnityEngine;
+using VehicleDynamics;
+using Zenject;
+
+// The project's IMiniMapService: the public surface of MiniMapService, which implements it, plus ISceneService.
+namespace TellaDor.Services
+{
+    public interface IMiniMapService : ISceneService
+    {
+        minimap.LogicMinimap MiniMap { get; }
+        void EnableMiniMap(bool enabled);
+        void SetMinimapConfig(TellaDor.HUD.IHComponentDescriptor descriptor);
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using TellaDor.ExceptionManagement.Log.Serializable;
+using TellaDor.Services.Audio.Managers;
+using VehicleDynamics;
+using Zenject;
+
+// The project's ISceneAudioService: the public surface of SceneAudioService, which implements it, plus ISceneService.
+namespace TellaDor.Services.Audio
+{
+    public interface ISceneAudioService : ISceneService
+    {
+        void RegisterManager(BaseAudioManager manager);
+    }
+}
