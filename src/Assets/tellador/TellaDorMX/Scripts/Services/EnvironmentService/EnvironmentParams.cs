@@ -1,66 +1,69 @@
 // The project's environment parameter kinds: weather, time of day, intensities, wind direction and the road and
 // weather modifiers the instructor or the exercise can switch on.
-namespace TellaDor.Services.EnvironmentService.EnvironmentParams
+namespace TellaDor.Services.EnvironmentService
 {
-    public enum TIntensity
+    public static class EnvironmentParams
     {
-        NONE,
-        LOW,
-        MODERATE,
-        HIGH
-    }
+        public enum TIntensity
+        {
+            NONE,
+            LOW,
+            MODERATE,
+            HIGH
+        }
 
-    public enum TWeather
-    {
-        SUNNY,
-        CLOUDY,
-        RAINY,
-        SNOW,
-        HAIL,
-        ICY
-    }
+        public enum TWeather
+        {
+            SUNNY,
+            CLOUDY,
+            RAINY,
+            SNOW,
+            HAIL,
+            ICY
+        }
 
-    public enum TDaytime
-    {
-        DAWN,
-        DAY,
-        CLEAR_DAY,
-        DUSK,
-        NIGHT
-    }
+        public enum TDaytime
+        {
+            DAWN,
+            DAY,
+            CLEAR_DAY,
+            DUSK,
+            NIGHT
+        }
 
-    public enum TDirection
-    {
-        FRONT,
-        BACK,
-        LEFT,
-        RIGHT
-    }
+        public enum TDirection
+        {
+            FRONT,
+            BACK,
+            LEFT,
+            RIGHT
+        }
 
-    public enum TModifier
-    {
-        FOG,
-        OIL,
-        AQUAPLANING,
-        DEGRADEDASPHALT,
-        ICYADHERENCE
-    }
+        public enum TModifier
+        {
+            FOG,
+            OIL,
+            AQUAPLANING,
+            DEGRADEDASPHALT,
+            ICYADHERENCE
+        }
 
-    public enum TModifiers
-    {
-        NONE,
-        SUNNY,
-        CLOUDY,
-        RAINY,
-        SNOW,
-        HAIL,
-        ICY,
-        FOG,
-        WIND,
-        DAYTIME,
-        OIL,
-        AQUAPLANING,
-        DEGRADED_ASPHALT,
-        ICY_ADHERENCE
+        public enum TModifiers
+        {
+            NONE,
+            SUNNY,
+            CLOUDY,
+            RAINY,
+            SNOW,
+            HAIL,
+            ICY,
+            FOG,
+            WIND,
+            DAYTIME,
+            OIL,
+            AQUAPLANING,
+            DEGRADED_ASPHALT,
+            ICY_ADHERENCE
+        }
     }
 }
