@@ -3,7 +3,7 @@ using TellaDor.Services;
 using TellaDor.Services.Interop;
 
 using HutongGames.PlayMaker;
-using Logger = TellaDor.Log.DefaultLogger;
+using Logger = TellaDor.Log.ExtendedLogger;
 using UnityEngine;
 using Zenject;
 using TellaDor.Log;

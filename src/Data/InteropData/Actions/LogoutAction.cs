@@ -1,5 +1,5 @@
 using HutongGames.PlayMaker;
-using Logger = TellaDor.Log.DefaultLogger;
+using Logger = TellaDor.Log.ExtendedLogger;
 using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 using UnityEngine;
 using TellaDor.Services.Interop;

@@ -1,5 +1,5 @@
 using HutongGames.PlayMaker;
-using Logger = TellaDor.Log.DefaultLogger;
+using Logger = TellaDor.Log.ExtendedLogger;
 using UnityEngine;
 using VehicleDynamics;
 using Zenject;

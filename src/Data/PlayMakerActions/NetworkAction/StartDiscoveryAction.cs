@@ -1,6 +1,6 @@
 using System.Collections;
 using HutongGames.PlayMaker;
-using Logger = TellaDor.Log.DefaultLogger;
+using Logger = TellaDor.Log.ExtendedLogger;
 using UnityEngine;
 using TellaDor.Services;
 using Zenject;
