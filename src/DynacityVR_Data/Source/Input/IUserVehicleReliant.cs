@@ -1,0 +1,16 @@
+using System.Linq;
+using TellaDor.Services;
+using TellaDor.Vehicles;
+using UnityEngine;
+using UnityEngine.Assertions;
+using VehiclePhysics;
+using Zenject;
+
+// The project's IUserVehicleReliant: the public surface of BaseInput, which implements it.
+namespace VehicleDynamics.Input
+{
+    public interface IUserVehicleReliant
+    {
+        void SetUserVehicle(IUserVehicle userVehicle);
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+// The project's IVirtualMachineComponent: the public surface of Stack, which implements it.
+namespace MojoSharp.Machine
+{
+    public interface IVirtualMachineComponent
+    {
+        void Init();
+        void Clear();
+        void Destroy();
+        List<string> Log();
+    }
+}

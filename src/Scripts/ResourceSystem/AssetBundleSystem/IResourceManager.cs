@@ -1,0 +1,29 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Zenject;
+
+// The project's IResourceManager: the public surface of AssetBundleManager, which implements it.
+namespace ResourceSystem.AssetBundleSystem
+{
+    public interface IResourceManager
+    {
+        void Initialize();
+        void LoadScene(string sceneName, LoadSceneMode mode);
+        IEnumerator LoadSceneAsync(string sceneName, LoadSceneMode mode);
+        void LoadAllScenesFromBundle(string bundleName);
+        Object[] LoadAllObjectsFromBundle(string bundleName);
+        void UnloadAllFromCurrentDepth();
+        AssetBundle LoadBundleAndDependencies(string bundleName);
+        void LoadBundleThatContainsScene(string sceneName);
+        void UnloadBundleThatContainsScene(string sceneName);
+        T Load<T>(string assetName) where T : Object => loadManager.LoadAsset<T>(assetName);
+        string[] GetLoadedAssetBundlesName();
+        void IncreaseCacheDepth();
+        void DecreaseCacheDepth();
+        string[] GetScenesFilterByName(System.Func<string, bool> predicate);
+        void Dispose();
+    }
+}

@@ -1,0 +1,32 @@
+using Perception;
+using Rewired;
+using System;
+using TellaDor.Services.AWSCamera;
+using UnityEngine;
+using Zenject;
+
+// The project's ILogicCamera: the public surface of SimpleLogicCamera, which implements it.
+namespace TellaDor.Services
+{
+    public interface ILogicCamera
+    {
+        GameObject CameraGameObject { get; }
+        LogicCameraSetting Setting { get; }
+        Camera[] EnvironmentCameras { get; }
+        Camera[] EffectsCameras { get; }
+        Camera[] GlobalCameras { get; }
+        Camera[] VehicleCameras { get; }
+        ICameraBehaviourData CurrentBehaviour { get; }
+        bool EnableFreeCameraInputEvents { get; set; }
+        bool EnableBehaviourUpdates { get; set; }
+        ICameraPerceptionController PerceptionController { get; }
+        void ChangeBehaviour(ICameraBehaviourData behaviour);
+        void ChangePivot(Pivot pivot, PIVOT_TYPE type);
+        void ChangeRenderMode(LogicCameraSetting setting, Action<ILogicCamera> changeRenderModeCompleteAction);
+        void EnableInstancedCameras(bool enable);
+        void ApplyBreathalyerLevel(BreathalyzerLevel level);
+        void ApplyTirednessLevel(TirednessLevel level);
+        void ApplyNextBreathalyerLevel(bool nextLevel);
+        void ApplyNextTirednessLevel(bool nextLevel);
+    }
+}

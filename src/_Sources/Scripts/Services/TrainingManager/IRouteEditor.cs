@@ -1,0 +1,24 @@
+using RouteCreator;
+using System.Collections.Generic;
+using System.Linq;
+using TellaDor.SimulatorModes;
+using UnityEngine;
+using UnityEngine.Assertions;
+using Zenject;
+using Factory = RouteCreatorManager.Factory;
+
+// The project's IRouteEditor: the public surface of RouteEditor, which implements it.
+namespace TellaDor.Services.TrainingManager
+{
+    public interface IRouteEditor
+    {
+        string Name { get; set; }
+        int[] VehicleType { get; set; }
+        int LoopType { get; set; }
+        float Speed { get; set; }
+        int Amount { get; set; }
+        float Frecuency { get; set; }
+        void Edit();
+        void Delete();
+    }
+}
