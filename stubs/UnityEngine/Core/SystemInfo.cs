@@ -1,0 +1,31 @@
+// Stand-in for Unity (UnityEngine): SystemInfo and UnityEngine.Profiling.Profiler, answered from this machine.
+using System;
+
+namespace UnityEngine
+{
+    public static class SystemInfo
+    {
+        public static bool supportsImageEffects => true;
+        public static bool supportsRenderTextures => true;
+    }
+}
+
+namespace UnityEngine.Profiling
+{
+    public static class Profiler
+    {
+        public static bool enabled { get; set; }
+
+        public static void BeginSample(string name) { }
+        public static void BeginSample(string name, Object targetObject) { }
+        public static void EndSample() { }
+
+        public static long usedHeapSize => GC.GetTotalMemory(false);
+        public static long usedHeapSizeLong => GC.GetTotalMemory(false);
+        public static long GetMonoHeapSize() => GC.GetGCMemoryInfo().HeapSizeBytes;
+        public static long GetMonoUsedSize() => GC.GetTotalMemory(false);
+        public static long GetTotalAllocatedMemory() => GC.GetTotalMemory(false);
+        public static long GetTotalReservedMemory() => Environment.WorkingSet;
+        public static long GetTotalUnusedReservedMemory() => Math.Max(0L, Environment.WorkingSet - GC.GetTotalMemory(false));
+    }
+}
