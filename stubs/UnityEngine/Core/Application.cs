@@ -12,10 +12,11 @@ namespace UnityEngine
         public static event LogCallback logMessageReceivedThreaded;
         public static event Action quitting;
 
-        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        // logMessageReceived is raised on the main thread only, as Unity does; the threaded event for any thread.
+        internal static void RaiseLog(string condition, string stackTrace, LogType type, bool onMainThread)
         {
             logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
-            logMessageReceived?.Invoke(condition, stackTrace, type);
+            if (onMainThread) logMessageReceived?.Invoke(condition, stackTrace, type);
         }
 
         [Obsolete] public static void RegisterLogCallback(LogCallback handler) => logMessageReceived += handler;

@@ -2,6 +2,7 @@
 using System;
 using System.Diagnostics;
 using System.Globalization;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -135,7 +136,7 @@ namespace UnityEngine
                 if (type == LogType.Log || type == LogType.Warning) Console.Out.WriteLine(prefix + text);
                 else Console.Error.WriteLine(prefix + text);
             }
-            Application.RaiseLog(text, stack, type);
+            Application.RaiseLog(text, stack, type, PlayerLoop.MainThreadId == -1 || System.Threading.Thread.CurrentThread.ManagedThreadId == PlayerLoop.MainThreadId);
         }
     }
 

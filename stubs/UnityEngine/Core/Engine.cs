@@ -13,6 +13,8 @@ namespace UnityEngine.StandIn
         private static readonly List<Object> destroyQueue = new List<Object>();
         private static readonly List<(Object obj, float at)> delayedDestroys = new List<(Object, float)>();
         internal static bool quitRequested;
+        // The thread that runs the frames (until the first frame: any thread).
+        internal static int MainThreadId = -1;
         internal static int exitCode;
         private static bool shutDown;
 
@@ -23,6 +25,7 @@ namespace UnityEngine.StandIn
 
         internal static void Frame()
         {
+            MainThreadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
             // time
             float dt = Player.FrameTime;
             Time.unscaledDeltaTime = dt;

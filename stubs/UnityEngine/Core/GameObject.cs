@@ -110,7 +110,8 @@ namespace UnityEngine
                 Debug.LogError("AddComponent asking for invalid type " + componentType);
                 return null;
             }
-            if (componentType == typeof(Transform)) return transform;
+            if (typeof(Transform).IsAssignableFrom(componentType))
+                return componentType.IsInstanceOfType(transform) ? transform : ReplaceTransform(componentType);
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (needed != null && !needed.IsAbstract && GetComponent(needed) == null) AddComponent(needed);
@@ -118,6 +119,24 @@ namespace UnityEngine
             AttachComponent(c);
             if (activeInHierarchy) Lifecycle.Added(c);
             return c;
+        }
+
+        // A RectTransform (or other Transform kind) takes the place of the plain Transform, keeping its placement and links.
+        private Transform ReplaceTransform(Type kind)
+        {
+            Transform old = transform;
+            var t = (Transform)Lifecycle.Construct(kind);
+            t.owner = this;
+            t.localPos = old.localPos;
+            t.localRot = old.localRot;
+            t.localScl = old.localScl;
+            Transform p = old.parent;
+            int index = p != null ? p.children.IndexOf(old) : -1;
+            foreach (Transform c in old.children.ToArray()) { c.UnlinkFromParent(); c.LinkParent(t); }
+            if (p != null) { p.children[index] = t; t.SetParentLinkOnly(p); }
+            components[0] = t;
+            old.MarkDestroyed();
+            return t;
         }
 
         public Component GetComponent(Type type) => Finder.First(this, type);

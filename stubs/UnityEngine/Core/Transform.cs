@@ -216,6 +216,8 @@ namespace UnityEngine
             p?.children.Add(this);
         }
 
+        internal void SetParentLinkOnly(Transform p) => parentTransform = p;
+
         internal void UnlinkFromParent()
         {
             parentTransform?.children.Remove(this);
