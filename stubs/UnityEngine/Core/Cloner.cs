@@ -103,7 +103,7 @@ namespace UnityEngine.StandIn
                                && t != typeof(Object) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized) continue;
+                    if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
                     bool inStandIn = t.Assembly == typeof(Object).Assembly;
                     if (f.IsPublic || f.IsDefined(typeof(SerializeField), true) || inStandIn || f.Name.EndsWith("k__BackingField") && inStandIn)
                         list.Add(f);

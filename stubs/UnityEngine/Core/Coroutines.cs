@@ -269,6 +269,7 @@ namespace UnityEngine.StandIn
 
         internal static void Run()
         {
+            if (entries.Count == 0) return;
             foreach (Entry e in entries.OrderBy(x => x.at).ToArray())
             {
                 if (e.cancelled || e.at > Time.time) continue;

@@ -266,44 +266,68 @@ namespace UnityEngine.StandIn
     // Calls Unity's messages by name on methods of any access level.
     internal static class Messages
     {
-        private static readonly Dictionary<(Type, string), MethodInfo[]> cache = new Dictionary<(Type, string), MethodInfo[]>();
-
-        private static MethodInfo[] Find(Type type, string name)
+        private sealed class Entry
         {
-            if (cache.TryGetValue((type, name), out MethodInfo[] found)) return found;
-            var list = new List<MethodInfo>();
-            var seen = new HashSet<int>();
-            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
-                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1 && seen.Add(m.GetParameters().Length))
-                        list.Add(m);
-            found = list.ToArray();
-            cache[(type, name)] = found;
-            return found;
+            public MethodInfo none;   // parameterless form
+            public MethodInfo one;    // one-parameter form
+            public Type oneType;
         }
 
-        internal static bool Has(object target, string name) => Find(target.GetType(), name).Length > 0;
+        private static readonly Dictionary<(Type, string), Entry> cache = new Dictionary<(Type, string), Entry>();
+
+        private static Entry Find(Type type, string name)
+        {
+            if (cache.TryGetValue((type, name), out Entry found)) return found;
+            found = new Entry();
+            // the most derived declaration wins
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (m.Name != name || m.IsGenericMethodDefinition) continue;
+                    ParameterInfo[] ps = m.GetParameters();
+                    if (ps.Length == 0 && found.none == null) found.none = m;
+                    else if (ps.Length == 1 && found.one == null) { found.one = m; found.oneType = ps[0].ParameterType; }
+                }
+            cache[(type, name)] = found.none == null && found.one == null ? null : found;
+            return cache[(type, name)];
+        }
+
+        internal static bool Has(object target, string name) => Find(target.GetType(), name) != null;
 
         // Calls a parameterless message; false when the object has none.
         internal static bool Invoke(object target, string name)
         {
-            Call(target, name, null, out bool found);
-            return found;
+            Entry e = Find(target.GetType(), name);
+            if (e == null) return false;
+            Call(target, e, null);
+            return true;
         }
 
         internal static object Call(object target, string name, object arg, out bool found)
         {
-            MethodInfo[] methods = Find(target.GetType(), name);
-            found = false;
-            if (methods.Length == 0) return null;
-            MethodInfo m = methods.FirstOrDefault(x => x.GetParameters().Length == (arg == null ? 0 : 1))
-                           ?? methods.FirstOrDefault(x => x.GetParameters().Length == 1 && arg == null)
-                           ?? methods.FirstOrDefault(x => x.GetParameters().Length == 0);
-            if (m == null) return null;
-            found = true;
-            object[] args = m.GetParameters().Length == 0 ? null : new[] { arg };
-            if (args != null && arg == null && m.GetParameters()[0].ParameterType.IsValueType)
-                args[0] = Activator.CreateInstance(m.GetParameters()[0].ParameterType);
+            Entry e = Find(target.GetType(), name);
+            found = e != null;
+            return e == null ? null : Call(target, e, arg);
+        }
+
+        private static object Call(object target, Entry e, object arg)
+        {
+            MethodInfo m;
+            object[] args = null;
+            if (arg != null && e.one != null && e.oneType.IsInstanceOfType(arg)) { m = e.one; args = new[] { arg }; }
+            else if (e.none != null) m = e.none;
+            else
+            {
+                m = e.one;
+                object value = arg;
+                if (value == null && e.oneType.IsValueType) value = Activator.CreateInstance(e.oneType);
+                else if (value != null && !e.oneType.IsInstanceOfType(value))
+                {
+                    try { value = Convert.ChangeType(value, e.oneType, System.Globalization.CultureInfo.InvariantCulture); }
+                    catch (Exception) { Debug.LogError("Failed to call function " + m.Name + " of class " + target.GetType().Name + ": wrong parameter type"); return null; }
+                }
+                args = new[] { value };
+            }
             try { return m.Invoke(target, args); }
             catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex, target as Object); }
             catch (ArgumentException ex) { Debug.LogException(ex, target as Object); }
@@ -351,7 +375,14 @@ namespace UnityEngine.StandIn
                 if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
         }
 
-        internal static Component First(GameObject go, Type type) => All(go, type).FirstOrDefault();
+        internal static Component First(GameObject go, Type type)
+        {
+            if (type == null || go == null || go.destroyed) return null;
+            List<Component> list = go.components;
+            for (int i = 0; i < list.Count; i++)
+                if (!list[i].destroyed && type.IsInstanceOfType(list[i])) return list[i];
+            return null;
+        }
 
         internal static IEnumerable<Transform> Hierarchy(Transform root)
         {
