@@ -47,8 +47,9 @@ namespace UnityEngine.StandIn
                 else rt.LinkParent(parent);
                 root.sceneHandle = parent.gameObject.sceneHandle;
             }
-            else if (worldPositionStays && place == null)
+            else if (place == null)
             {
+                // a root copy keeps the original's world placement
                 rt.localPos = sourceGo.transform.WorldPos;
                 rt.localRot = sourceGo.transform.WorldRot;
                 rt.localScl = sourceGo.transform.WorldScale;

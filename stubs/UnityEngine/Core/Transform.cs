@@ -22,9 +22,11 @@ namespace UnityEngine
 
         public bool hasChanged { get; set; } = true;
 
+        // A change of placement changes the world placement of the whole subtree.
         private void Changed()
         {
             hasChanged = true;
+            for (int i = 0; i < children.Count; i++) children[i].Changed();
         }
 
         // ---- world arithmetic on the private types ----
