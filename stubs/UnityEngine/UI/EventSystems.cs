@@ -1,0 +1,111 @@
+// Stand-in for Unity (UnityEngine.EventSystems): the event system, its event data and the handler interfaces.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    /// <summary>Base of the UI components: the lifetime messages are virtual so the UI types can override them.</summary>
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+
+        public virtual bool IsActive() => enabled;
+    }
+
+    public enum MoveDirection { Left, Up, Right, Down, None }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { currentEventSystem = eventSystem; }
+
+        public EventSystem currentEventSystem { get; }
+        public bool used { get; private set; }
+        public GameObject selectedObject
+        {
+            get => currentEventSystem?.currentSelectedGameObject;
+            set => currentEventSystem?.SetSelectedGameObject(value);
+        }
+
+        public void Use() => used = true;
+        public void Reset() => used = false;
+    }
+
+    public class AxisEventData : BaseEventData
+    {
+        public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public Vector2 moveVector { get; set; }
+        public MoveDirection moveDir { get; set; } = MoveDirection.None;
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public InputButton button { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public int clickCount { get; set; }
+        public int pointerId { get; set; }
+        public GameObject pointerEnter { get; set; }
+        public GameObject pointerPress { get; set; }
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
+
+    /// <summary>The event system: holds the selected object; the last enabled one is current.</summary>
+    public class EventSystem : UIBehaviour
+    {
+        private GameObject selected;
+
+        public static EventSystem current { get; set; }
+
+        public GameObject firstSelectedGameObject { get; set; }
+        public GameObject currentSelectedGameObject => selected;
+        public bool alreadySelecting { get; private set; }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            current = this;
+        }
+
+        protected override void OnDisable()
+        {
+            if (current == this) current = null;
+            base.OnDisable();
+        }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            if (alreadySelecting || selected == this.selected) return;
+            alreadySelecting = true;
+            this.selected = selected;
+            alreadySelecting = false;
+        }
+
+        /// <summary>No pointer is ever over UI: nothing is drawn.</summary>
+        public bool IsPointerOverGameObject() => false;
+        public bool IsPointerOverGameObject(int pointerId) => false;
+    }
+
+    public abstract class BaseInputModule : UIBehaviour { }
+    public abstract class PointerInputModule : BaseInputModule { }
+    public class StandaloneInputModule : PointerInputModule { }
+}

@@ -1,0 +1,441 @@
+// Stand-in for Unity (UnityEngine.UI): the UI components, holders of their values that raise their events.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    /// <summary>A drawable UI element. Nothing is drawn; the colour and the faded alpha are held.</summary>
+    public abstract class Graphic : UIBehaviour
+    {
+        private Color m_Color;
+
+        public virtual Color color { get => m_Color; set => m_Color = value; }
+        public virtual bool raycastTarget { get; set; } = true;
+
+        /// <summary>The alpha the last CrossFadeAlpha went to (the fade completes at once: nothing is drawn).</summary>
+        public float crossFadeAlpha { get; private set; } = 1f;
+
+        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => crossFadeAlpha = alpha;
+
+        public virtual void SetNativeSize() { }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+        public bool maskable { get; set; } = true;
+    }
+
+    public class Text : MaskableGraphic
+    {
+        private string m_Text = string.Empty;
+
+        public virtual string text { get => m_Text; set => m_Text = value ?? string.Empty; }
+    }
+
+    public class Image : MaskableGraphic { }
+
+    public class RawImage : MaskableGraphic { }
+
+    public struct ColorBlock
+    {
+        public Color normalColor { get; set; }
+        public Color highlightedColor { get; set; }
+        public Color pressedColor { get; set; }
+        public Color selectedColor { get; set; }
+        public Color disabledColor { get; set; }
+        public float colorMultiplier { get; set; }
+        public float fadeDuration { get; set; }
+    }
+
+    public struct Navigation
+    {
+        [Flags]
+        public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+
+        public Mode mode { get; set; }
+        public Selectable selectOnUp { get; set; }
+        public Selectable selectOnDown { get; set; }
+        public Selectable selectOnLeft { get; set; }
+        public Selectable selectOnRight { get; set; }
+    }
+
+    /// <summary>A UI element that can be selected and pressed; it tracks its selection state and moves the selection along its navigation.</summary>
+    public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    {
+        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+
+        protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
+
+        private bool m_Interactable = true;
+        private bool isPointerInside;
+        private bool isPointerDown;
+        private bool hasSelection;
+
+        public Transition transition { get; set; } = Transition.ColorTint;
+        public ColorBlock colors { get; set; }
+        public Navigation navigation { get; set; } = new Navigation { mode = Navigation.Mode.Automatic };
+        public Graphic targetGraphic { get; set; }
+        public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
+
+        public bool interactable
+        {
+            get => m_Interactable;
+            set
+            {
+                if (m_Interactable == value) return;
+                m_Interactable = value;
+                if (!value && EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject)
+                    EventSystem.current.SetSelectedGameObject(null);
+                EvaluateAndTransitionToSelectionState();
+            }
+        }
+
+        public virtual bool IsInteractable() => m_Interactable;
+
+        protected SelectionState currentSelectionState
+        {
+            get
+            {
+                if (!IsInteractable()) return SelectionState.Disabled;
+                if (isPointerDown) return SelectionState.Pressed;
+                if (hasSelection) return SelectionState.Selected;
+                if (isPointerInside) return SelectionState.Highlighted;
+                return SelectionState.Normal;
+            }
+        }
+
+        private void EvaluateAndTransitionToSelectionState() => DoStateTransition(currentSelectionState, false);
+
+        protected virtual void DoStateTransition(SelectionState state, bool instant) { }
+
+        public virtual void Select()
+        {
+            if (EventSystem.current == null || EventSystem.current.alreadySelecting) return;
+            EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+
+        public virtual Selectable FindSelectableOnLeft() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnLeft : null;
+        public virtual Selectable FindSelectableOnRight() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnRight : null;
+        public virtual Selectable FindSelectableOnUp() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnUp : null;
+        public virtual Selectable FindSelectableOnDown() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnDown : null;
+
+        public virtual void OnMove(AxisEventData eventData)
+        {
+            Selectable next = null;
+            switch (eventData.moveDir)
+            {
+                case MoveDirection.Left: next = FindSelectableOnLeft(); break;
+                case MoveDirection.Right: next = FindSelectableOnRight(); break;
+                case MoveDirection.Up: next = FindSelectableOnUp(); break;
+                case MoveDirection.Down: next = FindSelectableOnDown(); break;
+            }
+            if (next != null && next.IsActive())
+            {
+                eventData.selectedObject = next.gameObject;
+                eventData.Use();
+            }
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            if (IsInteractable() && navigation.mode != Navigation.Mode.None) Select();
+            isPointerDown = true;
+            EvaluateAndTransitionToSelectionState();
+        }
+
+        public virtual void OnPointerUp(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            isPointerDown = false;
+            EvaluateAndTransitionToSelectionState();
+        }
+
+        public virtual void OnPointerEnter(PointerEventData eventData)
+        {
+            isPointerInside = true;
+            EvaluateAndTransitionToSelectionState();
+        }
+
+        public virtual void OnPointerExit(PointerEventData eventData)
+        {
+            isPointerInside = false;
+            EvaluateAndTransitionToSelectionState();
+        }
+
+        public virtual void OnSelect(BaseEventData eventData)
+        {
+            hasSelection = true;
+            EvaluateAndTransitionToSelectionState();
+        }
+
+        public virtual void OnDeselect(BaseEventData eventData)
+        {
+            hasSelection = false;
+            EvaluateAndTransitionToSelectionState();
+        }
+    }
+
+    /// <summary>A button: a click or a submit, when active and interactable, raises onClick.</summary>
+    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        private void Press()
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            onClick.Invoke();
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            Press();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData) => Press();
+    }
+
+    /// <summary>A toggle: setting isOn to a new value raises onValueChanged; in a group, turning one on turns the others off.</summary>
+    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        private bool m_IsOn;
+        private ToggleGroup m_Group;
+
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+        public Graphic graphic { get; set; }
+
+        public bool isOn { get => m_IsOn; set => Set(value, true); }
+
+        public ToggleGroup group
+        {
+            get => m_Group;
+            set
+            {
+                m_Group?.UnregisterToggle(this);
+                m_Group = value;
+                if (m_Group != null)
+                {
+                    m_Group.RegisterToggle(this);
+                    if (m_IsOn) m_Group.NotifyToggleOn(this);
+                }
+            }
+        }
+
+        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
+
+        private void Set(bool value, bool sendCallback)
+        {
+            if (m_IsOn == value) return;
+            m_IsOn = value;
+            if (m_Group != null && m_IsOn) m_Group.NotifyToggleOn(this, sendCallback);
+            if (sendCallback) onValueChanged.Invoke(m_IsOn);
+        }
+
+        // a group that forbids switching off keeps its last toggle on
+        private void InternalToggle()
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            if (m_IsOn && m_Group != null && !m_Group.allowSwitchOff && !m_Group.AnyOtherToggleOn(this)) return;
+            isOn = !isOn;
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            InternalToggle();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData) => InternalToggle();
+    }
+
+    /// <summary>Keeps at most one of its toggles on.</summary>
+    public class ToggleGroup : UIBehaviour
+    {
+        private readonly List<Toggle> toggles = new List<Toggle>();
+
+        public bool allowSwitchOff { get; set; }
+
+        internal void RegisterToggle(Toggle toggle)
+        {
+            if (!toggles.Contains(toggle)) toggles.Add(toggle);
+        }
+
+        internal void UnregisterToggle(Toggle toggle) => toggles.Remove(toggle);
+
+        internal bool AnyOtherToggleOn(Toggle toggle) => toggles.Exists(t => t != toggle && t.isOn);
+
+        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        {
+            foreach (var other in toggles.ToArray())
+            {
+                if (other == toggle) continue;
+                if (sendCallback) other.isOn = false;
+                else other.SetIsOnWithoutNotify(false);
+            }
+        }
+    }
+
+    /// <summary>A slider: value is clamped to [minValue, maxValue] and raises onValueChanged when it changes.</summary>
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float> { }
+
+        private float m_MinValue;
+        private float m_MaxValue = 1f;
+        private float m_Value;
+
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+
+        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, true); } }
+        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
+
+        public virtual float value { get => m_Value; set => Set(value, true); }
+
+        public float normalizedValue
+        {
+            get => m_MinValue == m_MaxValue ? 0f : Math.Clamp((value - m_MinValue) / (m_MaxValue - m_MinValue), 0f, 1f);
+            set => this.value = m_MinValue + (m_MaxValue - m_MinValue) * Math.Clamp(value, 0f, 1f);
+        }
+
+        private void Set(float input, bool sendCallback)
+        {
+            float low = Math.Min(m_MinValue, m_MaxValue), high = Math.Max(m_MinValue, m_MaxValue);
+            float next = Math.Clamp(input, low, high);
+            if (m_Value == next) return;
+            m_Value = next;
+            if (sendCallback) onValueChanged.Invoke(next);
+        }
+    }
+
+    /// <summary>A scrollbar: value and size are held in [0, 1]; a change of value raises onValueChanged.</summary>
+    public class Scrollbar : Selectable
+    {
+        [Serializable]
+        public class ScrollEvent : UnityEvent<float> { }
+
+        private float m_Value;
+        private float m_Size = 0.2f;
+
+        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
+
+        public float size { get => m_Size; set => m_Size = Math.Clamp(value, 0f, 1f); }
+
+        public float value
+        {
+            get => m_Value;
+            set
+            {
+                float next = Math.Clamp(value, 0f, 1f);
+                if (m_Value == next) return;
+                m_Value = next;
+                onValueChanged.Invoke(next);
+            }
+        }
+    }
+
+    /// <summary>A text input field: holds its text and shows it in its text component.</summary>
+    public class InputField : Selectable
+    {
+        private string m_Text = string.Empty;
+
+        public Text textComponent { get; set; }
+
+        public string text
+        {
+            get => m_Text;
+            set
+            {
+                m_Text = value ?? string.Empty;
+                if (textComponent != null) textComponent.text = m_Text;
+            }
+        }
+    }
+
+    /// <summary>A dropdown: holds its options; setting value to a new index shows that option in the caption and raises onValueChanged.</summary>
+    public class Dropdown : Selectable
+    {
+        [Serializable]
+        public class OptionData
+        {
+            public string text { get; set; }
+        }
+
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int> { }
+
+        private int m_Value;
+
+        public List<OptionData> options { get; set; } = new List<OptionData>();
+        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+        public Text captionText { get; set; }
+
+        public int value
+        {
+            get => m_Value;
+            set
+            {
+                int next = options.Count == 0 ? 0 : Math.Clamp(value, 0, options.Count - 1);
+                if (m_Value == next) return;
+                m_Value = next;
+                if (captionText != null) captionText.text = options.Count == 0 ? string.Empty : options[m_Value].text ?? string.Empty;
+                onValueChanged.Invoke(m_Value);
+            }
+        }
+    }
+
+    /// <summary>A scroll view: holds its normalized scroll position.</summary>
+    public class ScrollRect : UIBehaviour
+    {
+        public Vector2 normalizedPosition { get; set; }
+    }
+
+    public abstract class LayoutGroup : UIBehaviour
+    {
+        /// <summary>Nothing is drawn, so there are no sizes to compute; these record that a layout pass was asked for.</summary>
+        public int layoutPasses { get; private set; }
+
+        public virtual void CalculateLayoutInputHorizontal() => layoutPasses++;
+        public virtual void CalculateLayoutInputVertical() => layoutPasses++;
+        public virtual void SetLayoutHorizontal() => layoutPasses++;
+        public virtual void SetLayoutVertical() => layoutPasses++;
+    }
+
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
+
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+
+    public class LayoutElement : UIBehaviour
+    {
+        public virtual bool ignoreLayout { get; set; }
+    }
+
+    public class CanvasScaler : UIBehaviour
+    {
+        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+
+        public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
+
+        public ScaleMode uiScaleMode { get; set; }
+        public Vector2 referenceResolution { get; set; }
+        public ScreenMatchMode screenMatchMode { get; set; }
+        public float matchWidthOrHeight { get; set; }
+    }
+
+    public class GraphicRaycaster : UIBehaviour
+    {
+        public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
+
+        public bool ignoreReversedGraphics { get; set; } = true;
+        public BlockingObjects blockingObjects { get; set; }
+    }
+}
