@@ -1,4 +1,4 @@
-// Stand-in for Unity (UnityEngine): Canvas, CanvasGroup and CanvasRenderer, holders of their settings.
+// Stand-in for Unity (UnityEngine): Canvas and CanvasGroup, holders of their settings.
 namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
@@ -6,11 +6,8 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
-        public int sortingOrder { get; set; }
         public float planeDistance { get; set; } = 100f;
-        public float scaleFactor { get; set; } = 1f;
-        public bool overrideSorting { get; set; }
-        public bool pixelPerfect { get; set; }
+        public int targetDisplay { get; set; }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -18,8 +15,5 @@ namespace UnityEngine
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
-
-    public sealed class CanvasRenderer : Component { }
 }

@@ -31,14 +31,12 @@ namespace UnityEngine.EventSystems
         }
 
         public void Use() => used = true;
-        public void Reset() => used = false;
     }
 
     public class AxisEventData : BaseEventData
     {
         public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-        public Vector2 moveVector { get; set; }
         public MoveDirection moveDir { get; set; } = MoveDirection.None;
     }
 
@@ -49,12 +47,6 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public InputButton button { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public int clickCount { get; set; }
-        public int pointerId { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -63,7 +55,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
@@ -102,10 +93,8 @@ namespace UnityEngine.EventSystems
 
         /// <summary>No pointer is ever over UI: nothing is drawn.</summary>
         public bool IsPointerOverGameObject() => false;
-        public bool IsPointerOverGameObject(int pointerId) => false;
     }
 
     public abstract class BaseInputModule : UIBehaviour { }
-    public abstract class PointerInputModule : BaseInputModule { }
-    public class StandaloneInputModule : PointerInputModule { }
+    public class StandaloneInputModule : BaseInputModule { }
 }
