@@ -1,0 +1,69 @@
+// Stand-in for Unity (UnityEngine): legacy input (keys, mouse), whose state a test or a host sets.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    // Key codes, with Unity's numeric values.
+    public enum KeyCode
+    {
+        None = 0,
+        Return = 13,
+        Escape = 27,
+        Comma = 44,
+        Period = 46,
+        Alpha4 = 52,
+        C = 99,
+        N = 110,
+        Q = 113,
+        V = 118,
+        W = 119,
+        Keypad5 = 261,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
+        F12 = 293,
+    }
+
+    // The legacy Input class. Nothing reads a device: a host (or a test) tells it what is pressed with
+    // SetKey and moves the mouse with mousePosition; a key pressed or released shows in GetKeyDown/GetKeyUp
+    // during the frame (Time.frameCount) in which it changed.
+    public static class Input
+    {
+        private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        private static readonly Dictionary<KeyCode, int> pressedAt = new Dictionary<KeyCode, int>();
+        private static readonly Dictionary<KeyCode, int> releasedAt = new Dictionary<KeyCode, int>();
+
+        public static Vector3 mousePosition { get; set; }
+
+        // Presses (down = true) or releases a key in the current frame.
+        public static void SetKey(KeyCode key, bool down)
+        {
+            if (down && held.Add(key)) pressedAt[key] = Time.frameCount;
+            else if (!down && held.Remove(key)) releasedAt[key] = Time.frameCount;
+        }
+
+        public static bool GetKey(KeyCode key) => held.Contains(key);
+
+        public static bool GetKeyDown(KeyCode key) => pressedAt.TryGetValue(key, out int f) && f == Time.frameCount;
+
+        public static bool GetKeyUp(KeyCode key) => releasedAt.TryGetValue(key, out int f) && f == Time.frameCount;
+    }
+
+    public enum CursorMode { Auto = 0, ForceSoftware = 1 }
+
+    // The mouse cursor: holds the image and hot spot last set.
+    public static class Cursor
+    {
+        public static Texture2D texture { get; private set; }
+        public static Vector2 hotspot { get; private set; }
+        public static CursorMode mode { get; private set; }
+
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
+        {
+            Cursor.texture = texture;
+            Cursor.hotspot = hotspot;
+            mode = cursorMode;
+        }
+    }
+}

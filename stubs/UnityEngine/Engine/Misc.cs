@@ -1,0 +1,131 @@
+// Stand-in for Unity (UnityEngine): smaller engine types (frustum tests, asset bundles,
+// the serialization callbacks) and the namespaces src/ imports without using a type of them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public interface ISerializationCallbackReceiver
+    {
+        void OnBeforeSerialize();
+        void OnAfterDeserialize();
+    }
+
+    // The asset bundles of Unity's build cannot be read here: a file that exists loads as a bundle known by its file
+    // name that holds no asset; a missing file fails (null), as in Unity.
+    public class AssetBundle : Object
+    {
+        private static readonly List<AssetBundle> loaded = new List<AssetBundle>();
+
+        public static AssetBundle LoadFromFile(string path)
+        {
+            if (string.IsNullOrEmpty(path) || !File.Exists(path)) return null;
+            var b = new AssetBundle { name = Path.GetFileName(path).ToLowerInvariant() };
+            lock (loaded) loaded.Add(b);
+            return b;
+        }
+
+        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles()
+        {
+            lock (loaded) return loaded.ToArray();
+        }
+
+        public bool isStreamedSceneAssetBundle => false;
+
+        public T LoadAsset<T>(string name) where T : Object => null;
+        public Object LoadAsset(string name) => null;
+        public T[] LoadAllAssets<T>() where T : Object => new T[0];
+        public Object[] LoadAllAssets() => new Object[0];
+        public string[] GetAllScenePaths() => new string[0];
+        public string[] GetAllAssetNames() => new string[0];
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            lock (loaded) loaded.Remove(this);
+        }
+    }
+
+    // The list of bundles of a build and their dependencies, as held.
+    public class AssetBundleManifest : Object
+    {
+        private readonly Dictionary<string, string[]> dependencies = new Dictionary<string, string[]>();
+
+        public string[] GetAllAssetBundles() => new List<string>(dependencies.Keys).ToArray();
+
+        public string[] GetAllAssetBundlesWithVariant() => Array.FindAll(GetAllAssetBundles(), n => n.Contains("."));
+
+        public string[] GetDirectDependencies(string assetBundleName) =>
+            dependencies.TryGetValue(assetBundleName, out string[] d) ? (string[])d.Clone() : new string[0];
+
+        // Dependencies of dependencies, each once.
+        public string[] GetAllDependencies(string assetBundleName)
+        {
+            var seen = new List<string>();
+            var todo = new Stack<string>(GetDirectDependencies(assetBundleName));
+            while (todo.Count > 0)
+            {
+                string n = todo.Pop();
+                if (n == assetBundleName || seen.Contains(n)) continue;
+                seen.Add(n);
+                foreach (string d in GetDirectDependencies(n)) todo.Push(d);
+            }
+            return seen.ToArray();
+        }
+    }
+
+    public static class GeometryUtility
+    {
+        // The six planes (left, right, bottom, top, near, far) of the camera's view, normals pointing inside.
+        public static Plane[] CalculateFrustumPlanes(Camera camera)
+        {
+            Transform t = camera.transform;
+            Vector3 p = t.position, f = t.forward, u = t.up, r = t.right;
+            float tanV = Mathf.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float tanH = tanV * camera.aspect;
+            Vector3 leftN = (f * tanH + r).normalized;
+            Vector3 rightN = (f * tanH - r).normalized;
+            Vector3 bottomN = (f * tanV + u).normalized;
+            Vector3 topN = (f * tanV - u).normalized;
+            return new[]
+            {
+                new Plane(leftN, p), new Plane(rightN, p), new Plane(bottomN, p), new Plane(topN, p),
+                new Plane(f, p + f * camera.nearClipPlane), new Plane(-f, p + f * camera.farClipPlane),
+            };
+        }
+
+        // False when the box lies wholly behind one of the planes.
+        public static bool TestPlanesAABB(Plane[] planes, Bounds bounds)
+        {
+            Vector3 c = bounds.center, e = bounds.extents;
+            foreach (Plane pl in planes)
+            {
+                Vector3 n = pl.normal;
+                float r = e.x * Mathf.Abs(n.x) + e.y * Mathf.Abs(n.y) + e.z * Mathf.Abs(n.z);
+                if (Vector3.Dot(n, c) + pl.distance + r < 0f) return false;
+            }
+            return true;
+        }
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+}
+
+namespace UnityEngine.AI
+{
+    public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+}
+
+namespace UnityEngine.Animations
+{
+    [Flags]
+    public enum Axis { None = 0, X = 1, Y = 2, Z = 4 }
+}
+
+namespace UnityEngine.Experimental.TerrainAPI
+{
+    public static class TerrainUtility { }
+}
