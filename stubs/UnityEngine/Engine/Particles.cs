@@ -22,6 +22,16 @@ namespace UnityEngine
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
+        // A colour Unity lets vary; here a single colour.
+        public struct MinMaxGradient
+        {
+            public Color color { get; set; }
+
+            public MinMaxGradient(Color color) : this() { this.color = color; }
+
+            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
+        }
+
         public struct Burst
         {
             public float time { get; set; }
@@ -47,7 +57,7 @@ namespace UnityEngine
             public MinMaxCurve startSize { get => ps.size; set => ps.size = value; }
             public float simulationSpeed { get => ps.simulationSpeed; set => ps.simulationSpeed = value; }
             public int maxParticles { get => ps.maxParticles; set => ps.maxParticles = value; }
-            public Color startColor { get => ps.color; set => ps.color = value; }
+            public MinMaxGradient startColor { get => ps.color; set => ps.color = value.color; }
         }
 
         public struct EmissionModule

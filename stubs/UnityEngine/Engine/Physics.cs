@@ -96,6 +96,7 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float maxAngularVelocity { get; set; } = 7f;
+        public float maxDepenetrationVelocity { get; set; } = 1e32f;
         public Vector3 centerOfMass { get; set; }
         public Quaternion inertiaTensorRotation { get; set; } = Quaternion.identity;
         public RigidbodyInterpolation interpolation { get; set; }
