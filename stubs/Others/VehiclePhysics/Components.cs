@@ -1,0 +1,101 @@
+// Stand-in for Vehicle Physics Pro (VehiclePhysics): wheel colliders, ground materials and the add-on components the project reads or tunes.
+using UnityEngine;
+
+namespace VehiclePhysics
+{
+    public class VPWheelCollider : MonoBehaviour
+    {
+        public float radius = 0.4f;
+        public Transform wheelTransform;
+        public Transform suspensionTransform;
+        public Transform caliperTransform;
+
+        // Rotation state, advanced by whoever spins the wheel (Spin).
+        public float angularVelocity;
+        public float angularPosition;
+        public float steerAngle;
+
+        public void Spin(float deltaTime) => angularPosition += angularVelocity * deltaTime;
+    }
+
+    public class GroundMaterial
+    {
+        public enum SurfaceType { Hard, Soft }
+
+        public float grip = 1f;
+        public float drag;
+        public VPGroundMarksRenderer marksRenderer;
+        public VPGroundParticleEmitter particleEmitter;
+        public SurfaceType surfaceType = SurfaceType.Hard;
+        public object customData;
+    }
+
+    public class GroundMaterialHit
+    {
+    }
+
+    public class VPGroundMarksRenderer : MonoBehaviour { }
+
+    public class VPGroundParticleEmitter : MonoBehaviour { }
+
+    public class VPGroundMaterialManager : MonoBehaviour
+    {
+        public GroundMaterial[] groundMaterials = new GroundMaterial[0];
+    }
+
+    // Input component of VPP that reads the keyboard; the project turns it off and writes the bus itself.
+    public class VPStandardInput : VehicleBehaviour { }
+
+    public class VPAudio : VehicleBehaviour
+    {
+        public class Wheels
+        {
+            public float skidMinSlip = 2f;
+            public float skidMaxSlip = 7f;
+            public float skidIntensity = 1f;
+            public float skidRatioChangeRate = 40f;
+        }
+
+        public Wheels wheels = new Wheels();
+    }
+
+    public class VPTelemetry : VehicleBehaviour
+    {
+        public bool showData;
+        public bool enableHotKey = true;
+    }
+
+    public class VPLiquidCargo : VehicleBehaviour
+    {
+        public float maxCargoMass = 1000f;
+        public float fillLevel;
+        public float viscosityFactor = 1f;
+        public Vector3 localPosition;
+        public Vector3 tankerSize;
+
+        public float cargoMass => maxCargoMass * (fillLevel < 0f ? 0f : fillLevel > 1f ? 1f : fillLevel);
+    }
+
+    // Suspension that adapts to load; AdjustNow recomputes the ride height at once (counted so callers can observe it).
+    public class VPDynamicSuspension : VehicleBehaviour
+    {
+        public bool ignoreEngineState;
+        public int adjustments;
+
+        public void AdjustNow() => adjustments++;
+    }
+
+    public class VPVehicleJoint : MonoBehaviour
+    {
+        public Vector3 anchor;
+        public Vector3 otherAnchor;
+    }
+}
+
+namespace VehiclePhysics.Utility
+{
+    public class MatchInertia : MonoBehaviour
+    {
+        public float matchInertiaFactor = 1f;
+    }
+}

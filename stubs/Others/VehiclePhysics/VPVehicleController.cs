@@ -1,0 +1,173 @@
+// Stand-in for Vehicle Physics Pro (VehiclePhysics): the vehicle controllers. No physics engine: they hold the settings the
+// project sets and each step fill the data bus (engine state, rpm, torque, gear, speed, assists) from the inputs on the bus.
+using System;
+using UnityEngine;
+
+namespace VehiclePhysics
+{
+    public class VPVehicleController : VehicleBase
+    {
+        public class Axle
+        {
+            public VPWheelCollider leftWheel;
+            public VPWheelCollider rightWheel;
+        }
+
+        public Engine.Settings engine = new Engine.Settings();
+        public Engine.ClutchSettings clutch = new Engine.ClutchSettings();
+        public Gearbox.Settings gearbox = new Gearbox.Settings();
+        public Differential.Settings differential = new Differential.Settings();
+        public Retarder.Settings retarder = new Retarder.Settings();
+        public Brakes.Settings brakes = new Brakes.Settings();
+        public AidSettings antiLock = new AidSettings();
+        public AidSettings antiSpin = new AidSettings();
+        public AidSettings stabilityControl = new AidSettings();
+        public AidSettings tractionControl = new AidSettings();
+        public SpeedControl.Settings speedControl = new SpeedControl.Settings();
+        public Axle[] axles = new Axle[0];
+        public float wheelRadius = 0.4f;
+
+        // Forward speed in m/s. Nothing here moves the vehicle: whoever moves it sets this value.
+        public float speed;
+
+        bool engineWorking;
+        bool engineStalled;
+        int lastKey = -1;
+
+        public VPVehicleController()
+        {
+            SetInternalObject(typeof(Engine), new Engine { settings = engine });
+            SetInternalObject(typeof(Gearbox), new Gearbox { settings = gearbox });
+            SetInternalObject(typeof(Differential), new Differential { settings = differential });
+            SetInternalObject(typeof(Retarder), new Retarder { settings = retarder });
+        }
+
+        public override int GetAxleCount() => axles.Length > 0 ? axles.Length : base.GetAxleCount();
+
+        protected override void DoUpdateVehicle()
+        {
+            // Keep the blocks pointing at the current settings objects (callers may replace them).
+            ((Engine)GetInternalObject(typeof(Engine))).settings = engine;
+            ((Gearbox)GetInternalObject(typeof(Gearbox))).settings = gearbox;
+            ((Differential)GetInternalObject(typeof(Differential))).settings = differential;
+            ((Retarder)GetInternalObject(typeof(Retarder))).settings = retarder;
+            FillDataBus();
+        }
+
+        // Reads the inputs on the bus and writes the vehicle values back to it.
+        public void FillDataBus()
+        {
+            int[] input = data.Get(Channel.Input);
+            int[] vehicleValues = data.Get(Channel.Vehicle);
+
+            float throttle = Mathf01(input[InputData.Throttle] / 10000f);
+            float brake = Mathf01(input[InputData.Brake] / 10000f);
+            float clutchPedal = Mathf01(input[InputData.Clutch] / 10000f);
+
+            // Gear and automatic mode.
+            int gear;
+            Gearbox.AutomaticGear mode;
+            if (gearbox.type == Gearbox.Type.Automatic)
+            {
+                int m = input[InputData.AutomaticGear];
+                mode = Enum.IsDefined(typeof(Gearbox.AutomaticGear), m) ? (Gearbox.AutomaticGear)m : Gearbox.AutomaticGear.N;
+                switch (mode)
+                {
+                    case Gearbox.AutomaticGear.D:
+                    case Gearbox.AutomaticGear.L:
+                    case Gearbox.AutomaticGear.Forward:
+                        gear = AutomaticForwardGear();
+                        break;
+                    case Gearbox.AutomaticGear.R:
+                        gear = -1;
+                        break;
+                    default:
+                        gear = 0;
+                        break;
+                }
+            }
+            else
+            {
+                mode = Gearbox.AutomaticGear.M;
+                gear = Math.Max(-gearbox.reverseGearRatios.Length, Math.Min(gearbox.forwardGearRatios.Length, input[InputData.ManualGear]));
+            }
+
+            // Ignition key: -1 off, 0 on, 1 start. The engine starts on a new start position and stops with the key off.
+            int key = input[InputData.Key];
+            if (key < 0) { engineWorking = false; engineStalled = false; }
+            else if (key >= 1 && lastKey < 1 && !engineWorking) { engineWorking = true; engineStalled = false; }
+            lastKey = key;
+
+            // A manual gearbox stalls when a gear is engaged with the clutch released at standstill and no throttle.
+            bool clutchEngaged = clutch.type != Engine.ClutchType.DiskFriction || clutchPedal < 0.5f;
+            if (engineWorking && gearbox.type == Gearbox.Type.Manual && gear != 0 && clutchEngaged
+                && Math.Abs(speed) < 0.5f && throttle < 0.1f)
+            {
+                engineWorking = false;
+                engineStalled = true;
+            }
+
+            float rpm = 0f, torque = 0f;
+            if (engineWorking)
+            {
+                float freeRpm = engine.idleRpm + (engine.maxRpm - engine.idleRpm) * throttle;
+                rpm = freeRpm;
+                if (gear != 0 && clutchEngaged)
+                {
+                    float ratio = gear > 0 ? gearbox.forwardGearRatios[gear - 1] : gearbox.reverseGearRatios[-gear - 1];
+                    float wheelRpm = Math.Abs(speed) / Math.Max(0.01f, wheelRadius) * 60f / (2f * (float)Math.PI);
+                    rpm = Math.Max(engine.idleRpm, Math.Min(engine.maxRpm, wheelRpm * ratio * differential.gearRatio));
+                }
+                torque = ((Engine)GetInternalObject(typeof(Engine))).FullThrottleTorque(rpm) * throttle;
+            }
+            float powerKw = torque * rpm * 2f * (float)Math.PI / 60f / 1000f;
+
+            vehicleValues[VehicleData.Speed] = (int)(speed * 1000f);
+            vehicleValues[VehicleData.EngineRpm] = (int)(rpm * 1000f);
+            vehicleValues[VehicleData.EngineWorking] = engineWorking ? 1 : 0;
+            vehicleValues[VehicleData.EngineStalled] = engineStalled ? 1 : 0;
+            vehicleValues[VehicleData.EngineLoad] = (int)(throttle * 1000f);
+            vehicleValues[VehicleData.EngineTorque] = (int)(torque * 1000f);
+            vehicleValues[VehicleData.EnginePower] = (int)(powerKw * 1000f);
+            // Fuel rate in g/s * 1000, from a specific consumption of 250 g/kWh.
+            vehicleValues[VehicleData.EngineFuelRate] = (int)(powerKw * 250f / 3600f * 1000f);
+            vehicleValues[VehicleData.GearboxGear] = gear;
+            vehicleValues[VehicleData.GearboxMode] = (int)mode;
+            vehicleValues[VehicleData.GearboxShifting] = 0;
+
+            bool moving = Math.Abs(speed) > 1f;
+            vehicleValues[VehicleData.AbsEngaged] = antiLock.enabled && moving && brake > 0.8f ? 1 : 0;
+            vehicleValues[VehicleData.AsrEngaged] = antiSpin.enabled && throttle > 0.8f && Math.Abs(speed) < 3f && gear != 0 ? 1 : 0;
+            vehicleValues[VehicleData.EscEngaged] = 0;
+            vehicleValues[VehicleData.TcsEngaged] = tractionControl.enabled && vehicleValues[VehicleData.AsrEngaged] == 1 ? 1 : 0;
+        }
+
+        // With auto shift the gear follows the speed (one gear every 20 km/h); without it the first gear is held.
+        int AutomaticForwardGear()
+        {
+            if (!gearbox.autoShift) return 1;
+            int g = 1 + (int)(Math.Abs(speed) * 3.6f / 20f);
+            return Math.Min(Math.Max(1, gearbox.forwardGearRatios.Length), g);
+        }
+
+        static float Mathf01(float v) => v < 0f ? 0f : v > 1f ? 1f : v;
+    }
+
+    // A motorcycle: one wheel per axle.
+    public class VPTwoWheelController : VPVehicleController
+    {
+        public float maxSteerAngle = 35f;
+
+        public override int GetWheelIndex(int axle, WheelPos position = WheelPos.Default)
+        {
+            return axle < wheelState.Length ? axle : -1;
+        }
+
+        public override int GetAxleCount() => wheelState.Length;
+    }
+
+    // The bulldozer controller: the vehicle controller plus its decelerator and idle control inputs on the bus.
+    public class VPBulldozerController : VPVehicleController
+    {
+    }
+}

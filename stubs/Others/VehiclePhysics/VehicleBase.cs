@@ -1,0 +1,118 @@
+// Stand-in for Vehicle Physics Pro (VehiclePhysics): VehicleBase, the vehicle component holding the data bus, the wheels and the blocks.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace VehiclePhysics
+{
+    public class VehicleBase : MonoBehaviour
+    {
+        public enum WheelPos { Default = 0, Left = 0, Right = 1 }
+
+        public enum VehicleSleepCriteria { Disabled, Relaxed, Strict }
+
+        public class WheelState
+        {
+            public VPWheelCollider wheelCol;
+            public GroundMaterial groundMaterial;
+            public TireFriction tireFriction = new TireFriction();
+            public bool grounded;
+            public float steerAngle;
+            public float angularVelocity;
+            public float brakeTorque;
+            public float combinedTireSlip;
+            public float normalizedLoad;
+            public float suspensionCompression;
+            public Vector2 tireForce;
+        }
+
+        public DataBus data = new DataBus();
+        public WheelState[] wheelState = new WheelState[0];
+        public float wheelSleepVelocity = 0.2f;
+        public VehicleSleepCriteria vehicleSleepCriteria = VehicleSleepCriteria.Relaxed;
+
+        readonly Dictionary<Type, object> internalObjects = new Dictionary<Type, object>();
+        readonly List<VehicleBehaviour> behaviours = new List<VehicleBehaviour>();
+
+        public int wheelCount => wheelState.Length;
+
+        public Transform cachedTransform => transform;
+
+        // Wheels are laid out two per axle (left, right); a vehicle with one wheel per axle overrides this.
+        public virtual int GetWheelIndex(int axle, WheelPos position = WheelPos.Default)
+        {
+            int index = axle * 2 + (position == WheelPos.Right ? 1 : 0);
+            return index < wheelState.Length ? index : -1;
+        }
+
+        public virtual int GetAxleCount() => wheelState.Length / 2;
+
+        // Sets the wheels from the given colliders (one state each).
+        public void SetWheels(VPWheelCollider[] wheels)
+        {
+            wheelState = new WheelState[wheels.Length];
+            for (int i = 0; i < wheels.Length; i++)
+                wheelState[i] = new WheelState { wheelCol = wheels[i] };
+        }
+
+        public TireFriction GetWheelTireFriction(int wheelIndex) => wheelState[wheelIndex].tireFriction;
+
+        public void SetWheelTireFriction(int wheelIndex, TireFriction friction) => wheelState[wheelIndex].tireFriction = friction;
+
+        public void AddWheelBrakeTorque(int wheelIndex, float torque) => wheelState[wheelIndex].brakeTorque += torque;
+
+        // The blocks (Engine, Gearbox, Retarder...) by type; null when the vehicle has none.
+        public object GetInternalObject(Type type)
+        {
+            return internalObjects.TryGetValue(type, out object obj) ? obj : null;
+        }
+
+        protected void SetInternalObject(Type type, object obj) => internalObjects[type] = obj;
+
+        internal void AddBehaviour(VehicleBehaviour behaviour)
+        {
+            if (!behaviours.Contains(behaviour)) behaviours.Add(behaviour);
+            behaviour.vehicle = this;
+            behaviour.OnEnableVehicle();
+        }
+
+        internal void RemoveBehaviour(VehicleBehaviour behaviour)
+        {
+            if (behaviours.Remove(behaviour)) behaviour.OnDisableVehicle();
+        }
+
+        // One simulation step: the vehicle updates its own state and the data bus, then its behaviours run.
+        protected virtual void DoUpdateVehicle() { }
+
+        public void FixedUpdate()
+        {
+            DoUpdateVehicle();
+            foreach (VehicleBehaviour behaviour in behaviours.ToArray())
+                if (behaviour.enabled) behaviour.FixedUpdateVehicle();
+        }
+
+        public void Update()
+        {
+            foreach (VehicleBehaviour behaviour in behaviours.ToArray())
+                if (behaviour.enabled) behaviour.UpdateVehicle();
+        }
+    }
+
+    // A component that works on a vehicle: the vehicle calls it back each step.
+    public class VehicleBehaviour : MonoBehaviour
+    {
+        public VehicleBase vehicle;
+
+        public virtual void OnEnableVehicle() { }
+        public virtual void OnDisableVehicle() { }
+        public virtual void FixedUpdateVehicle() { }
+        public virtual void UpdateVehicle() { }
+
+        // Attaches this behaviour to a vehicle.
+        public void AttachTo(VehicleBase target)
+        {
+            if (vehicle != null && vehicle != target) vehicle.RemoveBehaviour(this);
+            target?.AddBehaviour(this);
+        }
+    }
+}
