@@ -1,0 +1,84 @@
+// Stand-in for Rewired: controllers. No device is read: element values are set by code (custom controllers are fed by the
+// project each input update; a test may set any controller's values).
+using System.Collections.Generic;
+
+namespace Rewired
+{
+    public abstract class Controller
+    {
+        public class Element
+        {
+            public int id;
+            public string name;
+            public ControllerElementType type;
+            public float value;
+        }
+
+        public int id;
+        public string name;
+        public string tag;
+        public readonly ControllerType type;
+        readonly List<Element> elements = new List<Element>();
+
+        protected Controller(int id, string name, string tag, ControllerType type)
+        {
+            this.id = id;
+            this.name = name;
+            this.tag = tag;
+            this.type = type;
+        }
+
+        public Element AddElement(int elementId, string elementName, ControllerElementType elementType)
+        {
+            var e = new Element { id = elementId, name = elementName, type = elementType };
+            elements.Add(e);
+            return e;
+        }
+
+        public float GetElementValue(int elementId)
+        {
+            Element e = elements.Find(x => x.id == elementId);
+            return e != null ? e.value : 0f;
+        }
+
+        public void SetElementValue(int elementId, float value)
+        {
+            Element e = elements.Find(x => x.id == elementId);
+            if (e != null) e.value = value;
+        }
+
+        public void SetElementValue(string elementName, float value)
+        {
+            Element e = elements.Find(x => x.name == elementName);
+            if (e != null) e.value = value;
+        }
+    }
+
+    public class CustomController : Controller
+    {
+        public CustomController(int id, string name, string tag) : base(id, name, tag, ControllerType.Custom) { }
+
+        public void SetAxisValue(string axisName, float value) => SetElementValue(axisName, value);
+
+        public void SetAxisValue(int axisElementId, float value) => SetElementValue(axisElementId, value);
+
+        public void SetButtonValue(string buttonName, bool value) => SetElementValue(buttonName, value ? 1f : 0f);
+
+        public void SetButtonValueById(int buttonElementId, bool value) => SetElementValue(buttonElementId, value ? 1f : 0f);
+    }
+
+    public class Joystick : Controller
+    {
+        public Joystick(int id, string name) : base(id, name, null, ControllerType.Joystick) { }
+    }
+
+    public class Keyboard : Controller
+    {
+        public Keyboard() : base(0, "Keyboard", null, ControllerType.Keyboard) { }
+    }
+
+    public class Mouse : Controller
+    {
+        public Mouse() : base(0, "Mouse", null, ControllerType.Mouse) { }
+    }
+}

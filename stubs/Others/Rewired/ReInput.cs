@@ -1,0 +1,123 @@
+// Stand-in for Rewired: ReInput, the entry point holding the players, controllers and mapping. ReInput.Update runs one
+// input frame: it raises InputSourceUpdateEvent (custom controllers are fed), then every player samples its actions.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Rewired
+{
+    public static class ReInput
+    {
+        public class PlayerHelper
+        {
+            readonly List<Player> players = new List<Player>();
+
+            public int allPlayerCount => players.Count;
+
+            public IList<Player> AllPlayers => players;
+
+            public Player AddPlayer(int id, string name)
+            {
+                var p = new Player(id, name);
+                players.Add(p);
+                return p;
+            }
+
+            public Player GetPlayer(int playerId) => players.FirstOrDefault(p => p.id == playerId);
+
+            public Player GetPlayer(string name) => players.FirstOrDefault(p => p.name == name);
+
+            internal void Clear() => players.Clear();
+        }
+
+        public class ControllerHelper
+        {
+            readonly List<Joystick> joysticks = new List<Joystick>();
+
+            public IList<Joystick> Joysticks => joysticks;
+
+            public void AddJoystick(Joystick joystick) => joysticks.Add(joystick);
+
+            public bool IsJoystickAssigned(Joystick joystick) => players.AllPlayers.Any(p => p.controllers.ContainsController(joystick));
+
+            internal void Clear() => joysticks.Clear();
+        }
+
+        public class MappingHelper
+        {
+            readonly List<InputAction> actions = new List<InputAction>();
+            readonly List<InputMapCategory> categories = new List<InputMapCategory>();
+            readonly List<InputLayout> keyboardLayouts = new List<InputLayout>();
+            readonly List<InputLayout> customControllerLayouts = new List<InputLayout>();
+
+            public IEnumerable<InputAction> Actions => actions;
+            public IEnumerable<InputMapCategory> MapCategories => categories;
+            public IEnumerable<InputLayout> KeyboardLayouts => keyboardLayouts;
+            public IEnumerable<InputLayout> CustomControllerLayouts => customControllerLayouts;
+
+            public InputAction AddAction(int id, string name, InputActionType type, int categoryId = 0)
+            {
+                var a = new InputAction(id, name, type, categoryId);
+                actions.Add(a);
+                return a;
+            }
+
+            public void AddMapCategory(int id, string name) => categories.Add(new InputMapCategory(id, name));
+            public void AddKeyboardLayout(int id, string name) => keyboardLayouts.Add(new InputLayout(id, name));
+            public void AddCustomControllerLayout(int id, string name) => customControllerLayouts.Add(new InputLayout(id, name));
+
+            public InputAction GetAction(int id) => actions.FirstOrDefault(a => a.id == id);
+
+            public int GetActionId(string name) => actions.FirstOrDefault(a => a.name == name)?.id ?? -1;
+
+            public string GetActionName(int id) => GetAction(id)?.name;
+
+            public int GetMapCategoryId(string name) => categories.FirstOrDefault(c => c.name == name)?.id ?? -1;
+
+            public int GetKeyboardLayoutId(string name) => keyboardLayouts.FirstOrDefault(l => l.name == name)?.id ?? -1;
+
+            public int GetCustomControllerLayoutId(string name) => customControllerLayouts.FirstOrDefault(l => l.name == name)?.id ?? -1;
+
+            internal void Clear()
+            {
+                actions.Clear();
+                categories.Clear();
+                keyboardLayouts.Clear();
+                customControllerLayouts.Clear();
+            }
+        }
+
+        public static readonly PlayerHelper players = new PlayerHelper();
+        public static readonly ControllerHelper controllers = new ControllerHelper();
+        public static readonly MappingHelper mapping = new MappingHelper();
+
+        // Raised at the start of each input frame so that custom controllers write their element values.
+        public static event Action InputSourceUpdateEvent;
+
+        // Ready once a player has been set up.
+        public static bool isReady => players.allPlayerCount > 0;
+
+        // Input time in seconds, advanced by Update.
+        public static double time { get; private set; }
+        public static double deltaTime { get; private set; }
+
+        public static void Update(float frameDeltaTime)
+        {
+            deltaTime = frameDeltaTime;
+            time += frameDeltaTime;
+            InputSourceUpdateEvent?.Invoke();
+            foreach (Player p in players.AllPlayers) p.Update(time);
+        }
+
+        // Forgets the whole configuration (players, joysticks, actions, layouts) and the event subscribers.
+        public static void Reset()
+        {
+            players.Clear();
+            controllers.Clear();
+            mapping.Clear();
+            InputSourceUpdateEvent = null;
+            time = 0;
+            deltaTime = 0;
+        }
+    }
+}
