@@ -1,0 +1,94 @@
+// Stand-in for Enviro - Sky and Weather (global namespace): the sky manager with its weather presets, current weather and zone,
+// time of day, light shafts settings and the weather/thunder events. Nothing is rendered; the state is held and events raised.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EnviroWeatherEffects
+{
+    public GameObject prefab;
+}
+
+public class EnviroWeatherPreset : ScriptableObject
+{
+    public string Name;
+    public bool isLightningStorm;
+    public float fogDensity = 0.0001f;
+    public List<EnviroWeatherEffects> effectSystems = new List<EnviroWeatherEffects>();
+}
+
+// The instantiated effects of one weather preset.
+public class EnviroWeatherPrefab : MonoBehaviour
+{
+    public EnviroWeatherPreset weatherPreset;
+}
+
+public class EnviroWeather
+{
+    public List<EnviroWeatherPreset> weatherPresets = new List<EnviroWeatherPreset>();
+    public List<EnviroWeatherPrefab> WeatherPrefabs = new List<EnviroWeatherPrefab>();
+    public EnviroWeatherPreset currentActiveWeatherPreset;
+}
+
+public class EnviroZone : MonoBehaviour
+{
+    public string zoneName = "Global";
+}
+
+public class EnviroLightShaftsSettings
+{
+    public float intensity = 1f;
+}
+
+public class EnviroTime
+{
+    public float Hours;
+}
+
+// Added to each extra camera that should render the sky.
+public class EnviroAdditionalCamera : MonoBehaviour { }
+
+public class EnviroSky : MonoBehaviour
+{
+    public delegate void ZoneWeatherChanged(EnviroWeatherPreset weatherType, EnviroZone zone);
+    public delegate void ThunderEvent();
+
+    public static EnviroSky instance;
+
+    public EnviroWeather Weather = new EnviroWeather();
+    public EnviroTime GameTime = new EnviroTime();
+    public EnviroLightShaftsSettings lightshaftsSettings = new EnviroLightShaftsSettings();
+    public GameObject EffectsHolder;
+    public EnviroZone currentZone;
+
+    public event ZoneWeatherChanged OnZoneWeatherChanged;
+    public event ThunderEvent OnThunder;
+
+    public void OnEnable()
+    {
+        instance = this;
+    }
+
+    // Sets the time of day (hours, 0-24).
+    public void SetInternalTimeOfDay(float hours)
+    {
+        hours %= 24f;
+        if (hours < 0f) hours += 24f;
+        GameTime.Hours = hours;
+    }
+
+    // Makes the named preset the current weather and tells the listeners.
+    public void ChangeWeather(string weatherName)
+    {
+        EnviroWeatherPreset preset = Weather.weatherPresets.Find(p => p.Name == weatherName);
+        if (preset == null || preset == Weather.currentActiveWeatherPreset) return;
+        Weather.currentActiveWeatherPreset = preset;
+        OnZoneWeatherChanged?.Invoke(preset, currentZone);
+    }
+
+    // A lightning strike: raised while the current weather is a lightning storm.
+    public void Thunder()
+    {
+        if (Weather.currentActiveWeatherPreset != null && Weather.currentActiveWeatherPreset.isLightningStorm)
+            OnThunder?.Invoke();
+    }
+}
