@@ -99,9 +99,6 @@ namespace DG.Tweening
     {
         static readonly List<Tween> running = new List<Tween>();
 
-        // Number of tweens still running.
-        public static int TotalPlayingTweens() => running.Count;
-
         static Tweener Add(Tweener t)
         {
             running.Add(t);
@@ -123,12 +120,5 @@ namespace DG.Tweening
                 if (!t.Advance(deltaTime)) running.Remove(t);
         }
 
-        public static int KillAll(bool complete = false)
-        {
-            Tween[] all = running.ToArray();
-            running.Clear();
-            foreach (Tween t in all) t.Kill(complete);
-            return all.Length;
-        }
     }
 }
