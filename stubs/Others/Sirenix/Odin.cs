@@ -32,7 +32,7 @@ namespace Sirenix.Serialization
         {
             for (Type t = obj.GetType(); t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Instance))
-                    if (f.FieldType != typeof(SerializationData) && !f.IsInitOnly && !f.IsNotSerialized)
+                    if (f.FieldType != typeof(SerializationData) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false))
                         yield return f;
         }
 
