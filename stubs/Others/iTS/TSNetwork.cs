@@ -1,0 +1,102 @@
+// Stand-in for the iTS traffic system (TS*): the road network the traffic drives on. TSMainManager holds the lanes; a lane
+// holds its points and its connectors to other lanes; points are reserved by the cars that will pass them.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class TSPoints
+{
+    public Vector3 point;
+    public float distanceToNextPoint;
+    // Instance id of the navigator that reserved the point (0 = free) and its car.
+    public int reservationID;
+    public TSTrafficAI carwhoReserved;
+    // The points of other connectors that cross this one.
+    public TSPoints[] otherConnectorsPoints = new TSPoints[0];
+}
+
+public class TSLaneConnector
+{
+    public enum Direction { Straight, Left, Right }
+
+    public TSPoints[] points = new TSPoints[0];
+    public int nextLane = -1;
+    public Direction direction = Direction.Straight;
+    public int priority;
+    public bool userForcedStop;
+    public bool connectorReservedByTrafficLight;
+}
+
+public class TSLaneInfo
+{
+    [Flags]
+    public enum VehicleType
+    {
+        Light = 1 << 0,
+        Medium = 1 << 1,
+        Heavy = 1 << 2,
+        Train = 1 << 3,
+        Taxi = 1 << 4,
+        Bus = 1 << 5,
+        Pedestrians = 1 << 6,
+        crossing = 1 << 7
+    }
+
+    public TSPoints[] points = new TSPoints[0];
+    public TSLaneConnector[] connectors = new TSLaneConnector[0];
+    public List<Vector3> middlePoints = new List<Vector3>();
+    public Vector3 conectorA;
+    public Vector3 conectorB;
+    public VehicleType vehicleType = VehicleType.Light | VehicleType.Medium | VehicleType.Heavy;
+    public TSTrafficLight trafficLight;
+    // km/h.
+    public float maxSpeed = 50f;
+    // Fraction 0..1 of the lane the spawner may fill, and percent of it filled now.
+    public float trafficDensity = 0.5f;
+    public float totalOcupation;
+    // Metres.
+    public float totalDistance;
+}
+
+// Presets of vehicle kinds the network accepts.
+public class TSVehicleTypePreset
+{
+    public string name;
+    public TSLaneInfo.VehicleType vehicleType;
+}
+
+public class TSMainManager : MonoBehaviour
+{
+    public TSLaneInfo[] lanes = new TSLaneInfo[0];
+    public List<TSVehicleTypePreset> vehicleTypePresets = new List<TSVehicleTypePreset>();
+}
+
+// A traffic light: its lights cycle; lightToPlay is the index of the one on.
+public class TSTrafficLight : MonoBehaviour
+{
+    public enum LightType { Green, Yellow, Red, Off }
+
+    [Serializable]
+    public class TSLight
+    {
+        public LightType lightType;
+        public float lightTime = 10f;
+    }
+
+    public TSLight[] lights = { new TSLight { lightType = LightType.Green }, new TSLight { lightType = LightType.Yellow, lightTime = 3f }, new TSLight { lightType = LightType.Red } };
+    public int lightToPlay;
+    public bool initialized;
+
+    public void Initialize()
+    {
+        initialized = true;
+        if (lightToPlay < 0 || lightToPlay >= lights.Length) lightToPlay = 0;
+    }
+
+    // Switches to the first light of the given kind.
+    public void SetState(LightType lightType)
+    {
+        int i = Array.FindIndex(lights, l => l.lightType == lightType);
+        if (i >= 0) lightToPlay = i;
+    }
+}

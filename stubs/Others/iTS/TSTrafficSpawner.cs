@@ -1,0 +1,118 @@
+// Stand-in for the iTS traffic system (TS*): the spawner base that keeps the pool of traffic cars (their AI, transform,
+// position and whether they are parked far away) and the traffic volumes; the project's spawner derives from it.
+using System.Collections.Generic;
+using UnityEngine;
+
+// A zone limiting how many traffic cars may be in it.
+public class TSTrafficVolume : MonoBehaviour
+{
+    public int maxAllowedCars = 10;
+    public List<TSTrafficAI> carsOnThisSection = new List<TSTrafficAI>();
+}
+
+// A trigger that wakes up the cars assigned to it.
+public class TSEventTrigger : MonoBehaviour
+{
+    public List<TSTrafficAI> cars = new List<TSTrafficAI>();
+}
+
+public class TSTrafficSpawner : MonoBehaviour
+{
+    public TSMainManager manager;
+    public bool initializeOnStart = true;
+    public int amount = 20;
+    public int totalAmountOfCars;
+    public float maxDistance = 200f;
+    public float offset = 20f;
+    public float initialNotSpawningRadius = 50f;
+    public float respawnAltitude = 0.5f;
+    public Vector3 globalPointOffset;
+    public Vector3 unusedCarsPosition;
+    public TSEventTrigger[] eventTriggers = new TSEventTrigger[0];
+
+    protected bool close;
+    protected bool weHaveEventTriggers;
+    protected float maxDistanceSQRMax;
+    protected float maxDistanceSQRMin;
+    protected Vector3 myPosition;
+    protected int currentVolume = -1;
+    protected int _totalFarCars;
+    protected Transform trafficCarsParent;
+    protected TSTrafficAI[] trafficCars = new TSTrafficAI[0];
+    protected Transform[] trafficCarsTransform = new Transform[0];
+    protected bool[] trafficCarsFarIndexes = new bool[0];
+    protected Vector3[] trafficCarsPositions = new Vector3[0];
+    protected TSTrafficVolume[] trafficVolumes = new TSTrafficVolume[0];
+
+    readonly List<TSTrafficAI> addedCars = new List<TSTrafficAI>();
+    bool initialized;
+
+    protected virtual void Awake() { }
+
+    protected virtual void OnEnable()
+    {
+        weHaveEventTriggers = eventTriggers != null && eventTriggers.Length > 0;
+    }
+
+    protected virtual void OnDestroy()
+    {
+        addedCars.Clear();
+    }
+
+    protected virtual void Update() { }
+
+    // Sets the spawner up and places the first cars.
+    public void InitializeMe()
+    {
+        AddCarsStart();
+    }
+
+    // Base placement: the spawner starts with no car; the project's spawner places its own.
+    protected virtual void AddCarsStart()
+    {
+        if (totalAmountOfCars < amount) totalAmountOfCars = amount;
+        maxDistanceSQRMax = (maxDistance + offset) * (maxDistance + offset);
+        maxDistanceSQRMin = (maxDistance - offset) * (maxDistance - offset);
+        Initialize();
+    }
+
+    protected void Initialize() => initialized = true;
+
+    public virtual GameObject InstantiateVehicle(GameObject prefab) => prefab;
+
+    protected virtual void InitializeVehicle(ref GameObject car) { }
+
+    // Adds a car to the pool.
+    protected void AddTrafficCar(ref TSTrafficAI car)
+    {
+        if (!addedCars.Contains(car)) addedCars.Add(car);
+        int index = System.Array.IndexOf(trafficCars, null);
+        if (index >= 0)
+        {
+            trafficCars[index] = car;
+            trafficCarsTransform[index] = car.transform;
+        }
+    }
+
+    // Gives the car to the event trigger of the given index (cycling over the triggers).
+    protected void AssignCarToEvenTrigger(TSTrafficAI car, int carIndex)
+    {
+        if (!weHaveEventTriggers) return;
+        eventTriggers[carIndex % eventTriggers.Length].cars.Add(car);
+    }
+
+    // Parks a car far away: its AI stops and its place in the traffic volumes is freed.
+    protected virtual void RemoveCar(int carIndex)
+    {
+        if (carIndex < 0 || carIndex >= trafficCars.Length || trafficCars[carIndex] == null) return;
+        TSTrafficAI car = trafficCars[carIndex];
+        car.Enable(false);
+        foreach (TSTrafficVolume volume in trafficVolumes)
+            if (volume != null) volume.carsOnThisSection.Remove(car);
+        if (!trafficCarsFarIndexes[carIndex]) _totalFarCars++;
+        trafficCarsFarIndexes[carIndex] = true;
+    }
+}
+
+// iTS's simple car physics folder namespace, imported by the project's spawner.
+namespace Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts { internal static class NamespaceMarker { } }
