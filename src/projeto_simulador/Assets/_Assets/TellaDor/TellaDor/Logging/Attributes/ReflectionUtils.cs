@@ -6,7 +6,7 @@ using TellaDor.Services;
 
 namespace TellaDor
 {
-    public static class ReflectionUtils
+    public static partial class ReflectionUtils
     {
         public static void FillExposedVariables(Type type, List<string> varNames, Dictionary<string, FieldInfo> variables)
         {
