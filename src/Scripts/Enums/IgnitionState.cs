@@ -1,0 +1,5 @@
+// The project's ignition key positions.
+namespace VehicleDynamics
+{
+    public enum IgnitionState { Off, Ignite, Start, Drive }
+}

@@ -1,0 +1,2 @@
+// The project's special screens (SpecialScreenService).
+public enum SpecialScreenID { PassengerCam, Video }
