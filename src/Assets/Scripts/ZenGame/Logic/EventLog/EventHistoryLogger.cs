@@ -85,7 +85,7 @@ namespace TellaDor.EventLog
 		private void OnInfraction(InfractionEventData obj)
 		{
 			HistoryLog infractionHistoryLog;
-			if (obj.Category != InfractionCategory.Infraction)
+			if (obj.Category != Category.Infraction)
 				infractionHistoryLog = new DrivingErrorHistoryLog(obj, localization);
 			else
 				infractionHistoryLog = new InfractionHistoryLog(obj, localization);
