@@ -7,10 +7,10 @@ namespace VehicleDynamics
 {
     public interface ISpeedControlDevice
     {
-        Mode CurrentMode { get; }
+        SpeedControlDevice.Mode CurrentMode { get; }
         bool IsCruiseControlEnabled { get; }
         bool IsSpeedLimiterEnabled { get; }
-        Status CurrentStatus { get; }
+        SpeedControlDevice.Status CurrentStatus { get; }
         bool IsPreselected { get; }
         bool IsActive { get; }
         float TargetSpeedInKmH { get; }

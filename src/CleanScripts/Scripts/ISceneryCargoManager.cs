@@ -3,10 +3,11 @@ using UnityEngine;
 using Utils;
 using Zenject;
 
-// The project's ISceneryCargoManager: the public surface of SceneryCargoManager, which implements it, plus ISceneService.
-public interface ISceneryCargoManager : ISceneService
+// The project's ISceneryCargoManager: the public surface of SceneryCargoManager, which implements it.
+public interface ISceneryCargoManager
 {
     void SubscribeToFlow(IOrchestrator orchestrator);
+    void InitializeInScene();
     void SubscribeToCargoOperations(UnloadZoneContainer UZContainer);
     void UnsubscribeToCargoOperations(UnloadZoneContainer UZContainer);
     float CargoInVehicle { get; set; }

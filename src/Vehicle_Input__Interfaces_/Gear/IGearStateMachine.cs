@@ -7,7 +7,7 @@ namespace VehicleDynamics
     public interface IGearStateMachine
     {
         int GetCurrentGear();
-        void NextGear(Event e);
+        void NextGear(GearboxStateMachine.Event e);
         void Dispose();
     }
 }

@@ -8,7 +8,7 @@ namespace VehicleDynamics
 {
     public interface IBackhoeLoader
     {
-        SeatPositionType SeatPosition { get; }
-        void SetSeatPosition(SeatPositionType position);
+        BackhoeLoader.SeatPositionType SeatPosition { get; }
+        void SetSeatPosition(BackhoeLoader.SeatPositionType position);
     }
 }

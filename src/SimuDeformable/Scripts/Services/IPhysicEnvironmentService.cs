@@ -17,10 +17,10 @@ namespace TellaDor.Services
         PhysicMaterial[] PhysicMaterialsAvailable { get; }
         DragForceManager WindManager { get; }
         void SubscribeToFlow(IOrchestrator orchestrator);
-        void SetWindDirection(WindDirection direction);
-        string GetMenuKeyWindDirection(WindDirection direction);
-        event Action<WindDirection> OnChangeWindDirection;
-        WindDirection CurrentWindDirection { get; }
+        void SetWindDirection(PhysicEnvironmentService.WindDirection direction);
+        string GetMenuKeyWindDirection(PhysicEnvironmentService.WindDirection direction);
+        event Action<PhysicEnvironmentService.WindDirection> OnChangeWindDirection;
+        PhysicEnvironmentService.WindDirection CurrentWindDirection { get; }
         float GetSnowHeight(Vector3 position);
     }
 }

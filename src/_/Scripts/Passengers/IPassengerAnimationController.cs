@@ -7,13 +7,13 @@ namespace TellaDor.Services.Passengers
 {
     public interface IPassengerAnimationController
     {
-        event Action<PassengerParameter, bool> OnBoolParameterChanged;
-        event Action<PassengerParameter, float> OnFloatParameterChanged;
+        event Action<PassengerAnimationController.PassengerParameter, bool> OnBoolParameterChanged;
+        event Action<PassengerAnimationController.PassengerParameter, float> OnFloatParameterChanged;
         void Setup(PassengerDescriptor descriptor, PassengerType type);
         void Init();
-        void SetBool(PassengerParameter param, bool value);
-        void SetFloat(PassengerParameter param, float value);
-        void SetInteger(PassengerParameter param, int value);
+        void SetBool(PassengerAnimationController.PassengerParameter param, bool value);
+        void SetFloat(PassengerAnimationController.PassengerParameter param, float value);
+        void SetInteger(PassengerAnimationController.PassengerParameter param, int value);
         void Set(Pose pose);
         void SetLastPose();
         void SitDown();

@@ -6,7 +6,6 @@ namespace MojoSharp.Machine
     public interface IVirtualMachineComponent
     {
         void Init();
-        void Clear();
         void Destroy();
         List<string> Log();
     }

@@ -2,6 +2,7 @@ using ResourceSystem.AssetBundleSystem;
 using ResourceSystem.AssetBundleSystem.Tellador;
 using System;
 using TellaDor.Log;
+using TellaDor.Services;
 using UnityEngine;
 using Zenject;
 

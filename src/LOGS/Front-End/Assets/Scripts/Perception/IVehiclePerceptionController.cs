@@ -10,10 +10,10 @@ using UnityEngine;
 using VehicleDynamics;
 using Zenject;
 
-// The project's IVehiclePerceptionController: the public surface of VehiclePerceptionController, which implements it, plus ISceneService.
+// The project's IVehiclePerceptionController: the public surface of VehiclePerceptionController, which implements it.
 namespace Perception
 {
-    public interface IVehiclePerceptionController : ISceneService
+    public interface IVehiclePerceptionController
     {
         event Action OnConeCollision;
         void SubscribeToFlow(IOrchestrator orchestrator);
@@ -68,6 +68,7 @@ namespace Perception
         event Action<bool> OnEmergencyArea;
         event Action<bool> OnExpansionJointSensorActivated;
         event Action<bool> OnBladeDraggingActivated;
+        void FinalizeInScene();
         event Action<BusStopPassengersDescriptor> OnBusStopNearby;
         event Action<BusStopPassengersDescriptor> OnBusStopDetected;
         event Action<BusStopPassengersDescriptor> OnBusStopMissing;
@@ -76,5 +77,6 @@ namespace Perception
         event Action<bool> OnCeilingChanged;
         bool IsRoofed { get; }
         bool InARailway { get; }
+        bool HasBusStopEntities { get; }
     }
 }

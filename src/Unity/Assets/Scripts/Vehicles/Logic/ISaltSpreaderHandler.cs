@@ -4,12 +4,14 @@ using TellaDor.Services.EnvironmentService;
 using UnityEngine;
 using Zenject;
 
-// The project's ISaltSpreaderHandler: the public surface of SaltSpreaderHandler, which implements it, plus ISceneService.
+// The project's ISaltSpreaderHandler: the public surface of SaltSpreaderHandler, which implements it.
 namespace VehicleDynamics
 {
-    public interface ISaltSpreaderHandler : ISceneService
+    public interface ISaltSpreaderHandler
     {
         void Init(ISnowPlow snowPlow);
+        void InitializeInScene();
         void SubscribeToFlow(IOrchestrator orchestrator);
+        void FinalizeInScene();
     }
 }

@@ -23,7 +23,7 @@ namespace TellaDor.Services.TrainingManager
         string Id { get; set; }
         ExerciseTemplate Exercise { get; }
         string ExercisePath { get; }
-        TrainingManagerMode Mode { get; set; }
+        TrainingManagerEditorGlobalService.TrainingManagerMode Mode { get; set; }
         TrainingManagerEditorSpawnPointsManager TMSpawnPointsManager { get; }
         TrainingManagerEditorAssetsManager TMAssetsManager { get; }
         TrainingManagerEditorTriggersManager TMTriggersManager { get; }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TellaDor.Services;
+using TellaDor.Vehicles;
 using UnityEngine;
 
 // The project's user-vehicle service (VehicleService): the main vehicle and its trailers, their static data,

@@ -8,16 +8,17 @@ using VehicleDynamics;
 using VehicleFactory;
 using Zenject;
 
-// The project's IVehicleLightsController: the public surface of VehicleLightsController, which implements it, plus ISceneService.
-public interface IVehicleLightsController : ISceneService
+// The project's IVehicleLightsController: the public surface of VehicleLightsController, which implements it.
+public interface IVehicleLightsController
 {
     bool IsReady { get; }
     event Action OnReady;
     void Initialize();
-    void SetBlinker(LightID blinker);
-    void SetLightBurst(LightID burst);
-    void SetWarnings(LightID warning);
-    bool GetLightStatus(LightID lightID);
-    void SetLightEnabled(LightID lightID, bool IsEnabled);
+    void SetBlinker(VehicleLightsController.LightID blinker);
+    void SetLightBurst(VehicleLightsController.LightID burst);
+    void SetWarnings(VehicleLightsController.LightID warning);
+    bool GetLightStatus(VehicleLightsController.LightID lightID);
+    void SetLightEnabled(VehicleLightsController.LightID lightID, bool IsEnabled);
     void SubscribeToFlow(IOrchestrator orchestrator);
+    void InitializeInScene();
 }

@@ -6,7 +6,6 @@ using TellaDor;
 using TellaDor.Configuration;
 using TellaDor.Services;
 using TellaDor.Services.EnvironmentService;
-using static TellaDor.Services.EnvironmentService.EnvironmentParams;
 using TellaDor.Services.SceneryService;
 using TellaDor.Services.VR;
 using TellaDor.SimulatorModes;
