@@ -27,7 +27,6 @@ namespace TellaDor.Services
         void EnableCamerasWithLayer(bool enable, string layer);
         Pivot NextPivot(PIVOT_TYPE pType);
         void ChangeBehaviour(CAMERA_BEHAVIOUR behaviour, GameObject target, Pivot pivot);
-        void ChangeBehaviour(LogicCamera cam, CAMERA_BEHAVIOUR behaviour, GameObject target, Pivot pivot);
         void ChangeBehaviour(ICameraBehaviourData behaviourData, GameObject target, Pivot pivot);
         void Dispose();
         void OnBreathalyerLevel(BreathalyzerLevel level);

@@ -9,7 +9,7 @@ using Zenject;
 // The project's IAbstractEntityFactory: the public surface of EntityFactory, which implements it, plus IService.
 namespace TellaDor.Services
 {
-    public interface IAbstractEntityFactory : IService
+    public interface IAbstractEntityFactory
     {
         GameObject CreateInstance(string entityName);
         GameObject CreateInstance(GameObject prefab);

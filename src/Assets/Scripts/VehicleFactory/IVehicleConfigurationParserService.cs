@@ -9,7 +9,7 @@ using TellaDor.SimulatorModes;
 using UnityEngine;
 using VehicleDatabase;
 using VehicleDynamics;
-using VehicleDynamics.Cargo;
+using static VehicleDynamics.Cargo;
 using Id = VehicleMeshDescriptor.Skin.Id;
 
 // The project's IVehicleConfigurationParserService: the public surface of VehicleConfigurationParserService, which implements it, plus ISceneService.

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using VehicleDatabase;
 using VehicleDynamics;
-using VehicleDynamics.Cargo;
+using static VehicleDynamics.Cargo;
 using TellaDor;
 using TellaDor.Exceptions;
 using TellaDor.SimulatorModes;

@@ -9,7 +9,7 @@ using UnityEngine.Assertions;
 // The project's IPassengersSection: the public surface of PassengersSection, which implements it.
 namespace TellaDor.Services.Passengers
 {
-    public interface IPassengersSection
+    public interface IPassengersSection : IEnumerable<IPassenger>
     {
         PlaceManager PlaceManager { get; }
         GraphManager GraphManager { get; }

@@ -5,7 +5,7 @@ using UnityEngine;
 // The project's IPassengersWithHandicapped: the public surface of BaseMonoPassengers, which implements it.
 namespace TellaDor.Services.Passengers
 {
-    public interface IPassengersWithHandicapped
+    public interface IPassengersWithHandicapped : IEnumerable<IPassenger>
     {
         void Receive(IPassenger p);
         int CountToBeTransferred(PassengerType type);

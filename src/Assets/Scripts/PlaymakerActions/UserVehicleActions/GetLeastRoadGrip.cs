@@ -3,7 +3,7 @@ using HutongGames.PlayMaker;
 using TellaDor.Services;
 using Zenject;
 using VehicleDynamics;
-using VehiclePhysics.VehicleBase;
+using static VehiclePhysics.VehicleBase;
 
 namespace TellaDor.PlayMaker.Actions
 {

@@ -2,7 +2,7 @@ using System;
 using TellaDor.Configuration;
 using TellaDor.Services;
 using TellaDor.Services.Telemetry;
-using VehiclePhysics.Gearbox;
+using static VehiclePhysics.Gearbox;
 using Zenject;
 
 namespace TellaDor.HUD

@@ -13,9 +13,7 @@ namespace TellaDor.Services
         GameObject CameraGameObject { get; }
         LogicCameraSetting Setting { get; }
         Camera[] EnvironmentCameras { get; }
-        Camera[] EffectsCameras { get; }
         Camera[] GlobalCameras { get; }
-        Camera[] VehicleCameras { get; }
         ICameraBehaviourData CurrentBehaviour { get; }
         bool EnableFreeCameraInputEvents { get; set; }
         bool EnableBehaviourUpdates { get; set; }

@@ -47,5 +47,7 @@ namespace TellaDor.Services
         void EvaluatePopupSignal(string trigger);
         void CloseLastPopup();
         void CloseAllPopups();
+
+        void DestroyHUDElement(GameObject parent);
     }
 }

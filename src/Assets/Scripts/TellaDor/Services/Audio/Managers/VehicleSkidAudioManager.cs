@@ -4,7 +4,7 @@ using UnityEngine;
 using VehicleDynamics;
 using VehicleDynamics.Sensor;
 using VehiclePhysics;
-using VehiclePhysics.VehicleBase;
+using static VehiclePhysics.VehicleBase;
 using Zenject;
 
 namespace TellaDor.Services.Audio.Managers

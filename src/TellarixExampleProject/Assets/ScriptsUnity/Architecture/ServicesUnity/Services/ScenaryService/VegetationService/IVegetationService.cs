@@ -11,6 +11,8 @@ using TellaDor.Services.VR;
 using TellaDor.SimulatorModes;
 using UnityEngine;
 using Zenject;
+using static TellaDor.Services.EnvironmentService.EnvironmentParams;
+using static TellaDor.Services.SceneryService.VegetationSetting;
 
 // The project's IVegetationService: the public surface of VegetationService, which implements it, plus ISceneService.
 public interface IVegetationService : ISceneService

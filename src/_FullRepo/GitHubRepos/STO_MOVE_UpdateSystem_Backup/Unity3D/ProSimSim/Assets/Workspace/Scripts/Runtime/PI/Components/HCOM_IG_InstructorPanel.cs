@@ -7,7 +7,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using VehicleDatabase;
-using VehiclePhysics.Gearbox;
+using static VehiclePhysics.Gearbox;
 using Zenject;
 using TellaDor.Effects;
 
