@@ -3,13 +3,11 @@ using UnityEngine;
 using VehicleDynamics;
 using Zenject;
 
+using TellaDor.Services;
 // The project's IMiniMapService: the public surface of MiniMapService, which implements it, plus ISceneService.
-namespace TellaDor.Services
+public interface IMiniMapService : ISceneService
 {
-    public interface IMiniMapService : ISceneService
-    {
-        minimap.LogicMinimap MiniMap { get; }
-        void EnableMiniMap(bool enabled);
-        void SetMinimapConfig(TellaDor.HUD.IHComponentDescriptor descriptor);
-    }
+    minimap.LogicMinimap MiniMap { get; }
+    void EnableMiniMap(bool enabled);
+    void SetMinimapConfig(TellaDor.HUD.IHComponentDescriptor descriptor);
 }

@@ -6,8 +6,9 @@ using UnityEngine.Assertions;
 using VehiclePhysics;
 using Zenject;
 
+using VehicleDynamics.Input;
 // The project's IUserVehicleReliant: the public surface of BaseInput, which implements it.
-namespace VehicleDynamics.Input
+namespace VehicleDynamics
 {
     public interface IUserVehicleReliant
     {

@@ -13,8 +13,9 @@ using UnityEngine;
 using UnityEngine.Video;
 using Zenject;
 
+using TellaDor.Services.TrainingManager;
 // The project's ITrainingManagerSceneService: the public surface of TrainingManagerSceneService, which implements it, plus ISceneService.
-namespace TellaDor.Services.TrainingManager
+namespace TellaDor.Services
 {
     public interface ITrainingManagerSceneService : ISceneService
     {

@@ -15,8 +15,9 @@ using VehicleDynamics;
 using VehicleFactory;
 using Zenject;
 
+using TellaDor.Services.TrainingManager;
 // The project's ITrainingManagerEditorSceneService: the public surface of TrainingManagerEditorSceneService, which implements it, plus ISceneService.
-namespace TellaDor.Services.TrainingManager
+namespace TellaDor.Services
 {
     public interface ITrainingManagerEditorSceneService : ISceneService
     {

@@ -5,8 +5,9 @@ using TellaDor;
 using UnityEngine;
 using Zenject;
 
+using TellaDor.Services.Registry;
 // The project's IRegistryService: the public surface of RegistryService, which implements it, plus IGlobalService.
-namespace TellaDor.Services.Registry
+namespace TellaDor.Services
 {
     public interface IRegistryService : IGlobalService
     {

@@ -5,8 +5,9 @@ using TellaDor.Configuration;
 using UnityEngine;
 using Zenject;
 
+using TellaDor.Services.RemoteFile;
 // The project's IRemoteFileService: the public surface of RemoteFileService, which implements it, plus IGlobalService.
-namespace TellaDor.Services.RemoteFile
+namespace TellaDor.Services
 {
     public interface IRemoteFileService : IGlobalService
     {

@@ -9,8 +9,9 @@ using UnityEngine.Networking;
 using VehicleDynamics;
 using Zenject;
 
+using TellaDor.Services.Passengers;
 // The project's IPassengersService: the public surface of PassengersService, which implements it, plus ISceneService.
-namespace TellaDor.Services.Passengers
+namespace TellaDor.Services
 {
     public interface IPassengersService : ISceneService
     {

@@ -14,8 +14,9 @@ using VehicleDynamics;
 using Zenject;
 using Object = UnityEngine.Object;
 
+using TellaDor.Services.Replay;
 // The project's IRecordService: the public surface of RecordService, which implements it, plus ISceneService.
-namespace TellaDor.Services.Replay
+namespace TellaDor.Services
 {
     public interface IRecordService : ISceneService
     {

@@ -13,8 +13,9 @@ using UnityEngine.Assertions;
 using UnityEngine.UI;
 using Zenject;
 
+using TellaDor.Services.TrainingManager;
 // The project's ITrainingManagerEditorGlobalService: the public surface of TrainingManagerEditorGlobalService, which implements it, plus IGlobalService.
-namespace TellaDor.Services.TrainingManager
+namespace TellaDor.Services
 {
     public interface ITrainingManagerEditorGlobalService : IGlobalService
     {
