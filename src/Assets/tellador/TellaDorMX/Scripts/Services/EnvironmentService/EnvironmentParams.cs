@@ -33,10 +33,10 @@ namespace TellaDor.Services.EnvironmentService
 
         public enum TDirection
         {
-            FRONT,
-            BACK,
-            LEFT,
-            RIGHT
+            NORTH,
+            SOUTH,
+            EAST,
+            WEST
         }
 
         public enum TModifier
