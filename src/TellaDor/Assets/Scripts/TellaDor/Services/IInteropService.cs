@@ -23,7 +23,7 @@ namespace TellaDor.Services
         void InitialLogin();
         void Login();
         void Logout();
-        void SendUserPhoto(TellaDor.Services.IStudent student);
+        void SendUserPhoto(TellaDor.IStudent student);
         void Register(WS ws);
         void Dispose();
     }

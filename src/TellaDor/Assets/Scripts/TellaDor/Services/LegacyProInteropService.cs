@@ -708,7 +708,7 @@ namespace TellaDor.Services
             isOperationInProgress = false;
         }
 
-        public void SendUserPhoto(TellaDor.Services.IStudent student)
+        public void SendUserPhoto(TellaDor.IStudent student)
         {
             throw new NotSupportedException();
         }
