@@ -4,7 +4,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Zenject;
-using static TellaDor.Services.ScreenConfiguration; 
+using static ScreenConfiguration; 
 
 namespace TellaDor.Services
 {

@@ -4,6 +4,7 @@ using TellaDor.Configuration;
 using TellaDor.Services.VR;
 using UnityEngine;
 using Zenject;
+using static ScreenConfiguration;
 
 // The project's IGlobalCameraService: the public surface of GlobalCameraService, which implements it, plus IGlobalService.
 namespace TellaDor.Services
