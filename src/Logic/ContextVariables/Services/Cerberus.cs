@@ -423,7 +423,7 @@ namespace TellaDor.Services
             try
             {
                 int authenticationType = GetIntParameter("AUTHENTICATION_TYPE");
-                return (authenticationType == 0) ? ContextParamKeys.AuthenticationType.IDENTIFICATION : (ContextParamKeys.AuthenticationType)authenticationType;
+                return (authenticationType == 0) ? ContextParamKeys.AuthenticationType.ID : (ContextParamKeys.AuthenticationType)authenticationType;
             }
             catch
             {
