@@ -116,11 +116,13 @@ namespace UnityEngine.StandIn
 
         internal static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
+            (src as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             foreach (FieldInfo f in SerializedFields(src.GetType()))
             {
                 try { f.SetValue(dst, CopyValue(f.GetValue(src), map, 0)); }
                 catch (ArgumentException) { }
             }
+            (dst as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
         private static object CopyValue(object value, Dictionary<object, object> map, int depth)

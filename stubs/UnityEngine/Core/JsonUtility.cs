@@ -60,6 +60,11 @@ namespace UnityEngine
                 p.Set = (o, v) => field.SetValue(o, v);
                 info.Properties.Add(p);
             }
+            if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(type))
+            {
+                info.OnSerializing = o => ((ISerializationCallbackReceiver)o).OnBeforeSerialize();
+                info.OnDeserialized = o => ((ISerializationCallbackReceiver)o).OnAfterDeserialize();
+            }
             if (info.CreateObject == null && !type.IsAbstract && !type.IsInterface)
                 info.CreateObject = () => CreateAny(type);
         }
@@ -101,6 +106,7 @@ namespace UnityEngine
                     try { f.SetValue(objectToOverwrite, value.Deserialize(f.FieldType, compact)); }
                     catch (JsonException) { }
                 }
+            (objectToOverwrite as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
     }
 }

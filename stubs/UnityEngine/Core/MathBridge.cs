@@ -3,11 +3,9 @@ namespace UnityEngine.StandIn
 {
     internal static class MathBridge
     {
-        // The public Vector3/Quaternion are still empty seeds on main: until they carry their fields these conversions
-        // cannot carry values (to be completed when unity-math-net lands).
-        public static V3 In(Vector3 v) => V3.Zero;
-        public static Vector3 Out(V3 v) => default;
-        public static Q In(Quaternion q) => Q.Identity;
-        public static Quaternion Out(Q q) => default;
+        public static V3 In(Vector3 v) => new V3(v.x, v.y, v.z);
+        public static Vector3 Out(V3 v) => new Vector3(v.x, v.y, v.z);
+        public static Q In(Quaternion q) => new Q(q.x, q.y, q.z, q.w);
+        public static Quaternion Out(Q q) => new Quaternion(q.x, q.y, q.z, q.w);
     }
 }

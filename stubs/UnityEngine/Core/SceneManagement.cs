@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.Events;
 using UnityEngine.StandIn;
 
 namespace UnityEngine.SceneManagement
@@ -61,9 +62,9 @@ namespace UnityEngine.SceneManagement
         private static int ddolHandle;
         private static int lastReportWatermark;
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityAction<Scene> sceneUnloaded;
+        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         public static int sceneCount => scenes.Count(s => s.isLoaded && s.handle != ddolHandle);
         public static int sceneCountInBuildSettings => Player.BuildScenes?.Length ?? 0;

@@ -7,6 +7,9 @@ namespace UnityEngine
     {
         public static bool supportsImageEffects => true;
         public static bool supportsRenderTextures => true;
+
+        // Every format the stand-in's RenderTexture knows is answered as supported.
+        public static bool SupportsRenderTextureFormat(RenderTextureFormat format) => Enum.IsDefined(typeof(RenderTextureFormat), format);
     }
 }
 

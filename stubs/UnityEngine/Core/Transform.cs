@@ -90,6 +90,18 @@ namespace UnityEngine
             Changed();
         }
 
+        public Matrix4x4 localToWorldMatrix
+        {
+            get
+            {
+                V3 c0 = VectorToWorld(V3.Right), c1 = VectorToWorld(V3.Up), c2 = VectorToWorld(V3.Forward), p = WorldPos;
+                return new Matrix4x4(new Vector4(c0.x, c0.y, c0.z, 0f), new Vector4(c1.x, c1.y, c1.z, 0f),
+                                     new Vector4(c2.x, c2.y, c2.z, 0f), new Vector4(p.x, p.y, p.z, 1f));
+            }
+        }
+
+        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
+
         public Vector3 TransformPoint(Vector3 position) => Out(PointToWorld(In(position)));
         public Vector3 TransformPoint(float x, float y, float z) => Out(PointToWorld(new V3(x, y, z)));
         public Vector3 InverseTransformPoint(Vector3 position) => Out(PointToLocal(In(position)));
@@ -276,19 +288,5 @@ namespace UnityEngine
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-    }
-
-    public class RectTransform : Transform
-    {
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-
-        public Vector2 anchoredPosition { get; set; }
-        public Vector2 sizeDelta { get; set; }
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
-        public Vector2 pivot { get; set; }
-        public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
     }
 }
