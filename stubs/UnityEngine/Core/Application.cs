@@ -9,36 +9,23 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
-        public static event Action quitting;
 
-        // logMessageReceived is raised on the main thread only, as Unity does; the threaded event for any thread.
+        // logMessageReceived is raised on the main thread only, as Unity does.
         internal static void RaiseLog(string condition, string stackTrace, LogType type, bool onMainThread)
         {
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
             if (onMainThread) logMessageReceived?.Invoke(condition, stackTrace, type);
         }
-
-        [Obsolete] public static void RegisterLogCallback(LogCallback handler) => logMessageReceived += handler;
 
         public static string dataPath => Player.DataPath;
         public static string streamingAssetsPath => Player.DataPath + "/StreamingAssets";
         public static string persistentDataPath => Player.PersistentDataPath;
-        public static string temporaryCachePath => System.IO.Path.GetTempPath().Replace('\\', '/').TrimEnd('/');
 
         public static string productName { get; set; } = "Program";
         public static string companyName { get; set; } = "DefaultCompany";
         public static string version { get; set; } = "1.0";
-        public static string unityVersion => "2019.4.0f1";
-        public static string identifier { get; set; } = "com.DefaultCompany.Program";
-        public static string absoluteURL => "";
 
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isBatchMode => false;
-        public static bool isFocused => true;
-        public static bool isMobilePlatform => false;
-        public static bool isConsolePlatform => false;
 
         public static bool runInBackground { get; set; } = true;
         public static int targetFrameRate { get; set; } = -1;
@@ -52,7 +39,6 @@ namespace UnityEngine
             if (PlayerLoop.quitRequested) return;
             PlayerLoop.quitRequested = true;
             PlayerLoop.exitCode = exitCode;
-            quitting?.Invoke();
         }
 
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);

@@ -69,7 +69,6 @@ namespace UnityEngine.StandIn
             go.SetActiveSilently(sgo.activeSelf);
             go.tag = sgo.tag;
             go.layer = sgo.layer;
-            go.isStatic = sgo.isStatic;
             go.hideFlags = sgo.hideFlags;
             map[sgo] = go;
             foreach (Component c in sgo.components)

@@ -29,7 +29,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => owner.GetComponent(type);
         public T GetComponent<T>() => owner.GetComponent<T>();
         public Component GetComponent(string type) => owner.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
 
         public Component[] GetComponents(Type type) => owner.GetComponents(type);
         public T[] GetComponents<T>() => owner.GetComponents<T>();
@@ -60,8 +59,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
         public void SendMessage(string methodName, SendMessageOptions options) => owner.SendMessage(methodName, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-            => owner.SendMessageUpwards(methodName, value, options);
         public void BroadcastMessage(string methodName) => owner.BroadcastMessage(methodName);
         public void BroadcastMessage(string methodName, object parameter) => owner.BroadcastMessage(methodName, parameter);
         public void BroadcastMessage(string methodName, SendMessageOptions options) => owner.BroadcastMessage(methodName, options);
@@ -93,9 +90,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-        public bool runInEditMode { get; set; }
-
         // ---- coroutines ----
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -118,8 +112,6 @@ namespace UnityEngine
             if (result is IEnumerator e) return Coroutines.Start(this, e, methodName);
             return null;
         }
-
-        [Obsolete] public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
 
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine);

@@ -145,10 +145,6 @@ namespace UnityEngine
         private static readonly ILogger defaultLogger = new Logger(new ConsoleLogHandler());
 
         public static ILogger unityLogger => defaultLogger;
-        [Obsolete] public static ILogger logger => defaultLogger;
-
-        public static bool isDebugBuild => true;
-        public static bool developerConsoleVisible { get; set; }
 
         public static void Log(object message) => defaultLogger.Log(LogType.Log, message);
         public static void Log(object message, Object context) => defaultLogger.Log(LogType.Log, message, context);
@@ -156,24 +152,16 @@ namespace UnityEngine
         public static void LogFormat(Object context, string format, params object[] args) => defaultLogger.LogFormat(LogType.Log, context, format, args);
         public static void LogWarning(object message) => defaultLogger.Log(LogType.Warning, message);
         public static void LogWarning(object message, Object context) => defaultLogger.Log(LogType.Warning, message, context);
-        public static void LogWarningFormat(string format, params object[] args) => defaultLogger.LogFormat(LogType.Warning, format, args);
-        public static void LogWarningFormat(Object context, string format, params object[] args) => defaultLogger.LogFormat(LogType.Warning, context, format, args);
         public static void LogError(object message) => defaultLogger.Log(LogType.Error, message);
         public static void LogError(object message, Object context) => defaultLogger.Log(LogType.Error, message, context);
-        public static void LogErrorFormat(string format, params object[] args) => defaultLogger.LogFormat(LogType.Error, format, args);
-        public static void LogErrorFormat(Object context, string format, params object[] args) => defaultLogger.LogFormat(LogType.Error, context, format, args);
         public static void LogException(Exception exception) => defaultLogger.LogException(exception, null);
         public static void LogException(Exception exception, Object context) => defaultLogger.LogException(exception, context);
-        public static void LogAssertion(object message) => defaultLogger.Log(LogType.Assert, message);
+        internal static void LogAssertion(object message) => defaultLogger.Log(LogType.Assert, message);
 
         public static void Assert(bool condition) { if (!condition) defaultLogger.Log(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) defaultLogger.Log(LogType.Assert, message); }
         public static void Assert(bool condition, string message) { if (!condition) defaultLogger.Log(LogType.Assert, message); }
         public static void Assert(bool condition, object message, Object context) { if (!condition) defaultLogger.Log(LogType.Assert, message, context); }
-        public static void AssertFormat(bool condition, string format, params object[] args) { if (!condition) defaultLogger.LogFormat(LogType.Assert, format, args); }
-
-        public static void Break() { }
-        public static void ClearDeveloperConsole() { }
 
         // Drawing helpers of the editor's scene view: nothing to draw here.
         public static void DrawLine(Vector3 start, Vector3 end) { }
@@ -217,23 +205,5 @@ namespace UnityEngine.Assertions
         public static void IsNotNull<T>(T value, string message) where T : class { if (IsNullValue(value)) Fail("Assertion failure. Value was Null\nExpected: Value was not Null", message); }
 
         private static bool IsNullValue(object value) => value is Object o ? o == null : value == null;
-
-        public static void AreEqual<T>(T expected, T actual) => AreEqual(expected, actual, null);
-        public static void AreEqual<T>(T expected, T actual, string message)
-        {
-            if (!Equals(expected, actual)) Fail("Assertion failure. Values are not equal.\nExpected: " + expected + " == " + actual, message);
-        }
-
-        public static void AreNotEqual<T>(T expected, T actual) => AreNotEqual(expected, actual, null);
-        public static void AreNotEqual<T>(T expected, T actual, string message)
-        {
-            if (Equals(expected, actual)) Fail("Assertion failure. Values are equal.\nExpected: " + expected + " != " + actual, message);
-        }
-
-        public static void AreApproximatelyEqual(float expected, float actual) => AreApproximatelyEqual(expected, actual, null);
-        public static void AreApproximatelyEqual(float expected, float actual, string message)
-        {
-            if (Math.Abs(expected - actual) > 1e-5f) Fail("Assertion failure. Values are not close enough.\nExpected: " + expected + " == " + actual, message);
-        }
     }
 }

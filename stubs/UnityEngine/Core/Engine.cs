@@ -44,7 +44,6 @@ namespace UnityEngine.StandIn
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.frameTime + 1e-5f)
             {
                 Time.fixedTime += Time.fixedDeltaTime;
-                Time.fixedUnscaledTime += Time.fixedDeltaTime;
                 Time.inFixedStep = true;
                 try
                 {

@@ -48,10 +48,6 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.SceneOf(this);
-
-        public bool isStatic { get; set; }
-
         public int layer { get; set; }
 
         public string tag
@@ -76,8 +72,6 @@ namespace UnityEngine
                 return true;
             }
         }
-
-        [Obsolete] public bool active { get => activeInHierarchy; set => SetActive(value); }
 
         public void SetActive(bool value)
         {
@@ -142,7 +136,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => Finder.First(this, type);
         public T GetComponent<T>() => (T)(object)Finder.First(this, typeof(T));
         public Component GetComponent(string type) => Finder.First(this, Finder.TypeByName(type));
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 
         public Component[] GetComponents(Type type) => Finder.All(this, type).ToArray();
         public T[] GetComponents<T>() => Finder.All(this, typeof(T)).Cast<T>().ToArray();
@@ -179,15 +172,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = Messages.SendTo(this, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            for (Transform t = transform; t != null; t = t.parent)
-                received |= Messages.SendTo(t.gameObject, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }

@@ -88,8 +88,6 @@ namespace UnityEngine
             obj.DestroyNow();
         }
 
-        public static void DestroyObject(Object obj) => Destroy(obj);
-
         // Runs the object's own destruction (overridden by GameObject and Component).
         internal virtual void DestroyNow() => MarkDestroyed();
 
@@ -136,8 +134,6 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T), false).Cast<T>().ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray();
-
-        public static Object[] FindObjectsOfTypeAll(Type type) => live.Where(type.IsInstanceOfType).ToArray();
 
         private static bool IsAsset(Object o)
         {

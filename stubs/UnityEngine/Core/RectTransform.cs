@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public class RectTransform : Transform
     {
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
 
         private Vector2 anchorMinValue = new Vector2(0.5f, 0.5f);
         private Vector2 anchorMaxValue = new Vector2(0.5f, 0.5f);
@@ -49,12 +47,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-            set { anchoredPosition = new Vector2(value.x, value.y); Vector3 lp = localPosition; localPosition = new Vector3(lp.x, lp.y, value.z); }
-        }
-
         public Rect rect
         {
             get
@@ -66,50 +58,7 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 offsetMin
-        {
-            get
-            {
-                Vector2 a = anchoredPosition;
-                return new Vector2(a.x - sizeDeltaValue.x * pivotValue.x, a.y - sizeDeltaValue.y * pivotValue.y);
-            }
-            set
-            {
-                Vector2 cur = offsetMin;
-                float dx = value.x - cur.x, dy = value.y - cur.y;
-                sizeDeltaValue = new Vector2(sizeDeltaValue.x - dx, sizeDeltaValue.y - dy);
-                Vector2 a = anchoredPosition;
-                anchoredPosition = new Vector2(a.x + dx * (1f - pivotValue.x), a.y + dy * (1f - pivotValue.y));
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get
-            {
-                Vector2 a = anchoredPosition;
-                return new Vector2(a.x + sizeDeltaValue.x * (1f - pivotValue.x), a.y + sizeDeltaValue.y * (1f - pivotValue.y));
-            }
-            set
-            {
-                Vector2 cur = offsetMax;
-                float dx = value.x - cur.x, dy = value.y - cur.y;
-                sizeDeltaValue = new Vector2(sizeDeltaValue.x + dx, sizeDeltaValue.y + dy);
-                Vector2 a = anchoredPosition;
-                anchoredPosition = new Vector2(a.x + dx * pivotValue.x, a.y + dy * pivotValue.y);
-            }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Rect pr = ParentRect;
-            if (axis == Axis.Horizontal)
-                sizeDeltaValue = new Vector2(size - pr.width * (anchorMaxValue.x - anchorMinValue.x), sizeDeltaValue.y);
-            else
-                sizeDeltaValue = new Vector2(sizeDeltaValue.x, size - pr.height * (anchorMaxValue.y - anchorMinValue.y));
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
+        private void GetLocalCorners(Vector3[] fourCornersArray)
         {
             if (fourCornersArray == null || fourCornersArray.Length < 4) { Debug.LogError("Calling GetLocalCorners with an array that is null or has less than 4 elements."); return; }
             Rect r = rect;
@@ -125,7 +74,5 @@ namespace UnityEngine
             GetLocalCorners(fourCornersArray);
             for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
         }
-
-        public void ForceUpdateRectTransforms() { }
     }
 }

@@ -27,7 +27,6 @@ namespace UnityEngine
         }
 
         public byte[] bytes => data;
-        public long dataSize => data.Length;
 
         public override string ToString() => text;
     }
@@ -159,7 +158,5 @@ namespace UnityEngine
             op.Complete();
             return op;
         }
-
-        public static T GetBuiltinResource<T>(string path) where T : Object => Load<T>(path);
     }
 }

@@ -17,16 +17,12 @@ namespace UnityEngine.Profiling
 {
     public static class Profiler
     {
-        public static bool enabled { get; set; }
-
         public static void BeginSample(string name) { }
         public static void BeginSample(string name, Object targetObject) { }
         public static void EndSample() { }
 
         public static long usedHeapSize => GC.GetTotalMemory(false);
-        public static long usedHeapSizeLong => GC.GetTotalMemory(false);
         public static long GetMonoHeapSize() => GC.GetGCMemoryInfo().HeapSizeBytes;
-        public static long GetMonoUsedSize() => GC.GetTotalMemory(false);
         public static long GetTotalAllocatedMemory() => GC.GetTotalMemory(false);
         public static long GetTotalReservedMemory() => Environment.WorkingSet;
         public static long GetTotalUnusedReservedMemory() => Math.Max(0L, Environment.WorkingSet - GC.GetTotalMemory(false));

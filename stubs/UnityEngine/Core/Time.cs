@@ -13,26 +13,20 @@ namespace UnityEngine
         public static float time => inFixedStep ? fixedTime : frameTime;
         public static float deltaTime => inFixedStep ? fixedStep : frameDeltaTime;
         public static float fixedTime { get; internal set; }
-        public static float fixedUnscaledTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static double realtimeSinceStartupAsDouble => realtimeSinceStartup;
-        public static double timeAsDouble => time;
         public static int frameCount { get; internal set; }
         public static float smoothDeltaTime { get; internal set; }
         public static float timeSinceLevelLoad => frameTime - levelLoadTime;
         public static float fixedDeltaTime { get => fixedStep; set => fixedStep = value > 0.0001f ? value : 0.0001f; }
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
-        public static int captureFramerate { get; set; }
+        internal static float maximumDeltaTime = 1f / 3f;
 
         public static float timeScale
         {
             get => scale;
             set => scale = value < 0f ? 0f : value;
         }
-
-        public static bool inFixedTimeStep => inFixedStep;
 
         internal static float levelLoadTime;
     }

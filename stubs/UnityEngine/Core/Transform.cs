@@ -83,13 +83,6 @@ namespace UnityEngine
             SetWorldRot(In(rotation));
         }
 
-        public void SetLocalPositionAndRotation(Vector3 localPosition, Quaternion localRotation)
-        {
-            localPos = In(localPosition);
-            localRot = In(localRotation).Normalized;
-            Changed();
-        }
-
         public Matrix4x4 localToWorldMatrix
         {
             get
@@ -99,8 +92,6 @@ namespace UnityEngine
                                      new Vector4(c2.x, c2.y, c2.z, 0f), new Vector4(p.x, p.y, p.z, 1f));
             }
         }
-
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 
         public Vector3 TransformPoint(Vector3 position) => Out(PointToWorld(In(position)));
         public Vector3 TransformPoint(float x, float y, float z) => Out(PointToWorld(new V3(x, y, z)));
@@ -140,14 +131,6 @@ namespace UnityEngine
         {
             if (relativeTo == Space.Self) { localRot = (localRot * q).Normalized; Changed(); }
             else SetWorldRot(q * WorldRot);
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Q q = Q.AngleAxis(angle, In(axis));
-            V3 p = In(point);
-            SetWorldPos(p + q * (WorldPos - p));
-            SetWorldRot(q * WorldRot);
         }
 
         public void LookAt(Transform target) { if (target != null) LookAtPoint(target.WorldPos, V3.Up); }
