@@ -105,7 +105,7 @@ namespace UnityEngine.StandIn
             shutDown = true;
             foreach (MonoBehaviour mb in Snapshot())
                 if (mb.awoken) Messages.Invoke(mb, "OnApplicationQuit");
-            foreach (GameObject go in Object.live.OfType<GameObject>().Where(g => g.transform.parent == null).ToList())
+            foreach (GameObject go in Registry.GameObjects().Where(g => g.transform.parent == null).ToList())
                 if (!go.destroyed) go.DestroyNow();
             PlayerPrefs.Save();
         }

@@ -220,7 +220,7 @@ namespace UnityEngine
         public static GameObject[] FindGameObjectsWithTag(string tag) => LiveGameObjects().Where(go => go.objectTag == tag).ToArray();
 
         private static IEnumerable<GameObject> LiveGameObjects()
-            => live.OfType<GameObject>().Where(go => go.activeInHierarchy).ToList();
+            => Registry.GameObjects().Where(go => go.activeInHierarchy);
 
         // ---- destruction ----
 

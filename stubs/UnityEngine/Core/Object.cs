@@ -16,8 +16,6 @@ namespace UnityEngine
     public class Object
     {
         internal static int nextInstanceId = 1;
-        // Every object not yet destroyed, in creation order.
-        internal static readonly List<Object> live = new List<Object>();
 
         private string objectName = "";
         internal int instanceId;
@@ -27,7 +25,7 @@ namespace UnityEngine
         public Object()
         {
             instanceId = nextInstanceId++;
-            live.Add(this);
+            Registry.Add(this);
         }
 
         // For objects made without running a constructor.
@@ -36,7 +34,7 @@ namespace UnityEngine
             if (instanceId != 0) return;
             instanceId = nextInstanceId++;
             objectName = "";
-            live.Add(this);
+            Registry.Add(this);
         }
 
         public virtual string name
@@ -95,7 +93,7 @@ namespace UnityEngine
         {
             if (destroyed) return;
             destroyed = true;
-            live.Remove(this);
+            Registry.Destroyed();
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -119,7 +117,7 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type, bool includeInactive)
         {
-            foreach (Object o in live)
+            foreach (Object o in Registry.All())
                 if (type.IsInstanceOfType(o) && (includeInactive ? !IsAsset(o) : IsFindable(o))) return o;
             return null;
         }
@@ -130,7 +128,7 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
 
         public static Object[] FindObjectsOfType(Type type, bool includeInactive)
-            => live.Where(o => type.IsInstanceOfType(o) && (includeInactive ? !IsAsset(o) : IsFindable(o))).ToArray();
+            => Registry.All().Where(o => type.IsInstanceOfType(o) && (includeInactive ? !IsAsset(o) : IsFindable(o))).ToArray();
 
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T), false).Cast<T>().ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray();

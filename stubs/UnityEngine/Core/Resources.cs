@@ -154,6 +154,8 @@ namespace UnityEngine
 
         public static AsyncOperation UnloadUnusedAssets()
         {
+            GC.Collect();
+            Registry.PruneOthers();
             var op = new AsyncOperation();
             op.Complete();
             return op;

@@ -92,7 +92,7 @@ namespace UnityEngine.SceneManagement
         }
 
         internal static List<GameObject> RootsOf(int handle)
-            => Object.live.OfType<GameObject>().Where(g => !g.IsAssetObject && g.sceneHandle == handle && g.transform != null && g.transform.parent == null).ToList();
+            => Registry.GameObjects().Where(g => !g.IsAssetObject && g.sceneHandle == handle && g.transform != null && g.transform.parent == null).ToList();
 
         internal static Scene SceneOf(GameObject go) => new Scene(go.transform?.root.gameObject.sceneHandle ?? 0);
 
@@ -218,7 +218,7 @@ namespace UnityEngine.SceneManagement
 
             SceneForNewObjects();
             SceneData scene = NewScene(name, buildIndex);
-            foreach (GameObject root in Object.live.OfType<GameObject>()
+            foreach (GameObject root in Registry.GameObjects()
                          .Where(g => !g.IsAssetObject && g.transform != null && g.transform.parent == null
                                      && g.instanceId >= watermark && g.sceneHandle != ddolHandle).ToList())
                 SetSceneOfHierarchy(root, scene.handle);
@@ -246,7 +246,6 @@ namespace UnityEngine.SceneManagement
         {
             foreach (GameObject root in RootsOf(d.handle)) root.DestroyNow();
             d.isLoaded = false;
-            scenes.Remove(d);
             sceneUnloaded?.Invoke(new Scene(d.handle));
             if (activeHandle == d.handle) activeHandle = scenes.FirstOrDefault(x => x.isLoaded && x.handle != ddolHandle)?.handle ?? 0;
         }
