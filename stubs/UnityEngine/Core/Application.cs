@@ -10,6 +10,8 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
+        internal static bool HasLogListeners => logMessageReceived != null;
+
         // logMessageReceived is raised on the main thread only, as Unity does.
         internal static void RaiseLog(string condition, string stackTrace, LogType type, bool onMainThread)
         {

@@ -119,7 +119,8 @@ namespace UnityEngine
             string text;
             try { text = args == null || args.Length == 0 ? format : string.Format(CultureInfo.InvariantCulture, format, args); }
             catch (FormatException) { text = format; }
-            Write(logType, text, logType == LogType.Log ? "" : new StackTrace(2, false).ToString());
+            // the stack is taken only when someone listens for it
+            Write(logType, text, logType == LogType.Log || !Application.HasLogListeners ? "" : new StackTrace(2, false).ToString());
         }
 
         public void LogException(Exception exception, Object context)

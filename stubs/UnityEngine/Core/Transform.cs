@@ -185,13 +185,12 @@ namespace UnityEngine
             V3 wp = WorldPos, ws = WorldScale;
             Q wr = WorldRot;
 
+            // a detached object stays in the scene of the hierarchy it leaves
+            int sceneHandle = root.gameObject.sceneHandle;
             parentTransform?.children.Remove(this);
             parentTransform = p;
-            if (p != null)
-            {
-                p.children.Add(this);
-                gameObject.sceneHandle = p.gameObject.sceneHandle;
-            }
+            if (p != null) p.children.Add(this);
+            gameObject.sceneHandle = p != null ? p.root.gameObject.sceneHandle : sceneHandle;
 
             if (worldPositionStays)
             {
