@@ -45,7 +45,7 @@ namespace UnityEngine.StandIn
                     rt.localScl = V3.Div(ws, parent.WorldScale);
                 }
                 else rt.LinkParent(parent);
-                root.sceneHandle = parent.gameObject.sceneHandle;
+                root.sceneHandle = parent.root.gameObject.sceneHandle;
             }
             else if (place == null)
             {

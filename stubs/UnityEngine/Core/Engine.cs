@@ -394,7 +394,7 @@ namespace UnityEngine.StandIn
         {
             if (go == null || go.destroyed) return Enumerable.Empty<Component>();
             return Hierarchy(go.transform)
-                .Where(t => includeInactive || t.gameObject.activeInHierarchy || t.gameObject.IsAssetObject && ActiveInTemplate(t, go.transform))
+                .Where(t => includeInactive || t.gameObject.activeInHierarchy || t.gameObject.InAssetHierarchy && ActiveInTemplate(t, go.transform))
                 .SelectMany(t => All(t.gameObject, type));
         }
 
@@ -414,7 +414,7 @@ namespace UnityEngine.StandIn
             if (go == null || go.destroyed) yield break;
             for (Transform t = go.transform; t != null; t = t.parent)
             {
-                if (!includeInactive && !t.gameObject.activeInHierarchy && !t.gameObject.IsAssetObject) continue;
+                if (!includeInactive && !t.gameObject.activeInHierarchy && !t.gameObject.InAssetHierarchy) continue;
                 foreach (Component c in All(t.gameObject, type)) yield return c;
             }
         }

@@ -15,6 +15,7 @@ namespace UnityEngine
         private string objectTag = "Untagged";
         // Prefab-like templates (from Resources): never live in a scene, never run, copied by Instantiate.
         internal bool IsAssetObject;
+        internal bool InAssetHierarchy => transform != null && transform.root.gameObject.IsAssetObject;
         internal int sceneHandle;
 
         public GameObject() : this("New Game Object") { }
@@ -66,9 +67,9 @@ namespace UnityEngine
         {
             get
             {
-                if (destroyed || IsAssetObject) return false;
+                if (destroyed) return false;
                 for (Transform t = transform; t != null; t = t.parent)
-                    if (!t.gameObject.selfActive) return false;
+                    if (!t.gameObject.selfActive || t.gameObject.IsAssetObject) return false;
                 return true;
             }
         }
@@ -80,7 +81,7 @@ namespace UnityEngine
             {
                 bool parentActive = transform.parent == null || transform.parent.gameObject.activeInHierarchy;
                 selfActive = true;
-                if (parentActive && !IsAssetObject) Lifecycle.Activated(this);
+                if (parentActive && !InAssetHierarchy) Lifecycle.Activated(this);
             }
             else
             {

@@ -136,7 +136,7 @@ namespace UnityEngine
         private static bool IsAsset(Object o)
         {
             GameObject go = o as GameObject ?? (o as Component)?.gameObject;
-            return go != null && go.IsAssetObject;
+            return go != null && go.InAssetHierarchy;
         }
 
         // ---- Instantiate ----

@@ -92,7 +92,7 @@ namespace UnityEngine.SceneManagement
         }
 
         internal static List<GameObject> RootsOf(int handle)
-            => Registry.GameObjects().Where(g => !g.IsAssetObject && g.sceneHandle == handle && g.transform != null && g.transform.parent == null).ToList();
+            => Registry.GameObjects().Where(g => !g.InAssetHierarchy && g.sceneHandle == handle && g.transform != null && g.transform.parent == null).ToList();
 
         internal static Scene SceneOf(GameObject go) => new Scene(go.transform?.root.gameObject.sceneHandle ?? 0);
 
