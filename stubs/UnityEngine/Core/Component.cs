@@ -139,12 +139,6 @@ namespace UnityEngine
     {
         public ScriptableObject() { }
 
-        public static ScriptableObject CreateInstance(string className)
-        {
-            Type t = Finder.TypeByName(className);
-            return t == null ? null : CreateInstance(t);
-        }
-
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Lifecycle.Construct(type);
