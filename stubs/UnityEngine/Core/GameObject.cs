@@ -49,6 +49,8 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
+        public SceneManagement.Scene scene => SceneManagement.SceneManager.SceneOf(this);
+
         public int layer { get; set; }
 
         public string tag
