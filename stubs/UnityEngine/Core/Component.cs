@@ -141,6 +141,11 @@ namespace UnityEngine
 
         public static ScriptableObject CreateInstance(Type type)
         {
+            if (type == null || type.IsAbstract || !typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                Debug.LogError("Instance of " + type + " couldn't be created: the type is abstract or not a ScriptableObject.");
+                return null;
+            }
             var so = (ScriptableObject)Lifecycle.Construct(type);
             Messages.Invoke(so, "Awake");
             Messages.Invoke(so, "OnEnable");
