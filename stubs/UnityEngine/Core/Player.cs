@@ -63,6 +63,9 @@ namespace UnityEngine.StandIn
 
         public static bool QuitRequested => PlayerLoop.quitRequested;
 
+        // The code given to Application.Quit.
+        public static int ExitCode => PlayerLoop.exitCode;
+
         // Runs one frame.
         public static void Frame() => PlayerLoop.Frame();
 

@@ -174,7 +174,9 @@ namespace UnityEngine.SceneManagement
         private static AsyncOperation Request(string name, int buildIndex, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
-            requests.Add(new SceneLoadRequest { Name = name, BuildIndex = buildIndex, Mode = mode, Operation = op });
+            // a scene asked for by its path ("Assets/Scenes/X.unity") is named X
+            string shortName = System.IO.Path.GetFileNameWithoutExtension(name ?? "");
+            requests.Add(new SceneLoadRequest { Name = shortName, BuildIndex = buildIndex, Mode = mode, Operation = op });
             return op;
         }
 
