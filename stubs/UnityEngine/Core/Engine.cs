@@ -184,15 +184,7 @@ namespace UnityEngine.StandIn
         // go is about to become inactive.
         internal static void Deactivating(GameObject go) => Disable(ActiveHierarchy(go));
 
-        // go's parent change left it inactive.
-        internal static void DeactivatedByParent(GameObject go)
-        {
-            var list = new List<GameObject>();
-            foreach (Transform t in Finder.Hierarchy(go.transform)) list.Add(t.gameObject);
-            Disable(list);
-        }
-
-        private static void Disable(List<GameObject> objects)
+        internal static void Disable(List<GameObject> objects)
         {
             foreach (GameObject g in objects)
                 foreach (Component c in g.components.ToArray())

@@ -182,6 +182,8 @@ namespace UnityEngine
                 return;
             }
             bool wasActive = gameObject.activeInHierarchy;
+            bool willBeActive = gameObject.activeSelf && (p == null || p.gameObject.activeInHierarchy);
+            List<GameObject> activeBefore = wasActive && !willBeActive ? Lifecycle.ActiveHierarchy(gameObject) : null;
             V3 wp = WorldPos, ws = WorldScale;
             Q wr = WorldRot;
 
@@ -201,7 +203,7 @@ namespace UnityEngine
             Changed();
 
             bool nowActive = gameObject.activeInHierarchy;
-            if (wasActive && !nowActive) Lifecycle.DeactivatedByParent(gameObject);
+            if (activeBefore != null) Lifecycle.Disable(activeBefore);
             else if (!wasActive && nowActive) Lifecycle.Activated(gameObject);
         }
 
