@@ -109,6 +109,11 @@ namespace UnityEngine
             }
             if (typeof(Transform).IsAssignableFrom(componentType))
                 return componentType.IsInstanceOfType(transform) ? transform : ReplaceTransform(componentType);
+            if (componentType.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(componentType) != null)
+            {
+                Debug.LogWarning("Can't add component '" + componentType.Name + "' to " + name + " because such a component is already added to the game object!");
+                return null;
+            }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (needed != null && !needed.IsAbstract && GetComponent(needed) == null) AddComponent(needed);
