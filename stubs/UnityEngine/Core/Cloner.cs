@@ -103,7 +103,7 @@ namespace UnityEngine.StandIn
                                && t != typeof(Object) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
+                    if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     bool inStandIn = t.Assembly == typeof(Object).Assembly;
                     if (f.IsPublic || f.IsDefined(typeof(SerializeField), true) || inStandIn || f.Name.EndsWith("k__BackingField") && inStandIn)
                         list.Add(f);
@@ -112,6 +112,11 @@ namespace UnityEngine.StandIn
             fieldCache[type] = fields;
             return fields;
         }
+
+        // Unity's own serializable classes as the stand-in writes them (UnityEvent and the like).
+        private static bool IsUnityValueHolder(Type type)
+            => type.Assembly == typeof(Object).Assembly && type.Namespace != null
+               && (type.Namespace == "UnityEngine" || type.Namespace.StartsWith("UnityEngine.", StringComparison.Ordinal) || type.Namespace == "TMPro");
 
         internal static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
@@ -143,8 +148,10 @@ namespace UnityEngine.StandIn
                 return copy;
             }
             if (type.IsValueType) return value;
-            // plain serializable classes are copied by value, as Unity's serializer does
-            if (type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type))
+            // plain serializable classes (and the stand-ins' own value holders, such as events) are copied by value,
+            // as Unity's serializer does
+            if ((type.IsDefined(typeof(SerializableAttribute), false) || IsUnityValueHolder(type))
+                && !typeof(Delegate).IsAssignableFrom(type) && !type.IsGenericTypeDefinition)
             {
                 object copy;
                 try { copy = Activator.CreateInstance(type, nonPublic: true); }
