@@ -13,7 +13,7 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
 
-        public virtual bool IsActive() => enabled;
+        public virtual bool IsActive() => isActiveAndEnabled;
     }
 
     public enum MoveDirection { Left, Up, Right, Down, None }
@@ -60,7 +60,7 @@ namespace UnityEngine.EventSystems
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
     public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
 
-    /// <summary>The event system: holds the selected object; the last enabled one is current.</summary>
+    /// <summary>The event system: holds the selected object and tells the old and new one (OnDeselect, OnSelect); the last enabled one is current.</summary>
     public class EventSystem : UIBehaviour
     {
         private GameObject selected;
@@ -87,7 +87,13 @@ namespace UnityEngine.EventSystems
         {
             if (alreadySelecting || selected == this.selected) return;
             alreadySelecting = true;
+            var data = new BaseEventData(this);
+            var previous = this.selected;
             this.selected = selected;
+            if (previous != null)
+                foreach (var handler in previous.GetComponents<IDeselectHandler>()) handler.OnDeselect(data);
+            if (selected != null)
+                foreach (var handler in selected.GetComponents<ISelectHandler>()) handler.OnSelect(data);
             alreadySelecting = false;
         }
 

@@ -6,7 +6,11 @@ namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
-    public sealed class Font : Object { }
+    public sealed class Font : Object
+    {
+        public Font() { }
+        public Font(string name) { this.name = name; }
+    }
 
     public class GUIStyleState
     {
@@ -71,12 +75,29 @@ namespace UnityEngine
 
     public static class GUI
     {
+        public delegate void WindowFunction(int id);
+
         private static GUISkin s_Skin;
 
         public static GUISkin skin { get => s_Skin ??= new GUISkin(); set => s_Skin = value; }
-        public static Color color { get; set; }
-        public static Color backgroundColor { get; set; }
-        public static Color contentColor { get; set; }
+        public static Color color { get; set; } = Color.white;
+        public static Color backgroundColor { get; set; } = Color.white;
+        public static Color contentColor { get; set; } = Color.white;
+
+        public static bool Button(Rect position, string text) => false;
+
+        /// <summary>Runs the window's contents (which draw nothing) and answers the window rect unmoved.</summary>
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
+        {
+            func?.Invoke(id);
+            return clientRect;
+        }
+    }
+
+    public static class GUILayoutUtility
+    {
+        /// <summary>Unity's placeholder rect of a layout pass (0, 0, 1, 1): nothing is laid out here.</summary>
+        public static Rect GetLastRect() => new Rect(0f, 0f, 1f, 1f);
     }
 
     public static class GUILayout
@@ -94,6 +115,8 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) => scrollPosition;
         public static void EndScrollView() { }
+        public static void BeginArea(Rect screenRect) { }
+        public static void BeginArea(Rect screenRect, string text, GUIStyle style) { }
         public static void EndArea() { }
         public static void Space(float pixels) { }
 

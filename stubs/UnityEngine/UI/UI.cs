@@ -9,7 +9,7 @@ namespace UnityEngine.UI
     /// <summary>A drawable UI element. Nothing is drawn; the colour and the faded alpha are held.</summary>
     public abstract class Graphic : UIBehaviour
     {
-        private Color m_Color;
+        private Color m_Color = Color.white;
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public virtual bool raycastTarget { get; set; } = true;
@@ -20,6 +20,8 @@ namespace UnityEngine.UI
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => crossFadeAlpha = alpha;
 
         public virtual void SetNativeSize() { }
+
+        protected RectTransform rectTransform => transform as RectTransform;
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -29,12 +31,30 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
+        // A new Text uses the built-in Arial font at size 14, as in Unity.
+        private static Font s_DefaultFont;
+
         private string m_Text = string.Empty;
+        private Font m_Font;
+
+        public Font font { get => m_Font ??= s_DefaultFont ??= new Font("Arial"); set => m_Font = value; }
+        public int fontSize { get; set; } = 14;
 
         public virtual string text { get => m_Text; set => m_Text = value ?? string.Empty; }
     }
 
-    public class Image : MaskableGraphic { }
+    public class Image : MaskableGraphic
+    {
+        public Sprite sprite { get; set; }
+
+        /// <summary>Sizes the rect transform to the sprite's pixel size.</summary>
+        public override void SetNativeSize()
+        {
+            if (sprite == null || rectTransform == null) return;
+            rectTransform.anchorMax = rectTransform.anchorMin;
+            rectTransform.sizeDelta = sprite.rect.size;
+        }
+    }
 
     public class RawImage : MaskableGraphic { }
 
@@ -47,6 +67,14 @@ namespace UnityEngine.UI
         public Color disabledColor { get; set; }
         public float colorMultiplier { get; set; }
         public float fadeDuration { get; set; }
+    }
+
+    public struct SpriteState
+    {
+        public Sprite highlightedSprite { get; set; }
+        public Sprite pressedSprite { get; set; }
+        public Sprite selectedSprite { get; set; }
+        public Sprite disabledSprite { get; set; }
     }
 
     public struct Navigation
@@ -74,7 +102,19 @@ namespace UnityEngine.UI
         private bool hasSelection;
 
         public Transition transition { get; set; } = Transition.ColorTint;
-        public ColorBlock colors { get; set; }
+        public SpriteState spriteState { get; set; }
+
+        // Unity's default tints: white, 96% when highlighted or selected, 78% when pressed, 78% at half alpha when disabled.
+        public ColorBlock colors { get; set; } = new ColorBlock
+        {
+            normalColor = Color.white,
+            highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
+            pressedColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 1f),
+            selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
+            disabledColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 0.5019608f),
+            colorMultiplier = 1f,
+            fadeDuration = 0.1f,
+        };
         public Navigation navigation { get; set; } = new Navigation { mode = Navigation.Mode.Automatic };
         public Graphic targetGraphic { get; set; }
         public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
@@ -92,7 +132,15 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual bool IsInteractable() => m_Interactable;
+        /// <summary>Interactable when set so and no CanvasGroup above forbids it.</summary>
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable) return false;
+            if (gameObject == null) return true;
+            foreach (var group in GetComponentsInParent<CanvasGroup>())
+                if (!group.interactable) return false;
+            return true;
+        }
 
         protected SelectionState currentSelectionState
         {
@@ -393,10 +441,17 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>A scroll view: holds its normalized scroll position.</summary>
+    /// <summary>A scroll view: holds its content and its normalized scroll position (x horizontal, y vertical).</summary>
     public class ScrollRect : UIBehaviour
     {
+        public RectTransform content { get; set; }
         public Vector2 normalizedPosition { get; set; }
+
+        public float verticalNormalizedPosition
+        {
+            get => normalizedPosition.y;
+            set => normalizedPosition = new Vector2(normalizedPosition.x, value);
+        }
     }
 
     public abstract class LayoutGroup : UIBehaviour
