@@ -24,10 +24,7 @@ namespace UnityEngine.UI
         protected RectTransform rectTransform => transform as RectTransform;
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        public bool maskable { get; set; } = true;
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Text : MaskableGraphic
     {
@@ -63,17 +60,13 @@ namespace UnityEngine.UI
         public Color normalColor { get; set; }
         public Color highlightedColor { get; set; }
         public Color pressedColor { get; set; }
-        public Color selectedColor { get; set; }
         public Color disabledColor { get; set; }
         public float colorMultiplier { get; set; }
-        public float fadeDuration { get; set; }
     }
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
-        public Sprite selectedSprite { get; set; }
         public Sprite disabledSprite { get; set; }
     }
 
@@ -104,16 +97,14 @@ namespace UnityEngine.UI
         public Transition transition { get; set; } = Transition.ColorTint;
         public SpriteState spriteState { get; set; }
 
-        // Unity's default tints: white, 96% when highlighted or selected, 78% when pressed, 78% at half alpha when disabled.
+        // Unity's default tints: white, 96% when highlighted, 78% when pressed, 78% at half alpha when disabled.
         public ColorBlock colors { get; set; } = new ColorBlock
         {
             normalColor = Color.white,
             highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
             pressedColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 1f),
-            selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
             disabledColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 0.5019608f),
             colorMultiplier = 1f,
-            fadeDuration = 0.1f,
         };
         public Navigation navigation { get; set; } = new Navigation { mode = Navigation.Mode.Automatic };
         public Graphic targetGraphic { get; set; }
@@ -164,21 +155,23 @@ namespace UnityEngine.UI
             EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
-        public virtual Selectable FindSelectableOnLeft() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnLeft : null;
-        public virtual Selectable FindSelectableOnRight() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnRight : null;
-        public virtual Selectable FindSelectableOnUp() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnUp : null;
-        public virtual Selectable FindSelectableOnDown() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnDown : null;
+        // Only explicit links are followed: the automatic modes would need the drawn layout.
+        private Selectable Neighbour(MoveDirection direction)
+        {
+            if (navigation.mode != Navigation.Mode.Explicit) return null;
+            switch (direction)
+            {
+                case MoveDirection.Left: return navigation.selectOnLeft;
+                case MoveDirection.Right: return navigation.selectOnRight;
+                case MoveDirection.Up: return navigation.selectOnUp;
+                case MoveDirection.Down: return navigation.selectOnDown;
+                default: return null;
+            }
+        }
 
         public virtual void OnMove(AxisEventData eventData)
         {
-            Selectable next = null;
-            switch (eventData.moveDir)
-            {
-                case MoveDirection.Left: next = FindSelectableOnLeft(); break;
-                case MoveDirection.Right: next = FindSelectableOnRight(); break;
-                case MoveDirection.Up: next = FindSelectableOnUp(); break;
-                case MoveDirection.Down: next = FindSelectableOnDown(); break;
-            }
+            Selectable next = Neighbour(eventData.moveDir);
             if (next != null && next.IsActive())
             {
                 eventData.selectedObject = next.gameObject;
