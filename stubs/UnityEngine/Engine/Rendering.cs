@@ -575,16 +575,16 @@ namespace UnityEngine
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => qualityLevel = index;
     }
 
-    // Copies a texture's pixels into another; a material's shader is not run here.
+    // Copies a texture's pixels into another (a null destination is the screen, which holds no pixels here);
+    // a material's shader is not run.
     public static class Graphics
     {
         public static void Blit(Texture source, RenderTexture dest) => Blit(source, dest, null, -1);
 
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
         {
-            RenderTexture target = dest ?? RenderTexture.active;
-            if (target == null || source == null || ReferenceEquals(source, target)) return;
-            target.CopyPixelsFrom(source);
+            if (dest == null || source == null || ReferenceEquals(source, dest)) return;
+            dest.CopyPixelsFrom(source);
         }
     }
 }
