@@ -89,6 +89,26 @@ namespace UnityEngine
             public float radius { get => ps.shapeRadius; set => ps.shapeRadius = value; }
         }
 
+        // The colliders that particles report entering or leaving.
+        public struct TriggerModule
+        {
+            private readonly ParticleSystem ps;
+            internal TriggerModule(ParticleSystem ps) { this.ps = ps; }
+
+            public bool enabled { get => ps.triggerEnabled; set => ps.triggerEnabled = value; }
+            public int colliderCount => ps.triggerColliders.Count;
+
+            public void SetCollider(int index, Component collider)
+            {
+                while (ps.triggerColliders.Count <= index) ps.triggerColliders.Add(null);
+                ps.triggerColliders[index] = collider;
+            }
+
+            public Component GetCollider(int index) => index >= 0 && index < ps.triggerColliders.Count ? ps.triggerColliders[index] : null;
+        }
+
+        private bool triggerEnabled;
+        private readonly List<Component> triggerColliders = new List<Component>();
         private float duration = 5f;
         private bool loop = true;
         private MinMaxCurve lifetime = 5f;
@@ -112,6 +132,7 @@ namespace UnityEngine
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
         public ShapeModule shape => new ShapeModule(this);
+        public TriggerModule trigger => new TriggerModule(this);
 
         // The old direct settings (Unity 5), the same values as the main module's.
         public float startSpeed { get => speed.constant; set => speed = value; }
