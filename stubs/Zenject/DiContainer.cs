@@ -162,9 +162,9 @@ namespace Zenject
             return false;
         }
 
-        private Binding FindUnique(Type type, InjectContext context)
+        private Binding FindUnique(Type type, InjectContext context, bool localOnly = false)
         {
-            for (DiContainer c = this; c != null; c = c.parent)
+            for (DiContainer c = this; c != null; c = localOnly ? null : c.parent)
             {
                 List<Binding> matches = c.bindings.Where(b => b.Matches(type, context.Id, context)).ToList();
                 if (matches.Count == 0) continue;
@@ -282,15 +282,11 @@ namespace Zenject
             {
                 object key = PrefabKey(b, concrete);
                 if (singletons.TryGetValue(key, out object existing)) go = (GameObject)existing;
-                else
-                {
-                    go = ClonePrefabOf(b, concrete);
-                    singletons[key] = go;
-                }
+                else go = ClonePrefabOf(b, concrete, made => singletons[key] = made); // registered before injection
             }
             else
             {
-                go = ClonePrefabOf(b, concrete);
+                go = ClonePrefabOf(b, concrete, null);
             }
             return ComponentOn(go, concrete);
         }
@@ -303,11 +299,11 @@ namespace Zenject
             return (BindingSource.Prefab, (object)concrete); // no prefab: one blank object per concrete type
         }
 
-        private GameObject ClonePrefabOf(Binding b, Type concrete)
+        private GameObject ClonePrefabOf(Binding b, Type concrete, Action<GameObject> onMade)
         {
             GameObject source = b.Source == BindingSource.PrefabResource ? LoadResource(b.ResourcePath) : AsGameObject(b.Prefab);
-            if (source == null) return NewBlankObject(concrete.Name, concrete);
-            return ClonePrefab(source, null, null);
+            if (source == null) return NewBlankObject(concrete.Name, concrete, onMade);
+            return ClonePrefab(source, null, onMade);
         }
 
         private object ProvideFromSubContainer(Binding b, Type contract)
@@ -323,10 +319,15 @@ namespace Zenject
             {
                 sub = CreateSubContainer();
                 if (b.Scope == BindingScope.Single) singletons[key] = sub;
-                GameObject go = source != null ? sub.ClonePrefab(source, null, sub.InstallPrefabInstallers) : sub.NewBlankObject(contract.Name, null);
+                GameObject go = source != null ? sub.ClonePrefab(source, null, sub.InstallPrefabInstallers) : sub.NewBlankObject(contract.Name, null, null);
                 go.AddComponent<ContextRunner>().Run(sub);
             }
-            return sub.ResolveCore(contract, new InjectContext());
+            // Only the sub-container's own bindings: its parent holds this very binding.
+            Binding inner = sub.FindUnique(contract, new InjectContext(), localOnly: true);
+            if (inner == null)
+                throw new ZenjectException("The sub-container made from prefab '" + (source != null ? source.name : "(none)")
+                                           + "' has no binding of " + contract.FullName + " (its installers did not bind it)");
+            return sub.Provide(inner, contract, new InjectContext());
         }
 
         // The MonoInstallers found on a clone fill the container before the clone's other components are injected.
@@ -379,7 +380,7 @@ namespace Zenject
 
             if (typeof(Component).IsAssignableFrom(type))
             {
-                GameObject go = NewBlankObject(type.Name, null, keepInactive: true);
+                GameObject go = NewBlankObject(type.Name, null, null, keepInactive: true);
                 Component c = go.AddComponent(type);
                 onMade?.Invoke(c);
                 Inject(c);
@@ -444,12 +445,13 @@ namespace Zenject
         }
 
         // A new GameObject under the default parent; with a component type, that component is added and injected.
-        private GameObject NewBlankObject(string name, Type component, bool keepInactive = false)
+        private GameObject NewBlankObject(string name, Type component, Action<GameObject> onMade, bool keepInactive = false)
         {
             var go = new GameObject(name);
             go.SetActive(false);
             Transform under = DefaultParent;
             if (under != null) go.transform.SetParent(under, false);
+            onMade?.Invoke(go);
             if (component != null && typeof(Component).IsAssignableFrom(component) && !component.IsAbstract)
                 Inject(go.AddComponent(component));
             if (!keepInactive) go.SetActive(true);
@@ -522,7 +524,7 @@ namespace Zenject
             {
                 // No file under Resources: a blank GameObject named after it stands for the prefab.
                 string name = resourcePath == null ? "Prefab" : resourcePath.Substring(resourcePath.LastIndexOf('/') + 1);
-                return NewBlankObject(name, null);
+                return NewBlankObject(name, null, null);
             }
             return ClonePrefab(source, null, null);
         }
