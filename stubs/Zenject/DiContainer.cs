@@ -232,7 +232,11 @@ namespace Zenject
             if (b.Source == BindingSource.Instance) return b.Instance;
 
             if (b.Source == BindingSource.Resolve)
+            {
+                if (b.ConcreteFor(contract) == contract)
+                    throw new ZenjectException("FromResolve of " + contract.FullName + " needs To<another type>() to resolve");
                 return ResolveCore(b.ConcreteFor(contract), new InjectContext { ObjectType = context.ObjectType, MemberName = context.MemberName });
+            }
 
             if (b.Scope == BindingScope.Cached && b.HasCachedValue) return b.CachedValue;
 
@@ -585,7 +589,7 @@ namespace Zenject
         // The objects of this container's own bindings of a type (for the context runner: IInitializable, ITickable, IDisposable).
         internal List<T> ResolveLocal<T>()
         {
-            return ResolveAllCore(typeof(T), new InjectContext(), false).OfType<T>().Distinct().ToList();
+            return ResolveAllCore(typeof(T), new InjectContext(), false).Distinct(ReferenceEqualityComparer.Instance).OfType<T>().ToList();
         }
     }
 }
