@@ -43,6 +43,7 @@ namespace Zenject
 
             List<MonoBehaviour> toInject = ObjectsToInject()
                 .Where(mb => mb != null && !(mb is MonoInstaller) && !(mb is Context) && !(mb is ContextRunner))
+                .Where(mb => mb.GetComponentInParent<ContextRunner>(true) == null) // objects of a running context (sub-containers) are theirs
                 .ToList();
 
             foreach (MonoInstaller installer in Installers)

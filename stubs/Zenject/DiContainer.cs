@@ -323,7 +323,9 @@ namespace Zenject
             {
                 sub = CreateSubContainer();
                 if (b.Scope == BindingScope.Single) singletons[key] = sub;
-                GameObject go = source != null ? sub.ClonePrefab(source, null, sub.InstallPrefabInstallers) : sub.NewBlankObject(contract.Name, null, null);
+                GameObject go = source != null
+                    ? sub.ClonePrefab(source, null, sub.InstallPrefabInstallers)
+                    : sub.NewBlankObject(contract.Name, null, made => sub.DefaultParent = made.transform);
                 go.AddComponent<ContextRunner>().Run(sub);
             }
             // Only the sub-container's own bindings: its parent holds this very binding.
@@ -337,6 +339,7 @@ namespace Zenject
         // The MonoInstallers found on a clone fill the container before the clone's other components are injected.
         private void InstallPrefabInstallers(GameObject go)
         {
+            DefaultParent = go.transform; // what the sub-container creates lives under its clone
             foreach (MonoInstaller installer in go.GetComponentsInChildren<MonoInstaller>(true))
             {
                 Inject(installer);
