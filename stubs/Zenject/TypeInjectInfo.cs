@@ -90,7 +90,8 @@ namespace Zenject
             return info;
         }
 
-        // The [Inject] constructor; otherwise the only public one; otherwise the public one with the most parameters.
+        // The [Inject] constructor; otherwise the only public one; otherwise the public one with the fewest parameters
+        // (e.g. ExerciseConfiguration: () for the container, (IExerciseTemplate) for code that news it).
         private void ReadConstructor(Type type)
         {
             if (type.IsAbstract || type.IsInterface) return;
@@ -100,7 +101,7 @@ namespace Zenject
             {
                 ConstructorInfo[] pub = all.Where(c => c.IsPublic).ToArray();
                 if (pub.Length == 1) chosen = pub[0];
-                else if (pub.Length > 1) chosen = pub.OrderByDescending(c => c.GetParameters().Length).First();
+                else if (pub.Length > 1) chosen = pub.OrderBy(c => c.GetParameters().Length).First();
                 else if (all.Length == 1) chosen = all[0];
             }
             Constructor = chosen;
