@@ -26,12 +26,16 @@ namespace VehiclePhysics
         public float drag;
         public VPGroundMarksRenderer marksRenderer;
         public VPGroundParticleEmitter particleEmitter;
+        public PhysicMaterial physicMaterial;
         public SurfaceType surfaceType = SurfaceType.Hard;
         public object customData;
     }
 
+    // What a wheel touches: the collider's physic material.
     public class GroundMaterialHit
     {
+        public PhysicMaterial physicMaterial;
+        public Collider collider;
     }
 
     public class VPGroundMarksRenderer : MonoBehaviour { }
@@ -41,6 +45,15 @@ namespace VehiclePhysics
     public class VPGroundMaterialManager : MonoBehaviour
     {
         public GroundMaterial[] groundMaterials = new GroundMaterial[0];
+        public GroundMaterial fallbackGroundMaterial;
+
+        // The ground material of the hit's physic material; the fallback when none matches.
+        public GroundMaterial GetGroundMaterial(VehicleBase vehicle, GroundMaterialHit groundHit)
+        {
+            foreach (GroundMaterial m in groundMaterials)
+                if (m != null && m.physicMaterial == groundHit.physicMaterial) return m;
+            return fallbackGroundMaterial;
+        }
     }
 
     // Input component of VPP that reads the keyboard; the project turns it off and writes the bus itself.
@@ -96,6 +109,7 @@ namespace VehiclePhysics.Utility
 {
     public class MatchInertia : MonoBehaviour
     {
+        public Rigidbody otherRigidbody;
         public float matchInertiaFactor = 1f;
     }
 }

@@ -69,4 +69,10 @@ namespace EdyCommonTools
         }
     }
 
+    public static class GColor
+    {
+        public static Color yellow => new Color(1f, 0.92f, 0.016f, 1f);
+        public static Color cyan => new Color(0f, 1f, 1f, 1f);
+        public static Color red => new Color(1f, 0f, 0f, 1f);
+    }
 }

@@ -25,6 +25,8 @@ namespace VehiclePhysics.Specialized
         public float boomPosition;
         public float bucketPosition;
 
+        public override void FixedUpdateVehicle() => Step(Time.fixedDeltaTime);
+
         public void Step(float dt)
         {
             boomPosition = Actuator.Move(boomPosition, boomInput, boomRate, dt);
@@ -55,6 +57,8 @@ namespace VehiclePhysics.Specialized
         public float bucketPosition;
         public float sideshiftPosition;
 
+        public override void FixedUpdateVehicle() => Step(Time.fixedDeltaTime);
+
         public void Step(float dt)
         {
             swingPosition = Actuator.Move(swingPosition, swingInput, swingRate, dt);
@@ -71,6 +75,8 @@ namespace VehiclePhysics.Specialized
         public float input;
         public float rate = 0.2f;
         public float position;
+
+        public override void FixedUpdateVehicle() => Step(Time.fixedDeltaTime);
 
         public void Step(float dt) => position = Actuator.Move(position, input, rate, dt, 0f, 1f);
     }
@@ -89,6 +95,8 @@ namespace VehiclePhysics.Specialized
         public float rate = 0.3f;
         public float leftPosition;
         public float rightPosition;
+
+        public override void FixedUpdateVehicle() => Step(Time.fixedDeltaTime);
 
         public void Step(float dt)
         {

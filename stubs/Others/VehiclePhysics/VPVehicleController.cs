@@ -27,7 +27,7 @@ namespace VehiclePhysics
         public Axle[] axles = new Axle[0];
         public float wheelRadius = 0.4f;
 
-        // Forward speed in m/s. Nothing here moves the vehicle: whoever moves it sets this value.
+        // Forward speed in m/s: read from the rigidbody when the vehicle has one, else as set.
         public float speed;
 
         bool engineWorking;
@@ -51,6 +51,9 @@ namespace VehiclePhysics
             ((Gearbox)GetInternalObject(typeof(Gearbox))).settings = gearbox;
             ((Differential)GetInternalObject(typeof(Differential))).settings = differential;
             ((Retarder)GetInternalObject(typeof(Retarder))).settings = retarder;
+            Rigidbody rb = cachedRigidbody;
+            if (rb != null) speed = Vector3.Dot(rb.velocity, cachedTransform.forward);
+            SpinWheels(Time.fixedDeltaTime);
             FillDataBus();
         }
 
@@ -140,6 +143,19 @@ namespace VehiclePhysics
             vehicleValues[VehicleData.AsrEngaged] = antiSpin.enabled && throttle > 0.8f && Math.Abs(speed) < 3f && gear != 0 ? 1 : 0;
             vehicleValues[VehicleData.EscEngaged] = 0;
             vehicleValues[VehicleData.TcsEngaged] = tractionControl.enabled && vehicleValues[VehicleData.AsrEngaged] == 1 ? 1 : 0;
+        }
+
+        // The wheels roll with the vehicle's speed.
+        void SpinWheels(float dt)
+        {
+            foreach (WheelState w in wheelState)
+            {
+                if (w.wheelCol == null) continue;
+                w.angularVelocity = speed / Math.Max(0.01f, w.wheelCol.radius);
+                w.wheelCol.angularVelocity = w.angularVelocity;
+                w.wheelCol.steerAngle = w.steerAngle;
+                w.wheelCol.Spin(dt);
+            }
         }
 
         // With auto shift the gear follows the speed (one gear every 20 km/h); without it the first gear is held.

@@ -38,6 +38,21 @@ namespace VehiclePhysics
 
         public Transform cachedTransform => transform;
 
+        Rigidbody rigidbodyCache;
+
+        // The vehicle's rigidbody, looked up once.
+        public Rigidbody cachedRigidbody
+        {
+            get
+            {
+                if (rigidbodyCache == null) rigidbodyCache = GetComponent<Rigidbody>();
+                return rigidbodyCache;
+            }
+        }
+
+        // Position of a wheel in the vehicle's local space.
+        public Vector3 GetWheelLocalPosition(VPWheelCollider wheel) => cachedTransform.InverseTransformPoint(wheel.transform.position);
+
         // Wheels are laid out two per axle (left, right); a vehicle with one wheel per axle overrides this.
         public virtual int GetWheelIndex(int axle, WheelPos position = WheelPos.Default)
         {
@@ -102,6 +117,18 @@ namespace VehiclePhysics
     public class VehicleBehaviour : MonoBehaviour
     {
         public VehicleBase vehicle;
+
+        // Attaches to the vehicle above it when enabled, as VPP's behaviours do.
+        public void OnEnable()
+        {
+            VehicleBase target = vehicle != null ? vehicle : GetComponentInParent<VehicleBase>();
+            if (target != null) AttachTo(target);
+        }
+
+        public void OnDisable()
+        {
+            if (vehicle != null) vehicle.RemoveBehaviour(this);
+        }
 
         public virtual void OnEnableVehicle() { }
         public virtual void OnDisableVehicle() { }
