@@ -113,6 +113,13 @@ namespace DG.Tweening
             return Add(new Tweener(() => from = getter(), r => setter(from + (endValue - from) * r), duration));
         }
 
+        // Tweens a Vector3 the same way.
+        public static Tweener To(Core.DOGetter<UnityEngine.Vector3> getter, Core.DOSetter<UnityEngine.Vector3> setter, UnityEngine.Vector3 endValue, float duration)
+        {
+            UnityEngine.Vector3 from = default;
+            return Add(new Tweener(() => from = getter(), r => setter(UnityEngine.Vector3.LerpUnclamped(from, endValue, r)), duration));
+        }
+
         // Advances every running tween by the frame time.
         public static void ManualUpdate(float deltaTime, float unscaledDeltaTime)
         {

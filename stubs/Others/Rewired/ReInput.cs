@@ -20,6 +20,7 @@ namespace Rewired
             {
                 var p = new Player(id, name);
                 players.Add(p);
+                InputManager.EnsureRunning();
                 return p;
             }
 
