@@ -13,6 +13,19 @@ namespace AwesomeTechnologies.VegetationStudio
 
         public List<VegetationSystemPro> VegetationSystemList = new List<VegetationSystemPro>();
 
+        // Cameras the vegetation is drawn for, and the sun used for its lighting.
+        static readonly List<Camera> cameras = new List<Camera>();
+        static Light sunDirectionalLight;
+
+        public static void AddCamera(Camera camera)
+        {
+            if (camera != null && !cameras.Contains(camera)) cameras.Add(camera);
+        }
+
+        public static void RemoveCamera(Camera camera) => cameras.Remove(camera);
+
+        public static void SetSunDirectionalLight(Light light) => sunDirectionalLight = light;
+
         // The manager registers itself when it is enabled, as the scene object does.
         public void OnEnable()
         {

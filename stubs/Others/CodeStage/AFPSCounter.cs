@@ -47,5 +47,13 @@ namespace CodeStage.AdvancedFPSCounter
     {
         public FPSCounterData fpsCounter = new FPSCounterData();
         public MemoryCounterData memoryCounter = new MemoryCounterData();
+
+        // Each frame: its duration and the memory in use.
+        public void Update()
+        {
+            float dt = Time.unscaledDeltaTime;
+            fpsCounter.AddFrame(dt, dt * 1000f);
+            memoryCounter.Update();
+        }
     }
 }

@@ -42,6 +42,15 @@ namespace Crosstales.RTVoice
 
         public static event SpeakCompleteEvent OnSpeakComplete;
 
+        // Says the text (silently: there is no engine) and reports it spoken.
+        public static void Speak(string text, UnityEngine.AudioSource source = null, Voice voice = null, bool speakImmediately = true,
+            float rate = 1f, float volume = 1f, string outputFile = "", float pitch = 1f)
+        {
+            var wrapper = new Wrapper { Text = text, Voice = voice, Rate = rate, SpeakImmediately = speakImmediately };
+            isSpeaking = false;
+            OnSpeakComplete?.Invoke(wrapper);
+        }
+
         public static void Silence() => isSpeaking = false;
     }
 }

@@ -20,6 +20,13 @@ public class EnviroWeatherPreset : ScriptableObject
 public class EnviroWeatherPrefab : MonoBehaviour
 {
     public EnviroWeatherPreset weatherPreset;
+    public List<ParticleSystem> effectSystems = new List<ParticleSystem>();
+}
+
+// The sun/moon light with its volumetric part.
+public class EnviroVolumeLight : MonoBehaviour
+{
+    public Light Light;
 }
 
 public class EnviroWeather
@@ -58,6 +65,10 @@ public class EnviroSky : MonoBehaviour
     public EnviroTime GameTime = new EnviroTime();
     public EnviroLightShaftsSettings lightshaftsSettings = new EnviroLightShaftsSettings();
     public GameObject EffectsHolder;
+    public EnviroVolumeLight directVolumeLight;
+    // Seconds between two lightning strikes during a storm.
+    public float thunderInterval = 20f;
+    float thunderTimer;
     public EnviroZone currentZone;
 
     public event ZoneWeatherChanged OnZoneWeatherChanged;
@@ -85,10 +96,17 @@ public class EnviroSky : MonoBehaviour
         OnZoneWeatherChanged?.Invoke(preset, currentZone);
     }
 
-    // A lightning strike: raised while the current weather is a lightning storm.
-    public void Thunder()
+    // During a lightning storm, a strike (OnThunder) every thunderInterval seconds or so.
+    public void Update()
     {
-        if (Weather.currentActiveWeatherPreset != null && Weather.currentActiveWeatherPreset.isLightningStorm)
-            OnThunder?.Invoke();
+        if (Weather.currentActiveWeatherPreset == null || !Weather.currentActiveWeatherPreset.isLightningStorm)
+        {
+            thunderTimer = 0f;
+            return;
+        }
+        thunderTimer += Time.deltaTime;
+        if (thunderTimer < thunderInterval) return;
+        thunderTimer = Random.Range(-0.5f, 0.5f) * thunderInterval;
+        OnThunder?.Invoke();
     }
 }

@@ -32,9 +32,14 @@ namespace RTG
         {
             get
             {
-                if (instance == null) instance = new RTGizmosEngine();
+                if (instance == null) instance = new GameObject("RTGizmosEngine").AddComponent<RTGizmosEngine>();
                 return instance;
             }
+        }
+
+        void Awake()
+        {
+            if (instance == null) instance = this;
         }
 
         public ObjectTransformGizmo CreateObjectMoveGizmo() => new ObjectTransformGizmo(TransformGizmoKind.Move);
@@ -43,5 +48,10 @@ namespace RTG
     }
 
     // The camera the gizmos are seen through.
-    public class RTFocusCamera : MonoBehaviour { }
+    public class RTFocusCamera : MonoBehaviour
+    {
+        public Camera TargetCamera { get; private set; }
+
+        public void SetTargetCamera(Camera camera) => TargetCamera = camera;
+    }
 }

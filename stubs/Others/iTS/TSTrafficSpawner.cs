@@ -4,10 +4,18 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // A zone limiting how many traffic cars may be in it.
+[RequireComponent(typeof(BoxCollider))]
 public class TSTrafficVolume : MonoBehaviour
 {
     public int maxAllowedCars = 10;
     public List<TSTrafficAI> carsOnThisSection = new List<TSTrafficAI>();
+
+    // A car leaving the zone is no longer counted in it.
+    void OnTriggerExit(Collider other)
+    {
+        TSTrafficAI car = other.GetComponentInParent<TSTrafficAI>();
+        if (car != null) carsOnThisSection.Remove(car);
+    }
 }
 
 // A trigger that wakes up the cars assigned to it.
@@ -64,7 +72,38 @@ public class TSTrafficSpawner : MonoBehaviour
     // Sets the spawner up and places the first cars.
     public void InitializeMe()
     {
+        if (manager == null) manager = FindObjectOfType<TSMainManager>();
+        myPosition = transform.position;
+        if (trafficCarsParent == null) trafficCarsParent = new GameObject("Traffic Cars").transform;
         AddCarsStart();
+    }
+
+    // The size of a car from its colliders (a 4.5 x 1.5 x 1.8 m box when it has none).
+    protected Bounds CarSize(GameObject car)
+    {
+        Collider[] colliders = car.GetComponentsInChildren<Collider>(true);
+        if (colliders.Length == 0) return new Bounds(car.transform.position, new Vector3(1.8f, 1.5f, 4.5f));
+        Bounds b = colliders[0].bounds;
+        for (int i = 1; i < colliders.Length; i++) b.Encapsulate(colliders[i].bounds);
+        return b;
+    }
+
+    // Whether a car may appear at a point: not when the point is in a traffic volume already full.
+    // volumeIndex is the volume the point is in, -1 when none.
+    protected bool CheckTrafficVolume(out int volumeIndex, Vector3 point)
+    {
+        volumeIndex = -1;
+        if (trafficVolumes == null) return true;
+        for (int i = 0; i < trafficVolumes.Length; i++)
+        {
+            TSTrafficVolume volume = trafficVolumes[i];
+            if (volume == null) continue;
+            BoxCollider box = volume.GetComponent<BoxCollider>();
+            if (box == null || !box.bounds.Contains(point)) continue;
+            volumeIndex = i;
+            return volume.carsOnThisSection.Count < volume.maxAllowedCars;
+        }
+        return true;
     }
 
     // Base placement: the spawner starts with no car; the project's spawner places its own.
