@@ -129,3 +129,7 @@ namespace DG.Tweening
 
     }
 }
+
+// Plugin namespaces that src imports without using anything from them.
+namespace DG.Tweening.Plugins { internal static class NamespaceMarker { } }
+namespace DG.Tweening.Plugins.Core.PathCore { internal static class NamespaceMarker { } }

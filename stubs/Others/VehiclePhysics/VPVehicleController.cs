@@ -173,6 +173,8 @@ namespace VehiclePhysics
     public class VPTwoWheelController : VPVehicleController
     {
         public float maxSteerAngle = 35f;
+        // Whether the controller holds the motorcycle upright by itself.
+        public bool forceKeepVertical = true;
 
         public override int GetWheelIndex(int axle, WheelPos position = WheelPos.Default)
         {

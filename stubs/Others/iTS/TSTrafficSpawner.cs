@@ -52,6 +52,8 @@ public class TSTrafficSpawner : MonoBehaviour
     protected Vector3[] trafficCarsPositions = new Vector3[0];
     protected TSTrafficVolume[] trafficVolumes = new TSTrafficVolume[0];
 
+    public TSTrafficAI[] TrafficCars => trafficCars;
+
     readonly List<TSTrafficAI> addedCars = new List<TSTrafficAI>();
     bool initialized;
 
