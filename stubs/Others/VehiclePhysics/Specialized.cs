@@ -24,6 +24,8 @@ namespace VehiclePhysics.Specialized
         public float bucketRate = 0.5f;
         public float boomPosition;
         public float bucketPosition;
+        // Articulated steering, -1..1, following the vehicle's steering input.
+        public float steeringPosition;
 
         public override void FixedUpdateVehicle() => Step(Time.fixedDeltaTime);
 
@@ -31,6 +33,7 @@ namespace VehiclePhysics.Specialized
         {
             boomPosition = Actuator.Move(boomPosition, boomInput, boomRate, dt);
             bucketPosition = Actuator.Move(bucketPosition, bucketInput, bucketRate, dt);
+            if (vehicle != null) steeringPosition = vehicle.data.Get(Channel.Input, InputData.Steer) / 10000f;
         }
     }
 

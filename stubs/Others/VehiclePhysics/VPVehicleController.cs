@@ -175,6 +175,8 @@ namespace VehiclePhysics
         public float maxSteerAngle = 35f;
         // Whether the controller holds the motorcycle upright by itself.
         public bool forceKeepVertical = true;
+        public bool autoEquilibrium = true;
+        public float equilibriumFactor = 1f;
 
         public override int GetWheelIndex(int axle, WheelPos position = WheelPos.Default)
         {

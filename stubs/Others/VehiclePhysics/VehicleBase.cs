@@ -34,6 +34,16 @@ namespace VehiclePhysics
         readonly Dictionary<Type, object> internalObjects = new Dictionary<Type, object>();
         readonly List<VehicleBehaviour> behaviours = new List<VehicleBehaviour>();
 
+        // Collisions: while disableContactProcessing is set, contacts are ignored. An impact (relative speed over
+        // impactThreshold m/s) raises onImpact; every contact raises onRawCollision.
+        public bool disableContactProcessing;
+        public float impactThreshold = 0.6f;
+        public Collider lastContactedCollider;
+        public Vector3 localImpactPosition;
+        public Vector3 localImpactVelocity;
+        public event Action onImpact;
+        public event Action onRawCollision;
+
         public int wheelCount => wheelState.Length;
 
         public Transform cachedTransform => transform;
@@ -75,6 +85,38 @@ namespace VehiclePhysics
         public void SetWheelTireFriction(int wheelIndex, TireFriction friction) => wheelState[wheelIndex].tireFriction = friction;
 
         public void AddWheelBrakeTorque(int wheelIndex, float torque) => wheelState[wheelIndex].brakeTorque += torque;
+
+        public void OnCollisionEnter(Collision collision)
+        {
+            if (disableContactProcessing) return;
+            lastContactedCollider = collision.collider;
+            Vector3 point = collision.contactCount > 0 ? collision.GetContact(0).point : cachedTransform.position;
+            localImpactPosition = cachedTransform.InverseTransformPoint(point);
+            localImpactVelocity = cachedTransform.InverseTransformDirection(collision.relativeVelocity);
+            onRawCollision?.Invoke();
+            if (localImpactVelocity.magnitude >= impactThreshold) onImpact?.Invoke();
+        }
+
+        // Tells the vehicle its colliders or bodies changed: the cached rigidbody is looked up again.
+        public void NotifyCollidersChanged() => rigidbodyCache = null;
+
+        // Moves the vehicle to a pose, at rest.
+        public void Reposition(Vector3 position, Quaternion rotation)
+        {
+            Rigidbody rb = cachedRigidbody;
+            if (rb != null)
+            {
+                rb.velocity = Vector3.zero;
+                rb.angularVelocity = Vector3.zero;
+            }
+            cachedTransform.position = position;
+            cachedTransform.rotation = rotation;
+            foreach (WheelState w in wheelState)
+            {
+                w.angularVelocity = 0f;
+                w.brakeTorque = 0f;
+            }
+        }
 
         // The blocks (Engine, Gearbox, Retarder...) by type; null when the vehicle has none.
         public object GetInternalObject(Type type)
