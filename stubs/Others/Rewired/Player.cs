@@ -196,10 +196,10 @@ namespace Rewired
         public bool GetAnyButton() => states.Values.Any(s => IsPressed(s.value));
 
         // Seconds the button has been held, 0 when released.
-        public double GetButtonTimePressed(int actionId)
+        public float GetButtonTimePressed(int actionId)
         {
             ActionState s = State(actionId);
-            return s.pressedSince >= 0 ? ReInput.time - s.pressedSince : 0;
+            return s.pressedSince >= 0 ? (float)(ReInput.time - s.pressedSince) : 0f;
         }
 
         // Held for at least the given time.
