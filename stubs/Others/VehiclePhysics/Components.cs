@@ -98,10 +98,10 @@ namespace VehiclePhysics
         public void AdjustNow() => adjustments++;
     }
 
+    // Joint to another vehicle (trailer hitch); otherAnchor is the anchor point on the other vehicle.
     public class VPVehicleJoint : MonoBehaviour
     {
-        public Vector3 anchor;
-        public Vector3 otherAnchor;
+        public Transform otherAnchor;
     }
 }
 
