@@ -81,8 +81,6 @@ namespace Rewired
         public int sourceMapId => categoryId;
 
         public IList<ActionElementMap> ButtonMaps => AllMaps.FindAll(m => m.elementType == ControllerElementType.Button);
-
-        public IList<ActionElementMap> AxisMaps => AllMaps.FindAll(m => m.elementType == ControllerElementType.Axis);
     }
 }
 

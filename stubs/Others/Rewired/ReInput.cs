@@ -28,7 +28,6 @@ namespace Rewired
 
             public Player GetPlayer(string name) => players.FirstOrDefault(p => p.name == name);
 
-            internal void Clear() => players.Clear();
         }
 
         public class ControllerHelper
@@ -41,7 +40,6 @@ namespace Rewired
 
             public bool IsJoystickAssigned(Joystick joystick) => players.AllPlayers.Any(p => p.controllers.ContainsController(joystick));
 
-            internal void Clear() => joysticks.Clear();
         }
 
         public class MappingHelper
@@ -79,13 +77,6 @@ namespace Rewired
 
             public int GetCustomControllerLayoutId(string name) => customControllerLayouts.FirstOrDefault(l => l.name == name)?.id ?? -1;
 
-            internal void Clear()
-            {
-                actions.Clear();
-                categories.Clear();
-                keyboardLayouts.Clear();
-                customControllerLayouts.Clear();
-            }
         }
 
         public static readonly PlayerHelper players = new PlayerHelper();
@@ -110,15 +101,5 @@ namespace Rewired
             foreach (Player p in players.AllPlayers) p.Update(time);
         }
 
-        // Forgets the whole configuration (players, joysticks, actions, layouts) and the event subscribers.
-        public static void Reset()
-        {
-            players.Clear();
-            controllers.Clear();
-            mapping.Clear();
-            InputSourceUpdateEvent = null;
-            time = 0;
-            deltaTime = 0;
-        }
     }
 }

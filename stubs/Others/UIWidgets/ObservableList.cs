@@ -55,8 +55,6 @@ namespace UIWidgets
         public bool Contains(T item) => items.Contains(item);
         public int IndexOf(T item) => items.IndexOf(item);
         public void CopyTo(T[] array, int arrayIndex) => items.CopyTo(array, arrayIndex);
-        public void Sort(Comparison<T> sortComparison) { items.Sort(sortComparison); OnChange?.Invoke(); }
-        public List<T> ToList() => new List<T>(items);
 
         public IEnumerator<T> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();

@@ -44,6 +44,19 @@ namespace VehiclePhysics
 
         public override int GetAxleCount() => axles.Length > 0 ? axles.Length : base.GetAxleCount();
 
+        // With axles set, the wheels are taken axle by axle, left then right.
+        protected override VPWheelCollider[] CollectWheels()
+        {
+            if (axles.Length == 0) return base.CollectWheels();
+            var wheels = new System.Collections.Generic.List<VPWheelCollider>();
+            foreach (Axle a in axles)
+            {
+                if (a.leftWheel != null) wheels.Add(a.leftWheel);
+                if (a.rightWheel != null) wheels.Add(a.rightWheel);
+            }
+            return wheels.ToArray();
+        }
+
         protected override void DoUpdateVehicle()
         {
             // Keep the blocks pointing at the current settings objects (callers may replace them).

@@ -72,13 +72,18 @@ namespace VehiclePhysics
 
         public virtual int GetAxleCount() => wheelState.Length / 2;
 
-        // Sets the wheels from the given colliders (one state each).
-        public void SetWheels(VPWheelCollider[] wheels)
+        // On start the vehicle takes its wheels (one state each) in the order CollectWheels gives.
+        public void Awake()
         {
+            if (wheelState.Length > 0) return;
+            VPWheelCollider[] wheels = CollectWheels();
             wheelState = new WheelState[wheels.Length];
             for (int i = 0; i < wheels.Length; i++)
                 wheelState[i] = new WheelState { wheelCol = wheels[i] };
         }
+
+        // The wheel colliders under the vehicle, in hierarchy order.
+        protected virtual VPWheelCollider[] CollectWheels() => GetComponentsInChildren<VPWheelCollider>(true);
 
         public TireFriction GetWheelTireFriction(int wheelIndex) => wheelState[wheelIndex].tireFriction;
 

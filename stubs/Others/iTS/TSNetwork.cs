@@ -46,7 +46,6 @@ public class TSLaneInfo
     public TSLaneConnector[] connectors = new TSLaneConnector[0];
     public List<Vector3> middlePoints = new List<Vector3>();
     public Vector3 conectorA;
-    public Vector3 conectorB;
     public VehicleType vehicleType = VehicleType.Light | VehicleType.Medium | VehicleType.Heavy;
     public TSTrafficLight trafficLight;
     // km/h.
