@@ -35,6 +35,12 @@ namespace Rewired
             return e;
         }
 
+        public float GetElementValue(string elementName)
+        {
+            Element e = elements.Find(x => x.name == elementName);
+            return e != null ? e.value : 0f;
+        }
+
         public float GetElementValue(int elementId)
         {
             Element e = elements.Find(x => x.id == elementId);
@@ -47,10 +53,17 @@ namespace Rewired
             if (e != null) e.value = value;
         }
 
-        public void SetElementValue(string elementName, float value)
+        // Setting an element by a name not defined yet defines it (with the next free id).
+        public void SetElementValue(string elementName, float value, ControllerElementType typeIfNew)
         {
             Element e = elements.Find(x => x.name == elementName);
-            if (e != null) e.value = value;
+            if (e == null)
+            {
+                int next = 0;
+                foreach (Element x in elements) if (x.id >= next) next = x.id + 1;
+                e = AddElement(next, elementName, typeIfNew);
+            }
+            e.value = value;
         }
     }
 
@@ -58,11 +71,11 @@ namespace Rewired
     {
         public CustomController(int id, string name, string tag) : base(id, name, tag, ControllerType.Custom) { }
 
-        public void SetAxisValue(string axisName, float value) => SetElementValue(axisName, value);
+        public void SetAxisValue(string axisName, float value) => SetElementValue(axisName, value, ControllerElementType.Axis);
 
         public void SetAxisValue(int axisElementId, float value) => SetElementValue(axisElementId, value);
 
-        public void SetButtonValue(string buttonName, bool value) => SetElementValue(buttonName, value ? 1f : 0f);
+        public void SetButtonValue(string buttonName, bool value) => SetElementValue(buttonName, value ? 1f : 0f, ControllerElementType.Button);
 
         public void SetButtonValueById(int buttonElementId, bool value) => SetElementValue(buttonElementId, value ? 1f : 0f);
     }

@@ -85,9 +85,18 @@ namespace Rewired
                 if (!assigned.Contains(controller)) assigned.Add(controller);
             }
 
+            // A custom controller asked for by a tag that no configuration set up is made then and given to the player.
             public T GetControllerWithTag<T>(string tag) where T : Controller
             {
-                return assigned.OfType<T>().FirstOrDefault(c => c.tag == tag);
+                T found = assigned.OfType<T>().FirstOrDefault(c => c.tag == tag);
+                if (found == null && typeof(T).IsAssignableFrom(typeof(CustomController)))
+                {
+                    int id = assigned.OfType<CustomController>().Count();
+                    var made = new CustomController(id, tag, tag);
+                    assigned.Add(made);
+                    found = (T)(Controller)made;
+                }
+                return found;
             }
 
             public bool ContainsController(Controller controller) => assigned.Contains(controller);
@@ -130,10 +139,19 @@ namespace Rewired
         static bool IsPressed(float value) => Math.Abs(value) >= 0.5f;
 
         // Value of an action from the enabled maps of this player's controllers: the element of largest magnitude.
+        // A custom controller with no map in this player binds its elements to the actions of the same name.
         float ReadAction(int actionId)
         {
             if (!isPlaying) return 0f;
             float best = 0f;
+            string actionName = ReInput.mapping.GetActionName(actionId);
+            foreach (Controller c in controllers.assigned)
+            {
+                if (c.type != ControllerType.Custom || actionName == null) continue;
+                if (controllers.maps.GetAllMaps().Any(m => m.controllerId == c.id && m.controllerType == ControllerType.Custom)) continue;
+                float v = c.GetElementValue(actionName);
+                if (Math.Abs(v) > Math.Abs(best)) best = v;
+            }
             foreach (ControllerMap map in controllers.maps.Enabled)
             {
                 Controller c = controllers.assigned.FirstOrDefault(x => x.id == map.controllerId && x.type == map.controllerType);

@@ -26,7 +26,8 @@ namespace Rewired
 
             public Player GetPlayer(int playerId) => players.FirstOrDefault(p => p.id == playerId);
 
-            public Player GetPlayer(string name) => players.FirstOrDefault(p => p.name == name);
+            // There is no Rewired configuration file here: a player asked for by a name that is not set up yet is made then.
+            public Player GetPlayer(string name) => players.FirstOrDefault(p => p.name == name) ?? AddPlayer(players.Count, name);
 
         }
 
