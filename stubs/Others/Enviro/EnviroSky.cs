@@ -79,6 +79,40 @@ public class EnviroSky : MonoBehaviour
         instance = this;
     }
 
+    // Builds the effects: under EffectsHolder/VFX, one object per weather preset holding the particle systems of its effects.
+    public void Start()
+    {
+        if (EffectsHolder == null)
+        {
+            EffectsHolder = new GameObject("Enviro Effects");
+            EffectsHolder.transform.SetParent(transform, false);
+        }
+        Transform vfx = EffectsHolder.transform.Find("VFX");
+        if (vfx == null)
+        {
+            vfx = new GameObject("VFX").transform;
+            vfx.SetParent(EffectsHolder.transform, false);
+        }
+        Weather.WeatherPrefabs.Clear();
+        foreach (EnviroWeatherPreset preset in Weather.weatherPresets)
+        {
+            if (preset == null) continue;
+            var holder = new GameObject(preset.Name);
+            holder.transform.SetParent(vfx, false);
+            EnviroWeatherPrefab prefab = holder.AddComponent<EnviroWeatherPrefab>();
+            prefab.weatherPreset = preset;
+            foreach (EnviroWeatherEffects effect in preset.effectSystems)
+            {
+                if (effect?.prefab == null) continue;
+                GameObject instance = Instantiate(effect.prefab, holder.transform);
+                prefab.effectSystems.AddRange(instance.GetComponentsInChildren<ParticleSystem>(true));
+            }
+            Weather.WeatherPrefabs.Add(prefab);
+        }
+        if (Weather.currentActiveWeatherPreset == null && Weather.weatherPresets.Count > 0)
+            Weather.currentActiveWeatherPreset = Weather.weatherPresets[0];
+    }
+
     // Sets the time of day (hours, 0-24).
     public void SetInternalTimeOfDay(float hours)
     {
