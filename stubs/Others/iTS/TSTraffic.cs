@@ -1,5 +1,6 @@
 // Stand-in for the iTS traffic system (TS*): a traffic car's AI and navigation. The navigation holds the lane/waypoint state
-// and the path of lanes to follow; the AI holds the car's size, speeds and state. Cars are not driven here.
+// and the path of lanes to follow; the AI drives the car along it kinematically each physics step (no wheel physics):
+// toward the next waypoint at up to the lane's and the car's top speed, through connectors into the next lanes.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -92,6 +93,47 @@ public class TSNavigation : MonoBehaviour
             currentMaxSpeed = Math.Min(currentMaxSpeed <= 0f ? float.MaxValue : currentMaxSpeed, lanes[currentLane].maxSpeed);
     }
 
+    // Moves on to the next waypoint; at the end of a lane or connector, goes on along the path
+    // (or the lane's first connector). Returns false when there is nowhere to go.
+    public bool NextWaypoint()
+    {
+        if (waypoints == null) return false;
+        if (currentWaypoint + 1 < waypoints.Length)
+        {
+            currentWaypoint++;
+            return true;
+        }
+        if (lanes == null || currentLane < 0 || currentLane >= lanes.Length) return false;
+        TSLaneInfo lane = lanes[currentLane];
+        if (!travelingOnConector)
+        {
+            int connector = 0;
+            TSNextLaneSelection step = path.Find(p => p.isConnector && p.nextLane == currentLane);
+            if (step != null) { connector = step.nextConnector; path.Remove(step); }
+            if (lane.connectors.Length == 0 || connector < 0 || connector >= lane.connectors.Length) return false;
+            lastSelectedConnector = lane.connectors[connector];
+            lastConnectorIndex = connector;
+            travelingOnConector = true;
+            lastWaypoints = waypoints;
+            waypoints = lastSelectedConnector.points;
+            currentWaypoint = 0;
+            return waypoints.Length > 0 || NextWaypoint();
+        }
+        int next = lastSelectedConnector != null ? lastSelectedConnector.nextLane : -1;
+        if (next < 0 || next >= lanes.Length) return false;
+        wasTravelingOnConnector = true;
+        travelingOnConector = false;
+        lastLane = currentLane;
+        currentLane = next;
+        lastLaneIndex = next;
+        lastWaypoints = waypoints;
+        waypoints = lanes[next].points;
+        currentWaypoint = 0;
+        AddOcupiedLane(next);
+        GetLaneMaxSpeed();
+        return waypoints.Length > 0;
+    }
+
     // The length of lane the car occupies: its length plus a safety gap of half of it.
     public void SetCarOccupationLength() => CarOcupationLenght = carLength * 1.5f;
 }
@@ -121,6 +163,51 @@ public class TSTrafficAI : MonoBehaviour
     public int lane;
 
     public float MaxCarSpeed => _maxCarSpeed;
+
+    // Acceleration and braking, m/s².
+    public float acceleration = 3f;
+    public float deceleration = 6f;
+    TSNavigation navigation;
+
+    // Each physics step: speed toward the allowed speed, then move along the waypoints.
+    public void FixedUpdate()
+    {
+        if (!aiEnabled) return;
+        if (navigation == null) navigation = GetComponent<TSNavigation>();
+        float dt = Time.fixedDeltaTime;
+        bool canGo = !paused && !fullStop && navigation != null && navigation.waypoints != null && navigation.waypoints.Length > 0;
+        float limitKmh = MaxCarSpeed;
+        if (canGo && navigation.currentMaxSpeed > 0f) limitKmh = Math.Min(limitKmh, navigation.currentMaxSpeed);
+        float target = canGo ? limitKmh / 3.6f : 0f;
+        CarSpeed = CarSpeed < target ? Math.Min(target, CarSpeed + acceleration * dt) : Math.Max(target, CarSpeed - deceleration * dt);
+        if (!canGo || CarSpeed <= 0f) return;
+
+        float travel = CarSpeed * dt;
+        Transform t = transform;
+        while (travel > 0f)
+        {
+            if (navigation.currentWaypoint >= navigation.waypoints.Length) break;
+            TSPoints wp = navigation.waypoints[navigation.currentWaypoint];
+            currenPoint = wp;
+            Vector3 to = wp.point - t.position;
+            float distance = to.magnitude;
+            if (distance > 0.001f) t.rotation = Quaternion.LookRotation(to.normalized);
+            if (distance > travel)
+            {
+                t.position = t.position + to.normalized * travel;
+                segDistance += travel;
+                break;
+            }
+            t.position = wp.point;
+            travel -= distance;
+            segDistance += distance;
+            if (!navigation.NextWaypoint())
+            {
+                CarSpeed = 0f;
+                break;
+            }
+        }
+    }
 
     public virtual void Initialize() => initialized = true;
 
