@@ -41,6 +41,12 @@ public class EnviroZone : MonoBehaviour
     public string zoneName = "Global";
 }
 
+// The scene components the sky drives. The wind zone is held as a Component until the Unity stand-in has WindZone.
+public class EnviroComponents
+{
+    public Component windZone;
+}
+
 public class EnviroLightShaftsSettings
 {
     public float intensity = 1f;
@@ -62,6 +68,7 @@ public class EnviroSky : MonoBehaviour
     public static EnviroSky instance;
 
     public EnviroWeather Weather = new EnviroWeather();
+    public EnviroComponents Components = new EnviroComponents();
     public EnviroTime GameTime = new EnviroTime();
     public EnviroLightShaftsSettings lightshaftsSettings = new EnviroLightShaftsSettings();
     public GameObject EffectsHolder;
