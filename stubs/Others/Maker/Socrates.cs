@@ -1,5 +1,5 @@
-// Stand-in for the maker's COM SOAP clients of its school management servers (SMKsocratesCOMDLL.socratesSOAP,
-// ProSimuladorDLL.proSimSOAP). No server is reachable: an asynchronous request is never answered (the callers' own
+// Stand-in for the maker's COM SOAP clients of its servers (SMKsocratesCOMDLL.socratesSOAP, ProSimuladorDLL.proSimSOAP,
+// DynadvertDLL.Dynadvert). No server is reachable: an asynchronous request is never answered (the callers' own
 // timeout reports it), a synchronous request fails as a refused connection.
 using System.Net;
 
@@ -25,6 +25,17 @@ namespace ProSimuladorDLL
         public string sendSOAPMessage(string request)
         {
             throw new WebException("ProSimulador server not reachable.", WebExceptionStatus.ConnectFailure);
+        }
+    }
+}
+
+namespace DynadvertDLL
+{
+    public class Dynadvert
+    {
+        public string sendSoapMessage(string request)
+        {
+            throw new WebException("Dynadvert server not reachable.", WebExceptionStatus.ConnectFailure);
         }
     }
 }
