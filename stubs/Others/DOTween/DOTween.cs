@@ -113,6 +113,13 @@ namespace DG.Tweening
             return Add(new Tweener(() => from = getter(), r => setter(from + (endValue - from) * r), duration));
         }
 
+        // Tweens a Vector3 the same way.
+        public static Tweener To(Core.DOGetter<UnityEngine.Vector3> getter, Core.DOSetter<UnityEngine.Vector3> setter, UnityEngine.Vector3 endValue, float duration)
+        {
+            UnityEngine.Vector3 from = default;
+            return Add(new Tweener(() => from = getter(), r => setter(UnityEngine.Vector3.LerpUnclamped(from, endValue, r)), duration));
+        }
+
         // Advances every running tween by the frame time.
         public static void ManualUpdate(float deltaTime, float unscaledDeltaTime)
         {
@@ -122,3 +129,7 @@ namespace DG.Tweening
 
     }
 }
+
+// Plugin namespaces that src imports without using anything from them.
+namespace DG.Tweening.Plugins { internal static class NamespaceMarker { } }
+namespace DG.Tweening.Plugins.Core.PathCore { internal static class NamespaceMarker { } }

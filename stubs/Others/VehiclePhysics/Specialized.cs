@@ -24,11 +24,16 @@ namespace VehiclePhysics.Specialized
         public float bucketRate = 0.5f;
         public float boomPosition;
         public float bucketPosition;
+        // Articulated steering, -1..1, following the vehicle's steering input.
+        public float steeringPosition;
+
+        public override void FixedUpdateVehicle() => Step(Time.fixedDeltaTime);
 
         public void Step(float dt)
         {
             boomPosition = Actuator.Move(boomPosition, boomInput, boomRate, dt);
             bucketPosition = Actuator.Move(bucketPosition, bucketInput, bucketRate, dt);
+            if (vehicle != null) steeringPosition = vehicle.data.Get(Channel.Input, InputData.Steer) / 10000f;
         }
     }
 
@@ -55,6 +60,8 @@ namespace VehiclePhysics.Specialized
         public float bucketPosition;
         public float sideshiftPosition;
 
+        public override void FixedUpdateVehicle() => Step(Time.fixedDeltaTime);
+
         public void Step(float dt)
         {
             swingPosition = Actuator.Move(swingPosition, swingInput, swingRate, dt);
@@ -71,6 +78,8 @@ namespace VehiclePhysics.Specialized
         public float input;
         public float rate = 0.2f;
         public float position;
+
+        public override void FixedUpdateVehicle() => Step(Time.fixedDeltaTime);
 
         public void Step(float dt) => position = Actuator.Move(position, input, rate, dt, 0f, 1f);
     }
@@ -89,6 +98,8 @@ namespace VehiclePhysics.Specialized
         public float rate = 0.3f;
         public float leftPosition;
         public float rightPosition;
+
+        public override void FixedUpdateVehicle() => Step(Time.fixedDeltaTime);
 
         public void Step(float dt)
         {

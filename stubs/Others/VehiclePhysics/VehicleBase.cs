@@ -34,9 +34,34 @@ namespace VehiclePhysics
         readonly Dictionary<Type, object> internalObjects = new Dictionary<Type, object>();
         readonly List<VehicleBehaviour> behaviours = new List<VehicleBehaviour>();
 
+        // Collisions: while disableContactProcessing is set, contacts are ignored. An impact (relative speed over
+        // impactThreshold m/s) raises onImpact; every contact raises onRawCollision.
+        public bool disableContactProcessing;
+        public float impactThreshold = 0.6f;
+        public Collider lastContactedCollider;
+        public Vector3 localImpactPosition;
+        public Vector3 localImpactVelocity;
+        public event Action onImpact;
+        public event Action onRawCollision;
+
         public int wheelCount => wheelState.Length;
 
         public Transform cachedTransform => transform;
+
+        Rigidbody rigidbodyCache;
+
+        // The vehicle's rigidbody, looked up once.
+        public Rigidbody cachedRigidbody
+        {
+            get
+            {
+                if (rigidbodyCache == null) rigidbodyCache = GetComponent<Rigidbody>();
+                return rigidbodyCache;
+            }
+        }
+
+        // Position of a wheel in the vehicle's local space.
+        public Vector3 GetWheelLocalPosition(VPWheelCollider wheel) => cachedTransform.InverseTransformPoint(wheel.transform.position);
 
         // Wheels are laid out two per axle (left, right); a vehicle with one wheel per axle overrides this.
         public virtual int GetWheelIndex(int axle, WheelPos position = WheelPos.Default)
@@ -47,19 +72,56 @@ namespace VehiclePhysics
 
         public virtual int GetAxleCount() => wheelState.Length / 2;
 
-        // Sets the wheels from the given colliders (one state each).
-        public void SetWheels(VPWheelCollider[] wheels)
+        // On start the vehicle takes its wheels (one state each) in the order CollectWheels gives.
+        public void Awake()
         {
+            if (wheelState.Length > 0) return;
+            VPWheelCollider[] wheels = CollectWheels();
             wheelState = new WheelState[wheels.Length];
             for (int i = 0; i < wheels.Length; i++)
                 wheelState[i] = new WheelState { wheelCol = wheels[i] };
         }
+
+        // The wheel colliders under the vehicle, in hierarchy order.
+        protected virtual VPWheelCollider[] CollectWheels() => GetComponentsInChildren<VPWheelCollider>(true);
 
         public TireFriction GetWheelTireFriction(int wheelIndex) => wheelState[wheelIndex].tireFriction;
 
         public void SetWheelTireFriction(int wheelIndex, TireFriction friction) => wheelState[wheelIndex].tireFriction = friction;
 
         public void AddWheelBrakeTorque(int wheelIndex, float torque) => wheelState[wheelIndex].brakeTorque += torque;
+
+        public void OnCollisionEnter(Collision collision)
+        {
+            if (disableContactProcessing) return;
+            lastContactedCollider = collision.collider;
+            Vector3 point = collision.contactCount > 0 ? collision.GetContact(0).point : cachedTransform.position;
+            localImpactPosition = cachedTransform.InverseTransformPoint(point);
+            localImpactVelocity = cachedTransform.InverseTransformDirection(collision.relativeVelocity);
+            onRawCollision?.Invoke();
+            if (localImpactVelocity.magnitude >= impactThreshold) onImpact?.Invoke();
+        }
+
+        // Tells the vehicle its colliders or bodies changed: the cached rigidbody is looked up again.
+        public void NotifyCollidersChanged() => rigidbodyCache = null;
+
+        // Moves the vehicle to a pose, at rest.
+        public void Reposition(Vector3 position, Quaternion rotation)
+        {
+            Rigidbody rb = cachedRigidbody;
+            if (rb != null)
+            {
+                rb.velocity = Vector3.zero;
+                rb.angularVelocity = Vector3.zero;
+            }
+            cachedTransform.position = position;
+            cachedTransform.rotation = rotation;
+            foreach (WheelState w in wheelState)
+            {
+                w.angularVelocity = 0f;
+                w.brakeTorque = 0f;
+            }
+        }
 
         // The blocks (Engine, Gearbox, Retarder...) by type; null when the vehicle has none.
         public object GetInternalObject(Type type)
@@ -102,6 +164,18 @@ namespace VehiclePhysics
     public class VehicleBehaviour : MonoBehaviour
     {
         public VehicleBase vehicle;
+
+        // Attaches to the vehicle above it when enabled, as VPP's behaviours do.
+        public void OnEnable()
+        {
+            VehicleBase target = vehicle != null ? vehicle : GetComponentInParent<VehicleBase>();
+            if (target != null) AttachTo(target);
+        }
+
+        public void OnDisable()
+        {
+            if (vehicle != null) vehicle.RemoveBehaviour(this);
+        }
 
         public virtual void OnEnableVehicle() { }
         public virtual void OnDisableVehicle() { }

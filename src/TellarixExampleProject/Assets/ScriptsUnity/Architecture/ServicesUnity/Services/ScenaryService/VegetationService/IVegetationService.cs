@@ -6,12 +6,13 @@ using TellaDor;
 using TellaDor.Configuration;
 using TellaDor.Services;
 using TellaDor.Services.EnvironmentService;
-using static TellaDor.Services.EnvironmentService.EnvironmentParams;
 using TellaDor.Services.SceneryService;
 using TellaDor.Services.VR;
 using TellaDor.SimulatorModes;
 using UnityEngine;
 using Zenject;
+using static TellaDor.Services.EnvironmentService.EnvironmentParams;
+using static TellaDor.Services.SceneryService.VegetationSetting;
 
 // The project's IVegetationService: the public surface of VegetationService, which implements it, plus ISceneService.
 public interface IVegetationService : ISceneService
