@@ -20,6 +20,13 @@ public class EnviroWeatherPreset : ScriptableObject
 public class EnviroWeatherPrefab : MonoBehaviour
 {
     public EnviroWeatherPreset weatherPreset;
+    public List<ParticleSystem> effectSystems = new List<ParticleSystem>();
+}
+
+// The sun/moon light with its volumetric part.
+public class EnviroVolumeLight : MonoBehaviour
+{
+    public Light Light;
 }
 
 public class EnviroWeather
@@ -32,6 +39,12 @@ public class EnviroWeather
 public class EnviroZone : MonoBehaviour
 {
     public string zoneName = "Global";
+}
+
+// The scene components the sky drives. The wind zone is held as a Component until the Unity stand-in has WindZone.
+public class EnviroComponents
+{
+    public Component windZone;
 }
 
 public class EnviroLightShaftsSettings
@@ -55,9 +68,14 @@ public class EnviroSky : MonoBehaviour
     public static EnviroSky instance;
 
     public EnviroWeather Weather = new EnviroWeather();
+    public EnviroComponents Components = new EnviroComponents();
     public EnviroTime GameTime = new EnviroTime();
     public EnviroLightShaftsSettings lightshaftsSettings = new EnviroLightShaftsSettings();
     public GameObject EffectsHolder;
+    public EnviroVolumeLight directVolumeLight;
+    // Seconds between two lightning strikes during a storm.
+    public float thunderInterval = 20f;
+    float thunderTimer;
     public EnviroZone currentZone;
 
     public event ZoneWeatherChanged OnZoneWeatherChanged;
@@ -66,6 +84,40 @@ public class EnviroSky : MonoBehaviour
     public void OnEnable()
     {
         instance = this;
+    }
+
+    // Builds the effects: under EffectsHolder/VFX, one object per weather preset holding the particle systems of its effects.
+    public void Start()
+    {
+        if (EffectsHolder == null)
+        {
+            EffectsHolder = new GameObject("Enviro Effects");
+            EffectsHolder.transform.SetParent(transform, false);
+        }
+        Transform vfx = EffectsHolder.transform.Find("VFX");
+        if (vfx == null)
+        {
+            vfx = new GameObject("VFX").transform;
+            vfx.SetParent(EffectsHolder.transform, false);
+        }
+        Weather.WeatherPrefabs.Clear();
+        foreach (EnviroWeatherPreset preset in Weather.weatherPresets)
+        {
+            if (preset == null) continue;
+            var holder = new GameObject(preset.Name);
+            holder.transform.SetParent(vfx, false);
+            EnviroWeatherPrefab prefab = holder.AddComponent<EnviroWeatherPrefab>();
+            prefab.weatherPreset = preset;
+            foreach (EnviroWeatherEffects effect in preset.effectSystems)
+            {
+                if (effect?.prefab == null) continue;
+                GameObject instance = Instantiate(effect.prefab, holder.transform);
+                prefab.effectSystems.AddRange(instance.GetComponentsInChildren<ParticleSystem>(true));
+            }
+            Weather.WeatherPrefabs.Add(prefab);
+        }
+        if (Weather.currentActiveWeatherPreset == null && Weather.weatherPresets.Count > 0)
+            Weather.currentActiveWeatherPreset = Weather.weatherPresets[0];
     }
 
     // Sets the time of day (hours, 0-24).
@@ -85,10 +137,17 @@ public class EnviroSky : MonoBehaviour
         OnZoneWeatherChanged?.Invoke(preset, currentZone);
     }
 
-    // A lightning strike: raised while the current weather is a lightning storm.
-    public void Thunder()
+    // During a lightning storm, a strike (OnThunder) every thunderInterval seconds or so.
+    public void Update()
     {
-        if (Weather.currentActiveWeatherPreset != null && Weather.currentActiveWeatherPreset.isLightningStorm)
-            OnThunder?.Invoke();
+        if (Weather.currentActiveWeatherPreset == null || !Weather.currentActiveWeatherPreset.isLightningStorm)
+        {
+            thunderTimer = 0f;
+            return;
+        }
+        thunderTimer += Time.deltaTime;
+        if (thunderTimer < thunderInterval) return;
+        thunderTimer = Random.Range(-0.5f, 0.5f) * thunderInterval;
+        OnThunder?.Invoke();
     }
 }

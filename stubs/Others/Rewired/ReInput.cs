@@ -20,14 +20,15 @@ namespace Rewired
             {
                 var p = new Player(id, name);
                 players.Add(p);
+                InputManager.EnsureRunning();
                 return p;
             }
 
             public Player GetPlayer(int playerId) => players.FirstOrDefault(p => p.id == playerId);
 
-            public Player GetPlayer(string name) => players.FirstOrDefault(p => p.name == name);
+            // There is no Rewired configuration file here: a player asked for by a name that is not set up yet is made then.
+            public Player GetPlayer(string name) => players.FirstOrDefault(p => p.name == name) ?? AddPlayer(players.Count, name);
 
-            internal void Clear() => players.Clear();
         }
 
         public class ControllerHelper
@@ -40,7 +41,6 @@ namespace Rewired
 
             public bool IsJoystickAssigned(Joystick joystick) => players.AllPlayers.Any(p => p.controllers.ContainsController(joystick));
 
-            internal void Clear() => joysticks.Clear();
         }
 
         public class MappingHelper
@@ -78,13 +78,6 @@ namespace Rewired
 
             public int GetCustomControllerLayoutId(string name) => customControllerLayouts.FirstOrDefault(l => l.name == name)?.id ?? -1;
 
-            internal void Clear()
-            {
-                actions.Clear();
-                categories.Clear();
-                keyboardLayouts.Clear();
-                customControllerLayouts.Clear();
-            }
         }
 
         public static readonly PlayerHelper players = new PlayerHelper();
@@ -109,15 +102,5 @@ namespace Rewired
             foreach (Player p in players.AllPlayers) p.Update(time);
         }
 
-        // Forgets the whole configuration (players, joysticks, actions, layouts) and the event subscribers.
-        public static void Reset()
-        {
-            players.Clear();
-            controllers.Clear();
-            mapping.Clear();
-            InputSourceUpdateEvent = null;
-            time = 0;
-            deltaTime = 0;
-        }
     }
 }

@@ -27,7 +27,7 @@ namespace VehiclePhysics
         public Axle[] axles = new Axle[0];
         public float wheelRadius = 0.4f;
 
-        // Forward speed in m/s. Nothing here moves the vehicle: whoever moves it sets this value.
+        // Forward speed in m/s: read from the rigidbody when the vehicle has one, else as set.
         public float speed;
 
         bool engineWorking;
@@ -44,6 +44,19 @@ namespace VehiclePhysics
 
         public override int GetAxleCount() => axles.Length > 0 ? axles.Length : base.GetAxleCount();
 
+        // With axles set, the wheels are taken axle by axle, left then right.
+        protected override VPWheelCollider[] CollectWheels()
+        {
+            if (axles.Length == 0) return base.CollectWheels();
+            var wheels = new System.Collections.Generic.List<VPWheelCollider>();
+            foreach (Axle a in axles)
+            {
+                if (a.leftWheel != null) wheels.Add(a.leftWheel);
+                if (a.rightWheel != null) wheels.Add(a.rightWheel);
+            }
+            return wheels.ToArray();
+        }
+
         protected override void DoUpdateVehicle()
         {
             // Keep the blocks pointing at the current settings objects (callers may replace them).
@@ -51,6 +64,9 @@ namespace VehiclePhysics
             ((Gearbox)GetInternalObject(typeof(Gearbox))).settings = gearbox;
             ((Differential)GetInternalObject(typeof(Differential))).settings = differential;
             ((Retarder)GetInternalObject(typeof(Retarder))).settings = retarder;
+            Rigidbody rb = cachedRigidbody;
+            if (rb != null) speed = Vector3.Dot(rb.velocity, cachedTransform.forward);
+            SpinWheels(Time.fixedDeltaTime);
             FillDataBus();
         }
 
@@ -142,6 +158,19 @@ namespace VehiclePhysics
             vehicleValues[VehicleData.TcsEngaged] = tractionControl.enabled && vehicleValues[VehicleData.AsrEngaged] == 1 ? 1 : 0;
         }
 
+        // The wheels roll with the vehicle's speed.
+        void SpinWheels(float dt)
+        {
+            foreach (WheelState w in wheelState)
+            {
+                if (w.wheelCol == null) continue;
+                w.angularVelocity = speed / Math.Max(0.01f, w.wheelCol.radius);
+                w.wheelCol.angularVelocity = w.angularVelocity;
+                w.wheelCol.steerAngle = w.steerAngle;
+                w.wheelCol.Spin(dt);
+            }
+        }
+
         // With auto shift the gear follows the speed (one gear every 20 km/h); without it the first gear is held.
         int AutomaticForwardGear()
         {
@@ -157,6 +186,10 @@ namespace VehiclePhysics
     public class VPTwoWheelController : VPVehicleController
     {
         public float maxSteerAngle = 35f;
+        // Whether the controller holds the motorcycle upright by itself.
+        public bool forceKeepVertical = true;
+        public bool autoEquilibrium = true;
+        public float equilibriumFactor = 1f;
 
         public override int GetWheelIndex(int axle, WheelPos position = WheelPos.Default)
         {

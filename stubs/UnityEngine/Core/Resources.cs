@@ -27,7 +27,6 @@ namespace UnityEngine
         }
 
         public byte[] bytes => data;
-        public long dataSize => data.Length;
 
         public override string ToString() => text;
     }
@@ -155,11 +154,11 @@ namespace UnityEngine
 
         public static AsyncOperation UnloadUnusedAssets()
         {
+            GC.Collect();
+            Registry.PruneOthers();
             var op = new AsyncOperation();
             op.Complete();
             return op;
         }
-
-        public static T GetBuiltinResource<T>(string path) where T : Object => Load<T>(path);
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.Events;
 using UnityEngine.StandIn;
 
 namespace UnityEngine.SceneManagement
@@ -61,9 +62,9 @@ namespace UnityEngine.SceneManagement
         private static int ddolHandle;
         private static int lastReportWatermark;
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityAction<Scene> sceneUnloaded;
+        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         public static int sceneCount => scenes.Count(s => s.isLoaded && s.handle != ddolHandle);
         public static int sceneCountInBuildSettings => Player.BuildScenes?.Length ?? 0;
@@ -91,7 +92,7 @@ namespace UnityEngine.SceneManagement
         }
 
         internal static List<GameObject> RootsOf(int handle)
-            => Object.live.OfType<GameObject>().Where(g => !g.IsAssetObject && g.sceneHandle == handle && g.transform != null && g.transform.parent == null).ToList();
+            => Registry.GameObjects().Where(g => !g.InAssetHierarchy && g.sceneHandle == handle && g.transform != null && g.transform.parent == null).ToList();
 
         internal static Scene SceneOf(GameObject go) => new Scene(go.transform?.root.gameObject.sceneHandle ?? 0);
 
@@ -173,7 +174,9 @@ namespace UnityEngine.SceneManagement
         private static AsyncOperation Request(string name, int buildIndex, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
-            requests.Add(new SceneLoadRequest { Name = name, BuildIndex = buildIndex, Mode = mode, Operation = op });
+            // a scene asked for by its path ("Assets/Scenes/X.unity") is named X
+            string shortName = System.IO.Path.GetFileNameWithoutExtension(name ?? "");
+            requests.Add(new SceneLoadRequest { Name = shortName, BuildIndex = buildIndex, Mode = mode, Operation = op });
             return op;
         }
 
@@ -217,7 +220,7 @@ namespace UnityEngine.SceneManagement
 
             SceneForNewObjects();
             SceneData scene = NewScene(name, buildIndex);
-            foreach (GameObject root in Object.live.OfType<GameObject>()
+            foreach (GameObject root in Registry.GameObjects()
                          .Where(g => !g.IsAssetObject && g.transform != null && g.transform.parent == null
                                      && g.instanceId >= watermark && g.sceneHandle != ddolHandle).ToList())
                 SetSceneOfHierarchy(root, scene.handle);
@@ -245,7 +248,6 @@ namespace UnityEngine.SceneManagement
         {
             foreach (GameObject root in RootsOf(d.handle)) root.DestroyNow();
             d.isLoaded = false;
-            scenes.Remove(d);
             sceneUnloaded?.Invoke(new Scene(d.handle));
             if (activeHandle == d.handle) activeHandle = scenes.FirstOrDefault(x => x.isLoaded && x.handle != ddolHandle)?.handle ?? 0;
         }

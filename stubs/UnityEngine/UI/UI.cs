@@ -9,7 +9,7 @@ namespace UnityEngine.UI
     /// <summary>A drawable UI element. Nothing is drawn; the colour and the faded alpha are held.</summary>
     public abstract class Graphic : UIBehaviour
     {
-        private Color m_Color;
+        private Color m_Color = Color.white;
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public virtual bool raycastTarget { get; set; } = true;
@@ -20,21 +20,38 @@ namespace UnityEngine.UI
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => crossFadeAlpha = alpha;
 
         public virtual void SetNativeSize() { }
+
+        protected RectTransform rectTransform => transform as RectTransform;
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        public bool maskable { get; set; } = true;
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Text : MaskableGraphic
     {
+        // A new Text uses the built-in Arial font at size 14, as in Unity.
+        private static Font s_DefaultFont;
+
         private string m_Text = string.Empty;
+        private Font m_Font;
+
+        public Font font { get => m_Font ??= s_DefaultFont ??= new Font("Arial"); set => m_Font = value; }
+        public int fontSize { get; set; } = 14;
 
         public virtual string text { get => m_Text; set => m_Text = value ?? string.Empty; }
     }
 
-    public class Image : MaskableGraphic { }
+    public class Image : MaskableGraphic
+    {
+        public Sprite sprite { get; set; }
+
+        /// <summary>Sizes the rect transform to the sprite's pixel size.</summary>
+        public override void SetNativeSize()
+        {
+            if (sprite == null || rectTransform == null) return;
+            rectTransform.anchorMax = rectTransform.anchorMin;
+            rectTransform.sizeDelta = sprite.rect.size;
+        }
+    }
 
     public class RawImage : MaskableGraphic { }
 
@@ -43,10 +60,14 @@ namespace UnityEngine.UI
         public Color normalColor { get; set; }
         public Color highlightedColor { get; set; }
         public Color pressedColor { get; set; }
-        public Color selectedColor { get; set; }
         public Color disabledColor { get; set; }
         public float colorMultiplier { get; set; }
-        public float fadeDuration { get; set; }
+    }
+
+    public struct SpriteState
+    {
+        public Sprite pressedSprite { get; set; }
+        public Sprite disabledSprite { get; set; }
     }
 
     public struct Navigation
@@ -74,7 +95,17 @@ namespace UnityEngine.UI
         private bool hasSelection;
 
         public Transition transition { get; set; } = Transition.ColorTint;
-        public ColorBlock colors { get; set; }
+        public SpriteState spriteState { get; set; }
+
+        // Unity's default tints: white, 96% when highlighted, 78% when pressed, 78% at half alpha when disabled.
+        public ColorBlock colors { get; set; } = new ColorBlock
+        {
+            normalColor = Color.white,
+            highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
+            pressedColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 1f),
+            disabledColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 0.5019608f),
+            colorMultiplier = 1f,
+        };
         public Navigation navigation { get; set; } = new Navigation { mode = Navigation.Mode.Automatic };
         public Graphic targetGraphic { get; set; }
         public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
@@ -92,7 +123,15 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual bool IsInteractable() => m_Interactable;
+        /// <summary>Interactable when set so and no CanvasGroup above forbids it.</summary>
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable) return false;
+            if (gameObject == null) return true;
+            foreach (var group in GetComponentsInParent<CanvasGroup>())
+                if (!group.interactable) return false;
+            return true;
+        }
 
         protected SelectionState currentSelectionState
         {
@@ -116,21 +155,23 @@ namespace UnityEngine.UI
             EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
-        public virtual Selectable FindSelectableOnLeft() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnLeft : null;
-        public virtual Selectable FindSelectableOnRight() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnRight : null;
-        public virtual Selectable FindSelectableOnUp() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnUp : null;
-        public virtual Selectable FindSelectableOnDown() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnDown : null;
+        // Only explicit links are followed: the automatic modes would need the drawn layout.
+        private Selectable Neighbour(MoveDirection direction)
+        {
+            if (navigation.mode != Navigation.Mode.Explicit) return null;
+            switch (direction)
+            {
+                case MoveDirection.Left: return navigation.selectOnLeft;
+                case MoveDirection.Right: return navigation.selectOnRight;
+                case MoveDirection.Up: return navigation.selectOnUp;
+                case MoveDirection.Down: return navigation.selectOnDown;
+                default: return null;
+            }
+        }
 
         public virtual void OnMove(AxisEventData eventData)
         {
-            Selectable next = null;
-            switch (eventData.moveDir)
-            {
-                case MoveDirection.Left: next = FindSelectableOnLeft(); break;
-                case MoveDirection.Right: next = FindSelectableOnRight(); break;
-                case MoveDirection.Up: next = FindSelectableOnUp(); break;
-                case MoveDirection.Down: next = FindSelectableOnDown(); break;
-            }
+            Selectable next = Neighbour(eventData.moveDir);
             if (next != null && next.IsActive())
             {
                 eventData.selectedObject = next.gameObject;
@@ -393,10 +434,17 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>A scroll view: holds its normalized scroll position.</summary>
+    /// <summary>A scroll view: holds its content and its normalized scroll position (x horizontal, y vertical).</summary>
     public class ScrollRect : UIBehaviour
     {
+        public RectTransform content { get; set; }
         public Vector2 normalizedPosition { get; set; }
+
+        public float verticalNormalizedPosition
+        {
+            get => normalizedPosition.y;
+            set => normalizedPosition = new Vector2(normalizedPosition.x, value);
+        }
     }
 
     public abstract class LayoutGroup : UIBehaviour
