@@ -1,0 +1,51 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+// The project's base of the networked part synchronizers (lights, wipers, wheels, graphics...): started once the
+// network session is ready (NetInitializeThirdStepPlugin calls Start), it checks whether its object carries what it
+// syncs, sets itself up, then calls NetUpdate sendRate times per second; each subclass sends or applies state
+// depending on whether it has authority.
+public abstract class NetAuthorityBehaviour : NetworkBehaviour
+{
+    /// <summary>NetUpdate calls per second (0: every frame).</summary>
+    protected float sendRate = 10f;
+
+    private bool started;
+    private float nextUpdateTime;
+
+    protected abstract bool ShouldAddBehaviour();
+
+    protected abstract void AddBehaviourToGameObject();
+
+    protected abstract void DefaultConfiguration();
+
+    protected virtual void NetStart() { }
+
+    protected virtual void NetUpdate() { }
+
+    public void Start()
+    {
+        if (started)
+            return;
+
+        if (!ShouldAddBehaviour())
+        {
+            enabled = false;
+            return;
+        }
+
+        AddBehaviourToGameObject();
+        DefaultConfiguration();
+        NetStart();
+        started = true;
+    }
+
+    protected virtual void Update()
+    {
+        if (!started || Time.time < nextUpdateTime)
+            return;
+
+        nextUpdateTime = Time.time + (sendRate > 0f ? 1f / sendRate : 0f);
+        NetUpdate();
+    }
+}
