@@ -3,7 +3,7 @@ using UnityEngine.Networking;
 
 // The project's base of the networked part synchronizers (lights, wipers, wheels, graphics...): started once the
 // network session is ready (NetInitializeThirdStepPlugin calls Start), it checks whether its object carries what it
-// syncs, sets itself up, then calls NetUpdate sendRate times per second; each subclass sends or applies state
+// syncs, sets itself up, then calls NetUpdate sendRate times per second (from LateUpdate, so subclasses keep their own Update); each subclass sends or applies state
 // depending on whether it has authority.
 public abstract class NetAuthorityBehaviour : NetworkBehaviour
 {
@@ -40,7 +40,7 @@ public abstract class NetAuthorityBehaviour : NetworkBehaviour
         started = true;
     }
 
-    protected virtual void Update()
+    private void LateUpdate()
     {
         if (!started || Time.time < nextUpdateTime)
             return;
