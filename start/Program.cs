@@ -1,0 +1,130 @@
+// The start: does what Unity and the simulator's scenes would do, and no more. It makes the project context with
+// the global installers, the starting scene, and, when LoadSimScene asks for it, the SimulationScene; then runs the
+// player loop. Installers and scene components are named by type, as a scene file names them: one that is not in
+// the build is reported and skipped.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Zenject;
+
+namespace Start
+{
+    public static class Program
+    {
+        static readonly string[] GlobalInstallers =
+            { "GlobalPriorityInstaller", "GlobalInstaller", "GlobalServicesInstaller", "GlobalInputInstaller", "GlobalOutputInstaller" };
+        static readonly string[] StartingSceneInstallers = { "StartingSceneInstaller" };
+        static readonly string[] StartingSceneComponents = { "LoadSimScene" };
+        static readonly string[] SimulationSceneInstallers =
+        {
+            "SimulationSceneInstaller", "DataBusInstaller", "MiniMapServiceInstaller", "InfractionInstaller", "PassengersSceneInstaller",
+            "VehicleInstaller", "VehicleAdditionalComponentsInstaller", "EnvironmentInstaller", "AWSCameraInstaller", "VegetationInstaller",
+            "TelemetryInstaller", "StatisticInstaller"
+        };
+        static readonly string[] TrainingManagerInstallers = { "TrainingManagerSceneInstaller", "TrainingManagerCameraInstaller" };
+        static readonly string[] SimulationSceneComponents = { "OrchestratorHelper" };
+
+        static readonly Assembly Game = Assembly.Load("Program");
+
+        public static int Main(string[] args)
+        {
+            int frames = int.MaxValue;
+            string data = null;
+            for (int i = 0; i + 1 < args.Length; i++)
+            {
+                if (args[i] == "--frames") frames = int.Parse(args[i + 1]);
+                if (args[i] == "--data") data = args[i + 1];
+            }
+            Boot(data ?? FindDataFolder());
+            int ran = Player.Run(frames);
+            Console.WriteLine("[Start] ran " + ran + " frames");
+            return 0;
+        }
+
+        // Points the player at the shipped configuration, makes the project context and the starting scene.
+        public static void Boot(string dataFolder)
+        {
+            Player.DataPath = dataFolder;
+            Player.SceneLoader = LoadScene;
+            ProjectContext project = ProjectContext.Instance;
+            AddInstallers(project, GlobalInstallers);
+            project.Run();
+            MakeScene("StartingScene", LoadSceneMode.Single, StartingSceneInstallers, StartingSceneComponents);
+        }
+
+        static void LoadScene(SceneLoadRequest request)
+        {
+            if (request.Name != "SimulationScene")
+            {
+                Console.WriteLine("[Start] scene " + request.Name + " has no objects here");
+                Player.ReportSceneLoaded(request.Name, request.BuildIndex, request.Mode);
+                return;
+            }
+            string[] installers = IsTrainingManager() ? SimulationSceneInstallers.Concat(TrainingManagerInstallers).ToArray() : SimulationSceneInstallers;
+            MakeScene(request.Name, request.Mode, installers, SimulationSceneComponents);
+        }
+
+        static void MakeScene(string name, LoadSceneMode mode, string[] installers, string[] components)
+        {
+            var contextObject = new GameObject("SceneContext");
+            SceneContext context = contextObject.AddComponent<SceneContext>();
+            AddInstallers(context, installers);
+            foreach (Type type in Types(components)) new GameObject(type.Name).AddComponent(type);
+            Player.ReportSceneLoaded(name, -1, mode);
+            Console.WriteLine("[Start] scene " + name + " loaded");
+            context.Run();
+        }
+
+        static void AddInstallers(Context context, string[] names)
+        {
+            foreach (Type type in Types(names))
+            {
+                var installer = (MonoInstaller)context.gameObject.AddComponent(type);
+                FillPrefabFields(installer);
+                context.Installers.Add(installer);
+            }
+        }
+
+        // Prefabs are engine assets: an installer's GameObject fields get blank placeholders named after the field.
+        static void FillPrefabFields(MonoInstaller installer)
+        {
+            for (Type t = installer.GetType(); t != typeof(MonoInstaller); t = t.BaseType)
+            {
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    bool inspector = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
+                    if (inspector && field.FieldType == typeof(GameObject) && field.GetValue(installer) == null)
+                        field.SetValue(installer, Resources.Load<GameObject>(field.Name));
+                }
+            }
+        }
+
+        static Type[] Types(string[] names)
+        {
+            return names.Select(n =>
+            {
+                Type type = Game.GetType(n);
+                if (type == null) Console.WriteLine("[Start] " + n + " is not in the build yet: skipped");
+                return type;
+            }).Where(t => t != null).ToArray();
+        }
+
+        // The mode GlobalInstaller chose, read from the statics every installer shares.
+        static bool IsTrainingManager()
+        {
+            object mode = Game.GetType("JALTALORMonoInstaller")?.GetProperty("SimMode", BindingFlags.Public | BindingFlags.Static)?.GetValue(null);
+            return mode?.GetType().GetMethod("IsTrainingManager")?.Invoke(mode, null) is true;
+        }
+
+        static string FindDataFolder()
+        {
+            for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+                if (Directory.Exists(Path.Combine(dir.FullName, "data", "configuration"))) return Path.Combine(dir.FullName, "data");
+            return Path.Combine(Directory.GetCurrentDirectory(), "data");
+        }
+    }
+}
