@@ -80,7 +80,7 @@ namespace UIWidgets
 
         protected override ListViewItem GetItemComponent(int index) => index >= 0 && index < components.Count ? components[index] : null;
 
-        public void Start() => Init();
+        protected override void Start() => Init();
 
         public virtual void Init()
         {
@@ -139,7 +139,7 @@ namespace UIWidgets
         protected abstract string GetStringValue(TValue value);
 
         // Choosing a value in the list puts its text in the input.
-        public void Start()
+        protected override void Start()
         {
             if (TargetListView != null) TargetListView.OnSelect.AddListener(OnValueSelected);
         }
