@@ -44,7 +44,6 @@ namespace UnityEngine.StandIn
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.frameTime + 1e-5f)
             {
                 Time.fixedTime += Time.fixedDeltaTime;
-                Time.fixedUnscaledTime += Time.fixedDeltaTime;
                 Time.inFixedStep = true;
                 try
                 {
@@ -106,7 +105,7 @@ namespace UnityEngine.StandIn
             shutDown = true;
             foreach (MonoBehaviour mb in Snapshot())
                 if (mb.awoken) Messages.Invoke(mb, "OnApplicationQuit");
-            foreach (GameObject go in Object.live.OfType<GameObject>().Where(g => g.transform.parent == null).ToList())
+            foreach (GameObject go in Registry.GameObjects().Where(g => g.transform.parent == null).ToList())
                 if (!go.destroyed) go.DestroyNow();
             PlayerPrefs.Save();
         }
@@ -185,15 +184,7 @@ namespace UnityEngine.StandIn
         // go is about to become inactive.
         internal static void Deactivating(GameObject go) => Disable(ActiveHierarchy(go));
 
-        // go's parent change left it inactive.
-        internal static void DeactivatedByParent(GameObject go)
-        {
-            var list = new List<GameObject>();
-            foreach (Transform t in Finder.Hierarchy(go.transform)) list.Add(t.gameObject);
-            Disable(list);
-        }
-
-        private static void Disable(List<GameObject> objects)
+        internal static void Disable(List<GameObject> objects)
         {
             foreach (GameObject g in objects)
                 foreach (Component c in g.components.ToArray())
@@ -395,7 +386,7 @@ namespace UnityEngine.StandIn
         {
             if (go == null || go.destroyed) return Enumerable.Empty<Component>();
             return Hierarchy(go.transform)
-                .Where(t => includeInactive || t.gameObject.activeInHierarchy || t.gameObject.IsAssetObject && ActiveInTemplate(t, go.transform))
+                .Where(t => includeInactive || t.gameObject.activeInHierarchy || t.gameObject.InAssetHierarchy && ActiveInTemplate(t, go.transform))
                 .SelectMany(t => All(t.gameObject, type));
         }
 
@@ -415,7 +406,7 @@ namespace UnityEngine.StandIn
             if (go == null || go.destroyed) yield break;
             for (Transform t = go.transform; t != null; t = t.parent)
             {
-                if (!includeInactive && !t.gameObject.activeInHierarchy && !t.gameObject.IsAssetObject) continue;
+                if (!includeInactive && !t.gameObject.activeInHierarchy && !t.gameObject.InAssetHierarchy) continue;
                 foreach (Component c in All(t.gameObject, type)) yield return c;
             }
         }

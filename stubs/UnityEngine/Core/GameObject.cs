@@ -15,6 +15,7 @@ namespace UnityEngine
         private string objectTag = "Untagged";
         // Prefab-like templates (from Resources): never live in a scene, never run, copied by Instantiate.
         internal bool IsAssetObject;
+        internal bool InAssetHierarchy => transform != null && transform.root.gameObject.IsAssetObject;
         internal int sceneHandle;
 
         public GameObject() : this("New Game Object") { }
@@ -50,8 +51,6 @@ namespace UnityEngine
 
         public SceneManagement.Scene scene => SceneManagement.SceneManager.SceneOf(this);
 
-        public bool isStatic { get; set; }
-
         public int layer { get; set; }
 
         public string tag
@@ -70,14 +69,12 @@ namespace UnityEngine
         {
             get
             {
-                if (destroyed || IsAssetObject) return false;
+                if (destroyed) return false;
                 for (Transform t = transform; t != null; t = t.parent)
-                    if (!t.gameObject.selfActive) return false;
+                    if (!t.gameObject.selfActive || t.gameObject.IsAssetObject) return false;
                 return true;
             }
         }
-
-        [Obsolete] public bool active { get => activeInHierarchy; set => SetActive(value); }
 
         public void SetActive(bool value)
         {
@@ -86,7 +83,7 @@ namespace UnityEngine
             {
                 bool parentActive = transform.parent == null || transform.parent.gameObject.activeInHierarchy;
                 selfActive = true;
-                if (parentActive && !IsAssetObject) Lifecycle.Activated(this);
+                if (parentActive && !InAssetHierarchy) Lifecycle.Activated(this);
             }
             else
             {
@@ -112,6 +109,11 @@ namespace UnityEngine
             }
             if (typeof(Transform).IsAssignableFrom(componentType))
                 return componentType.IsInstanceOfType(transform) ? transform : ReplaceTransform(componentType);
+            if (componentType.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(componentType) != null)
+            {
+                Debug.LogWarning("Can't add component '" + componentType.Name + "' to " + name + " because such a component is already added to the game object!");
+                return null;
+            }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (needed != null && !needed.IsAbstract && GetComponent(needed) == null) AddComponent(needed);
@@ -142,7 +144,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => Finder.First(this, type);
         public T GetComponent<T>() => (T)(object)Finder.First(this, typeof(T));
         public Component GetComponent(string type) => Finder.First(this, Finder.TypeByName(type));
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 
         public Component[] GetComponents(Type type) => Finder.All(this, type).ToArray();
         public T[] GetComponents<T>() => Finder.All(this, typeof(T)).Cast<T>().ToArray();
@@ -179,15 +180,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = Messages.SendTo(this, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            for (Transform t = transform; t != null; t = t.parent)
-                received |= Messages.SendTo(t.gameObject, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
@@ -236,7 +228,7 @@ namespace UnityEngine
         public static GameObject[] FindGameObjectsWithTag(string tag) => LiveGameObjects().Where(go => go.objectTag == tag).ToArray();
 
         private static IEnumerable<GameObject> LiveGameObjects()
-            => live.OfType<GameObject>().Where(go => go.activeInHierarchy).ToList();
+            => Registry.GameObjects().Where(go => go.activeInHierarchy);
 
         // ---- destruction ----
 

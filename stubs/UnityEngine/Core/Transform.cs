@@ -83,11 +83,14 @@ namespace UnityEngine
             SetWorldRot(In(rotation));
         }
 
-        public void SetLocalPositionAndRotation(Vector3 localPosition, Quaternion localRotation)
+        public Matrix4x4 localToWorldMatrix
         {
-            localPos = In(localPosition);
-            localRot = In(localRotation).Normalized;
-            Changed();
+            get
+            {
+                V3 c0 = VectorToWorld(V3.Right), c1 = VectorToWorld(V3.Up), c2 = VectorToWorld(V3.Forward), p = WorldPos;
+                return new Matrix4x4(new Vector4(c0.x, c0.y, c0.z, 0f), new Vector4(c1.x, c1.y, c1.z, 0f),
+                                     new Vector4(c2.x, c2.y, c2.z, 0f), new Vector4(p.x, p.y, p.z, 1f));
+            }
         }
 
         public Vector3 TransformPoint(Vector3 position) => Out(PointToWorld(In(position)));
@@ -128,14 +131,6 @@ namespace UnityEngine
         {
             if (relativeTo == Space.Self) { localRot = (localRot * q).Normalized; Changed(); }
             else SetWorldRot(q * WorldRot);
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Q q = Q.AngleAxis(angle, In(axis));
-            V3 p = In(point);
-            SetWorldPos(p + q * (WorldPos - p));
-            SetWorldRot(q * WorldRot);
         }
 
         public void LookAt(Transform target) { if (target != null) LookAtPoint(target.WorldPos, V3.Up); }
@@ -187,16 +182,17 @@ namespace UnityEngine
                 return;
             }
             bool wasActive = gameObject.activeInHierarchy;
+            bool willBeActive = gameObject.activeSelf && (p == null || p.gameObject.activeInHierarchy);
+            List<GameObject> activeBefore = wasActive && !willBeActive ? Lifecycle.ActiveHierarchy(gameObject) : null;
             V3 wp = WorldPos, ws = WorldScale;
             Q wr = WorldRot;
 
+            // a detached object stays in the scene of the hierarchy it leaves
+            int sceneHandle = root.gameObject.sceneHandle;
             parentTransform?.children.Remove(this);
             parentTransform = p;
-            if (p != null)
-            {
-                p.children.Add(this);
-                gameObject.sceneHandle = p.gameObject.sceneHandle;
-            }
+            if (p != null) p.children.Add(this);
+            gameObject.sceneHandle = p != null ? p.root.gameObject.sceneHandle : sceneHandle;
 
             if (worldPositionStays)
             {
@@ -207,7 +203,7 @@ namespace UnityEngine
             Changed();
 
             bool nowActive = gameObject.activeInHierarchy;
-            if (wasActive && !nowActive) Lifecycle.DeactivatedByParent(gameObject);
+            if (activeBefore != null) Lifecycle.Disable(activeBefore);
             else if (!wasActive && nowActive) Lifecycle.Activated(gameObject);
         }
 
@@ -276,19 +272,5 @@ namespace UnityEngine
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-    }
-
-    public class RectTransform : Transform
-    {
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-
-        public Vector2 anchoredPosition { get; set; }
-        public Vector2 sizeDelta { get; set; }
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
-        public Vector2 pivot { get; set; }
-        public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
     }
 }

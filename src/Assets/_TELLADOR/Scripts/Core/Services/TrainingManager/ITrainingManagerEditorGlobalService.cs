@@ -13,8 +13,9 @@ using UnityEngine.Assertions;
 using UnityEngine.UI;
 using Zenject;
 
+using TellaDor.Services.TrainingManager;
 // The project's ITrainingManagerEditorGlobalService: the public surface of TrainingManagerEditorGlobalService, which implements it, plus IGlobalService.
-namespace TellaDor.Services.TrainingManager
+namespace TellaDor.Services
 {
     public interface ITrainingManagerEditorGlobalService : IGlobalService
     {
@@ -23,7 +24,7 @@ namespace TellaDor.Services.TrainingManager
         string Id { get; set; }
         ExerciseTemplate Exercise { get; }
         string ExercisePath { get; }
-        TrainingManagerMode Mode { get; set; }
+        TrainingManagerEditorGlobalService.TrainingManagerMode Mode { get; set; }
         TrainingManagerEditorSpawnPointsManager TMSpawnPointsManager { get; }
         TrainingManagerEditorAssetsManager TMAssetsManager { get; }
         TrainingManagerEditorTriggersManager TMTriggersManager { get; }
