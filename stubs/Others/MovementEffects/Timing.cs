@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace MovementEffects
 {
-    public enum Segment { Update, FixedUpdate, LateUpdate, SlowUpdate }
+    public enum Segment { Update, FixedUpdate, LateUpdate }
 
     public partial class Timing : MonoBehaviour
     {
@@ -26,7 +26,7 @@ namespace MovementEffects
         Running current;
 
         // Local time of this instance, advanced by Step.
-        public float localTime { get; private set; }
+        float localTime;
 
         public static Timing Instance
         {
@@ -35,10 +35,7 @@ namespace MovementEffects
                 if (instance == null) instance = CreateInstance();
                 return instance;
             }
-            set { instance = value; }
         }
-
-        public static float LocalTime => Instance.localTime;
 
         public static float WaitForSeconds(float waitTime)
         {
@@ -69,23 +66,12 @@ namespace MovementEffects
         // Same as RunCoroutineOnInstance on the Update segment.
         public IEnumerator<float> StartCoroutine(IEnumerator<float> coroutine) => RunCoroutineOnInstance(coroutine, Segment.Update);
 
-        public static bool KillCoroutine(IEnumerator<float> coroutine) => Instance.KillCoroutineOnInstance(coroutine);
-
         public bool KillCoroutineOnInstance(IEnumerator<float> coroutine)
         {
             return running.RemoveAll(r => r.routine == coroutine) > 0;
         }
 
-        public static int KillAllCoroutines() => Instance.KillAllCoroutinesOnInstance();
-
-        public int KillAllCoroutinesOnInstance()
-        {
-            int n = running.Count;
-            running.Clear();
-            return n;
-        }
-
-        public bool IsRunning(IEnumerator<float> coroutine) => running.Exists(r => r.routine == coroutine);
+        internal bool IsRunning(IEnumerator<float> coroutine) => running.Exists(r => r.routine == coroutine);
 
         // Makes the coroutine that is running now wait until the other one has ended; yield the returned value.
         public static float WaitUntilDone(IEnumerator<float> otherCoroutine, bool warnOnIssue = true, Timing instance = null)
@@ -111,7 +97,7 @@ namespace MovementEffects
         }
 
         // Advances the local time and runs one step of every due coroutine of the segment.
-        public void Step(Segment segment, float deltaTime)
+        internal void Step(Segment segment, float deltaTime)
         {
             if (segment == Segment.Update) localTime += deltaTime;
             foreach (Running r in running.ToArray())
