@@ -26,7 +26,7 @@ namespace VehiclePhysics
         public Settings settings = new Settings();
 
         // Torque the engine gives at an rpm with full throttle: linear from idle to peak, then falling to 0 at max rpm.
-        public float FullThrottleTorque(float rpm)
+        internal float FullThrottleTorque(float rpm)
         {
             if (rpm <= settings.idleRpm) return settings.idleRpmTorque;
             if (rpm <= settings.peakRpm)

@@ -15,7 +15,7 @@ namespace VehiclePhysics
         public float angularPosition;
         public float steerAngle;
 
-        public void Spin(float deltaTime) => angularPosition += angularVelocity * deltaTime;
+        internal void Spin(float deltaTime) => angularPosition += angularVelocity * deltaTime;
     }
 
     public class GroundMaterial

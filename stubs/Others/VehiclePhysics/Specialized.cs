@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace VehiclePhysics.Specialized
 {
-    public static class Actuator
+    internal static class Actuator
     {
         public static float Move(float position, float input, float rate, float dt, float min = -1f, float max = 1f)
         {
@@ -29,7 +29,7 @@ namespace VehiclePhysics.Specialized
 
         public override void FixedUpdateVehicle() => Step(Time.fixedDeltaTime);
 
-        public void Step(float dt)
+        internal void Step(float dt)
         {
             boomPosition = Actuator.Move(boomPosition, boomInput, boomRate, dt);
             bucketPosition = Actuator.Move(bucketPosition, bucketInput, bucketRate, dt);
@@ -62,7 +62,7 @@ namespace VehiclePhysics.Specialized
 
         public override void FixedUpdateVehicle() => Step(Time.fixedDeltaTime);
 
-        public void Step(float dt)
+        internal void Step(float dt)
         {
             swingPosition = Actuator.Move(swingPosition, swingInput, swingRate, dt);
             boomPosition = Actuator.Move(boomPosition, boomInput, boomRate, dt);
@@ -81,7 +81,7 @@ namespace VehiclePhysics.Specialized
 
         public override void FixedUpdateVehicle() => Step(Time.fixedDeltaTime);
 
-        public void Step(float dt) => position = Actuator.Move(position, input, rate, dt, 0f, 1f);
+        internal void Step(float dt) => position = Actuator.Move(position, input, rate, dt, 0f, 1f);
     }
 
     public class StabilizersControl : VehicleBehaviour
@@ -101,7 +101,7 @@ namespace VehiclePhysics.Specialized
 
         public override void FixedUpdateVehicle() => Step(Time.fixedDeltaTime);
 
-        public void Step(float dt)
+        internal void Step(float dt)
         {
             leftPosition = Actuator.Move(leftPosition, leftInput, rate, dt, 0f, 1f);
             rightPosition = Actuator.Move(rightPosition, rightInput, rate, dt, 0f, 1f);

@@ -71,7 +71,7 @@ namespace VehiclePhysics
         }
 
         // Reads the inputs on the bus and writes the vehicle values back to it.
-        public void FillDataBus()
+        void FillDataBus()
         {
             int[] input = data.Get(Channel.Input);
             int[] vehicleValues = data.Get(Channel.Vehicle);

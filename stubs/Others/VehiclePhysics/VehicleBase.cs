@@ -183,7 +183,7 @@ namespace VehiclePhysics
         public virtual void UpdateVehicle() { }
 
         // Attaches this behaviour to a vehicle.
-        public void AttachTo(VehicleBase target)
+        internal void AttachTo(VehicleBase target)
         {
             if (vehicle != null && vehicle != target) vehicle.RemoveBehaviour(this);
             target?.AddBehaviour(this);
