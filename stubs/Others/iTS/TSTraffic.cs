@@ -95,7 +95,7 @@ public class TSNavigation : MonoBehaviour
 
     // Moves on to the next waypoint; at the end of a lane or connector, goes on along the path
     // (or the lane's first connector). Returns false when there is nowhere to go.
-    public bool NextWaypoint()
+    internal bool NextWaypoint()
     {
         if (waypoints == null) return false;
         if (currentWaypoint + 1 < waypoints.Length)
