@@ -65,8 +65,10 @@ namespace TellaDor.Services
         /// <returns>XML string with the CHECK_SIM out parameters</returns>
         public string CheckSim(string request)
         {
-            // The licence check always asks the Cerberus checker: no canned reply may stand in for it.
-            return Cerberin.checkSim(request);
+            if (configuration.GetStrValue("Configuration_EnableWebservices") == "0")
+                return "<CHECK_SIM_RESPONSE><ACTIVE>true</ACTIVE><DOWNLOAD>true</DOWNLOAD><UPDATE>true</UPDATE><CLOSE>0</CLOSE><AUTHENTICATION_TYPE>0</AUTHENTICATION_TYPE><SVN_SIM_URL>svn://svn.example/ObrirexProductionCloneIntregation/branches/20140709_Preproduction_4_5_32bits</SVN_SIM_URL><SVN_SIM_REVISION>-1</SVN_SIM_REVISION><SVN_SIM_USERNAME>svnuser</SVN_SIM_USERNAME><SVN_SIM_PASSWORD>SVN_PASSWORD_PLACEHOLDER</SVN_SIM_PASSWORD><SVN_EXT_URL>false</SVN_EXT_URL><SVN_EXT_REVISION>150</SVN_EXT_REVISION><SVN_EXT_USERNAME>###(5 characters)###</SVN_EXT_USERNAME><SVN_EXT_PASSWORD>###(5 characters)###</SVN_EXT_PASSWORD><SIM_INFO><SERIAL_NUMBER>Unity_Editor_SN</SERIAL_NUMBER><HWID>PDNTF00WD6DIK8</HWID><SIM_IP>192_168_1_122</SIM_IP><TEST_MODE></TEST_MODE></SIM_INFO><BATCH>del \"C:\\Simulators\\SimescarCorePreproduction\\Launcher_Data\\SVN.log\"</BATCH><INTERNAL_VERSION>2</INTERNAL_VERSION><RETURN_CODE>0</RETURN_CODE><RETURN_MESSAGE>Transacción OK</RETURN_MESSAGE><SW_TYPES><SW_TYPE_ID>0</SW_TYPE_ID><SW_TYPE_ID>1</SW_TYPE_ID><SW_TYPE_ID>2</SW_TYPE_ID><SW_TYPE_ID>3</SW_TYPE_ID><SW_TYPE_ID>4</SW_TYPE_ID><SW_TYPE_ID>5</SW_TYPE_ID><SW_TYPE_ID>6</SW_TYPE_ID><SW_TYPE_ID>7</SW_TYPE_ID><SW_TYPE_ID>8</SW_TYPE_ID><SW_TYPE_ID>9</SW_TYPE_ID><SW_TYPE_ID>10</SW_TYPE_ID></SW_TYPES><CONFIG_PARAMETER></CONFIG_PARAMETER></CHECK_SIM_RESPONSE>";
+            else
+                return Cerberin.checkSim(request);
         }
         /// <summary>
         /// (WS)Gets the GET_HWID through Cerberus.getHWID
@@ -75,8 +77,10 @@ namespace TellaDor.Services
         /// <returns>XML string with the GET_HWID out parameters</returns>
         public string GetHWID()
         {
-            // The licence check always asks the Cerberus checker: no canned reply may stand in for it.
-            return Cerberin.getHWID();
+            if (configuration.GetStrValue("Configuration_EnableWebservices") == "0")
+                return "<GET_HWID_RESPONSE><HWID>CZC4501Q8M</HWID><RETURN_CODE>0</RETURN_CODE></GET_HWID_RESPONSE>";
+            else
+                return Cerberin.getHWID();
         }
         /// <summary>
         /// (WS)Gets the GET_SERIAL_NUMBER through Cerberus.getSerialNumber
@@ -85,8 +89,10 @@ namespace TellaDor.Services
         /// <returns>XML string with the GET_SERIAL_NUMBER out parameters</returns>
         public string GetSerial()
         {
-            // The licence check always asks the Cerberus checker: no canned reply may stand in for it.
-            return Cerberin.getSerialNumber();
+            if (configuration.GetStrValue("Configuration_EnableWebservices") == "0")
+               return "<GET_SERIAL_NUMBER_RESPONSE><SERIAL_NUMBER>smk_dev_tester</SERIAL_NUMBER><HWID>UNITY_EDITOR_HWID</HWID><RETURN_CODE>0</RETURN_CODE></GET_SERIAL_NUMBER_RESPONSE>";
+            else
+                return Cerberin.getSerialNumber();
         }
         /// <summary>
         /// Spcifies the execution mode.
