@@ -7,7 +7,6 @@ using Perception;
 using VehicleFactory;
 using VehicleDynamics;
 using VehicleDynamics.Breakdown;
-using VPPIntegrationExtension;
 using VehiclePhysics;
 using TellaDor.Vehicles;
 
@@ -59,7 +58,7 @@ namespace TellaDor.Vehicles
 
         public bool PhysicsEnabled { get; protected set; } = false;
 
-        public abstract void Create(Transform transform, VehicleFactory.VehicleFactory myFactory, BaseUserVehicle frontUserVehicle, VehicleFactory.VehicleFactory frontFactory);
+        public abstract void Create(Transform transform, VehicleFactory.VehicleFactory myFactory, BaseUserVehicle frontUserVehicle = null, VehicleFactory.VehicleFactory frontFactory = null);
 
         protected void Create()
         {

@@ -125,13 +125,13 @@ namespace TellaDor.Vehicles
             vehicleController.gearbox.type = parsedSettings.gearboxType;
             if (vehicleController.gearbox.type == Gearbox.Type.Automatic)
             {
-                vehicleController.clutch.type = Engine.ClutchType.TorqueConverter;
+                vehicleController.clutch.type = VehiclePhysics.Engine.ClutchType.TorqueConverter;
                 vehicleController.data.Set(Channel.Input, InputData.AutomaticGear, 1);
                 vehicleController.engine.maxIdleThrottle = 0.8f;
             }
             else if (vehicleController.gearbox.type == Gearbox.Type.Manual)
             {
-                vehicleController.clutch.type = Engine.ClutchType.DiskFriction;
+                vehicleController.clutch.type = VehiclePhysics.Engine.ClutchType.DiskFriction;
                 vehicleController.gearbox.autoShift = false;
             }
         }

@@ -20,15 +20,19 @@ namespace VehicleDynamics
         event Action<int, Door> OnDoorToggled;
         event Action<int, Door> OnCloseFailed;
 
-        IEnumerable<bool> DoorsState { get; }
+        bool[] DoorsState { get; }
+        int Count { get; }
         bool IsMainDoorBlocked { get; }
         bool IsSecondaryDoorBlocked { get; }
 
         bool IsAnyOpen();
+        bool AreAllDoorsOpen();
         bool IsMainDoorOpen();
         bool IsSecondaryDoorsOpen();
         void ToogleAll();
         void ToogleMainDoor();
         void ToogleSecondaryDoors();
+        void CloseAll();
+        void ForceUnblock();
     }
 }

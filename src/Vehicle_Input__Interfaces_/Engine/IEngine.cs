@@ -6,6 +6,7 @@ namespace VehicleDynamics
         float MinRpm { get; }
         float MaxRpm { get; }
         float IdleRpm { get; }
+        bool CanStall { get; set; }
 
         bool IsWorking();
         bool IsStalled();

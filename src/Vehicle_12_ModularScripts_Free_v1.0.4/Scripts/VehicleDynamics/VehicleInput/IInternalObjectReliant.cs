@@ -2,26 +2,11 @@ using System;
 using UnityEngine;
 using VehiclePhysics;
 
-// The project's IInternalObjectReliant: the public surface of GearboxController, which implements it.
+// The project's IInternalObjectReliant: a part that fetches its VPP block again when the vehicle refreshes its internal dependencies.
 namespace VehicleDynamics
 {
     public interface IInternalObjectReliant
     {
-        bool IsBlocked { get; }
-        int ForwardGearCount { get; }
-        int ReverseGearCount { get; }
-        void SetBlocked(bool b);
-        bool SetManualGear(int gear);
-        void ShiftManualGear(int shift);
-        void SetAutomaticMode(int mode);
-        void ShiftAutomaticMode(int shift);
-        bool IsManual();
-        bool IsAutomatic();
-        int Gear();
-        bool IsShifting();
-        VehiclePhysics.Gearbox.Type Type();
-        VehiclePhysics.Gearbox.AutomaticGear GetAutomaticMode();
-        void SetVehiclePhysics(VehiclePhysics.VehicleBase vehiclebase);
         void GetInternalObject();
     }
 }
