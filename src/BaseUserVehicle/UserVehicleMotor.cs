@@ -2,13 +2,8 @@ using UnityEngine;
 using VehicleFactory;
 using VehicleDynamics;
 using VehiclePhysics;
-using Assets.tellador.platform.VehicleDynamics.Scripts.User_Vehicle_Behaviours;
 using Perception;
 using TellaDor.WeatherSystem;
-using Services;
-using VehicleDynamics.Armoring;
-using VehicleDynamics.CruiseControl;
-using VehicleDynamics.Parameters;
 using Zenject;
 
 namespace TellaDor.Vehicles

@@ -1,4 +1,3 @@
-using Bright.Pooling;
 using UnityEngine;
 using UnityEngine.Serialization;
 

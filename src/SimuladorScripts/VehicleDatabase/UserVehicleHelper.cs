@@ -4,7 +4,6 @@ using TellaDor.HUD;
 using TellaDor.Services.Infraction;
 using TellaDor.Services.Statistics;
 using TellaDor.Services.Telemetry;
-using PathFinding;
 using UnityEngine;
 using VehicleDynamics;
 

@@ -1,5 +1,4 @@
 using VehicleDynamics;
-using VehicleDynamics.UI;
 
 namespace VehicleDynamics {
     public class FakeAids : IAids {

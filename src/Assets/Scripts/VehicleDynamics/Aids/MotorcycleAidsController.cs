@@ -1,4 +1,3 @@
-using VehicleDynamics.UI;
 
 namespace VehicleDynamics {
     public class MotorcycleAidsController : IVehiclePhysicsReliant, IAids {

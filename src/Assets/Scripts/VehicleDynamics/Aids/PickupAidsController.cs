@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using UnityEngine;
-using VehicleDynamics.UI;
 
 namespace VehicleDynamics {
     public class PickupAidsController : IVehiclePhysicsReliant, IAids {

@@ -1,4 +1,3 @@
-using Snowflake.Vehicle;
 using System;
 using TellaDor.Services;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using TellaDor.Vehicles;
 using UnityEngine;
 using VehiclePhysics;
-using La.Vindope;
 using Zenject;
 using TellaDor.Services;
 

@@ -5,7 +5,6 @@ using TellaDor.Services;
 using Zenject;
 using UnityEngine.Rendering;
 using RNG = UnityEngine.Random;
-using TellaDor.Scripts.Vehicles;
 using Ookii.Dialogs;
 
 namespace VehicleDynamics.Breakdown

@@ -1,7 +1,6 @@
 using Sirenix.Serialization.Utilities;
 using SMKcerberusSRA;
 using TellaDor.Services;
-using Tutorial.Steps;
 using UnityEngine;
 using Zenject;
 

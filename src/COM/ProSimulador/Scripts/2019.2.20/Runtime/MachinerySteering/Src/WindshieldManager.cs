@@ -91,7 +91,7 @@ namespace TellaDor.Vehicles
             if (EnabledAmplify)
                 _glassHelper = new CustomGlassHelper(_environmentService, gameObject, _vehicleSkinnedMesh ,_setting);
             else
-                _glassHelper = new SMKGlassHelper(_environmentService, gameObject, _vehicleSkinnedMesh, _setting);
+                _glassHelper = new JALTALORGlassHelper(_environmentService, gameObject, _vehicleSkinnedMesh, _setting);
             _initialized = true;
         }
 

@@ -1,4 +1,3 @@
-using Snowflake.Vehicle;
 using TellaDor.ModuleSystem;
 using TellaDor.Prompts;
 using TellaDor.Services;
