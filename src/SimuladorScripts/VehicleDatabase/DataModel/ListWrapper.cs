@@ -17,6 +17,16 @@ namespace VehicleDatabase.DataModel
             get { return list.Count; }
         }
 
+        public void Clear()
+        {
+            list.Clear();
+        }
+
+        public bool IsEmpty()
+        {
+            return list.Count == 0;
+        }
+
         public T this[int index]
         {
             get { return list[index]; }
@@ -38,6 +48,17 @@ namespace VehicleDatabase.DataModel
         public bool Remove(T item)
         {
             return list.Remove(item);
+        }
+
+        // Removes every element equal to the given one; answers how many went.
+        public int RemoveAll(T item)
+        {
+            return list.RemoveAll(x => EqualityComparer<T>.Default.Equals(x, item));
+        }
+
+        public void ForEach(Action<T> action)
+        {
+            list.ForEach(action);
         }
 
         public void RemoveAt(int index)

@@ -25,6 +25,7 @@ namespace VehicleDynamics.Breakdown
         SnowPlowHydraulicFailure,
         SteeringBroken,
         SuspensionFailure,
-        WheelMisalignment
+        WheelMisalignment,
+        TransmissionBroken
     }
 }

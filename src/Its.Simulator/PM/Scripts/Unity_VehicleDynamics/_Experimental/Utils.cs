@@ -37,7 +37,7 @@ namespace VehicleDynamics
 
         public static float GetMaxRpm(VehicleBase vehicle, float defaultValue)
         {
-            var engine = (Engine)vehicle.GetInternalObject(typeof(Engine));
+            var engine = (VehiclePhysics.Engine)vehicle.GetInternalObject(typeof(VehiclePhysics.Engine));
             if (engine != null)
                 return engine.settings.maxRpm;
             return defaultValue;
@@ -45,7 +45,7 @@ namespace VehicleDynamics
 
         public static float GetIdleRpm(VehicleBase vehicle, float defaultValue)
         {
-            var engine = (Engine)vehicle.GetInternalObject(typeof(Engine));
+            var engine = (VehiclePhysics.Engine)vehicle.GetInternalObject(typeof(VehiclePhysics.Engine));
             if (engine != null)
                 return engine.settings.idleRpm;
             return defaultValue;
@@ -54,7 +54,7 @@ namespace VehicleDynamics
 
         public static float GetMinRpm(VehicleBase vehicle, float defaultValue)
         {
-            var engine = (Engine)vehicle.GetInternalObject(typeof(Engine));
+            var engine = (VehiclePhysics.Engine)vehicle.GetInternalObject(typeof(VehiclePhysics.Engine));
             if (engine != null)
             {
                 var settings = engine.settings;
