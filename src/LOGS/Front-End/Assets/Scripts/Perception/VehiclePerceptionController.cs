@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DG.Tweening.Plugins.Core.PathCore;
 using Perception.Sensor;
 using Perception.Stimulus;
-using TellaDor.Sensor;
 using TellaDor.Services;
 using TellaDor.Services.Passengers;
 using VehicleDynamics;
