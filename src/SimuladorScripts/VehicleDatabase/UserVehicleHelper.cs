@@ -4,6 +4,7 @@ using TellaDor.HUD;
 using TellaDor.Services.Infraction;
 using TellaDor.Services.Statistics;
 using TellaDor.Services.Telemetry;
+using PathFinding;
 using UnityEngine;
 using VehicleDynamics;
 
