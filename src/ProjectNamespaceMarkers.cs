@@ -34,3 +34,7 @@ namespace TellaDor.Services.Networking { internal static class NamespaceMarker {
 namespace TellaDor.Services.OutpostScenery { internal static class NamespaceMarker { } }
 namespace TellaDor.Services.GraphicsProvider { internal static class NamespaceMarker { } }
 namespace TellaDor.Services.SceneController { internal static class NamespaceMarker { } }
+namespace TellaDor.Environments.Entities { internal static class NamespaceMarker { } }
+namespace TellaDor.Environments.TimeOfDayClock { internal static class NamespaceMarker { } }
+namespace TellaDor.Services.Simfleet { internal static class NamespaceMarker { } }
+namespace TellaDor.Services.Screens { internal static class NamespaceMarker { } }
