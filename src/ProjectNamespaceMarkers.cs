@@ -38,3 +38,5 @@ namespace TellaDor.Environments.Entities { internal static class NamespaceMarker
 namespace TellaDor.Environments.TimeOfDayClock { internal static class NamespaceMarker { } }
 namespace TellaDor.Services.Simfleet { internal static class NamespaceMarker { } }
 namespace TellaDor.Services.Screens { internal static class NamespaceMarker { } }
+namespace Core.LoggerHelpers { internal static class NamespaceMarker { } }
+namespace TellaDor.TrainingManager { internal static class NamespaceMarker { } }
