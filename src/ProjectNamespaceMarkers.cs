@@ -40,3 +40,4 @@ namespace TellaDor.Services.Simfleet { internal static class NamespaceMarker { }
 namespace TellaDor.Services.Screens { internal static class NamespaceMarker { } }
 namespace Core.LoggerHelpers { internal static class NamespaceMarker { } }
 namespace TellaDor.TrainingManager { internal static class NamespaceMarker { } }
+namespace TellaDor.Wrapper.Logging { internal static class NamespaceMarker { } }
