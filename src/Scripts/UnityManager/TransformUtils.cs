@@ -14,7 +14,7 @@ public static class TransformUtils
 	/// <param name="tranformToAdd">Transform a anadir</param>
 	/// <param name="nameGameObjectParent">nombre del gameObject padre</param>
 	*/
-	public static void  AddTransformTo(Transform tranformToAdd, string nameGameObjectParent)
+	public static void  AddTransformTo(this Transform tranformToAdd, string nameGameObjectParent)
 	{
 		GameObject parentGameObject = GameObject.Find(nameGameObjectParent);
 
