@@ -57,7 +57,7 @@ namespace TellaDor.Services.AWSCamera
     /// </summary>
     public static class PivotTypeExtensions
     {
-        public static TCameraState Convert(PIVOT_TYPE pivot)
+        public static TCameraState Convert(this PIVOT_TYPE pivot)
         {
             var type = TCameraState.DRIVING;
             switch (pivot)
