@@ -1,3 +1,4 @@
+using TellaDor.HUD;
 using UnityEngine;
 
 // The project's GUI manager component of the simulator and Training-Manager GUI prefabs (GlobalInstaller loads it
