@@ -1,3 +1,4 @@
+using TellaDor.Services.TrainingManager;
 using RouteCreator;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +9,7 @@ using Zenject;
 using Factory = RouteCreatorManager.Factory;
 
 // The project's IRouteEditor: the public surface of RouteEditor, which implements it.
-namespace TellaDor.Services.TrainingManager
+namespace RouteCreator
 {
     public interface IRouteEditor
     {
