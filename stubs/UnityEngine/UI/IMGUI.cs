@@ -92,6 +92,9 @@ namespace UnityEngine
             func?.Invoke(id);
             return clientRect;
         }
+
+        /// <summary>Nothing is dragged: no pointer acts on the IMGUI.</summary>
+        public static void DragWindow() { }
     }
 
     public static class GUILayoutUtility
@@ -115,6 +118,10 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) => scrollPosition;
         public static void EndScrollView() { }
+        /// <summary>Runs the window's contents (which draw nothing) and answers the window rect unmoved.</summary>
+        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options)
+            => GUI.Window(id, screenRect, func, text);
+
         public static void BeginArea(Rect screenRect) { }
         public static void BeginArea(Rect screenRect, string text, GUIStyle style) { }
         public static void EndArea() { }
