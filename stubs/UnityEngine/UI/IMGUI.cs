@@ -19,17 +19,6 @@ namespace UnityEngine
 
     public class GUIStyle
     {
-        public GUIStyle() { }
-
-        public GUIStyle(GUIStyle other)
-        {
-            if (other == null) return;
-            name = other.name;
-            normal = new GUIStyleState { textColor = other.normal.textColor };
-            alignment = other.alignment;
-            fontSize = other.fontSize;
-        }
-
         public string name { get; set; } = string.Empty;
         public GUIStyleState normal { get; set; } = new GUIStyleState();
         public TextAnchor alignment { get; set; }
@@ -47,12 +36,10 @@ namespace UnityEngine
         {
             box = new GUIStyle { name = "box" };
             label = new GUIStyle { name = "label" };
-            button = new GUIStyle { name = "button" };
         }
 
         public GUIStyle box { get => styles["box"]; set => styles["box"] = value; }
         public GUIStyle label { get => styles["label"]; set => styles["label"] = value; }
-        public GUIStyle button { get => styles["button"]; set => styles["button"] = value; }
 
         /// <summary>The style of that name; an unknown name gets a new empty style (Unity logs a warning and answers its error style).</summary>
         public GUIStyle GetStyle(string styleName)
