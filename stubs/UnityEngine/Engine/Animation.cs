@@ -32,19 +32,14 @@ namespace UnityEngine
         private readonly Dictionary<int, float> floats = new Dictionary<int, float>();
         private readonly Dictionary<int, int> ints = new Dictionary<int, int>();
         private readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
-        private readonly HashSet<int> triggers = new HashSet<int>();
         private readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
         private readonly List<string> ownLayers = new List<string> { "Base Layer" };
 
         public float speed { get; set; } = 1f;
         public bool logWarnings { get; set; } = true;
-        public bool applyRootMotion { get; set; }
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public bool isPlayingBack { get; private set; }
 
         private List<string> Layers => runtimeAnimatorController != null ? runtimeAnimatorController.layers : ownLayers;
-
-        public int layerCount => Layers.Count;
 
         // Unity's hash of a name: the CRC-32 of its UTF-8 bytes.
         public static int StringToHash(string name)
@@ -68,7 +63,7 @@ namespace UnityEngine
             return l.Count - 1;
         }
 
-        public string GetLayerName(int layerIndex) => layerIndex >= 0 && layerIndex < Layers.Count ? Layers[layerIndex] : "";
+        private string GetLayerName(int layerIndex) => layerIndex >= 0 && layerIndex < Layers.Count ? Layers[layerIndex] : "";
 
         public void SetFloat(string name, float value) => floats[StringToHash(name)] = value;
         public void SetFloat(int id, float value) => floats[id] = value;
@@ -85,11 +80,11 @@ namespace UnityEngine
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => bools.TryGetValue(id, out bool v) && v;
 
-        public void SetTrigger(string name) => triggers.Add(StringToHash(name));
-        public void SetTrigger(int id) => triggers.Add(id);
-        public void ResetTrigger(string name) => triggers.Remove(StringToHash(name));
-        public void ResetTrigger(int id) => triggers.Remove(id);
-        public bool IsTriggerSet(string name) => triggers.Contains(StringToHash(name));
+        // A trigger is a bool parameter that a transition would consume; GetBool reads it.
+        public void SetTrigger(string name) => SetBool(name, true);
+        public void SetTrigger(int id) => SetBool(id, true);
+        public void ResetTrigger(string name) => SetBool(name, false);
+        public void ResetTrigger(int id) => SetBool(id, false);
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
@@ -122,13 +117,13 @@ namespace UnityEngine
         // Back to the default state: parameters and states forgotten.
         public void Rebind()
         {
-            floats.Clear(); ints.Clear(); bools.Clear(); triggers.Clear(); states.Clear();
+            floats.Clear(); ints.Clear(); bools.Clear(); states.Clear();
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             states.TryGetValue(layerIndex, out AnimatorStateInfo s) ? s : new AnimatorStateInfo { speed = 1f, length = 1f };
 
-        public void StartPlayback() => isPlayingBack = true;
-        public void StopPlayback() => isPlayingBack = false;
+        // Ends the playback of recorded frames; nothing is recorded here.
+        public void StopPlayback() { }
     }
 }

@@ -2,11 +2,9 @@
 // its settings and tells whether it is playing from the clock (Time.time), its clip length, pitch and loop.
 namespace UnityEngine
 {
-    // Sound data: held as samples.
+    // Sound data: its length in samples, channels and rate.
     public class AudioClip : Object
     {
-        private float[] data = new float[0];
-
         public int samples { get; private set; }
         public int channels { get; private set; }
         public int frequency { get; private set; }
@@ -17,22 +15,7 @@ namespace UnityEngine
             return new AudioClip
             {
                 name = name, samples = lengthSamples, channels = channels, frequency = frequency,
-                data = new float[lengthSamples * channels],
             };
-        }
-
-        public bool GetData(float[] buffer, int offsetSamples)
-        {
-            int start = offsetSamples * channels;
-            for (int i = 0; i < buffer.Length && start + i < data.Length; i++) buffer[i] = data[start + i];
-            return true;
-        }
-
-        public bool SetData(float[] buffer, int offsetSamples)
-        {
-            int start = offsetSamples * channels;
-            for (int i = 0; i < buffer.Length && start + i < data.Length; i++) data[start + i] = buffer[i];
-            return true;
         }
     }
 
@@ -47,12 +30,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
-        public AudioClip lastOneShot { get; private set; }
 
         private float Elapsed => paused ? pausedElapsed : (Time.time - startedAt) * Mathf.Abs(pitch);
 
@@ -105,19 +82,9 @@ namespace UnityEngine
             paused = true;
         }
 
-        public void UnPause()
-        {
-            if (!paused) return;
-            paused = false;
-            startedAt = Time.time - pausedElapsed / Mathf.Max(1e-6f, Mathf.Abs(pitch));
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) => lastOneShot = clip;
+        // A one-shot sound plays over the source's clip and leaves its state alone; no sound is made here.
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
+    public class AudioListener : Behaviour { }
 }

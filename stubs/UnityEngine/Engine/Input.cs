@@ -52,18 +52,9 @@ namespace UnityEngine
 
     public enum CursorMode { Auto = 0, ForceSoftware = 1 }
 
-    // The mouse cursor: holds the image and hot spot last set.
+    // The mouse cursor. No pointer is drawn here, and Unity gives no way to read the image back.
     public static class Cursor
     {
-        public static Texture2D texture { get; private set; }
-        public static Vector2 hotspot { get; private set; }
-        public static CursorMode mode { get; private set; }
-
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
-        {
-            Cursor.texture = texture;
-            Cursor.hotspot = hotspot;
-            mode = cursorMode;
-        }
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 }

@@ -16,34 +16,20 @@ namespace UnityEngine
     // name that holds no asset; a missing file fails (null), as in Unity.
     public class AssetBundle : Object
     {
-        private static readonly List<AssetBundle> loaded = new List<AssetBundle>();
-
         public static AssetBundle LoadFromFile(string path)
         {
             if (string.IsNullOrEmpty(path) || !File.Exists(path)) return null;
-            var b = new AssetBundle { name = Path.GetFileName(path).ToLowerInvariant() };
-            lock (loaded) loaded.Add(b);
-            return b;
+            return new AssetBundle { name = Path.GetFileName(path).ToLowerInvariant() };
         }
-
-        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles()
-        {
-            lock (loaded) return loaded.ToArray();
-        }
-
-        public bool isStreamedSceneAssetBundle => false;
 
         public T LoadAsset<T>(string name) where T : Object => null;
         public Object LoadAsset(string name) => null;
-        public T[] LoadAllAssets<T>() where T : Object => new T[0];
         public Object[] LoadAllAssets() => new Object[0];
         public string[] GetAllScenePaths() => new string[0];
         public string[] GetAllAssetNames() => new string[0];
 
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            lock (loaded) loaded.Remove(this);
-        }
+        // Nothing was loaded from it, so nothing is freed.
+        public void Unload(bool unloadAllLoadedObjects) { }
     }
 
     // The list of bundles of a build and their dependencies, as held.

@@ -66,17 +66,8 @@ namespace UnityEngine
             internal EmissionModule(ParticleSystem ps) { this.ps = ps; }
 
             public bool enabled { get => ps.emissionEnabled; set => ps.emissionEnabled = value; }
-            public MinMaxCurve rateOverTime { get => ps.rate; set => ps.rate = value; }
-            public int burstCount => ps.bursts.Length;
 
             public void SetBursts(Burst[] bursts) => ps.bursts = bursts != null ? (Burst[])bursts.Clone() : new Burst[0];
-
-            public int GetBursts(Burst[] bursts)
-            {
-                int n = Math.Min(bursts.Length, ps.bursts.Length);
-                Array.Copy(ps.bursts, bursts, n);
-                return n;
-            }
         }
 
         public struct ShapeModule
@@ -118,7 +109,6 @@ namespace UnityEngine
         private int maxParticles = 1000;
         private Color color = new Color(1f, 1f, 1f, 1f);
         private bool emissionEnabled = true;
-        private MinMaxCurve rate = 10f;
         private Burst[] bursts = new Burst[0];
         private bool shapeEnabled = true;
         private Vector3 shapeScale = new Vector3(1f, 1f, 1f);
@@ -140,12 +130,10 @@ namespace UnityEngine
         public float startSize { get => size.constant; set => size = value; }
 
         public bool isPlaying => playing && !paused;
-        public bool isPaused => paused;
-        public bool isStopped => !playing && particleCount == 0;
         public bool isEmitting => playing && !paused && emissionEnabled;
         public float time => simulatedTime;
 
-        public int particleCount
+        private int particleCount
         {
             get
             {

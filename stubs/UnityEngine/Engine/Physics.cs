@@ -97,12 +97,10 @@ namespace UnityEngine
         public Vector3 angularVelocity { get; set; }
         public float maxAngularVelocity { get; set; } = 7f;
         public float maxDepenetrationVelocity { get; set; } = 1e32f;
-        public Vector3 centerOfMass { get; set; }
         public Quaternion inertiaTensorRotation { get; set; } = Quaternion.identity;
         public RigidbodyInterpolation interpolation { get; set; }
         public RigidbodyConstraints constraints { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
-        public bool sleeping { get; private set; }
 
         // Unless set, the tensor of a unit box of this mass.
         public Vector3 inertiaTensor
@@ -115,14 +113,12 @@ namespace UnityEngine
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        public Vector3 worldCenterOfMass => transform.position + transform.rotation * centerOfMass;
 
         public void MovePosition(Vector3 position) => transform.position = position;
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
 
-        public void Sleep() { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() => sleeping = false;
-        public bool IsSleeping() => sleeping;
+        // A sleeping body is at rest.
+        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
 
         private Vector3 VelocityChange(Vector3 amount, ForceMode mode, float inverseMass)
         {
@@ -138,7 +134,6 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (isKinematic) return;
-            sleeping = false;
             velocity += VelocityChange(force, mode, mass > 0f ? 1f / mass : 0f);
         }
 
@@ -148,7 +143,6 @@ namespace UnityEngine
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
             if (isKinematic) return;
-            sleeping = false;
             Quaternion frame = transform.rotation * inertiaTensorRotation;
             Vector3 local = Quaternion.Inverse(frame) * torque;
             Vector3 i = inertiaTensor;
@@ -160,14 +154,13 @@ namespace UnityEngine
 
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.rotation * torque, mode);
 
-        // A force at a world point: the force on the centre of mass plus the torque of its arm.
+        // A force at a world point: the force on the body plus the torque of its arm about the body's origin
+        // (taken as its centre of mass).
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
         {
             AddForce(force, mode);
-            AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
+            AddTorque(Vector3.Cross(position - transform.position, force), mode);
         }
-
-        public Vector3 GetPointVelocity(Vector3 worldPoint) => velocity + Vector3.Cross(angularVelocity, worldPoint - worldCenterOfMass);
     }
 
     // What a query found.
@@ -186,8 +179,6 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
         public float separation { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     // A collision, as passed to OnCollisionEnter/Stay/Exit.
@@ -234,7 +225,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public PhysicMaterial sharedMaterial { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
 
         public PhysicMaterial material
         {
@@ -267,8 +257,6 @@ namespace UnityEngine
             hitInfo = new RaycastHit { point = ray.origin + dir * d, normal = n, distance = d, collider = this };
             return true;
         }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
 
         // Helpers to put a world ray into the local frame of the transform (rotation, then scale) and back.
         internal void ToLocal(Vector3 origin, Vector3 dir, out Vector3 lo, out Vector3 ld)
@@ -542,8 +530,6 @@ namespace UnityEngine
         public float height { get; set; } = 2f;
         public Vector3 center { get; set; }
         public bool detectCollisions { get; set; } = true;
-        public bool isGrounded { get; private set; }
-        public Vector3 velocity { get; private set; }
 
         public override Bounds bounds
         {
@@ -660,14 +646,12 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const int IgnoreRaycastLayer = 1 << 2;
-        public const int AllLayers = ~0;
 
         private static readonly HashSet<(Collider, Collider)> ignoredPairs = new HashSet<(Collider, Collider)>();
         private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers { get; set; } = true;
-        public static bool autoSimulation { get; set; } = true;
 
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
         {

@@ -55,29 +55,17 @@ namespace UnityEngine.Rendering.PostProcessing
     {
         public List<PostProcessEffectSettings> settings = new List<PostProcessEffectSettings>();
 
-        public T AddSettings<T>() where T : PostProcessEffectSettings, new()
-        {
-            var s = new T();
-            settings.Add(s);
-            return s;
-        }
-
         public T GetSetting<T>() where T : PostProcessEffectSettings
         {
             foreach (PostProcessEffectSettings s in settings)
                 if (s is T t) return t;
             return null;
         }
-
-        public bool HasSettings<T>() where T : PostProcessEffectSettings => GetSetting<T>() != null;
     }
 
     public sealed class PostProcessVolume : MonoBehaviour
     {
         public PostProcessProfile sharedProfile;
-        public bool isGlobal;
-        public float weight = 1f;
-        public float priority;
         private PostProcessProfile own;
 
         // Reading .profile gives the volume its own copy of the shared profile, as in Unity.
@@ -129,7 +117,5 @@ namespace UnityEngine.Rendering.PostProcessing
         public FastApproximateAntialiasing fastApproximateAntialiasing = new FastApproximateAntialiasing();
         public SubpixelMorphologicalAntialiasing subpixelMorphologicalAntialiasing = new SubpixelMorphologicalAntialiasing();
         public TemporalAntialiasing temporalAntialiasing = new TemporalAntialiasing();
-        public LayerMask volumeLayer;
-        public Transform volumeTrigger;
     }
 }

@@ -52,10 +52,9 @@ namespace UnityEngine
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public DepthTextureMode depthTextureMode { get; set; }
         public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
-        public int renderCount { get; private set; }
 
         // Size in pixels of what the camera draws to: its target texture, or its part of the screen.
-        public Rect pixelRect
+        private Rect pixelRect
         {
             get
             {
@@ -82,8 +81,8 @@ namespace UnityEngine
             set => projectionSet = value;
         }
 
-        // Nothing is drawn; the count of requests is kept.
-        public void Render() => renderCount++;
+        // Nothing is drawn here.
+        public void Render() { }
 
         // Direction, in camera space, of the ray through a screen point (pixels).
         private Vector3 ViewDirection(Vector3 screen)
@@ -122,7 +121,6 @@ namespace UnityEngine
         private Shader(string shaderName) { name = shaderName; }
 
         public bool isSupported => true;
-        public static bool warmedUp { get; private set; }
 
         public static Shader Find(string name)
         {
@@ -148,7 +146,8 @@ namespace UnityEngine
             }
         }
 
-        public static void WarmupAllShaders() => warmedUp = true;
+        // No shader is compiled here, so there is nothing to warm up.
+        public static void WarmupAllShaders() { }
     }
 
     // Named values held by a material or a property block.
@@ -163,7 +162,6 @@ namespace UnityEngine
         }
 
         public void Set(int id, object value) => values[id] = value;
-        public bool Has(int id) => values.ContainsKey(id);
         public void Clear() => values.Clear();
 
         public T Get<T>(int id, T fallback) => values.TryGetValue(id, out object v) && v is T t ? t : fallback;
@@ -192,15 +190,10 @@ namespace UnityEngine
         public Color color { get => GetColor(colorId); set => SetColor(colorId, value); }
         public Texture mainTexture { get => GetTexture(mainTexId); set => SetTexture(mainTexId, value); }
 
-        public bool HasProperty(string name) => properties.Has(Shader.PropertyToID(name));
-
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetFloat(int id, float value) => properties.Set(id, value);
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int id) => properties.Get(id, 0f);
-
-        public void SetInt(string name, int value) => SetFloat(name, value);
-        public int GetInt(string name) => (int)GetFloat(name);
 
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
         public void SetColor(int id, Color value) => properties.Set(id, value);
@@ -227,33 +220,27 @@ namespace UnityEngine
     {
         internal readonly MaterialProperties properties = new MaterialProperties();
 
-        public bool isEmpty { get; private set; } = true;
-
-        public void Clear() { properties.Clear(); isEmpty = true; }
+        public void Clear() => properties.Clear();
 
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
-        public void SetFloat(int id, float value) { properties.Set(id, value); isEmpty = false; }
+        public void SetFloat(int id, float value) => properties.Set(id, value);
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int id) => properties.Get(id, 0f);
 
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
-        public void SetColor(int id, Color value) { properties.Set(id, value); isEmpty = false; }
+        public void SetColor(int id, Color value) => properties.Set(id, value);
         public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
         public Color GetColor(int id) => properties.Get(id, new Color(0f, 0f, 0f, 0f));
 
         public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
-        public void SetVector(int id, Vector4 value) { properties.Set(id, value); isEmpty = false; }
+        public void SetVector(int id, Vector4 value) => properties.Set(id, value);
         public Vector4 GetVector(string name) => GetVector(Shader.PropertyToID(name));
         public Vector4 GetVector(int id) => properties.Get(id, default(Vector4));
 
         public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
-        public void SetTexture(int id, Texture value) { properties.Set(id, value); isEmpty = false; }
+        public void SetTexture(int id, Texture value) => properties.Set(id, value);
 
-        internal void CopyFrom(MaterialPropertyBlock other)
-        {
-            properties.CopyFrom(other.properties);
-            isEmpty = other.isEmpty;
-        }
+        internal void CopyFrom(MaterialPropertyBlock other) => properties.CopyFrom(other.properties);
     }
 
     // A renderer: its materials (shared, or its own copies once .material/.materials is read) and property block.
@@ -355,16 +342,6 @@ namespace UnityEngine
             int n = Math.Min(points.Length, positions.Length);
             Array.Copy(points, positions, n);
         }
-
-        public int GetPositions(Vector3[] points)
-        {
-            int n = Math.Min(points.Length, positions.Length);
-            Array.Copy(positions, points, n);
-            return n;
-        }
-
-        public Vector3 GetPosition(int index) => positions[index];
-        public void SetPosition(int index, Vector3 point) => positions[index] = point;
     }
 
     public class MeshFilter : Component
@@ -500,7 +477,6 @@ namespace UnityEngine
         private LOD[] lods = new LOD[0];
 
         public bool enabled { get; set; } = true;
-        public int lodCount => lods.Length;
 
         public LOD[] GetLODs() => (LOD[])lods.Clone();
         public void SetLODs(LOD[] value) => lods = value != null ? (LOD[])value.Clone() : new LOD[0];
@@ -509,10 +485,6 @@ namespace UnityEngine
     public class ReflectionProbe : Behaviour
     {
         public float intensity { get; set; } = 1f;
-        public Vector3 size { get; set; } = new Vector3(10f, 10f, 10f);
-        public int renderCount { get; private set; }
-
-        public int RenderProbe() => ++renderCount;
     }
 
     // A sphere for CullingGroup.
@@ -539,11 +511,10 @@ namespace UnityEngine
         public delegate void StateChanged(CullingGroupEvent sphere);
 
         private BoundingSphere[] spheres = new BoundingSphere[0];
+        private int sphereCount;
 
         public Camera targetCamera { get; set; }
         public StateChanged onStateChanged { get; set; }
-        public int sphereCount { get; private set; }
-        public bool enabled { get; set; } = true;
 
         public void SetBoundingSpheres(BoundingSphere[] array) => spheres = array ?? new BoundingSphere[0];
         public void SetBoundingSphereCount(int count) => sphereCount = Math.Min(count, spheres.Length);

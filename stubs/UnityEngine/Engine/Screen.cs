@@ -7,15 +7,14 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
 
-        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
+        public override string ToString() => $"{width} x {height}";
     }
 
     // The game window: 1920x1080 until SetResolution changes it.
     public static class Screen
     {
-        private static Resolution current = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        private static Resolution current = new Resolution { width = 1920, height = 1080 };
 
         public static int width => current.width;
         public static int height => current.height;
@@ -33,17 +32,10 @@ namespace UnityEngine
     // The displays: one main display, active from the start; Activate turns a display on.
     public class Display
     {
-        public static Display[] displays { get; } = { new Display { active = true, renderingWidth = 1920, renderingHeight = 1080 } };
+        public static Display[] displays { get; } = { new Display { active = true } };
 
         public bool active { get; private set; }
-        public int renderingWidth { get; private set; }
-        public int renderingHeight { get; private set; }
 
-        public void Activate(int width, int height, int refreshRate)
-        {
-            active = true;
-            renderingWidth = width;
-            renderingHeight = height;
-        }
+        public void Activate(int width, int height, int refreshRate) => active = true;
     }
 }

@@ -75,8 +75,6 @@ namespace UnityEngine
             if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color;
         }
 
-        public Color[] GetPixels() => (Color[])pixels.Clone();
-
         public void SetPixels(Color[] colors)
         {
             if (colors.Length != pixels.Length)
@@ -188,16 +186,9 @@ namespace UnityEngine
 
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
-        public bool IsCreated() => !released;
-        private bool released;
 
-        public bool Create() { if (released) { Allocate(width, height); released = false; } return true; }
-
-        public void Release()
-        {
-            pixels = new Color[width * height];
-            released = true;
-        }
+        // Frees the pixels: they read back cleared.
+        public void Release() => pixels = new Color[width * height];
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
         {
