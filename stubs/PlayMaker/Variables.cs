@@ -122,7 +122,7 @@ namespace HutongGames.PlayMaker
         public FsmQuaternion() { }
         public FsmQuaternion(string name) : base(name) { }
 
-        public Quaternion Value { get; set; }
+        public Quaternion Value { get; set; } = Quaternion.identity;
     }
 
     // A reference to an FSM variable of any kind, by name.
