@@ -2,13 +2,8 @@ using UnityEngine;
 using VehicleFactory;
 using VehicleDynamics;
 using VehiclePhysics;
-using Assets.tellador.platform.VehicleDynamics.Scripts.User_Vehicle_Behaviours;
 using Perception;
 using TellaDor.WeatherSystem;
-using Services;
-using VehicleDynamics.Armoring;
-using VehicleDynamics.CruiseControl;
-using VehicleDynamics.Parameters;
 using Zenject;
 
 namespace TellaDor.Vehicles
@@ -125,13 +120,13 @@ namespace TellaDor.Vehicles
             vehicleController.gearbox.type = parsedSettings.gearboxType;
             if (vehicleController.gearbox.type == Gearbox.Type.Automatic)
             {
-                vehicleController.clutch.type = Engine.ClutchType.TorqueConverter;
+                vehicleController.clutch.type = VehiclePhysics.Engine.ClutchType.TorqueConverter;
                 vehicleController.data.Set(Channel.Input, InputData.AutomaticGear, 1);
                 vehicleController.engine.maxIdleThrottle = 0.8f;
             }
             else if (vehicleController.gearbox.type == Gearbox.Type.Manual)
             {
-                vehicleController.clutch.type = Engine.ClutchType.DiskFriction;
+                vehicleController.clutch.type = VehiclePhysics.Engine.ClutchType.DiskFriction;
                 vehicleController.gearbox.autoShift = false;
             }
         }
