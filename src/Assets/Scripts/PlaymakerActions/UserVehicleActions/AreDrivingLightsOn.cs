@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 using UnityEngine;
 using Zenject;
 using TellaDor.Services;

@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 using HutongGames.PlayMaker.Actions;
 using TellaDor.Services.Interop.Reports;
 

@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 namespace TellaDor.PlayMaker.Actions
 {

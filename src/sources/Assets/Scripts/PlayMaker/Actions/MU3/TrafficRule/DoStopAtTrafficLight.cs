@@ -1,5 +1,6 @@
 using Perception;
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 using Perception.Stimulus;
 using VehicleDynamics;
 using Zenject;
