@@ -34,3 +34,10 @@ namespace TellaDor.Services.Networking { internal static class NamespaceMarker {
 namespace TellaDor.Services.OutpostScenery { internal static class NamespaceMarker { } }
 namespace TellaDor.Services.GraphicsProvider { internal static class NamespaceMarker { } }
 namespace TellaDor.Services.SceneController { internal static class NamespaceMarker { } }
+namespace TellaDor.Environments.Entities { internal static class NamespaceMarker { } }
+namespace TellaDor.Environments.TimeOfDayClock { internal static class NamespaceMarker { } }
+namespace TellaDor.Services.Simfleet { internal static class NamespaceMarker { } }
+namespace TellaDor.Services.Screens { internal static class NamespaceMarker { } }
+namespace Core.LoggerHelpers { internal static class NamespaceMarker { } }
+namespace TellaDor.TrainingManager { internal static class NamespaceMarker { } }
+namespace TellaDor.Wrapper.Logging { internal static class NamespaceMarker { } }
