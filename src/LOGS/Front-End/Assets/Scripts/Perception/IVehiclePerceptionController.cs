@@ -3,7 +3,6 @@ using Perception.Sensor;
 using Perception.Stimulus;
 using System;
 using System.Collections.Generic;
-using TellaDor.Sensor;
 using TellaDor.Services;
 using TellaDor.Services.Passengers;
 using UnityEngine;
