@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TellaDor.Config;
 using TellaDor.Log;
 using TellaDor.Services;
 using UnityEngine;

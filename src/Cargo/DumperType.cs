@@ -1,0 +1,6 @@
+// What a dumper called to a zone carries.
+public enum DumperType
+{
+    Sand,
+    Rocks
+}
