@@ -5,7 +5,7 @@ using VehiclePhysics.Specialized;
 // The project's IRipper: the public surface of Ripper, which implements it.
 namespace VehicleDynamics
 {
-    public interface IRipper
+    public interface IRipper : IWheelLoaderWrapperBase
     {
     }
 }
