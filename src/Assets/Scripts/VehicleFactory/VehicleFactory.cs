@@ -30,6 +30,9 @@ namespace VehicleFactory
 
 		public GameObject InstantiateCargo() => Spawn<GameObject>(pieces.cargoPrefab);
 
+		// Where the vehicle behind couples to this one (hitch, fifth wheel).
+		public GameObject InstantiateBehindJoint() => Spawn<GameObject>(pieces.behindJointPrefab);
+
 		public VehicleLightsDescriptor InstantiateLights() => Spawn<VehicleLightsDescriptor>(pieces.lightsPrefab);
 	}
 }
