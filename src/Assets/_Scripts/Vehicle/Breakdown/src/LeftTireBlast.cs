@@ -79,8 +79,8 @@ namespace VehicleDynamics.Breakdown
             maxForceAtSpeedLimit *= rb.velocity.magnitude / speedLimit;
 
             rb.AddRelativeForce(-Vector3.right * maxForceAtSpeedLimit, ForceMode.Acceleration);
-            fbb.UpdateFBBWheel(parDamperSpringConstant: 0.35f, parSharedForce: 0.5f, parFeelingDeeperEffect: 0.5f);
-            fbb.UpdateRoad(parRoadFriction: 0.5f, parRoadMicrobumbs: 0.4f);
+            fbb.UpdateFBBWheel(0.35f, 0.5f, 0.5f);
+            fbb.UpdateRoad(0.5f, 0.4f);
         }
 
         private void SetRadius(float newRadius)
