@@ -137,7 +137,7 @@ namespace UnityEngine
         public bool Equals(Vector2 other) => x == other.x && y == other.y;
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
 
-        public override string ToString() => ToString("F2");
+        public override string ToString() => ToString("F1");
         public string ToString(string format)
             => "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture) + ")";
     }
