@@ -41,3 +41,13 @@ namespace TellaDor.Services.Screens { internal static class NamespaceMarker { } 
 namespace Core.LoggerHelpers { internal static class NamespaceMarker { } }
 namespace TellaDor.TrainingManager { internal static class NamespaceMarker { } }
 namespace TellaDor.Wrapper.Logging { internal static class NamespaceMarker { } }
+namespace TellaDor.Traffic { internal static class NamespaceMarker { } }
+namespace TellaDor.Services.Traffic { internal static class NamespaceMarker { } }
+namespace TellaDor.Training { internal static class NamespaceMarker { } }
+namespace cra { internal static class NamespaceMarker { } }
+namespace Helpers { internal static class NamespaceMarker { } }
+namespace TainingManager.Behaviours { internal static class NamespaceMarker { } }
+namespace TellaDor.Types { internal static class NamespaceMarker { } }
+namespace TellaDor.Services.CameraService { internal static class NamespaceMarker { } }
+namespace TellaDor.Services.Vegetation { internal static class NamespaceMarker { } }
+namespace VehicleBehavior { internal static class NamespaceMarker { } }
