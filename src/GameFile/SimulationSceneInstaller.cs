@@ -25,6 +25,9 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
     public GameObject recorderService;
     public GameObject replayService;
     public GameObject specialScreenService;
+    public GameObject frameRateService;
+    public GameObject trafficVehicleFactoryService;
+    public GameObject trafficService;
 
     public Settings settings;
 
@@ -40,6 +43,7 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
         Container.BindInstance((IDisposable)_serviceHelper).AsSingle();
 
         Container.BindAllInterfaces<GlobalSceneryService>().To<GlobalSceneryService>().FromPrefabResource("SceneryService").AsSingle();
+        Container.BindAllInterfaces<SceneryService>().To<SceneryService>().AsSingle();
 
         InstallSceneSignals();
         InstallSceneGuiService();
@@ -53,6 +57,7 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
         InstallNetwork();
         InstallUdpListener();
         InstallSceneVrService();
+        InstallListedSceneServices();
         InstallCullingService();
         InstallStateFullService();
 
@@ -247,6 +252,15 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
         Container.Bind<ISceneVRService>().To<SceneVRService>().AsSingle();
         //JALTALOR-20200 this binding is temporal until Zenject is up to date
 		Container.Bind<ISceneService>().To<SceneVRService>().AsSingle();
+    }
+
+    // Scene services that the initialization lists name and no other installer binds.
+    private void InstallListedSceneServices()
+    {
+        Container.BindAllInterfaces<RearviewService>().To<RearviewService>().AsSingle();
+        Container.BindAllInterfaces<FrameRateService>().To<FrameRateService>().FromPrefab(frameRateService).AsSingle();
+        Container.BindAllInterfaces<TrafficVehicleFactoryService>().To<TrafficVehicleFactoryService>().FromPrefab(trafficVehicleFactoryService).AsSingle();
+        Container.BindAllInterfaces<TrafficService>().To<TrafficService>().FromPrefab(trafficService).AsSingle();
     }
 
     private void InstallCullingService()

@@ -14,6 +14,7 @@ public class GlobalServicesInstaller : SMKMonoInstaller
 
     public GameObject globalAudioService;
     public GameObject globalCameraService;
+    public GameObject vehicleDatabaseService;
 
     public LoadFromSource loadAssetsFrom = LoadFromSource.Bundle;
 
@@ -61,6 +62,8 @@ public class GlobalServicesInstaller : SMKMonoInstaller
 
         Container.Bind<IGlobalVRService>().To<GlobalVRService>().AsSingle();
         Container.Bind<IGlobalService>().To<GlobalVRService>().AsSingle();
+
+        Container.BindAllInterfaces<VehicleDatabaseService>().To<VehicleDatabaseService>().FromPrefab(vehicleDatabaseService).AsSingle();
 
         InstallAssetLoader();
     }
