@@ -15,6 +15,7 @@ namespace VehicleFactory
 		List<VehiclePiece> pieces = new List<VehiclePiece>();
 		Action onLoaded;
 		bool setupDone;
+		bool notified;
 
 		public bool IsPIVehicle { get; set; }
 
@@ -28,11 +29,12 @@ namespace VehicleFactory
 		public void Setup(IGameObjectCreationService gameObjectCreationService, Action onLoaded)
 		{
 			this.onLoaded = onLoaded;
+			notified = false;
 			pieces = pieceCollection != null ? pieceCollection.GetPieces().ToList() : new List<VehiclePiece>();
 			setupDone = true;
 			if (pieces.Count == 0)
 			{
-				onLoaded?.Invoke();
+				NotifyLoaded();
 				return;
 			}
 			foreach (var piece in pieces.ToList())
@@ -42,7 +44,15 @@ namespace VehicleFactory
 		void OnPieceLoaded(VehiclePiece piece)
 		{
 			if (IsReady())
-				onLoaded?.Invoke();
+				NotifyLoaded();
+		}
+
+		// A piece may load again later (a bundle asset fetched anew): the factory tells it is loaded once per setup.
+		void NotifyLoaded()
+		{
+			if (notified) return;
+			notified = true;
+			onLoaded?.Invoke();
 		}
 
 		public bool IsReady()
