@@ -64,7 +64,7 @@ namespace VehicleDynamics
             AddInteriorComponent(typeof(IVehicleSizeQuery), vehicleSize);
 
             vehicleTransform = new VehicleTransform();
-            InjectVehiclePhysics(VehicleTransform);
+            InjectVehiclePhysics(vehicleTransform);
             AddInteriorComponent(typeof(IVehicleTransform), vehicleTransform);
 
             vehicleInput = new VehicleInput();
