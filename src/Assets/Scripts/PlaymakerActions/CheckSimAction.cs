@@ -1,6 +1,6 @@
 using System;
 using HutongGames.PlayMaker;
-using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
+using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 using UnityEngine;
 using TellaDor.Log;
 using TellaDor.Services;

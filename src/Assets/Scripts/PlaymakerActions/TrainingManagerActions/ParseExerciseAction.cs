@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 using Zenject;
 using HutongGames.PlayMaker;
-using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
+using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 
 namespace TellaDor.PlayMaker.Actions
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
-using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
+using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 using TellaDor.Services;
 using Zenject;
 using VehicleDynamics;

@@ -1,5 +1,5 @@
 using HutongGames.PlayMaker;
-using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
+using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 using Zenject;
 
 namespace TellaDor.PlayMaker.Actions

@@ -1,6 +1,6 @@
 using Perception;
 using HutongGames.PlayMaker;
-using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
+using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 using VehicleDynamics;
 using Zenject;
 

@@ -1,6 +1,6 @@
 using Perception;
 using HutongGames.PlayMaker;
-using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
+using TooltipAttribute = HutongGames.PlayMaker.TooltipAttribute;
 using Perception.Stimulus;
 using VehicleDynamics;
 using Zenject;
