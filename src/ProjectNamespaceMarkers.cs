@@ -51,3 +51,4 @@ namespace TellaDor.Types { internal static class NamespaceMarker { } }
 namespace TellaDor.Services.CameraService { internal static class NamespaceMarker { } }
 namespace TellaDor.Services.Vegetation { internal static class NamespaceMarker { } }
 namespace VehicleBehavior { internal static class NamespaceMarker { } }
+namespace SimuUI { internal static class NamespaceMarker { } }

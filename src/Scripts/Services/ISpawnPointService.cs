@@ -1,0 +1,15 @@
+using TrainingManager;
+using UnityEngine;
+
+namespace TellaDor.Services
+{
+    /// <summary>
+    /// The spawn points of the loaded scenery (grouped in spawn zones) and those a Training-Manager exercise adds.
+    /// </summary>
+    public interface ISpawnPointService : ISceneService
+    {
+        SpawnPointDescriptor GetSpawnPointByIndex(int index);
+        Transform GetNearestSpawnPoint(Vector3 position);
+        void RegisterTrainingManagerSpawnPoint(TMSpawnPoint spawnPoint);
+    }
+}
