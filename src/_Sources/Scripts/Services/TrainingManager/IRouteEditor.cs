@@ -6,7 +6,6 @@ using TellaDor.SimulatorModes;
 using UnityEngine;
 using UnityEngine.Assertions;
 using Zenject;
-using Factory = RouteCreatorManager.Factory;
 
 // The project's IRouteEditor: the public surface of RouteEditor, which implements it.
 namespace RouteCreator
