@@ -1,5 +1,4 @@
 using TrainingManager;
-using UnityEngine;
 
 namespace TellaDor.Services
 {
@@ -9,7 +8,6 @@ namespace TellaDor.Services
     public interface ISpawnPointService : ISceneService
     {
         SpawnPointDescriptor GetSpawnPointByIndex(int index);
-        Transform GetNearestSpawnPoint(Vector3 position);
         void RegisterTrainingManagerSpawnPoint(TMSpawnPoint spawnPoint);
     }
 }

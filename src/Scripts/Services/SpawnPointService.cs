@@ -7,12 +7,14 @@ namespace TellaDor.Services
 {
     /// <summary>
     /// Finds the spawn zones of the loaded scenery. The exercise's SPAWN_POINT parameter names a zone by its
-    /// spawnPointIndex. Spawn points of a Training-Manager exercise are registered as transforms of their own.
+    /// spawnPointIndex. Spawn points of a Training-Manager exercise are registered in a zone of their own.
     /// </summary>
     public class SpawnPointService : MonoService, ISpawnPointService
     {
+        private const int TRAINING_MANAGER_ZONE_INDEX = -1;
+
         private List<SpawnZoneDescriptor> _zones = new List<SpawnZoneDescriptor>();
-        private List<Transform> _trainingManagerSpawnPoints = new List<Transform>();
+        private SpawnZoneDescriptor _trainingManagerZone;
 
         public override event ServiceReady OnServiceReady;
         public override event ServiceInitializationFailed OnServiceFailed;
@@ -40,20 +42,20 @@ namespace TellaDor.Services
             return zone.GetSpawnPoints().FirstOrDefault();
         }
 
-        public Transform GetNearestSpawnPoint(Vector3 position)
-        {
-            IEnumerable<Transform> points = _zones.SelectMany(zone => zone.GetSpawnPoints()).Select(point => point.transform)
-                .Concat(_trainingManagerSpawnPoints);
-            return points.OrderBy(point => (point.position - position).sqrMagnitude).FirstOrDefault();
-        }
-
         public void RegisterTrainingManagerSpawnPoint(TMSpawnPoint spawnPoint)
         {
-            var point = new GameObject(spawnPoint.Name).transform;
-            point.SetParent(transform);
-            point.position = spawnPoint.Position;
-            point.rotation = Quaternion.Euler(spawnPoint.Angle);
-            _trainingManagerSpawnPoints.Add(point);
+            if (_trainingManagerZone == null)
+            {
+                _trainingManagerZone = new GameObject("TrainingManagerSpawnZone").AddComponent<SpawnZoneDescriptor>();
+                _trainingManagerZone.spawnPointIndex = TRAINING_MANAGER_ZONE_INDEX;
+                _trainingManagerZone.transform.SetParent(transform);
+                _zones.Add(_trainingManagerZone);
+            }
+
+            var point = new GameObject(spawnPoint.Name).AddComponent<SpawnPointDescriptor>();
+            point.transform.SetParent(_trainingManagerZone.transform);
+            point.transform.position = spawnPoint.Position;
+            point.transform.rotation = Quaternion.Euler(spawnPoint.Angle);
         }
 
         public void OnExerciseEndInScene()
@@ -62,12 +64,9 @@ namespace TellaDor.Services
 
         public void FinalizeInScene()
         {
-            foreach (Transform point in _trainingManagerSpawnPoints)
-            {
-                if (point != null)
-                    Destroy(point.gameObject);
-            }
-            _trainingManagerSpawnPoints.Clear();
+            if (_trainingManagerZone != null)
+                Destroy(_trainingManagerZone.gameObject);
+            _trainingManagerZone = null;
             _zones.Clear();
         }
     }
