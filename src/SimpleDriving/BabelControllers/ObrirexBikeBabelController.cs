@@ -1,4 +1,3 @@
-using InputAbstraction;
 using Mathf = UnityEngine.Mathf;
 public class ObrirexBikeBabelControllerForRewired : AbstractBabelControllerForRewiredBase
 {

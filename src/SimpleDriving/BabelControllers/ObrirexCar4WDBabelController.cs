@@ -1,4 +1,3 @@
-using InputAbstraction;
 
 public class ObrirexCar4WDBabelControllerForRewired : ObrirexCarBabelControllerForRewired
 {

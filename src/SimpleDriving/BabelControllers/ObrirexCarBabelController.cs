@@ -1,4 +1,3 @@
-using InputAbstraction;
 public class ObrirexCarBabelControllerForRewired : AbstractBabelControllerForRewiredBase
 {
     public override void GetInputsFromHardware()

@@ -1,4 +1,3 @@
-using InputAbstraction;
 
 public class SnowPlowSimBabelControllerForRewired : ObrirexTruckBabelControllerForRewired
 {

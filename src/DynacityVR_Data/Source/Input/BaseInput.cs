@@ -32,7 +32,7 @@ namespace VehicleDynamics.Input
 
         protected virtual BaseInputModule[] GetInputModules()
         {
-            return this.GetAllFields<BaseInputModule>().Where(inputModule => inputModule.enabled).ToArray();
+            return TellaDor.Reflection.ReflectionUtils.GetAllFields<BaseInputModule>(this).Where(inputModule => inputModule.enabled).ToArray();
         }
 
         public void SetUserVehicle(IUserVehicle userVehicle)

@@ -106,12 +106,12 @@ namespace VehicleDynamics.Input
             if (isContraRotating && Mathf.Approximately(steering, 0))
             {
                 isContraRotating = false;
-                gearbox.SetAutomaticMode(Gearbox.AutomaticGear.Forward);
+                gearbox.SetAutomaticMode((int)Gearbox.AutomaticGear.Forward);
             }
             else if (CurrentMode == Gearbox.AutomaticGear.N && Mathf.Abs(steering) >= 0.01f)
             {
                 isContraRotating = true;
-                gearbox.SetAutomaticMode(Gearbox.AutomaticGear.ContraRotating);
+                gearbox.SetAutomaticMode((int)Gearbox.AutomaticGear.ContraRotating);
             }
             bulldozer.IsContraRotating = isContraRotating;
 
