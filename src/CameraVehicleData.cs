@@ -11,6 +11,12 @@ public class CameraData
 
     [SerializeField] 
     public float fieldOfView;
+
+    [SerializeField] 
+    public Vector3 position;
+
+    [SerializeField] 
+    public Vector3 orientation;
 }
 
 [Serializable]

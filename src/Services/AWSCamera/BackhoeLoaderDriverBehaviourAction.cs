@@ -84,7 +84,7 @@ namespace TellaDor.Services.AWSCamera
         }
 
         [Inject]
-        void Resolve([InjectOptional] VehicleDynamics.IVehicleService vehicleService, TellaDor.IContextService context, IInputService inputService)
+        void Resolve([InjectOptional] VehicleDynamics.IVehicleService vehicleService, TellaDor.Services.IContextService context, IInputService inputService)
         {
             if (vehicleService.MainVehicle == null) return;
 

@@ -54,7 +54,7 @@ namespace TellaDor.Services.AWSCamera
             }
         }
 
-        private void HandleOnServiceReady(TellaDor.IService service)
+        private void HandleOnServiceReady(TellaDor.Services.IService service)
         {
             _vehicleService.OnServiceReady -= HandleOnServiceReady;
             vehicleGO = _vehicleService.MainVehicle.GetComponentInVehicle<PICameraPivotDescritor>().transform.GetChild(0)
