@@ -25,6 +25,10 @@ namespace UnityEngine.StandIn
         // Simulated duration of one frame, in seconds.
         public static float FrameTime { get; set; } = 1f / 60f;
 
+        // When set, Run waits between frames so that each frame lasts FrameTime of real time (for runs that talk
+        // to the outside world); otherwise frames follow each other at once.
+        public static bool PaceToRealTime { get; set; }
+
         // Whether OnGUI is called each frame.
         public static bool CallOnGUI { get; set; }
 
@@ -74,10 +78,16 @@ namespace UnityEngine.StandIn
         public static int Run(int maxFrames)
         {
             int n = 0;
+            var clock = System.Diagnostics.Stopwatch.StartNew();
             while (n < maxFrames && !PlayerLoop.quitRequested)
             {
                 PlayerLoop.Frame();
                 n++;
+                if (PaceToRealTime)
+                {
+                    double wait = n * (double)FrameTime - clock.Elapsed.TotalSeconds;
+                    if (wait > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(wait));
+                }
             }
             if (PlayerLoop.quitRequested) Shutdown();
             return n;
