@@ -1,19 +1,9 @@
-// Stand-in for Unity (UnityEngine): AnimationCurve (Hermite curve over Keyframes) and WrapMode.
+// Stand-in for Unity (UnityEngine): AnimationCurve (Hermite curve over Keyframes, clamped outside its keys) and Keyframe.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode
-    {
-        Default = 0,
-        Once = 1,
-        Clamp = 1,
-        Loop = 2,
-        PingPong = 4,
-        ClampForever = 8
-    }
-
     public struct Keyframe
     {
         public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
@@ -43,9 +33,6 @@ namespace UnityEngine
         {
             this.keys = keys;
         }
-
-        public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
-        public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
 
         public Keyframe[] keys
         {
@@ -79,24 +66,12 @@ namespace UnityEngine
             return m_Keys.Count - 1;
         }
 
-        public int MoveKey(int index, Keyframe key)
-        {
-            m_Keys.RemoveAt(index);
-            int at = AddKey(key);
-            return at;
-        }
-
-        public void RemoveKey(int index) => m_Keys.RemoveAt(index);
-
         public float Evaluate(float time)
         {
             int n = m_Keys.Count;
             if (n == 0) return 0f;
             if (n == 1) return m_Keys[0].value;
             float start = m_Keys[0].time, end = m_Keys[n - 1].time;
-            float span = end - start;
-            if (time < start) time = Wrap(time, start, span, preWrapMode);
-            else if (time > end) time = Wrap(time, start, span, postWrapMode);
             if (time <= start) return m_Keys[0].value;
             if (time >= end) return m_Keys[n - 1].value;
 
@@ -114,20 +89,6 @@ namespace UnityEngine
             float h01 = -2f * s3 + 3f * s2;
             float h11 = s3 - s2;
             return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
-        }
-
-        private static float Wrap(float time, float start, float span, WrapMode mode)
-        {
-            if (span <= 0f) return start;
-            switch (mode)
-            {
-                case WrapMode.Loop:
-                    return start + Mathf.Repeat(time - start, span);
-                case WrapMode.PingPong:
-                    return start + Mathf.PingPong(time - start, span);
-                default:
-                    return time;
-            }
         }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)

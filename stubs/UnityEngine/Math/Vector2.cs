@@ -91,8 +91,6 @@ namespace UnityEngine
         public static Vector2 Reflect(Vector2 inDirection, Vector2 inNormal)
             => inDirection - 2f * Dot(inNormal, inDirection) * inNormal;
 
-        public static Vector2 Perpendicular(Vector2 inDirection) => new Vector2(-inDirection.y, inDirection.x);
-
         public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
         public void Scale(Vector2 scale) { x *= scale.x; y *= scale.y; }
 

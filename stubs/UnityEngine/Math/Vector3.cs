@@ -48,8 +48,6 @@ namespace UnityEngine
         public static Vector3 right => new Vector3(1f, 0f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
         public static Vector3 back => new Vector3(0f, 0f, -1f);
-        public static Vector3 positiveInfinity => new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
-        public static Vector3 negativeInfinity => new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
 
         public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
 
@@ -66,9 +64,6 @@ namespace UnityEngine
             return mag > kEpsilon ? value / mag : zero;
         }
 
-        public static float Magnitude(Vector3 v) => v.magnitude;
-        public static float SqrMagnitude(Vector3 v) => v.sqrMagnitude;
-
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 
         public static Vector3 Cross(Vector3 a, Vector3 b)
@@ -81,42 +76,12 @@ namespace UnityEngine
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
             => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
-        {
-            float magA = a.magnitude, magB = b.magnitude;
-            if (magA < kEpsilon || magB < kEpsilon) return LerpUnclamped(a, b, t);
-            Vector3 dirA = a / magA, dirB = b / magB;
-            float angle = (float)Math.Acos(Mathf.Clamp(Dot(dirA, dirB), -1f, 1f));
-            float mag = magA + (magB - magA) * t;
-            if (angle < 1e-6f) return LerpUnclamped(dirA, dirB, t).normalized * mag;
-            Vector3 axis = Cross(dirA, dirB);
-            if (axis.sqrMagnitude < kEpsilonNormalSqrt)
-            {
-                axis = Cross(dirA, Math.Abs(dirA.x) < 0.9f ? right : up);
-            }
-            Quaternion rot = Quaternion.AngleAxis(angle * t * Mathf.Rad2Deg, axis.normalized);
-            return rot * dirA * mag;
-        }
-
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
             Vector3 delta = target - current;
             float dist = delta.magnitude;
             if (dist <= maxDistanceDelta || dist == 0f) return target;
             return current + delta / dist * maxDistanceDelta;
-        }
-
-        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
-        {
-            float magCur = current.magnitude, magTgt = target.magnitude;
-            if (magCur < kEpsilon || magTgt < kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
-            float angle = Angle(current, target) * Mathf.Deg2Rad;
-            float newMag = Mathf.MoveTowards(magCur, magTgt, maxMagnitudeDelta);
-            if (angle < 1e-6f) return current / magCur * newMag;
-            float t = Math.Min(1f, maxRadiansDelta / angle);
-            return SlerpUnclamped(current / magCur, target / magTgt, t).normalized * newMag;
         }
 
         public static float Angle(Vector3 from, Vector3 to)

@@ -104,23 +104,7 @@ namespace UnityEngine.Networking
         public Vector4 ReadVector4() => new Vector4(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
         public Quaternion ReadQuaternion() => new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
         public Color ReadColor() => new Color(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
-        public Color32 ReadColor32() => new Color32(ReadByte(), ReadByte(), ReadByte(), ReadByte());
-        public Rect ReadRect() => new Rect(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
-        public Plane ReadPlane() => new Plane(ReadVector3(), ReadSingle());
 
-        public Ray ReadRay()
-        {
-            Vector3 direction = ReadVector3();
-            Vector3 origin = ReadVector3();
-            return new Ray(origin, direction);
-        }
-
-        public Matrix4x4 ReadMatrix4x4()
-        {
-            Matrix4x4 m = new Matrix4x4();
-            for (int i = 0; i < 16; i++) m[i] = ReadSingle();
-            return m;
-        }
 
         public NetworkInstanceId ReadNetworkId() => new NetworkInstanceId(ReadPackedUInt32());
 

@@ -220,15 +220,7 @@ namespace UnityEngine.Networking
         public void Write(Vector4 value) { Write(value.x); Write(value.y); Write(value.z); Write(value.w); }
         public void Write(Quaternion value) { Write(value.x); Write(value.y); Write(value.z); Write(value.w); }
         public void Write(Color value) { Write(value.r); Write(value.g); Write(value.b); Write(value.a); }
-        public void Write(Color32 value) { Write(value.r); Write(value.g); Write(value.b); Write(value.a); }
-        public void Write(Rect value) { Write(value.xMin); Write(value.yMin); Write(value.width); Write(value.height); }
-        public void Write(Plane value) { Write(value.normal); Write(value.distance); }
-        public void Write(Ray value) { Write(value.direction); Write(value.origin); }
 
-        public void Write(Matrix4x4 value)
-        {
-            for (int i = 0; i < 16; i++) Write(value[i]);
-        }
 
         public void Write(NetworkInstanceId value) => WritePackedUInt32(value.Value);
 
