@@ -124,7 +124,34 @@ namespace UnityEngine.StandIn
                 o = RuntimeHelpers.GetUninitializedObject(type);
                 ((Object)o).RegisterUninitialized();
             }
+            FillSerializedFields(o, 0);
             return o;
+        }
+
+        // As Unity's serializer does, a serialized field (public or [SerializeField]) never holds null when its type is
+        // a string, an array, a List<T> or a [Serializable] class: it holds an empty or default-made one.
+        internal static void FillSerializedFields(object o, int depth)
+        {
+            if (depth > 7) return;
+            for (Type t = o.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(o) != null) continue;
+                    Type ft = f.FieldType;
+                    object value = null;
+                    if (ft == typeof(string)) value = "";
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) value = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) value = Activator.CreateInstance(ft);
+                    else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                             && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        value = Activator.CreateInstance(ft);
+                        FillSerializedFields(value, depth + 1);
+                    }
+                    if (value != null) f.SetValue(o, value);
+                }
+            }
         }
 
         internal static Component Create(Type type)
