@@ -11,7 +11,7 @@ namespace TellaDor.Services
     {
         public static Color DefaultBlue = new Color(0.0f, 171.0f / 255.0f, 1.0f);
 
-        [TellaDor.Zenject.Inject]
+        [Zenject.Inject]
         protected IPOFactory _poFactory;
 
         #region Abstract Methods

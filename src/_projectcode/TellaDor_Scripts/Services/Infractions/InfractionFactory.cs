@@ -5,7 +5,7 @@ using System.IO;
 using TellaDor.FileManager;
 using TellaDor.Services.LangManager;
 using TellaDor.Log;
-using TellaDor.Zenject;
+using Zenject;
 
 namespace TellaDor.Services
 {

@@ -8,7 +8,7 @@ using SMKSocratesCOMDLL;
 using Ookii.Dialogs;
 using REDGolfCartSocrates;
 using REDSocrates;
-using TellaDor.Zenject;
+using Zenject;
 using TellaDor.Services.Interop;
 
 namespace TellaDor.Services
