@@ -1,4 +1,4 @@
-// The project's environment parameter kinds: weather, time of day, intensities, wind direction and the road and
+// The project's environment parameter kinds: weather, time of day, intensities, wind direction, the vegetation package and the road and
 // weather modifiers the instructor or the exercise can switch on.
 namespace TellaDor.Services.EnvironmentService
 {
@@ -46,6 +46,12 @@ namespace TellaDor.Services.EnvironmentService
             AQUAPLANING,
             DEGRADEDASPHALT,
             ICYADHERENCE
+        }
+
+        public enum TVegetation
+        {
+            DEFAULT,
+            SNOW
         }
 
         public enum TModifiers

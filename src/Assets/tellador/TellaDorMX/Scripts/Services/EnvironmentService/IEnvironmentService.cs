@@ -9,6 +9,7 @@ namespace TellaDor.Services.EnvironmentService
     public interface IModifierEnvironment
     {
         TModifiers ModifierType { get; }
+        string ConfigurationId { get; }
     }
 
     public interface IEnvironmentConfiguration

@@ -1,0 +1,23 @@
+using System;
+using UnityEngine;
+
+// The project's RAINY modifier settings: one set per weather intensity (NONE, LOW, MODERATE, HIGH) with the particle
+// burst and speed and the windshield shader intensities.
+namespace TellaDor.Services.EnvironmentService
+{
+    public class RainyModifier : ModifierEnvironment
+    {
+        [Serializable]
+        public class Sets
+        {
+            public Vector2 BurstParticles;
+            public float StartSpeedParticles;
+            public float RainIntensity;
+            public float StaticRainIntensity;
+        }
+
+        public Sets[] SetsModifier = new Sets[4];
+
+        public override EnvironmentParams.TModifiers ModifierType { get { return EnvironmentParams.TModifiers.RAINY; } }
+    }
+}
