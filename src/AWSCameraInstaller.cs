@@ -64,6 +64,8 @@ public class AWSCameraInstaller : SMKMonoInstaller
         Container.BindInstance(cameraSettings.BehaviourData.ToArray());
 
         Container.BindInstance(passengerCamTexture).WithId("passengerCamera");
+
+        Container.BindAllInterfaces<RearviewService>().To<RearviewService>().AsSingle();
     }
 
     void InstallCameraService()

@@ -31,8 +31,15 @@ namespace TellaDor.Services.EnvironmentService
 
         public override void InstallBindings()
         {
+            InstallScenery();
             InstallService();
             InstallPhysicEnvironment();
+        }
+
+        void InstallScenery()
+        {
+            Container.BindAllInterfaces<TellaDor.Services.SceneryService.SceneryService>().To<TellaDor.Services.SceneryService.SceneryService>().AsSingle();
+            Container.BindInstance(environmentSettings.scenesData);
         }
 
         void InstallService()
@@ -136,6 +143,7 @@ namespace TellaDor.Services.EnvironmentService
             [Tooltip("This prefab will be instantiated only if Prefab Environment is selected")]
             public GameObject debugEnvironmentService;
             
+            public TellaDor.Services.SceneryService.ScenesData scenesData;
             public PhysicEnvironmentService physicEnvironmentServicePrefab;
             public ExtendedGroundMaterialManager extendedGroundManagerPrefab;
         }
