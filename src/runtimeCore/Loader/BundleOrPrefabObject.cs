@@ -77,6 +77,6 @@ public class BundleOrPrefabObject
 
     private void LoadFromBundles()
     {
-        bundleService.LoadAsset<UnityEngine.Object>(this.assetName.ToBundleStringWithExtension(this.extension), this.Load);
+        bundleService.LoadAsset(this.assetName.ToBundleStringWithExtension(this.extension), this.Load);
     }
 }
