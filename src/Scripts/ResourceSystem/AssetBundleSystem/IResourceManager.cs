@@ -19,7 +19,7 @@ namespace ResourceSystem.AssetBundleSystem
         AssetBundle LoadBundleAndDependencies(string bundleName);
         void LoadBundleThatContainsScene(string sceneName);
         void UnloadBundleThatContainsScene(string sceneName);
-        T Load<T>(string assetName) where T : Object => loadManager.LoadAsset<T>(assetName);
+        T Load<T>(string assetName) where T : Object;
         string[] GetLoadedAssetBundlesName();
         void IncreaseCacheDepth();
         void DecreaseCacheDepth();
