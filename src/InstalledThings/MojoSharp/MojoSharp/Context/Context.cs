@@ -36,7 +36,7 @@ namespace MojoSharp.Context
 
         public void AddSmartObject(SmartObject obj)
         {
-            sceneObjects[StringUtils.RemoveCloneSufix(obj.name)] = obj;
+            sceneObjects[MojoSharp.Utils.StringUtils.RemoveCloneSufix(obj.name)] = obj;
         }
 
         public SmartObject GetSmartObject(string name)
