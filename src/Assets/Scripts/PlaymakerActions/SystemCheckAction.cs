@@ -7,7 +7,6 @@ using TellaDor.Facade;
 using Zenject;
 using TellaDor.Configuration;
 using TellaDor.Exceptions;
-using TellaDor.VehicleDynamics;
 
 namespace TellaDor.PlayMaker.Actions
 {

@@ -69,8 +69,8 @@ namespace TellaDor.PlayMaker.Actions
 			storedResult = result;
 			LoginInteropResult r = (LoginInteropResult)result;
 		
-			loginResultCode = result.ReturnCode;
-			loginResultMessage = result.Message;
+			loginResultCode.Value = result.ReturnCode;
+			loginResultMessage.Value = result.Message;
 
 			isError = (r.ErrorCode != 0 || r.ErrorGroup != 0) || loginResultCode.Value != 0;
 			if (!isError)

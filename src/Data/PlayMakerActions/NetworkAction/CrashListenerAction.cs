@@ -3,7 +3,6 @@ using Logger = TellaDor.Log.ExtendedLogger;
 using UnityEngine;
 using VehicleDynamics;
 using Zenject;
-using TellaDor.Train;
 
 namespace TellaDor.PlayMaker.Actions
 {

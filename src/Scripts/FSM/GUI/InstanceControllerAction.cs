@@ -66,7 +66,8 @@ namespace TellaDor.PlayMaker.Actions
                 ArrayList foundProcesses = new ArrayList();
                 foreach (string executable in ConfigurationExternalExecutables.EXECUTABLE_NAMES)
                 {
-                    foundProcesses.Add(executable);
+                    if (Process.GetProcessesByName(executable).Length > 0)
+                        foundProcesses.Add(executable);
                 }
 
                 if (foundProcesses.Count > 0)

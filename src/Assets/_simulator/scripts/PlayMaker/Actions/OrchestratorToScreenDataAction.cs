@@ -17,7 +17,7 @@ namespace TellaDor.PlayMaker.Actions
             {
                 var screenData = ScriptableObject.CreateInstance<SceneOrchestratorScreenData>();
                 screenData.SceneOrchestrator = orchestrator;
-                ScreenData = screenData;
+                ScreenData.Value = screenData;
             }
             catch (System.Exception exc)
             {

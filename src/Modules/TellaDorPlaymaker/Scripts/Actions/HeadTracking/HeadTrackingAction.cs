@@ -15,11 +15,11 @@ public class HeadTrackingAction : HeadTrackingFsmStateAction
     {
         if (HeadTrackingService.IsServiceReady)
         {
-            EnableHT = true;
+            EnableHT.Value = true;
         }
         else
         {
-            EnableHT = false;
+            EnableHT.Value = false;
         }
     }
 }

@@ -79,13 +79,15 @@ namespace MojoSharp.Machine
         [ClassMethod("void", "string routeName", "Starts Traffic Route")]
         public void StartTrafficRoute()
         {
-            MainThread.Execute(() => tm.GetStep<RouteTMStep>().PlayTrafficRoute(Stack.PopString()));
+            var routeName = Stack.PopString();
+            MainThread.Execute(() => tm.GetStep<RouteTMStep>().PlayTrafficRoute(routeName));
         }
 
         [ClassMethod("void", "string routeName", "Stop Traffic Route")]
         public void StopTrafficRoute()
         {
-            MainThread.Execute(() => tm.GetStep<RouteTMStep>().StopTrafficRoute(Stack.PopString()));
+            var routeName = Stack.PopString();
+            MainThread.Execute(() => tm.GetStep<RouteTMStep>().StopTrafficRoute(routeName));
         }
     }
 }

@@ -64,8 +64,7 @@ namespace TellaDor.PlayMaker.Actions
                 else if (IncorrectEvent != null)
                     Fsm.Event(IncorrectEvent);
             }
-
-            if (ContinueEvent != null)
+            else if (ContinueEvent != null)
                 Fsm.Event(ContinueEvent);
         }
     }

@@ -129,7 +129,7 @@ namespace TellaDor.PlayMaker.Actions
         {
             if (!_environmentComponents.DeformableSurfaceEnvironment.EnableDeformation)
                 return false;
-            else return _environmentComponents.DeformableSurfaceEnvironment.ThicknessSnowDefault.Equals(ThicknessSnowMode.Snow0);
+            else return !_environmentComponents.DeformableSurfaceEnvironment.ThicknessSnowDefault.Equals(ThicknessSnowMode.Snow0);
         }
 
         /// <summary>
