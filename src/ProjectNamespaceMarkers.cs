@@ -52,3 +52,4 @@ namespace TellaDor.Services.CameraService { internal static class NamespaceMarke
 namespace TellaDor.Services.Vegetation { internal static class NamespaceMarker { } }
 namespace VehicleBehavior { internal static class NamespaceMarker { } }
 namespace SimuUI { internal static class NamespaceMarker { } }
+namespace TellaDor.Data { internal static class NamespaceMarker { } }

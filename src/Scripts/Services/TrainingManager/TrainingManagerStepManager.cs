@@ -28,7 +28,7 @@ namespace TellaDor.Services.TrainingManager
 
         public void Init(IExerciseConfiguration exerciseConfiguration)
         {
-            steps = ReflectionUtils.GetSubTypesOfType(typeof(BaseTrainingManagerStep))
+            steps = MojoSharp.Utils.ReflectionUtils.GetSubTypesOfType(typeof(BaseTrainingManagerStep))
                 .Select(type => Activator.CreateInstance(type) as BaseTrainingManagerStep)
                 .Where(step => step.ShouldAddStep(exerciseConfiguration))
                 .OrderBy(step => step.GetOrder())

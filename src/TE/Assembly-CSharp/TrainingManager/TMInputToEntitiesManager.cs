@@ -5,6 +5,7 @@ using UnityEngine.EventSystems;
 using Zenject;
 using TellaDor.Services;
 using VehicleDynamics;
+using Perception;
 
 namespace TrainingManager
 {

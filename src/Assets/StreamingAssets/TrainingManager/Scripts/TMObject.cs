@@ -26,6 +26,12 @@ namespace TrainingManager
 
         [XmlAttribute("alias")]
         public string Alias { get; set; }
+
+        // The resource kinds as the int held in Type.
+        public static class TMResourceType
+        {
+            public const int Video = (int)ResourceType.Video;
+        }
     }
 
     [Serializable]

@@ -497,7 +497,7 @@ namespace TellaDor.Services.TrainingManager
         {
             if (itemOptionsPanel == null) return;
 
-            if(itemOptionsPanel is global::TrainingManager.EditRoutePanelController)
+            if(itemOptionsPanel is global::EditRoutePanelController)
             {
                 itemOptionsPanel.GetComponentInParent<EditRoutePopupUI>().Close();
             }

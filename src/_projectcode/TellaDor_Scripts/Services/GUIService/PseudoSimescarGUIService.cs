@@ -1,5 +1,6 @@
 using TellaDor.HUD;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 // The project's GUI manager component of the simulator and Training-Manager GUI prefabs (GlobalInstaller loads it
 // from Resources "ObrirexCarGUIManager" / "TMGUIManager"). Its screens, popups and animations come from the
@@ -59,6 +60,24 @@ namespace TellaDor.Services
         public override string GetSplashScreenName()
         {
             return SPLASH_SCREEN;
+        }
+
+        // The Training-Manager editor drives the GUI with the mouse and the keyboard: the GUI's event system gets a
+        // standalone input module, which becomes its only enabled input module.
+        public void EnableStandaloneInput()
+        {
+            EventSystem eventSystem = GetComponentInChildren<EventSystem>(true);
+            if (eventSystem == null)
+                eventSystem = EventSystem.current;
+            if (eventSystem == null)
+                return;
+
+            StandaloneInputModule standalone = eventSystem.GetComponent<StandaloneInputModule>();
+            if (standalone == null)
+                standalone = eventSystem.gameObject.AddComponent<StandaloneInputModule>();
+
+            foreach (BaseInputModule module in eventSystem.GetComponents<BaseInputModule>())
+                module.enabled = module == standalone;
         }
     }
 }

@@ -12,6 +12,7 @@ using Ionic.Zip;
 using Zenject;
 using TellaDor.Configuration;
 using TellaDor.SimulatorModes;
+using TellaDor.HUD;
 
 namespace TellaDor.Services.TrainingManager
 {

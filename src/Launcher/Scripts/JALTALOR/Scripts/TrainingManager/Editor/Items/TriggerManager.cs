@@ -30,7 +30,7 @@ public class TrainingManagerEditorTriggersManager : ITrainingManagerEditorItemsM
         }
     }
 
-    public int AddOrModify(string name, Vector3 position, Vector3 rotation, Vector3 scale, bool enabled, bool visible)
+    public int AddOrModify(string name, Vector3 position, Vector3 rotation, Vector3 scale, bool enabled = true, bool visible = true)
     {
         TrainingManager.TMTrigger item = new TrainingManager.TMTrigger();
         item.Id = System.Guid.NewGuid().GetHashCode();
