@@ -34,6 +34,8 @@ namespace TellaDor.Services.Network.Messages
         UNLOAD_CARGO = 128,
         VEHICLE_CAMERA_PIVOTS = 129,
         VEHICLE_INFO = 130,
-        VEHICLE_TRANSFORM_SYNCS = 131
+        VEHICLE_TRANSFORM_SYNCS = 131,
+        CLIENT_LEAVING = 132,
+        CLOSING_PI = 133
     }
 }
