@@ -1,3 +1,4 @@
+using Perception;
 using TellaDor.HUD;
 using UnityEngine;
 

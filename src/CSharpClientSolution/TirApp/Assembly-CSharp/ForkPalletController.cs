@@ -1,3 +1,4 @@
+using Perception;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using Perception;
 using UnityEngine;
 using Zenject;
 using VehicleDynamics;

@@ -1,3 +1,4 @@
+using Perception;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenject;

@@ -1,3 +1,4 @@
+using Perception;
 using TellaDor.Services.Replay.DataTypes;
 using UnityEngine;
 using VehicleDynamics;
