@@ -95,7 +95,7 @@ namespace TellaDor.PlayMaker.Actions
             if (!_environmentComponents.DeformableSurfaceEnvironment.EnableDeformation)
                 return false;
 
-            return !_environmentComponents.DeformableSurfaceEnvironment.ThicknessSnowDefault.Equals(ThicknessSnowMode.Snow0);
+            return !_environmentComponents.DeformableSurfaceEnvironment.ThicknessSnowDefault.Equals(TellaDor.Services.EnvironmentService.ThicknessSnowMode.Snow0);
         }
 
         private bool IsShovelUp()
