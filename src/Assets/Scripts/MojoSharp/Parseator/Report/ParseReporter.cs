@@ -66,7 +66,11 @@ namespace MojoSharp.Parseator.Report
                     return aux[i - 1];
                 if (aux[i].Contains(GetConst))
                 {
-                    return aux[i].Split('.')[0];
+                    // The variable is the identifier right before ".get" (the token may be "Class.Method(x.get)").
+                    var head = aux[i].Substring(0, aux[i].IndexOf(GetConst));
+                    var start = head.Length;
+                    while (start > 0 && char.IsLetterOrDigit(head[start - 1])) start--;
+                    return head.Substring(start);
                 }
             }
 
