@@ -21,7 +21,7 @@ namespace MojoSharp.Machine
 
         ~Infractions()
         {
-            infractionService.UnSubscribeAnyInfraction(OnInfraction);
+            infractionService?.UnSubscribeAnyInfraction(OnInfraction);
         }
 
         [Inject]
