@@ -16,7 +16,7 @@ namespace TellaDor.Services
     public interface ITrafficService : ISceneService
     {
         SMKTrafficSpawner TrafficSpawner { get; }
-        ITrafficVehicleFactoryService FactoryService { get; set; }
+        VehicleFactory.ITrafficVehicleFactoryService FactoryService { get; set; }
         float TrafficIntensity { get; set; }
         event Action OnSpawnBrokenCar;
         event Action<TVehicleType> OnVehicledSpawned;

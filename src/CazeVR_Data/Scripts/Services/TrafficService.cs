@@ -9,6 +9,7 @@ using UnityEngine.Networking;
 using VehicleBehavior;
 using VehicleFactory;
 using Zenject;
+using TellaDor.Services.Network.Messages;
 
 namespace TellaDor.Services
 {

@@ -7,8 +7,11 @@ using UnityEngine;
 using Zenject;
 
 // The project's ITrafficVehicleFactoryService: the public surface of TrafficVehicleFactoryService, which implements it, plus ISceneService.
-public interface ITrafficVehicleFactoryService : ISceneService
+namespace VehicleFactory
 {
-    TrafficVehicleFactory TrafficVehicleFactory { get; }
-    void Create(VehicleFactory.TrafficVehicleInfo.Id vehicleId, Action<GameObject> onVehicleCreated);
+    public interface ITrafficVehicleFactoryService : ISceneService
+    {
+        TrafficVehicleFactory TrafficVehicleFactory { get; }
+        void Create(TrafficVehicleInfo.Id vehicleId, Action<GameObject> onVehicleCreated);
+    }
 }

@@ -23,7 +23,7 @@ public class TrafficVehicleFactory : VehicleFactory.BaseTrafficVehicleFactory
     {
         var carapplication = root.GetComponent<SMKTrafficSimpleCar>();
         var AI = root.GetComponent<SMKTrafficAI>();
-        var physicsdescriptor = physics.GetComponent<SMKTrafficVehiclePhysicsDescriptor>();
+        var physicsdescriptor = physics.GetComponent<JALTALORTrafficVehiclePhysicsDescriptor>();
         var graphicsdescriptor= graphics.GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>();
         var wheelpivotdescriptor = graphics.GetComponent<WheelsPivotDescriptor>();
 
@@ -74,7 +74,7 @@ public class TrafficVehicleFactory : VehicleFactory.BaseTrafficVehicleFactory
 
     private void ResolvePedestriansDescriptors(GameObject root, GameObject physics, GameObject graphics)
     {
-        var graphicsdescriptor = graphics.GetComponent<SMKTrafficPedestrianGraphicsDescriptor>();
+        var graphicsdescriptor = graphics.GetComponent<JALTALORTrafficPedestrianGraphicsDescriptor>();
 
         if (graphicsdescriptor != null)
         {

@@ -4,7 +4,7 @@ using TellaDor.Services;
 using UnityEngine;
 
 [Serializable]
-public class TrafficVehiclePieceCollection : GlobalPieceCollection
+public class TrafficVehiclePieceCollection : VehicleFactory.GlobalPieceCollection
 {
     [SerializeField]
     private VehicleFactory.TrafficVehicleInfo.Id _id;

@@ -19,6 +19,8 @@ public class SMKTrafficSpawner : TSTrafficSpawner
     public List<GameObject> CrossingEntities { get => _crossingEntities; set => _crossingEntities = value; }
 
     public List<GameObject> EmergencyCars { get => _emergencyCars; set => _emergencyCars = value; }
+
+    public int Amount { get => amount; set => amount = value; }
     #endregion Public Fields
 
     #region Private Fields
@@ -97,7 +99,7 @@ public class SMKTrafficSpawner : TSTrafficSpawner
         InitializeVehicle(ref gameObject);
     }
 
-    public void AddCarAtPositionWithRotation(SMKTrafficAI car, Vector3 position, Quaternion rotation, int laneindex, int pointindex)
+    public void AddCarAtPositionWithRotation(TSTrafficAI car, Vector3 position, Quaternion rotation, int laneindex, int pointindex)
     {
         car.transform.position = position;
         car.transform.rotation = rotation;
