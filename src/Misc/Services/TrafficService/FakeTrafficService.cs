@@ -155,11 +155,11 @@ public class FakeTrafficService : ITrafficService
         throw new NotImplementedException();
     }
 
-    public System.Collections.Generic.IEnumerator<float> SpawnTrafficEntity (VehicleFactory.TrafficVehicleInfo.Id trafficentityType, int laneindex, TellaDor.Services.CoroutineResult<TSTrafficAI> output) {
+    public System.Collections.Generic.IEnumerator<float> SpawnTrafficEntity (VehicleFactory.TrafficVehicleInfo.Id trafficentityType, int laneindex, CoroutineResult<TSTrafficAI> output) {
         throw new NotImplementedException();
     }
 
-    public System.Collections.Generic.IEnumerator<float> SpawnTrafficEntity(VehicleFactory.TrafficVehicleInfo.Id trafficentityType, Vector3 pos, Quaternion rot, int laneindex, int pointIndex, TellaDor.Services.CoroutineResult<TSTrafficAI> output) {
+    public System.Collections.Generic.IEnumerator<float> SpawnTrafficEntity(VehicleFactory.TrafficVehicleInfo.Id trafficentityType, Vector3 pos, Quaternion rot, int laneindex, int pointIndex, CoroutineResult<TSTrafficAI> output) {
         throw new System.NotImplementedException();
     }
 

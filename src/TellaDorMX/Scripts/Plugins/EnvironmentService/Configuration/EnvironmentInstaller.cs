@@ -34,6 +34,7 @@ namespace TellaDor.Services.EnvironmentService
             InstallScenery();
             InstallService();
             InstallPhysicEnvironment();
+            InstallTraffic();
         }
 
         void InstallScenery()
@@ -122,6 +123,18 @@ namespace TellaDor.Services.EnvironmentService
                 .WhenInjectedInto<PhysicEnvironmentService>();
         }
         
+        void InstallTraffic()
+        {
+            Container.BindAllInterfaces<TrafficVehicleFactoryService>().To<TrafficVehicleFactoryService>()
+                .FromPrefab(environmentSettings.trafficVehicleFactoryServicePrefab).AsSingle();
+            Container.BindAllInterfaces<TrafficService>().To<TrafficService>()
+                .FromPrefab(environmentSettings.trafficServicePrefab).AsSingle();
+            Container.BindFactory<EncapsulateColliderUtility, TrafficService.ColliderFactory>()
+                .FromPrefab(environmentSettings.encapsulateColliderPrefab).WhenInjectedInto<TrafficService>();
+            Container.BindFactory<SMKTrafficPlayerFinder, TrafficService.PlayerFinderFactory>()
+                .FromPrefab(environmentSettings.playerFinderPrefab).WhenInjectedInto<TrafficService>();
+        }
+
         [System.Serializable]
         public class Settings
         {
@@ -146,6 +159,11 @@ namespace TellaDor.Services.EnvironmentService
             public TellaDor.Services.SceneryService.ScenesData scenesData;
             public PhysicEnvironmentService physicEnvironmentServicePrefab;
             public ExtendedGroundMaterialManager extendedGroundManagerPrefab;
+
+            public GameObject trafficServicePrefab;
+            public GameObject trafficVehicleFactoryServicePrefab;
+            public GameObject encapsulateColliderPrefab;
+            public GameObject playerFinderPrefab;
         }
     }
 }
