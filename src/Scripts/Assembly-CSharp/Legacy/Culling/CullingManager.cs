@@ -76,15 +76,15 @@ namespace Legacy.Culling
             coroutineService.StopAllCoroutines(this);
 
             if (ObjectUtil.IsNotNull(cameraService))
-                OnPivotChanged(cameraService.MainLogicCamera, null, AWSCamera.PIVOT_TYPE.DRIVING);
+                OnPivotChanged(cameraService.MainLogicCamera, null, TellaDor.Services.AWSCamera.PIVOT_TYPE.DRIVING);
 
             if (ObjectUtil.IsNotNull(pipoCameraService))
             {
-                OnPivotChanged(pipoCameraService.POLogicCamera, null, AWSCamera.PIVOT_TYPE.DRIVING);
+                OnPivotChanged(pipoCameraService.POLogicCamera, null, TellaDor.Services.AWSCamera.PIVOT_TYPE.DRIVING);
             }
         }
 
-        private void OnPivotChanged(ILogicCamera logicCamera, AWSCamera.Pivot pivot, AWSCamera.PIVOT_TYPE type)
+        private void OnPivotChanged(ILogicCamera logicCamera, TellaDor.Services.AWSCamera.Pivot pivot, TellaDor.Services.AWSCamera.PIVOT_TYPE type)
         {
             coroutineService.StartCoroutine(this, SetCullingGroups(logicCamera));
         }
