@@ -5,8 +5,6 @@ using UnityEngine;
 // global scenery service then hands out as the current scenery.
 namespace TellaDor.Services
 {
-    public delegate void SceneryLoaded(string scenery);
-
     [Serializable]
     public class SceneryDataManager
     {

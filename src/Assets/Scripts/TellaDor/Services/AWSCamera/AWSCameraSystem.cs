@@ -45,7 +45,7 @@ namespace TellaDor.Services
 
         public void ChangeRenderMode(ILogicCamera camera, LogicCameraSetting setting)
         {
-            if (setting != null && camera.Setting != setting)
+            if (setting != null)
                 camera.ChangeRenderMode(setting, null);
         }
 
