@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 
-// The project's collection helpers: set every value of a dictionary, drop the null entries of a list,
-// pick one element at random.
+// The project's collection helpers: set every value of a dictionary, drop the null entries of a list (also called as
+// an extension), pick one element at random.
 public static class CollectionUtils
 {
     public static void SetValueToAll<TKey, TValue>(Dictionary<TKey, TValue> dictionary, TValue value)
@@ -11,7 +11,7 @@ public static class CollectionUtils
             dictionary[key] = value;
     }
 
-    public static void RemoveAllNulls<T>(List<T> list)
+    public static void RemoveAllNulls<T>(this List<T> list)
     {
         if (list == null)
             return;

@@ -3,7 +3,7 @@ using Zenject;
 
 // The project's environment components of a scene: the environment-events object (dust cloud and other events) and
 // the deformable snow surface, instantiated from the environment installer's prefabs (the surface only when the
-// product has one).
+// product has one), and in a replay the graphic vehicle standing for the recorded one.
 namespace TellaDor.Services.EnvironmentService
 {
     public interface IEnvironmentComponents
@@ -11,6 +11,8 @@ namespace TellaDor.Services.EnvironmentService
         GameObject EnvEvents { get; }
         DeformableSurfaceEnvironment DeformableSurfaceEnvironment { get; }
         DustCloudEnvironment DustCloudEnvironment { get; }
+        GameObject GraphicVehicle { get; }
+        void SetGraphicVehicle(GameObject graphicVehicle);
     }
 
     public class EnvironmentComponents : IEnvironmentComponents
@@ -18,6 +20,12 @@ namespace TellaDor.Services.EnvironmentService
         public GameObject EnvEvents { get; private set; }
         public DeformableSurfaceEnvironment DeformableSurfaceEnvironment { get; private set; }
         public DustCloudEnvironment DustCloudEnvironment { get; private set; }
+        public GameObject GraphicVehicle { get; private set; }
+
+        public void SetGraphicVehicle(GameObject graphicVehicle)
+        {
+            GraphicVehicle = graphicVehicle;
+        }
 
         public EnvironmentComponents(DiContainer container, EnvironmentInstaller.Settings settings)
         {
@@ -41,5 +49,11 @@ namespace TellaDor.Services.EnvironmentService
         public GameObject EnvEvents { get { return null; } }
         public DeformableSurfaceEnvironment DeformableSurfaceEnvironment { get { return null; } }
         public DustCloudEnvironment DustCloudEnvironment { get { return null; } }
+        public GameObject GraphicVehicle { get; private set; }
+
+        public void SetGraphicVehicle(GameObject graphicVehicle)
+        {
+            GraphicVehicle = graphicVehicle;
+        }
     }
 }

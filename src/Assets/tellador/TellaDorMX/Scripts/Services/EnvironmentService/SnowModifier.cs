@@ -14,6 +14,7 @@ namespace TellaDor.Services.EnvironmentService
             public float StartSpeedParticles;
             public float SnowIntensity;
             public float StaticRainIntensity;
+            public float RainRefractionIntensity;
         }
 
         public Sets[] SetsModifier = new Sets[4];
