@@ -53,3 +53,7 @@ namespace TellaDor.Services.Vegetation { internal static class NamespaceMarker {
 namespace VehicleBehavior { internal static class NamespaceMarker { } }
 namespace SimuUI { internal static class NamespaceMarker { } }
 namespace TellaDor.Data { internal static class NamespaceMarker { } }
+namespace FENVENIA.Enums { internal static class NamespaceMarker { } }
+namespace FENVENIA.UI { internal static class NamespaceMarker { } }
+namespace FENVENIA.PerformanceDebugger.Async { internal static class NamespaceMarker { } }
+namespace DayNight { internal static class NamespaceMarker { } }

@@ -2,12 +2,14 @@ using UnityEngine;
 
 // The project's performance-debugger window: a draggable IMGUI window of the size the window asks for, whose
 // content PrintWindow draws each GUI pass; DoStart/DoOnGUI/DoEnd hook the component's start, GUI pass and end,
-// DoSave writes the window's settings to a file.
+// DoSave writes the window's settings to a file. windowIndex is the window's IMGUI id (PerformanceDebuggerManager
+// gives each window its WindowsID), windowPosition its place on screen (the windows it opens sit beside it).
 namespace FENVENIA.PerformanceDebugger.Windows
 {
     public abstract class BaseWindow : MonoBehaviour
     {
-        private Rect windowRect;
+        protected internal int windowIndex;
+        protected Rect windowPosition;
 
         protected abstract Vector2 WindowSize();
 
@@ -24,13 +26,14 @@ namespace FENVENIA.PerformanceDebugger.Windows
         private void Start()
         {
             Vector2 size = WindowSize();
-            windowRect = new Rect(10f, 10f, size.x, size.y);
+            float offset = 20f * (windowIndex % 20);
+            windowPosition = new Rect(10f + offset, 10f + offset, size.x, size.y);
             DoStart();
         }
 
         private void OnGUI()
         {
-            windowRect = GUILayout.Window(GetInstanceID(), windowRect, DrawWindow, GetType().Name);
+            windowPosition = GUILayout.Window(windowIndex, windowPosition, DrawWindow, GetType().Name);
             DoOnGUI();
         }
 

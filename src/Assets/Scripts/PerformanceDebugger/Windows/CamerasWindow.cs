@@ -75,12 +75,12 @@ namespace FENVENIA.PerformanceDebugger.Windows
 
             if (GUILayout.Button("Disable GUI"))
             {
-                FindObjectOfType<PseudoSimescarGUIService>().gameObject.SetActive(false);
+                FindObjectOfType<TellaDor.Services.PseudoSimescarGUIService>().gameObject.SetActive(false);
             }
 
             if (GUILayout.Button("Enable GUI"))
             {
-                FindObjectOfType<PseudoSimescarGUIService>().gameObject.SetActive(true);
+                FindObjectOfType<TellaDor.Services.PseudoSimescarGUIService>().gameObject.SetActive(true);
             }
 
             GUILayout.EndHorizontal();
