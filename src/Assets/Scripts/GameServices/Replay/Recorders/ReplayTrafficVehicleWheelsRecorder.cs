@@ -29,7 +29,7 @@ namespace TellaDor.Services.Replay
 
         protected override bool HasToRecord()
         {
-            return !currentRotation.Rotation.Equals(recordableWheel.rotation);
+            return !currentRotation.Rotation.Equals(recordableWheel.localRotation);
         }
 
         public override bool ShouldAddRecorder()

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using TellaDor.Services;
 using TellaDor.Services.Infraction;
-using TellaDor.Util;
+using TellaDor.Services.EnvironmentService;
 using UnityEngine;
 using VehicleDynamics;
 using VehicleDynamics.Breakdown;

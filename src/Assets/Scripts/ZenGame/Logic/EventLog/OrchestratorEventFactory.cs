@@ -1,5 +1,4 @@
 using System;
-using TellaDor.Util;
 using TellaDor.Services;
 
 namespace TellaDor.EventLog

@@ -44,7 +44,7 @@ namespace TellaDor.Services.Telemetry
 		{
 			if (CheckInstance())
 			{
-				OnServiceFailed?.Invoke(this, ErrorCodes._19_SERVICE_INSTANTIATED_TWICE, ErrorLevel.Warning,
+				OnServiceFailed?.Invoke(this, ErrorCodes.GROUP_SERVICES, ErrorLevel.Warning,
 					string.Format("Service {0} has been instanced twice", ServiceName));
 			}
 			else
@@ -114,7 +114,7 @@ namespace TellaDor.Services.Telemetry
 			{
 				logger.LogError("TelemetryService", "Default Babel Telemetry File not found.");
 				if (ObjectUtil.IsNotNull(OnServiceFailed))
-					OnServiceFailed.Invoke(this, ErrorCodes._37_TELEMETRY_TO_BABEL_FILE_NOT_FOUND, ErrorLevel.Fatal, "Default Babel Telemetry File not found.");
+					OnServiceFailed.Invoke(this, ErrorCodes.GROUP_TELEMETRY, ErrorLevel.Fatal, "Default Babel Telemetry File not found.");
 			}
 			TelemetryConfig.GetConfig(busService, vehicleService.StaticInfo.TelemetryFilter, telemetryToBabelData, out telemetryData, out babelTelemetryData);
 		}
