@@ -1,3 +1,4 @@
+using TellaDor.Services;
 using TellaDor.Services.Telemetry;
 using UnityEngine;
 

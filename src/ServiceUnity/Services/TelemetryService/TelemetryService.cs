@@ -7,7 +7,6 @@ using TellaDor;
 using TellaDor.Services;
 using TellaDor.Log;
 using TellaDor.Services.Telemetry;
-using TellaDor.AssetsManagement.DataAccessObjects;
 using Zenject;
 using TellaDor.Exceptions;
 

@@ -55,6 +55,10 @@ namespace TellaDor.Services.Replay
 			idToPlayer.Add(RecorderID.PASSENGER_ACTIVE, typeof(ReplayPassengerActivePlayer));
 			idToPlayer.Add(RecorderID.OPTIONAL_CARGO, typeof(ReplayOptionalCargoPlayer));
 			idToPlayer.Add(RecorderID.ATTACH_TO_GRAPHIC_VEHICLE, typeof(ReplayAttachToGraphicVehiclePlayer));
+			idToPlayer.Add(RecorderID.DEFORMABLEMESH, typeof(ReplayDeformableMeshPlayer));
+			idToPlayer.Add(RecorderID.DUMPER_TRANSFORMS, typeof(ReplayDumperPlayer));
+			idToPlayer.Add(RecorderID.EXCAVATOR_TRANSFORMS, typeof(ReplayExcavatorPlayer));
+			idToPlayer.Add(RecorderID.WHEELLOADER_TRANSFORMS, typeof(ReplayWheelLoaderPlayer));
 		}
 
 		public static Type GetPlayerForRecorder(RecorderID recorder)

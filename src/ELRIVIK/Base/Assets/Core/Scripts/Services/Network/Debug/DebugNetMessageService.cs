@@ -1,6 +1,7 @@
 using UnityEngine;
 using Zenject;
 using UnityEngine.Networking;
+using TellaDor.Services.Network.Messages;
 
 namespace TellaDor.Services {
     public class DebugNetMessageService : MonoBehaviour {
