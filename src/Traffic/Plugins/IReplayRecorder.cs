@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using TellaDor.Services.Replay.Configuration;
 using UnityEngine;
 using Zenject;
 using Debug = UnityEngine.Debug;

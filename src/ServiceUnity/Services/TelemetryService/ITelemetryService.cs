@@ -3,7 +3,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using TellaDor;
-using TellaDor.AssetsManagement.DataAccessObjects;
 using TellaDor.Exceptions;
 using TellaDor.Log;
 using TellaDor.Services;

@@ -59,6 +59,7 @@ namespace TellaDor.Services.Replay
 			idToPlayer.Add(RecorderID.DUMPER_TRANSFORMS, typeof(ReplayDumperPlayer));
 			idToPlayer.Add(RecorderID.EXCAVATOR_TRANSFORMS, typeof(ReplayExcavatorPlayer));
 			idToPlayer.Add(RecorderID.WHEELLOADER_TRANSFORMS, typeof(ReplayWheelLoaderPlayer));
+			idToPlayer.Add(RecorderID.SAND_CARGO_ANIMATION, typeof(ReplaySandCargoAnimationPlayer));
 		}
 
 		public static Type GetPlayerForRecorder(RecorderID recorder)
