@@ -1,4 +1,4 @@
-using PlayMaker;
+using TellaDor.HUD;
 using TellaDor.Factories;
 using System;
 using UnityEngine;

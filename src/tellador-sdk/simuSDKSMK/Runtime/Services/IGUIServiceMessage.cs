@@ -1,0 +1,7 @@
+// The project's GUI event message: what the GUI service publishes on the event hub (NotifyEventMessage).
+namespace TellaDor.Services
+{
+    public interface IGUIServiceMessage
+    {
+    }
+}
