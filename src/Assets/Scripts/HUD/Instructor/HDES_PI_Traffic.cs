@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The project's HUD descriptor HDES_PI_Traffic: the Inspector-filled references of its HUD component (HCOM_PI_Traffic),
+// which the screen finds by this type's full name in DescriptorsToHandler.xml.
+namespace TellaDor.HUD
+{
+    public class HDES_PI_Traffic : AbstractHComponentDescriptor
+    {
+        public Selectable TrainSelectable;
+    }
+}

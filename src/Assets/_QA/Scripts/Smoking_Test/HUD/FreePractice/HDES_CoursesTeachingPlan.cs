@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The project's HUD descriptor HDES_CoursesTeachingPlan: the Inspector-filled references of its HUD component (HCOM_CoursesTeachingPlan),
+// which the screen finds by this type's full name in DescriptorsToHandler.xml.
+namespace TellaDor.HUD
+{
+    public class HDES_CoursesTeachingPlan : AbstractHComponentDescriptor
+    {
+        public GameObject GridGameObject;
+        public Button BackButton;
+    }
+}

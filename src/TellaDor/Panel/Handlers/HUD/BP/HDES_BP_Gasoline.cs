@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The project's HUD descriptor HDES_BP_Gasoline: the Inspector-filled references of its HUD component (BPGasolineHandler),
+// which the screen finds by this type's full name in DescriptorsToHandler.xml.
+namespace TellaDor.HUD
+{
+    public class HDES_BP_Gasoline : AbstractHComponentDescriptor
+    {
+        public Needle FuelNeedle;
+    }
+}
