@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using TellaDor;
 using TellaDor.SaveDataObjetcs;
 using TellaDor.Services;
-using TellaDor.Simulator;
 using TellaDor.Vehicles;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using TellaDor.Configuration;
 using TellaDor.Services;
-using TellaDor.Simulator;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TellaDor.HUD.Common;
 using TellaDor.Services;
 using UnityEngine;
 

@@ -9,7 +9,6 @@ using System.Globalization;
 using TellaDor.Services.Network.Messages;
 using Zenject;
 using TellaDor.Exercise;
-using TellaDor.EventSystem;
 
 namespace TellaDor.HUD
 {

@@ -6,7 +6,6 @@ using DG.Tweening;
 using TellaDor.Services.Network.Messages;
 using Zenject;
 using TellaDor.Exercise;
-using TellaDor.EventSystem;
 
 namespace TellaDor.HUD
 {

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using TellaDor.EventSystem;
 using TellaDor.Services;
 using TellaDor.Services.Network.Messages;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Assets;
-using mojoPLAYMaker;
 using TellaDor;
 using TellaDor.Services;
 using UnityEngine;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using TellaDor.Configuration;
 
 // The project's HUD descriptor HDES_ExerciseParameters: the Inspector-filled references of its HUD component (HCOM_ExerciseParameters),
 // which the screen finds by this type's full name in DescriptorsToHandler.xml.

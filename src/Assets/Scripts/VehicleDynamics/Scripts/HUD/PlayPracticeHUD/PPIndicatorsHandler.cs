@@ -9,7 +9,6 @@ namespace TellaDor.HUD
     using VehicleDatabase;
     using VehicleDynamics;
     using VehicleDynamics.Breakdown;
-    using VehicleTransmissions;
     using Zenject;
 
     public class PPIndicatorsHandler : TruckPanelHandler

@@ -1,7 +1,6 @@
 namespace TellaDor.HUD
 {
     using TellaDor.Extensions;
-    using TellaDor.VehicleDynamics;
     using UnityEngine;
     using UnityEngine.UI;
     using VehicleDatabase;

@@ -1,8 +1,6 @@
 using System;
 using TellaDor.Configuration;
 using TellaDor.Exercise;
-using TellaDor.Exercise.Component;
-using TellaDor.Exercise.Service;
 using TellaDor.HUD;
 using TellaDor.Services;
 using UnityEngine;

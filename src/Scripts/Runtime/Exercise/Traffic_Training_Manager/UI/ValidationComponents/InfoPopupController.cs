@@ -1,5 +1,4 @@
 using TellaDor.Configuration;
-using TellaDor.Scene;
 using TellaDor.Services;
 using TMPro;
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
 using System;
-using TellaDor.Services.Camera;
 using TellaDor.Services.SceneController;
 using TellaDor.Services;
 using TellaDor.Services.TrainingManager;

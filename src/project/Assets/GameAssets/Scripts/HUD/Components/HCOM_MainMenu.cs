@@ -1,4 +1,3 @@
-using TellaDor.HUD.Generic.Aspects;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.U2D;

@@ -1,7 +1,6 @@
 using TellaDor.Services;
 using TellaDor.Services.SceneController;
 using TellaDor.Services.TrainingManager;
-using TellaDor.Vehicle;
 using UIWidgets;
 using UnityEngine;
 using UnityEngine.Events;

@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TellaDor.Configuration;
-using TellaDor.Core;
 using TellaDor.Services;
-using TellaDor.Utils;
-using TellaDor.Utils.Bindings;
 using UnityEngine;
-using UnityEngine.Extension;
 using UnityEngine.U2D;
 using UnityEngine.UI;
 using Zenject;
-using TimeUtils = TellaDor.Utils.TimeUtils;
 
 namespace TellaDor.HUD
 {

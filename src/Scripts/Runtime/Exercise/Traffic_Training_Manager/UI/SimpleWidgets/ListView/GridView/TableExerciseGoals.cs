@@ -3,7 +3,6 @@ using UIWidgets;
 using TrainingManager.UI;
 using UnityEngine.UI;
 using TellaDor.Configuration;
-using TellaDor.Localization;
 using TellaDor.Services;
 using UniRx;
 using UnityEngine;

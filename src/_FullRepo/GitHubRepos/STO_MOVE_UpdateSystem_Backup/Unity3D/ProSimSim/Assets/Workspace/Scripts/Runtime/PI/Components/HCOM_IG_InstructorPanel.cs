@@ -9,7 +9,6 @@ using UnityEngine.UI;
 using VehicleDatabase;
 using static VehiclePhysics.Gearbox;
 using Zenject;
-using TellaDor.Effects;
 
 namespace TellaDor.HUD
 {

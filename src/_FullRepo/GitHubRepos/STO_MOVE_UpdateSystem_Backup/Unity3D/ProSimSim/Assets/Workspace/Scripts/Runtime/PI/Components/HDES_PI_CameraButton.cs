@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using TellaDor.Services;
 
 // The project's HUD descriptor HDES_PI_CameraButton: the Inspector-filled references of its HUD component (HCOM_PI_CameraButton),
 // which the screen finds by this type's full name in DescriptorsToHandler.xml.
