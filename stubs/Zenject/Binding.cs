@@ -28,6 +28,7 @@ namespace Zenject
         public readonly List<Type> Contracts = new List<Type>();
         public Type Concrete;                 // null: each contract is its own concrete type
         public object Id;
+        public object ConcreteId;             // AsSingle(id): singles of one concrete type are shared only under the same id
         public Type InjectedInto;             // WhenInjectedInto: the receiving type must derive from it
         public BindingSource Source = BindingSource.New;
         public BindingScope Scope = BindingScope.Transient;
@@ -103,6 +104,12 @@ namespace Zenject
             // A given instance stays what it is; AsSingle only says there is one.
             if (binding.Source != BindingSource.Instance) binding.Scope = BindingScope.Single;
             return this;
+        }
+
+        public BindingBuilder AsSingle(object concreteIdentifier)
+        {
+            binding.ConcreteId = concreteIdentifier;
+            return AsSingle();
         }
 
         public BindingBuilder AsTransient()

@@ -273,7 +273,7 @@ namespace Zenject
         {
             if (b.Scope != BindingScope.Single) return Instantiate(concrete, null);
 
-            var key = (BindingSource.New, concrete);
+            var key = (BindingSource.New, concrete, b.ConcreteId);
             if (singletons.TryGetValue(key, out object existing)) return existing;
             // Registered before its members are injected, so members may point back to it.
             return Instantiate(concrete, made => singletons[key] = made);
@@ -284,7 +284,7 @@ namespace Zenject
             GameObject go;
             if (b.Scope == BindingScope.Single)
             {
-                object key = PrefabKey(b, concrete);
+                object key = (PrefabKey(b, concrete), b.ConcreteId);
                 if (singletons.TryGetValue(key, out object existing)) go = (GameObject)existing;
                 else go = ClonePrefabOf(b, concrete, made => singletons[key] = made); // registered before injection
             }

@@ -66,8 +66,8 @@ namespace AwesomeTechnologies.VegetationSystem
         public VegetationSettings VegetationSettings = new VegetationSettings();
         public EnvironmentSettings EnvironmentSettings = new EnvironmentSettings();
         public List<VegetationCell> VegetationCellList = new List<VegetationCell>();
-        // The wind zone that moves the vegetation (held as a Component until the Unity stand-in has WindZone).
-        public Component SelectedWindZone;
+        // The wind zone that moves the vegetation.
+        public WindZone SelectedWindZone;
         public int MaterialRefreshCount;
 
         public void RefreshMaterials() => MaterialRefreshCount++;

@@ -41,10 +41,10 @@ public class EnviroZone : MonoBehaviour
     public string zoneName = "Global";
 }
 
-// The scene components the sky drives. The wind zone is held as a Component until the Unity stand-in has WindZone.
+// The scene components the sky drives.
 public class EnviroComponents
 {
-    public Component windZone;
+    public WindZone windZone;
 }
 
 public class EnviroLightShaftsSettings

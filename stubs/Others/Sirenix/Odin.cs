@@ -1,5 +1,6 @@
-// Stand-in for Odin Inspector and Serializer (Sirenix.OdinInspector, Sirenix.Serialization): the inspector attribute and the
-// serialization of a Unity object's fields into SerializationData and back (an in-memory snapshot of the field values).
+// Stand-in for Odin Inspector and Serializer (Sirenix.OdinInspector, Sirenix.Serialization, Sirenix.Utilities): the inspector
+// attribute, the serialization of a Unity object's fields into SerializationData and back (an in-memory snapshot of the
+// field values), and the ForEach extension.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -55,4 +56,15 @@ namespace Sirenix.Serialization
 }
 
 namespace Sirenix.Serialization.Utilities { internal static class NamespaceMarker { } }
-namespace Sirenix.Utilities { internal static class NamespaceMarker { } }
+namespace Sirenix.Utilities
+{
+    public static class LinqExtensions
+    {
+        // Calls the action on each item, in order, and hands the sequence back.
+        public static IEnumerable<T> ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (T item in source) action(item);
+            return source;
+        }
+    }
+}

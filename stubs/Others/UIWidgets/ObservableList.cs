@@ -1,4 +1,5 @@
-// Stand-in for UIWidgets: ObservableList, a list that raises OnChange on every change and keeps itself sorted by Comparison.
+// Stand-in for UIWidgets: ObservableList, a list that raises OnChange on every change and keeps itself sorted by Comparison
+// (Sort sorts it once by another order).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -52,6 +53,7 @@ namespace UIWidgets
         public bool Remove(T item) { bool removed = items.Remove(item); if (removed) Changed(); return removed; }
         public void RemoveAt(int index) { items.RemoveAt(index); Changed(); }
         public void Clear() { items.Clear(); Changed(); }
+        public void Sort(Comparison<T> sortComparison) { items.Sort(sortComparison); OnChange?.Invoke(); }
         public bool Contains(T item) => items.Contains(item);
         public int IndexOf(T item) => items.IndexOf(item);
         public void CopyTo(T[] array, int arrayIndex) => items.CopyTo(array, arrayIndex);

@@ -60,6 +60,16 @@ namespace VehiclePhysics
             }
         }
 
+        // Forward speed in m/s: the rigidbody's velocity along the vehicle's forward axis (negative when reversing).
+        public float speed
+        {
+            get
+            {
+                Rigidbody rb = cachedRigidbody;
+                return rb == null ? 0f : Vector3.Dot(rb.velocity, cachedTransform.forward);
+            }
+        }
+
         // Position of a wheel in the vehicle's local space.
         public Vector3 GetWheelLocalPosition(VPWheelCollider wheel) => cachedTransform.InverseTransformPoint(wheel.transform.position);
 

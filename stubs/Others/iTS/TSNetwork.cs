@@ -55,6 +55,8 @@ public class TSLaneInfo
     public float totalOcupation;
     // Metres.
     public float totalDistance;
+    // Index in TSMainManager.lanes of the lane next to this one on its right, going the same way; -1 when none.
+    public int laneLinkRight = -1;
 }
 
 // Presets of vehicle kinds the network accepts.

@@ -153,6 +153,7 @@ namespace UnityEngine
         }
 
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.rotation * torque, mode);
+        public void AddRelativeTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddRelativeTorque(new Vector3(x, y, z), mode);
 
         // A force at a world point: the force on the body plus the torque of its arm about the body's origin
         // (taken as its centre of mass).
