@@ -27,9 +27,6 @@ namespace VehiclePhysics
         public Axle[] axles = new Axle[0];
         public float wheelRadius = 0.4f;
 
-        // Forward speed in m/s: read from the rigidbody when the vehicle has one, else as set.
-        public float speed;
-
         bool engineWorking;
         bool engineStalled;
         int lastKey = -1;
@@ -64,8 +61,6 @@ namespace VehiclePhysics
             ((Gearbox)GetInternalObject(typeof(Gearbox))).settings = gearbox;
             ((Differential)GetInternalObject(typeof(Differential))).settings = differential;
             ((Retarder)GetInternalObject(typeof(Retarder))).settings = retarder;
-            Rigidbody rb = cachedRigidbody;
-            if (rb != null) speed = Vector3.Dot(rb.velocity, cachedTransform.forward);
             SpinWheels(Time.fixedDeltaTime);
             FillDataBus();
         }

@@ -44,6 +44,10 @@ namespace VehiclePhysics
         public event Action onImpact;
         public event Action onRawCollision;
 
+        // Forward speed in m/s (negative when reversing): each step, the rigidbody's velocity along the vehicle's forward
+        // axis when it has one; else as set.
+        public float speed;
+
         public int wheelCount => wheelState.Length;
 
         public Transform cachedTransform => transform;
@@ -57,16 +61,6 @@ namespace VehiclePhysics
             {
                 if (rigidbodyCache == null) rigidbodyCache = GetComponent<Rigidbody>();
                 return rigidbodyCache;
-            }
-        }
-
-        // Forward speed in m/s: the rigidbody's velocity along the vehicle's forward axis (negative when reversing).
-        public float speed
-        {
-            get
-            {
-                Rigidbody rb = cachedRigidbody;
-                return rb == null ? 0f : Vector3.Dot(rb.velocity, cachedTransform.forward);
             }
         }
 
@@ -91,6 +85,13 @@ namespace VehiclePhysics
             for (int i = 0; i < wheels.Length; i++)
                 wheelState[i] = new WheelState { wheelCol = wheels[i] };
         }
+
+        // True while the vehicle is enabled (after Awake has taken its wheels).
+        public bool initialized { get; private set; }
+
+        public void OnEnable() => initialized = true;
+
+        public void OnDisable() => initialized = false;
 
         // The wheel colliders under the vehicle, in hierarchy order.
         protected virtual VPWheelCollider[] CollectWheels() => GetComponentsInChildren<VPWheelCollider>(true);
@@ -158,6 +159,8 @@ namespace VehiclePhysics
 
         public void FixedUpdate()
         {
+            Rigidbody rb = cachedRigidbody;
+            if (rb != null) speed = Vector3.Dot(rb.velocity, cachedTransform.forward);
             DoUpdateVehicle();
             foreach (VehicleBehaviour behaviour in behaviours.ToArray())
                 if (behaviour.enabled) behaviour.FixedUpdateVehicle();
