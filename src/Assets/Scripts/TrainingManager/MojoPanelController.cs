@@ -53,7 +53,7 @@ public class MojoPanelController : MonoBehaviour
     // Writes each tab with code as <itemName>_<method>.ms in the exercise's scripts folder and lists it in scripts.
     public void SaveScripts(List<TMScript> scripts, string itemName)
     {
-        string folder = Path.GetFileName(tmGlobalService.ExercisePath.TrimEnd('/', '\\'));
+        string folder = ExerciseFolder();
         scripts.Clear();
         foreach (TMP_InputField tab in scriptTabs)
         {
@@ -71,7 +71,8 @@ public class MojoPanelController : MonoBehaviour
         }
     }
 
-    // Fills the tabs with the code of the scripts (a tab with no script is left empty).
+    // Fills the tabs with the code of the scripts, read from the exercise's scripts folder as the simulation reads them
+    // (a tab with no script is left empty).
     public void ReadScripts(List<TMScript> scripts)
     {
         foreach (TMP_InputField tab in scriptTabs)
@@ -83,11 +84,18 @@ public class MojoPanelController : MonoBehaviour
         if (scripts == null)
             return;
 
+        string folder = ExerciseFolder();
         foreach (TMScript script in scripts)
         {
             TMP_InputField tab = scriptTabs.Find(t => t != null && t.name == script.MethodName);
             if (tab != null)
-                tab.text = FileIO.ReadScript(script.Folder, script.FileName);
+                tab.text = FileIO.ReadScript(folder, script.FileName);
         }
+    }
+
+    // Name of the folder of the exercise being edited, under StreamingAssets/TrainingManager.
+    private string ExerciseFolder()
+    {
+        return Path.GetFileName(tmGlobalService.ExercisePath.TrimEnd('/', '\\'));
     }
 }
