@@ -1,3 +1,4 @@
+using Perception;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +10,7 @@ using UnityEngine.Networking;
 using VehicleBehavior;
 using VehicleFactory;
 using Zenject;
+using TellaDor.Services.Network.Messages;
 
 namespace TellaDor.Services
 {
