@@ -25,6 +25,11 @@ namespace TellaDor.Services.Locutions
         bool IsSpeaking { get; }
 
         /// <summary>
+        /// Gets the voice loaded for the current language.
+        /// </summary>
+        Crosstales.RTVoice.Model.Voice LoadedVoice { get; }
+
+        /// <summary>
         /// Loads the locution.
         /// </summary>
         /// <param name="locutionId">Locution identifier.</param>
