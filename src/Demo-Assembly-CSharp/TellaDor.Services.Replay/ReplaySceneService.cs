@@ -317,6 +317,7 @@ namespace TellaDor.Services.Replay
             }
 
             GoToIndex(CurrentReplayIndex);
+            if (OnReplayProgress != null) OnReplayProgress((float)CurrentReplayIndex / LastReplayIndex);
         }
     }
 }

@@ -89,7 +89,7 @@ namespace TellaDor.Services.Telemetry
                     telemetryNetMsg.AddData(TelemetryId.GetTelemetryByHeader(data.ToHeaderString()).Id, data.ToValueFloat());
                 }
 
-                netMessageService.ClientSendMessageToServer(NetMessageType.TELEMETRY_UPDATE_VALUE, telemetryNetMsg);
+                netMessageService.ClientSendMessageToServer(NetMessageType.TELEMETRY, telemetryNetMsg);
                 yield return waitTime;
             }
         }

@@ -29,7 +29,7 @@ namespace VehicleDynamics
 
         void OnVehicleReady()
         {
-            inputService.SubscribeButtonPressed(OnButtonPressed, button: 89);
+            inputService.SubscribeButtonPressed(OnButtonPressed, actionId: 89);
             telemetries = GetComponentsInChildren<ExtendedTelemetryGUI>(true);
             count = telemetries.Length;
         }
@@ -54,7 +54,7 @@ namespace VehicleDynamics
         void OnDestroy()
         {
             if (inputService != null)
-                inputService.UnsubscribeButtonPressed(OnButtonPressed, button: 89);
+                inputService.UnsubscribeButtonPressed(OnButtonPressed, actionId: 89);
         }
     }
 }

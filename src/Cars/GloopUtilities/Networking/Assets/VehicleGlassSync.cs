@@ -69,7 +69,7 @@ public class VehicleGlassSync : NetAuthorityBehaviour
 
     protected override void NetUpdate()
     {
-        if (!cba || _meshRenderer.IsNull() || _block.IsNull())
+        if (!hasAuthority || _meshRenderer.IsNull() || _block.IsNull())
             return;
 
         CurrentStatus();
