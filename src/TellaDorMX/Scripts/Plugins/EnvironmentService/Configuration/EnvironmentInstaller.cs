@@ -31,8 +31,16 @@ namespace TellaDor.Services.EnvironmentService
 
         public override void InstallBindings()
         {
+            InstallScenery();
             InstallService();
             InstallPhysicEnvironment();
+            InstallTraffic();
+        }
+
+        void InstallScenery()
+        {
+            Container.BindAllInterfaces<TellaDor.Services.SceneryService.SceneryService>().To<TellaDor.Services.SceneryService.SceneryService>().AsSingle();
+            Container.BindInstance(environmentSettings.scenesData);
         }
 
         void InstallService()
@@ -115,6 +123,18 @@ namespace TellaDor.Services.EnvironmentService
                 .WhenInjectedInto<PhysicEnvironmentService>();
         }
         
+        void InstallTraffic()
+        {
+            Container.BindAllInterfaces<TrafficVehicleFactoryService>().To<TrafficVehicleFactoryService>()
+                .FromPrefab(environmentSettings.trafficVehicleFactoryServicePrefab).AsSingle();
+            Container.BindAllInterfaces<TrafficService>().To<TrafficService>()
+                .FromPrefab(environmentSettings.trafficServicePrefab).AsSingle();
+            Container.BindFactory<EncapsulateColliderUtility, TrafficService.ColliderFactory>()
+                .FromPrefab(environmentSettings.encapsulateColliderPrefab).WhenInjectedInto<TrafficService>();
+            Container.BindFactory<SMKTrafficPlayerFinder, TrafficService.PlayerFinderFactory>()
+                .FromPrefab(environmentSettings.playerFinderPrefab).WhenInjectedInto<TrafficService>();
+        }
+
         [System.Serializable]
         public class Settings
         {
@@ -136,8 +156,14 @@ namespace TellaDor.Services.EnvironmentService
             [Tooltip("This prefab will be instantiated only if Prefab Environment is selected")]
             public GameObject debugEnvironmentService;
             
+            public TellaDor.Services.SceneryService.ScenesData scenesData;
             public PhysicEnvironmentService physicEnvironmentServicePrefab;
             public ExtendedGroundMaterialManager extendedGroundManagerPrefab;
+
+            public GameObject trafficServicePrefab;
+            public GameObject trafficVehicleFactoryServicePrefab;
+            public GameObject encapsulateColliderPrefab;
+            public GameObject playerFinderPrefab;
         }
     }
 }
