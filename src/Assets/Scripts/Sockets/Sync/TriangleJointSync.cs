@@ -1,4 +1,3 @@
-using TellaDor.World.Roads.Triangles;
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -1,4 +1,3 @@
-using PlayMaker;
 using TellaDor.Services;
 using UnityEngine;
 using DG.Tweening;

@@ -1,5 +1,4 @@
 using TellaDor.Services.Replay.DataTypes;
-using TellaDor.TrafficSystem;
 using Zenject;
 
 namespace TellaDor.Services.Replay
