@@ -44,6 +44,9 @@ namespace TellaDor.Services.Replay.DataTypes
             Weather = configuration.CurrentWeather;
             Intensity = configuration.CurrentIntensity;
             IntensityWind = configuration.CurrentIntensityWind;
+            EnvironmentService.EnvironmentService service = configuration as EnvironmentService.EnvironmentService;
+            if (ObjectUtil.IsNotNull(service))
+                DirectionWind = service.CurrentWindDirection;
             foreach (TModifier modifier in Enum.GetValues(typeof(TModifier)))
             {
                 CurrentModifierEventsState[modifier] = ObjectUtil.IsNotNull(configuration.CurrentModifierEvents)

@@ -41,7 +41,8 @@ namespace TellaDor.Services.Replay {
             environmentService.SetWindDirection(data.DirectionWind);
 
             foreach (KeyValuePair<EnvironmentParams.TModifier, bool> pairBoolModifier in data.CurrentModifierEventsState) {
-                environmentService.SetModifier(pairBoolModifier.Key, pairBoolModifier.Value);
+                if (environmentService.EnvironmentConfig.CurrentModifierEvents.Contains(pairBoolModifier.Key) != pairBoolModifier.Value)
+                    environmentService.SetModifier(pairBoolModifier.Key);
             }
 
             previousReplayPreset = data;
