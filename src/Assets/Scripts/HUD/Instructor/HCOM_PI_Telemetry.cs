@@ -122,7 +122,7 @@ namespace TellaDor.HUD
                         {
                             var componente = (AbstractHComponent)_container.InstantiateComponent(Type.GetType(names[j].Trim()), item.gameObject);
 
-                            componente.InitializeComponent(HScreen, item);
+                            componente.InitializeComponent(ParentScreen, item);
 
                             componentsToShow.Add(componente);
                         }

@@ -8,7 +8,7 @@ namespace TellaDor.HUD
 {
     public class HDES_Configuration : AbstractHComponentDescriptor
     {
-        public GameObject GridGameObject;
+        public VerticalLayoutGroup GridGameObject;
         public Button CancelButton;
         public Button AcceptButton;
     }

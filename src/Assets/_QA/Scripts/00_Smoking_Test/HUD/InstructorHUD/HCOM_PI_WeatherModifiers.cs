@@ -3,6 +3,7 @@ using System.Linq;
 using TellaDor.Configuration;
 using TellaDor.Services;
 using TellaDor.Services.EnvironmentService;
+using TellaDor.Services.Network.Messages;
 using UnityEngine;
 using UnityEngine.UI;
 using VehicleDynamics;

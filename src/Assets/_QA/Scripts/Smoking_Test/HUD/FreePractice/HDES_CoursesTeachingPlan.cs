@@ -8,7 +8,7 @@ namespace TellaDor.HUD
 {
     public class HDES_CoursesTeachingPlan : AbstractHComponentDescriptor
     {
-        public GameObject GridGameObject;
+        public VerticalLayoutGroup GridGameObject;
         public Button BackButton;
     }
 }

@@ -8,7 +8,7 @@ namespace TellaDor.HUD
 {
     public class HDES_ExercisesTeachingPlan : AbstractHComponentDescriptor
     {
-        public GameObject GridGameObject;
+        public VerticalLayoutGroup GridGameObject;
         public Button BackButton;
     }
 }
