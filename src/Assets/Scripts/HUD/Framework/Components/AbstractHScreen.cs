@@ -35,7 +35,7 @@ namespace TellaDor.HUD
         /// <summary>
         /// Registered components classes
         /// </summary>
-        protected Dictionary<string, IHComponent> _ComponentsRegistry;
+        protected Dictionary<string, IHComponent> _ComponentsRegistry = new Dictionary<string, IHComponent>();
 
         /// <summary>
         /// Description components array.
@@ -159,6 +159,7 @@ namespace TellaDor.HUD
                         {
                             AbstractHComponent HComponent = (AbstractHComponent)container.InstantiateComponent(component, HComp.gameObject);
                             HComponent.InitializeComponent(this, HComp);
+                            RegisterComponent(HComponent);
                             ActiveComponent.Add(HComponent);
                         }
                     }
@@ -269,7 +270,7 @@ namespace TellaDor.HUD
         /// <param name="component">Instance.</param>
         public virtual void RegisterComponent(IHComponent component)
         {
-            components.Add((AbstractHComponent)component);
+            _ComponentsRegistry[component.ComponentID] = (AbstractHComponent)component;
         }
 
         protected List<IHComponent> components
