@@ -9,7 +9,7 @@ public class CalibrableObject : MonoBehaviour
     IGlobalVRService globalVrService;
     ISceneVRService vrService;
 
-    static Vector3 INVALID_POSITION = new Vector3(5000, 5000, 5000);
+    public static Vector3 INVALID_POSITION = new Vector3(5000, 5000, 5000);
 
     [Inject]
     void OnInject(ISceneVRService vrService, IGlobalVRService globalVrService)

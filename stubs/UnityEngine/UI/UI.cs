@@ -21,7 +21,7 @@ namespace UnityEngine.UI
 
         public virtual void SetNativeSize() { }
 
-        protected RectTransform rectTransform => transform as RectTransform;
+        public RectTransform rectTransform => transform as RectTransform;
     }
 
     public abstract class MaskableGraphic : Graphic { }
