@@ -1,8 +1,6 @@
 using TellaDor.Services;
-using PlayMaker;
 using UnityEngine;
 using System.IO;
-using TellaDor.FileManager;
 using TellaDor.Services.LangManager;
 using TellaDor.Log;
 using Zenject;

@@ -1,10 +1,7 @@
-using PlayMaker;
 using System.Collections.Generic;
 using UnityEngine;
 using HutongGames.PlayMaker;
-using TellaDor.FileManager;
 using TellaDor.Log;
-using CertificateEvaluator;
 using TellaDor.Services;
 
 namespace TellaDor.Services

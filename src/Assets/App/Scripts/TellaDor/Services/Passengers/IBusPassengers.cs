@@ -6,7 +6,7 @@ using Zenject;
 // The project's IBusPassengers: the public surface of BusPassengers, which implements it.
 namespace TellaDor.Services.Passengers
 {
-    public interface IBusPassengers
+    public interface IBusPassengers : IPassengers
     {
         void Init();
         event System.Action<PassengerType> OnUnboardingStart;

@@ -8,7 +8,7 @@ using Vector3 = UnityEngine.Vector3;
 // The project's IBusStopPassengers: the public surface of BusStopPassengers, which implements it.
 namespace TellaDor.Services.Passengers
 {
-    public interface IBusStopPassengers
+    public interface IBusStopPassengers : IPassengers
     {
         event System.Action<PassengerType> OnBoardingStart;
         event System.Action<PassengerType> OnBoardingCompleted;

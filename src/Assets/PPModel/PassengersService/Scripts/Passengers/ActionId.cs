@@ -1,0 +1,12 @@
+// Input action ids of the bus passenger controls (stop requests, boarding, reset), as IInputService takes them.
+namespace TellaDor.Services.Passengers
+{
+    public enum ActionId
+    {
+        ResetPassenger = 500,
+        BusStopCommon,
+        UploadCommon,
+        BusStopHandicapped,
+        UploadHandicapped
+    }
+}

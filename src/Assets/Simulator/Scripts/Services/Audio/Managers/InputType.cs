@@ -1,0 +1,8 @@
+// Input action ids of the car peripherals, as IInputService takes them.
+namespace TellaDor.Services
+{
+    public static class InputType
+    {
+        public const int CARPERIPHERAL_CAR_KLAXON = 600;
+    }
+}
