@@ -10,7 +10,7 @@ public class TrafficAudioManager : BaseAudioManager
     PlayingAudioId trafficSound;
     PlayingAudioId sirenSound;
 
-    JALTALORTrafficAI trafficData = null;
+    SMKTrafficAI trafficData = null;
 
     [SerializeField] SirenType sirenType;
     [SerializeField] TrafficType trafficType;
@@ -53,7 +53,7 @@ public class TrafficAudioManager : BaseAudioManager
     
     void FindTrafficData()
     {
-        trafficData = GetComponentInParent<JALTALORTrafficAI>();
+        trafficData = GetComponentInParent<SMKTrafficAI>();
     }
 
     void PlaySound()

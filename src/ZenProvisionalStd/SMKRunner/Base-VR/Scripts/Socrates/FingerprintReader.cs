@@ -121,7 +121,7 @@ public class FingerprintReader : MonoBehaviour
 	private void LaunchProcess(string textFile, string imageFile, string wsqFile)
 	{
 		NitgenProcess = new Process();
-		string text = FileNames.GetApplicationPath() + "Data/Fingerprint/";
+		string text = FileNamesPaths.GetApplicationPath() + "Data/Fingerprint/";
 		NitgenProcess.StartInfo.WorkingDirectory = text;
 		NitgenProcess.StartInfo.FileName = text + "NitgenProgram.exe";
 		NitgenProcess.StartInfo.Arguments = textFile + " " + imageFile + " " + wsqFile;
@@ -141,7 +141,7 @@ public class FingerprintReader : MonoBehaviour
 	{
 		try
 		{
-			string path = FileNames.GetApplicationPath() + "Data/Fingerprint/reader.ok";
+			string path = FileNamesPaths.GetApplicationPath() + "Data/Fingerprint/reader.ok";
 			bool obj = File.Exists(path);
 			FingerprintReader.IsWorkingAnswerReceived(obj);
 		}
@@ -155,7 +155,7 @@ public class FingerprintReader : MonoBehaviour
 	{
 		try
 		{
-			string text = FileNames.GetApplicationPath() + "Data/Fingerprint/";
+			string text = FileNamesPaths.GetApplicationPath() + "Data/Fingerprint/";
 			SocratesFingerprint = File.ReadAllText(text + "fingerText.txt");
 			ProSimuladorFingerprint = File.ReadAllText(text + "fingerImage.txt");
 			WSQFingerprint = File.ReadAllText(text + "fingerWSQ.txt");

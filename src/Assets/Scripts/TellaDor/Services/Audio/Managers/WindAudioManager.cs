@@ -1,6 +1,5 @@
 using TellaDor.Services.EnvironmentService;
 using UnityEngine;
-using VehicleDynamics.InputDevices;
 using VehicleDynamics;
 using Zenject;
 

@@ -1,4 +1,3 @@
-using VehicleDynamics.Sensors;
 using Zenject;
 
 namespace TellaDor.Services.Audio.Managers

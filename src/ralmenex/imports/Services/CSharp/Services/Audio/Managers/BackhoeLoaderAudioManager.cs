@@ -32,7 +32,7 @@ namespace TellaDor.Services.Audio.Managers
         {
             var model3D = _vehicleService.MainVehicle.Model3D;
 
-            if (_ignitionController.Status != IgnitionStatus.Off && !_ignitionController.IsBlocked)
+            if (_ignitionController.Status != IgnitionState.Off && !_ignitionController.IsBlocked)
             {
                 if (_stabilizersController.IsMoving())
                 {
