@@ -24,6 +24,7 @@ public class FurnitureAudioManager : BaseAudioManager
 
 	protected override void InitManager()
 	{
+		matToAudio.Clear();
 		matToAudio.Add(CollisionMaterial.Box, AudioConstants.Switch.Collision_Material_Box);
 		matToAudio.Add(CollisionMaterial.Can, AudioConstants.Switch.Collision_Material_Can);
 		matToAudio.Add(CollisionMaterial.Concrete, AudioConstants.Switch.Collision_Material_Concrete);

@@ -85,7 +85,7 @@ namespace TellaDor.Services.Audio
 
         private void LoadManagers()
         {
-            managers.AddRange(FindObjectsOfType<BaseAudioManager>());
+            foreach (BaseAudioManager manager in FindObjectsOfType<BaseAudioManager>()) if (!managers.Contains(manager)) managers.Add(manager);
         }
 
         private void InitManagers()
