@@ -108,6 +108,7 @@ public class FrameRateService : MonoService, IFrameRateService
             return;
         }
         _camerasToRender = new List<Camera>();
+        StartCoroutine(UpdateCameras());
 
         IsServiceReady = true;
 
