@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,7 +7,7 @@ namespace TellaDor.HUD
 {
     public class HDES_ExercisesTeachingPlan : AbstractHComponentDescriptor
     {
-        public GameObject GridGameObject;
+        public VerticalLayoutGroup GridGameObject;
         public Button BackButton;
     }
 }
