@@ -130,10 +130,10 @@ namespace VehicleDynamics
         private void GetInputs()
         {
             speed = vehicle.speed;
-            frontBrake = vehicle.data.Get(Channel.Input, Inputs.Brake) / 10000f;
-            rearBrake = vehicle.data.Get(Channel.Input, Inputs.Handbrake) / 10000f;
+            frontBrake = vehicle.data.Get(Channel.Input, VehiclePhysics.Inputs.Brake) / 10000f;
+            rearBrake = vehicle.data.Get(Channel.Input, VehiclePhysics.Inputs.Handbrake) / 10000f;
             lean = leanController.LeanInput;
-            handlebar = vehicle.data.Get(Channel.Input, Inputs.Steering) / 10000f;
+            handlebar = vehicle.data.Get(Channel.Input, VehiclePhysics.Inputs.Steering) / 10000f;
 
             float leftWheelRoadGrip = vehicle.wheelState[0].groundMaterial != null ? vehicle.wheelState[0].groundMaterial.grip : 1f;
             float rightWheelRoadGrip = vehicle.wheelState[1].groundMaterial != null ? vehicle.wheelState[1].groundMaterial.grip : 1f;

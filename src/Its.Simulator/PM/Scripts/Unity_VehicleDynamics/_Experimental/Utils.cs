@@ -91,7 +91,7 @@ namespace VehicleDynamics
 
         public static float GetBraking(VehicleBase vehicle)
         {
-            int value = vehicle.data.Get(Channel.Input, Inputs.Brake);
+            int value = vehicle.data.Get(Channel.Input, VehiclePhysics.Inputs.Brake);
             return ODBII2Float(value, 1e4f);
         }
 
@@ -155,7 +155,7 @@ namespace VehicleDynamics
 
         public static int GetKeyState(VehicleBase vehicle)
         {
-            return vehicle.data.Get(Channel.Input, Inputs.Key);
+            return vehicle.data.Get(Channel.Input, VehiclePhysics.Inputs.Key);
         }
 
         public static bool IsOff(VehicleBase vehicle)
@@ -165,7 +165,7 @@ namespace VehicleDynamics
 
         public static float GetClutchPedal(VehicleBase vehicle)
         {
-            int value = vehicle.data.Get(Channel.Input, Inputs.Clutch);
+            int value = vehicle.data.Get(Channel.Input, VehiclePhysics.Inputs.Clutch);
             return ODBII2Float(value, 10000);
         }
     }

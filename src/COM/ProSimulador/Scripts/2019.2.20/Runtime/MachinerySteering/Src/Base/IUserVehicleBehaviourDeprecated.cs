@@ -7,6 +7,7 @@ namespace TellaDor.Vehicles
 {
     public interface IUserVehicleBehaviourDeprecated
     {
+        void Update();
         void OnFixedUpdate();
     }
 }
