@@ -1,10 +1,13 @@
-// The project's plane polygon helpers used by the drag force: convex hull, area and centroid of a hull.
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Plane polygon helpers of the drag force's projected area: the convex hull of a set of points (in counter-clockwise
+/// order), the area of a polygon whose vertices are in order, and its centroid.
+/// </summary>
 public static class PolygonUtils
 {
-    // Monotone chain: writes into hull the convex hull of points, counter-clockwise, without repeating the first point.
+    // Andrew's monotone chain; hull receives the hull's vertices counter-clockwise, without repeating the first.
     public static void ConvexHull(List<Vector2> points, List<Vector2> hull)
     {
         hull.Clear();
@@ -14,66 +17,75 @@ public static class PolygonUtils
             return;
         }
 
-        var sorted = new List<Vector2>(points);
+        List<Vector2> sorted = new List<Vector2>(points);
         sorted.Sort((a, b) => a.x != b.x ? a.x.CompareTo(b.x) : a.y.CompareTo(b.y));
 
-        var result = new Vector2[sorted.Count * 2];
-        int k = 0;
         for (int i = 0; i < sorted.Count; i++)
         {
-            while (k >= 2 && Cross(result[k - 2], result[k - 1], sorted[i]) <= 0) k--;
-            result[k++] = sorted[i];
-        }
-        for (int i = sorted.Count - 2, lower = k + 1; i >= 0; i--)
-        {
-            while (k >= lower && Cross(result[k - 2], result[k - 1], sorted[i]) <= 0) k--;
-            result[k++] = sorted[i];
+            while (hull.Count >= 2 && Cross(hull[hull.Count - 2], hull[hull.Count - 1], sorted[i]) <= 0f)
+                hull.RemoveAt(hull.Count - 1);
+            hull.Add(sorted[i]);
         }
 
-        for (int i = 0; i < k - 1; i++) hull.Add(result[i]);
+        int lower = hull.Count + 1;
+        for (int i = sorted.Count - 2; i >= 0; i--)
+        {
+            while (hull.Count >= lower && Cross(hull[hull.Count - 2], hull[hull.Count - 1], sorted[i]) <= 0f)
+                hull.RemoveAt(hull.Count - 1);
+            hull.Add(sorted[i]);
+        }
+
+        hull.RemoveAt(hull.Count - 1);
     }
 
-    // Shoelace formula over the points in order.
+    // Shoelace formula.
     public static float AreaOfSortedPolygon(IList<Vector2> polygon)
     {
-        float twiceArea = 0;
-        int n = polygon.Count;
-        for (int i = 0; i < n; i++)
-        {
-            Vector2 p = polygon[i];
-            Vector2 q = polygon[(i + 1) % n];
-            twiceArea += p.x * q.y - q.x * p.y;
-        }
-        return Mathf.Abs(twiceArea) * 0.5f;
+        return Mathf.Abs(SignedArea(polygon));
     }
 
-    // Area centroid of the polygon; the mean of the points when it has no area.
     public static Vector2 CalculateCentroid(IList<Vector2> polygon)
     {
-        int n = polygon.Count;
-        if (n == 0) return Vector2.zero;
+        int count = polygon.Count;
+        if (count == 0)
+            return Vector2.zero;
 
-        float twiceArea = 0, cx = 0, cy = 0;
-        for (int i = 0; i < n; i++)
+        float signedArea = SignedArea(polygon);
+        if (Mathf.Abs(signedArea) < 1e-6f)
         {
-            Vector2 p = polygon[i];
-            Vector2 q = polygon[(i + 1) % n];
-            float cross = p.x * q.y - q.x * p.y;
-            twiceArea += cross;
-            cx += (p.x + q.x) * cross;
-            cy += (p.y + q.y) * cross;
+            Vector2 mean = Vector2.zero;
+            foreach (Vector2 p in polygon)
+                mean += p;
+            return mean / count;
         }
 
-        if (Mathf.Abs(twiceArea) < 1e-6f)
+        float cx = 0f, cy = 0f;
+        for (int i = 0; i < count; i++)
         {
-            Vector2 sum = Vector2.zero;
-            for (int i = 0; i < n; i++) sum += polygon[i];
-            return sum / n;
+            Vector2 a = polygon[i];
+            Vector2 b = polygon[(i + 1) % count];
+            float cross = a.x * b.y - b.x * a.y;
+            cx += (a.x + b.x) * cross;
+            cy += (a.y + b.y) * cross;
         }
-        return new Vector2(cx / (3 * twiceArea), cy / (3 * twiceArea));
+        float factor = 1f / (6f * signedArea);
+        return new Vector2(cx * factor, cy * factor);
     }
 
-    static float Cross(Vector2 o, Vector2 a, Vector2 b)
+    private static float SignedArea(IList<Vector2> polygon)
+    {
+        float sum = 0f;
+        int count = polygon.Count;
+        for (int i = 0; i < count; i++)
+        {
+            Vector2 a = polygon[i];
+            Vector2 b = polygon[(i + 1) % count];
+            sum += a.x * b.y - b.x * a.y;
+        }
+        return 0.5f * sum;
+    }
+
+    private static float Cross(Vector2 o, Vector2 a, Vector2 b)
     {
         return (a.x - o.x) * (b.y - o.y) - (a.y - o.y) * (b.x - o.x);
     }
