@@ -1,5 +1,6 @@
 using TellaDor.Logging;
 using TellaDor.Services;
+using TellaDor.Services.Network.Messages;
 using TellaDor.Vehicles;
 using System;
 using Zenject;

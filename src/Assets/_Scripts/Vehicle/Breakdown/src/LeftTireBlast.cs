@@ -70,6 +70,8 @@ namespace VehicleDynamics.Breakdown
             base.Break();
         }
 
+        private Vector3 blastPosition;
+
         private void Blast()
         {
             blastPosition = vehicleBase.GetWheelLocalPosition(GetWheel());
