@@ -8,6 +8,16 @@ namespace VehicleFactory
 	[Serializable]
 	public abstract class GlobalPieceCollection
 	{
+		// The pieces a loading collection registers, and those of them still being loaded.
+		protected List<VehiclePiece> allPieces;
+		protected List<VehiclePiece> remainingPiecesToBeLoaded;
+
+		// By default every set VehiclePiece field; a collection may list its pieces itself.
+		protected virtual void RegisterAllPieces()
+		{
+			allPieces = new List<VehiclePiece>(GetPieces());
+		}
+
 		// Every VehiclePiece field of the collection (declared in it or in its bases) that is set.
 		public IEnumerable<VehiclePiece> GetPieces()
 		{

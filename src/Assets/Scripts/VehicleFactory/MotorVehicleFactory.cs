@@ -32,6 +32,8 @@ namespace VehicleFactory
 			return Spawn<GameObject>(pieces.cameraPivotPrefab);
 		}
 
+		public GameObject InstantiateRearviewPivots() => Spawn<GameObject>(pieces.rearviewPivotsPrefab);
+
 		public Fork InstantiateFork() => Spawn<Fork>(pieces.gadget0Prefab);
 
 		public GameObject InstantiateFrontContainer() => Spawn<GameObject>(pieces.gadget0Prefab);

@@ -16,6 +16,17 @@ namespace Perception.Sensor
 
         protected abstract void Sense();
 
+        // The controller that holds the sensor switches it with itself.
+        public virtual void OnEnable()
+        {
+            enabled = true;
+        }
+
+        public virtual void OnDisable()
+        {
+            enabled = false;
+        }
+
         public virtual void FinalizeInScene()
         {
         }
