@@ -21,6 +21,10 @@ namespace Perception.Stimulus
 
         public override object Source => node;
 
+        public object Node => node;
+
+        public bool PedestrianNode => isPedestrianCrossing;
+
         public override void Update()
         {
         }

@@ -21,6 +21,10 @@ namespace Perception.Stimulus
 
         public override object Source => vehicle;
 
+        public string VehicleType => isEmergency ? "Emergency" : "Vehicle";
+
+        public float Distance => distance;
+
         public override void Update()
         {
             Vector3 offset = vehicle.position - awareBy.Position;
