@@ -1,5 +1,3 @@
-using PhysicEnvironmentService;
-using TellaDor.Data.Context;
 using VehicleDynamics;
 using VehicleFactory;
 using Zenject;

@@ -242,7 +242,7 @@ namespace TellaDor.Services
         /// <param name="onNetSpawn">Subscriber linstening to net object instantiation process</param>
         public void NetCreate(GameObject prefab, Action<GameObject> onNetSpawn)
         {
-            if (!netService.IsConnected() || !prefab.IsNetGameObject()) //Local
+            if (!netService.IsConnected() || !NetGameObjectUtils.IsNetGameObject(prefab)) //Local
             {
                 Spawn(prefab, onNetSpawn);
             }

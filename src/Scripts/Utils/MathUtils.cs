@@ -50,4 +50,10 @@ public static class MathUtils
             angle += 360f;
         return angle;
     }
+
+    /// <summary>Turns each angle (degrees) of a set of Euler angles into the range (-180, 180].</summary>
+    public static Vector3 ToNegativeAngle(Vector3 angles)
+    {
+        return new Vector3(ToNegativeAngle(angles.x), ToNegativeAngle(angles.y), ToNegativeAngle(angles.z));
+    }
 }

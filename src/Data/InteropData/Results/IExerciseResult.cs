@@ -7,5 +7,14 @@ namespace TellaDor.Services.Interop
     {
         /// <summary>Statistic values by StatisticId header.</summary>
         Dictionary<string, string> Statistics { get; }
+
+        /// <summary>The exercise's events (vehicle, environment, breakdowns...).</summary>
+        List<EventHistory> Events { get; }
+
+        /// <summary>The infractions and driving errors committed.</summary>
+        List<InfractionHistoryLog> Infractions { get; }
+
+        /// <summary>The goals reached.</summary>
+        List<string> Goals { get; }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using TellaDor.Configuration;
-using TellaDor.Event;
 using TellaDor.Exceptions;
 using TellaDor.Log;
 using TellaDor.Services.Interop;
