@@ -4,6 +4,7 @@ using UnityEngine;
 public class OverHeatSmokeDescriptor : BaseVehicleDescriptor
 {
     public GameObject smokePrefab;
+    public Vector3 smokePosition;
     public override bool ValidateDescriptor()
     {
         if (ObjectUtil.IsNull(smokePrefab))

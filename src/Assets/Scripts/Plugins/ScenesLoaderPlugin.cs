@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Terrain.Setting;
 using TellaDor.HUD;
 using TellaDor.Services.Orchestrator.Plugins;
 using TellaDor.TerrainLoader;

@@ -1,4 +1,3 @@
-using TellaDor.Services.Config;
 using System;
 using System.Collections.Generic;
 using System.Linq;

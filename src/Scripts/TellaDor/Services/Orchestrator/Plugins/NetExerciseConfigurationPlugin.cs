@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TellaDor.Configuration;
 using TellaDor.HUD;
+using TellaDor.Services.Network.Messages;
 using UnityEngine;
 using UnityEngine.Networking;
 using Zenject;
