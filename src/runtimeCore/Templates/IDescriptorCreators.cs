@@ -1,7 +1,9 @@
-// The project's IDescriptorCreators: a creator that CreatorTemplates finds by reflection (its static Create(GameObject)
-// from DescriptorCreators) and asks to build the objects its descriptor describes for the simulator mode.
 using TellaDor.SimulatorModes;
 
+/// <summary>
+/// A creator of the objects a descriptor on a prefab describes (graphics, materials, plates, wheel pivots...), which
+/// CreatorTemplates finds by reflection, makes from a game object (its static Create) and runs for a mode.
+/// </summary>
 public interface IDescriptorCreators
 {
     void CreateGOs(Mode mode);

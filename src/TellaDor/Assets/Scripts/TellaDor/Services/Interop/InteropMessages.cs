@@ -29,17 +29,6 @@ namespace TellaDor.Services
         public ExerciseConfig ExerciseConfig;
     }
 
-    /// <summary>Free practice offered to the student; Enabled "0" withdraws it.</summary>
-    public class FreeExercise
-    {
-        public string Enabled;
-
-        public bool IsFreeExercise()
-        {
-            return Enabled != "0";
-        }
-    }
-
     public class LoginResponse : InteropResponse
     {
         public string SessionID;
