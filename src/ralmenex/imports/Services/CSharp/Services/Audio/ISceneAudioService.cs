@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TellaDor.ExceptionManagement.Log.Serializable;
 using TellaDor.Services.Audio.Managers;
 using VehicleDynamics;
 using Zenject;
