@@ -1,6 +1,5 @@
 using TellaDor.Services;
 using UnityEngine;
-using Utils;
 using Zenject;
 
 // The project's ISceneryCargoManager: the public surface of SceneryCargoManager, which implements it.

@@ -36,6 +36,7 @@ namespace TellaDor.Services.Network.Messages
         VEHICLE_INFO = 130,
         VEHICLE_TRANSFORM_SYNCS = 131,
         CLIENT_LEAVING = 132,
-        CLOSING_PI = 133
+        CLOSING_PI = 133,
+        DEFORMABLE_MESH_TILE = 134
     }
 }
