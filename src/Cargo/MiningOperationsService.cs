@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Assets.tellador.platform.DeformableMeshes;
 using TellaDor.Services.Network.Messages;
 using TellaDor.SimulatorModes;
 using UnityEngine;
@@ -11,8 +12,9 @@ namespace TellaDor.Services
     /// <summary>
     /// The mining operations of a scene. At InitializeInScene it readies the scene's cargo manager (the
     /// SceneryCargoManager of the scene, or a new one), the remote unload zone (cargo unloaded by the other
-    /// simulators), the dumper spawner and the deformable ground zones (server mode in the simulator, client mode in
-    /// the instructor station, which mimics the tiles sent over the network). Once the main vehicle is in the scene it
+    /// simulators), the dumper spawner and the deformable ground zones through a DeformableMeshController (server mode
+    /// with level of detail in the simulator; client mode in the instructor station, which mimics the tiles sent over
+    /// the network). Once the main vehicle is in the scene it
     /// builds the pool of dumper trucks (instances of the dumper prefab) and raises IsVehiclePoolReady. A dumper sent
     /// away goes back to the pool when it stops at the end of its path.
     /// </summary>
@@ -64,6 +66,7 @@ namespace TellaDor.Services
         private readonly List<TSTrafficAI> _usedDumpers = new List<TSTrafficAI>();
         private readonly Dictionary<int, DeformableMeshZone> _meshZones = new Dictionary<int, DeformableMeshZone>();
         private NetworkMessageID _meshTileMessageId;
+        private DeformableMeshController _meshController;
 
         public void InitializeInScene(IExerciseConfiguration exerciseConfiguration)
         {
@@ -86,12 +89,13 @@ namespace TellaDor.Services
             if (isClient)
                 _meshTileMessageId = _netService.RegisterClientMessageHandler<DeformableMeshTileNetMessage>(NetMessageType.DEFORMABLE_MESH_TILE, OnMeshTileReceived);
 
-            foreach (DeformableMeshZone zone in FindObjectsOfType<DeformableMeshZone>())
-            {
-                _container.Inject(zone);
-                zone.InitZone(isClient);
+            _meshController = gameObject.AddComponent<DeformableMeshController>();
+            if (isClient)
+                _meshController.InitializeInClientMode(_container, new DeformableMeshLODFactory());
+            else
+                _meshController.InitializeInServerMode(_container, new DeformableMeshLODFactory());
+            foreach (DeformableMeshZone zone in _meshController.DeformableMeshZones)
                 _meshZones[zone.Id] = zone;
-            }
 
             _dumperSpawner = FindObjectOfType<CargoDumperSpawnerManager>();
             if (_dumperSpawner == null)
@@ -122,8 +126,8 @@ namespace TellaDor.Services
                 _netService.UnRegisterClientMessageHandler(_meshTileMessageId);
             _meshTileMessageId = null;
 
-            foreach (DeformableMeshZone zone in _meshZones.Values)
-                zone.Dispose();
+            if (_meshController != null)
+                _meshController.Dispose();
             _meshZones.Clear();
 
             foreach (TSTrafficAI dumper in _freeDumpers)
