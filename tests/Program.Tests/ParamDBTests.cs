@@ -1,0 +1,36 @@
+using System.IO;
+using TellaDor.Configuration;
+using Xunit;
+
+namespace Program.Tests
+{
+    public class ParamDBTests
+    {
+        private static readonly string Data =
+            Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../data"));
+
+        [Fact]
+        public void ShippedEncryptedExerciseParametersLoad()
+        {
+            var db = ParamDB.LoadConfigFile(Path.Combine(Data, "configuration/data/ExerciseParameters.xml"));
+
+            Assert.Empty(db.Parameters);
+            Assert.Null(db.GetParamByID("Exercise_Duration"));
+        }
+
+        [Fact]
+        public void SavedDatabaseIsEncryptedAndFindsAParameterByKeyOrAlias()
+        {
+            var file = Path.Combine(Directory.CreateTempSubdirectory("paramdb").FullName, "params.xml");
+            var db = new ParamDB();
+            db.Parameters = new[] { new ExerciseParam("Exercise_Duration", "600", "Duration", "Seconds") { Alias = "duration" } };
+
+            ParamDB.SaveConfigFile(db, file);
+            var loaded = ParamDB.LoadConfigFile(file);
+
+            Assert.DoesNotContain("Exercise_Duration", File.ReadAllText(file));
+            Assert.Equal("600", loaded.GetParamByID("Exercise_Duration").value);
+            Assert.Same(loaded.GetParamByID("Exercise_Duration"), loaded.GetParamByID("duration"));
+        }
+    }
+}
