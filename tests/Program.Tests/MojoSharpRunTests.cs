@@ -5,6 +5,8 @@ using MojoSharp;
 using MojoSharp.Compilator;
 using MojoSharp.Machine;
 using MojoSharp.Parseator.Report;
+using MojoSharp.SmartObjects;
+using UnityEngine.StandIn;
 using UnityEngine;
 using Xunit;
 
@@ -70,6 +72,33 @@ namespace Program.Tests
             finally
             {
                 vm.Destroy();
+                UnityEngine.Object.DestroyImmediate(manager.gameObject);
+            }
+        }
+
+        [Fact]
+        public void TriggerRunsItsScriptAtMostOncePerFrame()
+        {
+            var (manager, _) = Machine();
+            var trigger = new GameObject("Gate").AddComponent<SmartTrigger>();
+            try
+            {
+                trigger.AddMethod("OnHit", new Compiler().Compile("Objective.Declare(\"hits\", 9)\n Objective.Increase(\"hits\")"));
+                Player.Run(1);
+
+                trigger.OnHit();
+                trigger.OnHit();
+                Player.Run(1);
+                trigger.OnHit();
+
+                var hits = (Func<int?>)(() => manager.Context.Objectives.GetValue("hits")?.CurrentValue);
+                WaitFor(() => hits() == 2);
+                Thread.Sleep(200);
+                Assert.Equal(2, hits());
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(trigger.gameObject);
                 UnityEngine.Object.DestroyImmediate(manager.gameObject);
             }
         }
