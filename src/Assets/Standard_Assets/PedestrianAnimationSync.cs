@@ -60,7 +60,7 @@ public class PedestrianAnimationSync : NetAuthorityBehaviour
 
     private void GetParentAnimator()
     {
-        if (ObjectUtil.IsNotNull(animator))
+        if (ObjectUtil.IsNotNull(this.animator))
             return;
 
         var parentTransform = transform;

@@ -1,4 +1,3 @@
-using TellaDor.Logger;
 using UnityEngine;
 
 namespace TellaDor.Services.Bus

@@ -23,6 +23,8 @@ public class SandContainer: CMaterialContainer {
 
     [Tooltip("Vector de dirección óptimo de la pala para cavar o empujar arena.")]
     public Transform _optimumShovelDirection;
+    private Vector3 prevOptimumShovelDirection;
+    public Vector3 angleSign;
 
     [Tooltip("Marca el límite superior de la pala para calcular la altura de la misma. Esta información se utiliaz para calcular la cantidad de arena que " +
              "se manipula respecto al tamaño de la pala")]

@@ -17,8 +17,8 @@ public class ExecuteFinalBatchProcess : MonoBehaviour
         {
             ProcessStartInfo p = new ProcessStartInfo();
             p.WindowStyle = ProcessWindowStyle.Hidden;
-            p.WorkingDirectory = TellaDor.IO.FileNames.GetApplicationPath();
-            p.FileName = TellaDor.IO.FileNames.GetApplicationPath() + "FinalBatch.bat";
+            p.WorkingDirectory = FileNamesPaths.GetApplicationPath();
+            p.FileName = FileNamesPaths.GetApplicationPath() + "FinalBatch.bat";
             p.Arguments = "";
             Process.Start(p);
 

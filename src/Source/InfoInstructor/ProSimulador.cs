@@ -3,7 +3,6 @@ using TellaDor.Devices;
 using TellaDor.Exceptions;
 using System;
 using System.Runtime.InteropServices;
-using ConversionManager=TellaDor.Conversion.ConversionManager;
 
 public class ProSimulador
 {

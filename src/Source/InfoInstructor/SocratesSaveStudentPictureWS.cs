@@ -1,4 +1,3 @@
-using TellaDor.Services.SOAP;
 using TellaDor.Constants;
 using TellaDor.IO;
 using System;
