@@ -51,7 +51,18 @@ namespace TellaDor.Services
         [Inject] private ISimulatorModes _simMode;
         [Inject] private VehicleDynamics.IVehicleService _vehicleService;
 
-        public override event ServiceReady OnServiceReady;
+        private ServiceReady _onServiceReady;
+
+        // Scene objects injected after the service is ready (a vehicle spawned later) are told at once.
+        public override event ServiceReady OnServiceReady
+        {
+            add
+            {
+                _onServiceReady += value;
+                if (IsServiceReady && value != null) value(this);
+            }
+            remove { _onServiceReady -= value; }
+        }
         public override event ServiceInitializationFailed OnServiceFailed;
 
         public event Action IsVehiclePoolReady;
@@ -107,7 +118,7 @@ namespace TellaDor.Services
 
             logger.Log(ServiceName, string.Format("{0} deformable zones, dumper prefab {1}", _meshZones.Count, _dumperPrefab != null ? _dumperPrefab.name : "none"));
             IsServiceReady = true;
-            OnServiceReady?.Invoke(this);
+            _onServiceReady?.Invoke(this);
         }
 
         public void OnExerciseEndInScene()
