@@ -39,12 +39,12 @@ public class VehiclePerceptionAudioManager : BaseAudioManager
 
     bool ShouldPlayBlindRight()
     {
-        return perception.IsEntityInBlindSpotOnTheRight && inputService.GetButton(global::Input.BLINKER_RIGHT);
+        return perception.IsEntityInBlindSpotOnTheRight && inputService.GetButton((int)SimpleCarKeys.LIGHT_SIGNAL_RIGHT);
     }
 
     bool ShouldPlayBlindLeft()
     {
-        return perception.IsEntityInBlindSpotOnTheLeft && inputService.GetButton(global::Input.BLINKER_LEFT);
+        return perception.IsEntityInBlindSpotOnTheLeft && inputService.GetButton((int)SimpleCarKeys.LIGHT_SIGNAL_LEFT);
     }
 
     void PlayBlind()

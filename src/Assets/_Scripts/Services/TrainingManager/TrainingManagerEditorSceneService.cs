@@ -221,7 +221,7 @@ namespace TellaDor.Services.TrainingManager
 
         private Vector3 CalculatePanelPosition(Transform panelTransform)
         {
-            var position = Input.mousePosition;
+            var position = UnityEngine.Input.mousePosition;
             Rect panelRect = (panelTransform as RectTransform).rect;
 
             // If the panel doesnt fit on the width, set the x position to fit in the screen

@@ -1,6 +1,7 @@
 using HutongGames.PlayMaker;
 using TellaDor.Log;
 using TellaDor.Services;
+using TellaDor.Services.Network.Messages;
 using Zenject;
 using SimulatorModes = TellaDor.SimulatorModes;
 using UnityEngine;
@@ -44,13 +45,13 @@ namespace TellaDor.PlayMaker.Actions
 
             // Si es Trainer
             if (simulatorMode.IsInstructorMode())
-                netMessageService.ClientSendMessageToServer(MessageTypes.CLIENT_LEAVING);
+                netMessageService.ClientSendMessageToServer(NetMessageType.CLIENT_LEAVING);
 
             if (simulatorMode.IsSimulationMode())
             {
                 piLeavingSingal.Listen(OnPIAck);
                 piClosedClosedSingal.Listen(OnPIFinished);
-                netMessageService.ClientSendMessageToServer(MessageTypes.CLOSING_PI);
+                netMessageService.ClientSendMessageToServer(NetMessageType.CLOSING_PI);
             }
 
             // Se espera respuesta de ACK durante 5 segundos.
