@@ -6,9 +6,9 @@ using TellaDor.Services;
 // The project's IOutputService: the public surface of OutputService, which implements it, plus IGlobalService.
 namespace TellaDor.Services
 {
-    public interface IOutputService : IGlobalService
+    public interface IOutputService : IGlobalService, IDisposable
     {
-        void Dispose();
+
         void StartFeelingOutput();
         void SetDefaultFeeling();
         void UpdateSelfAligningTorque(float intensity);
