@@ -4,6 +4,8 @@ using TellaDor.Services.Audio;
 using TellaDor.Services.Telemetry;
 using TellaDor.Services.VR;
 using UnityEngine;
+using ResourceSystem.AssetBundleSystem;
+using ResourceSystem.AssetBundleSystem.Tellador;
 
 public class GlobalServicesInstaller : SMKMonoInstaller
 {
@@ -75,6 +77,14 @@ public class GlobalServicesInstaller : SMKMonoInstaller
         if (loadAssetsFrom == LoadFromSource.Bundle)
         {
             Container.BindAllInterfaces<AssetBundleService>().To<AssetBundleService>().FromPrefab(assetBundleService).AsSingle();
+            Container.BindAllInterfacesAndSelf<AssetBundleLoaderRaw>().To<AssetBundleLoaderRaw>().AsSingle();
+            Container.BindAllInterfacesAndSelf<ManifestManager>().To<ManifestManager>().FromPrefab(assetBundleService).AsSingle();
+            Container.BindAllInterfacesAndSelf<VariantManager>().To<VariantManager>().FromPrefab(assetBundleService).AsSingle();
+            Container.BindAllInterfacesAndSelf<LoadManager>().To<LoadManager>().FromPrefab(assetBundleService).AsSingle();
+            Container.BindAllInterfacesAndSelf<NetAssetBundleMap>().To<NetAssetBundleMap>().FromPrefab(assetBundleService).AsSingle();
+            Container.BindAllInterfacesAndSelf<AssetBundleManager>().To<AssetBundleManager>().FromPrefab(assetBundleService).AsSingle();
+            Container.BindAllInterfacesAndSelf<TelladorAssetBundleTranslator>().To<TelladorAssetBundleTranslator>().FromPrefab(assetBundleService).AsSingle();
+            Container.BindAllInterfacesAndSelf<NetRegistryAssetsFromBundleFeeder>().To<NetRegistryAssetsFromBundleFeeder>().FromPrefab(assetBundleService).AsSingle();
         }
     }
 }
