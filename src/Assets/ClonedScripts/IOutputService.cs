@@ -3,12 +3,11 @@ using UnityEngine;
 using Zenject;
 using TellaDor.Services;
 
-// The project's IOutputService: the public surface of OutputService, which implements it, plus IGlobalService.
+// The project's IOutputService: the public surface of OutputService, which implements it, plus IGlobalService and IDisposable (the output installer binds it as one).
 namespace TellaDor.Services
 {
-    public interface IOutputService : IGlobalService
+    public interface IOutputService : IGlobalService, System.IDisposable
     {
-        void Dispose();
         void StartFeelingOutput();
         void SetDefaultFeeling();
         void UpdateSelfAligningTorque(float intensity);
