@@ -1,4 +1,5 @@
 using UnityEngine;
+using TellaDor.Services;
 using Zenject;
 
 public class MiniMapServiceInstaller : JALTALORMonoInstaller
