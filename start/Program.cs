@@ -107,7 +107,7 @@ namespace Start
         {
             return names.Select(n =>
             {
-                Type type = Game.GetType(n);
+                Type type = Game.GetTypes().FirstOrDefault(t => t.Name == n && typeof(Component).IsAssignableFrom(t));
                 if (type == null) Console.WriteLine("[Start] " + n + " is not in the build yet: skipped");
                 return type;
             }).Where(t => t != null).ToArray();

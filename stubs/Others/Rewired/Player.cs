@@ -85,7 +85,8 @@ namespace Rewired
                 if (!assigned.Contains(controller)) assigned.Add(controller);
             }
 
-            // A custom controller asked for by a tag that no configuration set up is made then and given to the player.
+            // A custom controller asked for by a tag that no configuration set up is made then and given to the player,
+            // with an empty map of its own (no element bound yet).
             public T GetControllerWithTag<T>(string tag) where T : Controller
             {
                 T found = assigned.OfType<T>().FirstOrDefault(c => c.tag == tag);
@@ -94,6 +95,7 @@ namespace Rewired
                     int id = assigned.OfType<CustomController>().Count();
                     var made = new CustomController(id, tag, tag);
                     assigned.Add(made);
+                    maps.AddMap(new ControllerMap { controllerId = id, controllerType = ControllerType.Custom });
                     found = (T)(Controller)made;
                 }
                 return found;
@@ -139,7 +141,7 @@ namespace Rewired
         static bool IsPressed(float value) => Math.Abs(value) >= 0.5f;
 
         // Value of an action from the enabled maps of this player's controllers: the element of largest magnitude.
-        // A custom controller with no map in this player binds its elements to the actions of the same name.
+        // A custom controller with no bound element in this player binds its elements to the actions of the same name.
         float ReadAction(int actionId)
         {
             if (!isPlaying) return 0f;
@@ -148,7 +150,7 @@ namespace Rewired
             foreach (Controller c in controllers.assigned)
             {
                 if (c.type != ControllerType.Custom || actionName == null) continue;
-                if (controllers.maps.GetAllMaps().Any(m => m.controllerId == c.id && m.controllerType == ControllerType.Custom)) continue;
+                if (controllers.maps.GetAllMaps().Any(m => m.controllerId == c.id && m.controllerType == ControllerType.Custom && m.AllMaps.Count > 0)) continue;
                 float v = c.GetElementValue(actionName);
                 if (Math.Abs(v) > Math.Abs(best)) best = v;
             }
