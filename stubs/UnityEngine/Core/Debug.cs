@@ -136,6 +136,7 @@ namespace UnityEngine
                 string prefix = type == LogType.Log ? "" : "[" + type + "] ";
                 if (type == LogType.Log || type == LogType.Warning) Console.Out.WriteLine(prefix + text);
                 else Console.Error.WriteLine(prefix + text);
+                if (type == LogType.Exception && stack.Length > 0) Console.Error.WriteLine(stack);
             }
             Application.RaiseLog(text, stack, type, PlayerLoop.MainThreadId == -1 || System.Threading.Thread.CurrentThread.ManagedThreadId == PlayerLoop.MainThreadId);
         }
