@@ -3,6 +3,7 @@
 // player loop. Installers and scene components are named by type, as a scene file names them: one that is not in
 // the build is reported and skipped.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -28,7 +29,9 @@ namespace Start
         static readonly string[] TrainingManagerInstallers = { "TrainingManagerSceneInstaller", "TrainingManagerCameraInstaller" };
         static readonly string[] SimulationSceneComponents = { "OrchestratorHelper" };
 
-        static readonly Assembly Game = Assembly.Load("Program");
+        // The program's components by class name, as a scene names its scripts.
+        static readonly Dictionary<string, Type> Components = Assembly.Load("Program").GetTypes()
+            .Where(t => typeof(Component).IsAssignableFrom(t)).GroupBy(t => t.Name).ToDictionary(g => g.Key, g => g.First());
 
         public static int Main(string[] args)
         {
@@ -107,18 +110,13 @@ namespace Start
         {
             return names.Select(n =>
             {
-                Type type = Game.GetTypes().FirstOrDefault(t => t.Name == n && typeof(Component).IsAssignableFrom(t));
-                if (type == null) Console.WriteLine("[Start] " + n + " is not in the build yet: skipped");
+                if (!Components.TryGetValue(n, out Type type)) Console.WriteLine("[Start] " + n + " is not in the build yet: skipped");
                 return type;
             }).Where(t => t != null).ToArray();
         }
 
         // The mode GlobalInstaller chose, read from the statics every installer shares.
-        static bool IsTrainingManager()
-        {
-            object mode = Game.GetType("JALTALORMonoInstaller")?.GetProperty("SimMode", BindingFlags.Public | BindingFlags.Static)?.GetValue(null);
-            return mode?.GetType().GetMethod("IsTrainingManager")?.Invoke(mode, null) is true;
-        }
+        static bool IsTrainingManager() => JALTALORMonoInstaller.SimMode?.IsTrainingManagerMode() == true;
 
         static string FindDataFolder()
         {
