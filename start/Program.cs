@@ -92,16 +92,25 @@ namespace Start
             }
         }
 
-        // Prefabs are engine assets: an installer's GameObject fields get blank placeholders named after the field.
-        static void FillPrefabFields(MonoInstaller installer)
+        // Prefabs and assets are the engine's: an installer's inspector fields that name a prefab, a prefab's component or a
+        // ScriptableObject get blank placeholders named after the field, in its settings classes too.
+        static void FillPrefabFields(object holder)
         {
-            for (Type t = installer.GetType(); t != typeof(MonoInstaller); t = t.BaseType)
+            for (Type t = holder.GetType(); t != null && t != typeof(MonoInstaller) && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool inspector = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
-                    if (inspector && field.FieldType == typeof(GameObject) && field.GetValue(installer) == null)
-                        field.SetValue(installer, Resources.Load<GameObject>(field.Name));
+                    if (!inspector || field.FieldType.IsAbstract) continue;
+                    object value = field.GetValue(holder);
+                    if (value == null && field.FieldType == typeof(GameObject))
+                        field.SetValue(holder, Resources.Load<GameObject>(field.Name));
+                    else if (value == null && typeof(Component).IsAssignableFrom(field.FieldType) && !(holder is MonoInstaller))
+                        field.SetValue(holder, Resources.Load<GameObject>(field.Name + "_" + field.FieldType.Name).AddComponent(field.FieldType));
+                    else if (value == null && typeof(ScriptableObject).IsAssignableFrom(field.FieldType))
+                        field.SetValue(holder, Resources.Load(field.Name, field.FieldType));
+                    else if (value != null && field.FieldType.IsClass && field.FieldType.IsDefined(typeof(SerializableAttribute), false) && !(value is UnityEngine.Object))
+                        FillPrefabFields(value);
                 }
             }
         }

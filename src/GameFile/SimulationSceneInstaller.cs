@@ -26,8 +26,6 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
     public GameObject replayService;
     public GameObject specialScreenService;
     public GameObject frameRateService;
-    public GameObject trafficVehicleFactoryService;
-    public GameObject trafficService;
 
     public Settings settings;
 
@@ -43,7 +41,6 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
         Container.BindInstance((IDisposable)_serviceHelper).AsSingle();
 
         Container.BindAllInterfaces<GlobalSceneryService>().To<GlobalSceneryService>().FromPrefabResource("SceneryService").AsSingle();
-        Container.BindAllInterfaces<SceneryService>().To<SceneryService>().AsSingle();
 
         InstallSceneSignals();
         InstallSceneGuiService();
@@ -257,10 +254,7 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
     // Scene services that the initialization lists name and no other installer binds.
     private void InstallListedSceneServices()
     {
-        Container.BindAllInterfaces<RearviewService>().To<RearviewService>().AsSingle();
         Container.BindAllInterfaces<FrameRateService>().To<FrameRateService>().FromPrefab(frameRateService).AsSingle();
-        Container.BindAllInterfaces<TrafficVehicleFactoryService>().To<TrafficVehicleFactoryService>().FromPrefab(trafficVehicleFactoryService).AsSingle();
-        Container.BindAllInterfaces<TrafficService>().To<TrafficService>().FromPrefab(trafficService).AsSingle();
     }
 
     private void InstallCullingService()

@@ -51,7 +51,10 @@ namespace Zenject
                 if (installer == null) throw new ZenjectException("A null installer was given to " + GetType().Name);
                 c.Inject(installer);
                 installer.Container = c;
-                installer.InstallBindings();
+                // Unity logs what an installer throws; the stand-in then goes on with the next installer, so that the
+                // rest of the scene can still be followed (Zenject would leave the whole context unbuilt).
+                try { installer.InstallBindings(); }
+                catch (Exception e) { Debug.LogException(e); }
             }
 
             foreach (MonoBehaviour mb in toInject) c.Inject(mb);

@@ -67,6 +67,11 @@ namespace UnityEngine
             Object asset = FilesFor(path).Select(f => FromFile(f, type)).FirstOrDefault(a => a != null);
             if (asset == null && type.IsAssignableFrom(typeof(GameObject)))
                 asset = Placeholder(Path.GetFileName(path));
+            else if (asset == null && typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(ScriptableObject))
+            {
+                asset = ScriptableObject.CreateInstance(type); // a blank asset of the asked type
+                asset.name = Path.GetFileName(path);
+            }
             if (asset != null) loadedAssets[(path, type)] = asset;
             return asset;
         }
