@@ -91,6 +91,7 @@ namespace UnityEngine
             string name = Path.GetFileNameWithoutExtension(file);
             try
             {
+                if (ext == ".prefab" && type.IsAssignableFrom(typeof(GameObject))) return PrefabFile.Read(file, Placeholder(name));
                 if (type.IsAssignableFrom(typeof(TextAsset)) && (textExtensions.Contains(ext) || type == typeof(TextAsset)))
                     return new TextAsset(File.ReadAllBytes(file)) { name = name };
                 if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(ScriptableObject))
