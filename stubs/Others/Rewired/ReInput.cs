@@ -1,8 +1,11 @@
 // Stand-in for Rewired: ReInput, the entry point holding the players, controllers and mapping. ReInput.Update runs one
 // input frame: it raises InputSourceUpdateEvent (custom controllers are fed), then every player samples its actions.
+// The actions come from the input configuration file, data/Rewired/Actions.xml.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 
 namespace Rewired
 {
@@ -26,7 +29,7 @@ namespace Rewired
 
             public Player GetPlayer(int playerId) => players.FirstOrDefault(p => p.id == playerId);
 
-            // There is no Rewired configuration file here: a player asked for by a name that is not set up yet is made then.
+            // The configuration file lists no player: a player asked for by a name that is not set up yet is made then.
             public Player GetPlayer(string name) => players.FirstOrDefault(p => p.name == name) ?? AddPlayer(players.Count, name);
 
         }
@@ -49,6 +52,15 @@ namespace Rewired
             readonly List<InputMapCategory> categories = new List<InputMapCategory>();
             readonly List<InputLayout> keyboardLayouts = new List<InputLayout>();
             readonly List<InputLayout> customControllerLayouts = new List<InputLayout>();
+
+            // The actions of the input configuration, as the Input Manager holds them: Rewired/Actions.xml under the data folder.
+            public MappingHelper()
+            {
+                string file = Path.Combine(UnityEngine.Application.dataPath, "Rewired", "Actions.xml");
+                if (!File.Exists(file)) return;
+                foreach (XElement a in XDocument.Load(file).Root.Elements("Action"))
+                    AddAction((int)a.Attribute("id"), (string)a.Attribute("name"), Enum.Parse<InputActionType>((string)a.Attribute("type")));
+            }
 
             public IEnumerable<InputAction> Actions => actions;
             public IEnumerable<InputMapCategory> MapCategories => categories;
