@@ -13,12 +13,16 @@ namespace UnityEngine
     }
 
     // The asset bundles of Unity's build cannot be read here: a file that exists loads as a bundle known by its file
-    // name that holds no asset; a missing file fails (null), as in Unity.
+    // name that holds no asset; a missing file fails (null, with Unity's error in the log), as in Unity.
     public class AssetBundle : Object
     {
         public static AssetBundle LoadFromFile(string path)
         {
-            if (string.IsNullOrEmpty(path) || !File.Exists(path)) return null;
+            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+            {
+                Debug.LogError("Unable to open archive file: " + path);
+                return null;
+            }
             return new AssetBundle { name = Path.GetFileName(path).ToLowerInvariant() };
         }
 
