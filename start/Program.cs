@@ -127,11 +127,14 @@ namespace Start
         // The mode GlobalInstaller chose, read from the statics every installer shares.
         static bool IsTrainingManager() => JALTALORMonoInstaller.SimMode?.IsTrainingManagerMode() == true;
 
+        // As in a Unity build: the data folder sits in the build's folder, and the asset bundles beside that (../../).
+        const string DataFolder = "data/Build/Program_Data";
+
         static string FindDataFolder()
         {
             for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-                if (Directory.Exists(Path.Combine(dir.FullName, "data", "configuration"))) return Path.Combine(dir.FullName, "data");
-            return Path.Combine(Directory.GetCurrentDirectory(), "data");
+                if (Directory.Exists(Path.Combine(dir.FullName, DataFolder, "configuration"))) return Path.Combine(dir.FullName, DataFolder);
+            return Path.Combine(Directory.GetCurrentDirectory(), DataFolder);
         }
     }
 }

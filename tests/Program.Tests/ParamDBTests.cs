@@ -7,7 +7,7 @@ namespace Program.Tests
     public class ParamDBTests
     {
         private static readonly string Data =
-            Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../data"));
+            Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../data/Build/Program_Data"));
 
         [Fact]
         public void ShippedEncryptedExerciseParametersLoad()

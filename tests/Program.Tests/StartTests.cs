@@ -14,7 +14,7 @@ namespace Program.Tests
         [Fact]
         public void BootBindsTheConfigurationFromDataAndTheFakeOutputWithoutDevice()
         {
-            Record.Exception(() => Start.Program.Boot(Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../data"))));
+            Record.Exception(() => Start.Program.Boot(Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../data/Build/Program_Data"))));
             DiContainer project = ProjectContext.Instance.Container;
 
             Assert.Equal("ObrirexCar", project.Resolve<IConfiguration>().GetStrValue("Configuration_ProductModel"));

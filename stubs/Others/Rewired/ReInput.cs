@@ -1,6 +1,6 @@
 // Stand-in for Rewired: ReInput, the entry point holding the players, controllers and mapping. ReInput.Update runs one
 // input frame: it raises InputSourceUpdateEvent (custom controllers are fed), then every player samples its actions.
-// The actions come from the input configuration file, data/Rewired/Actions.xml.
+// The actions come from the input configuration file, Rewired/Actions.xml under the data folder.
 using System;
 using System.Collections.Generic;
 using System.IO;

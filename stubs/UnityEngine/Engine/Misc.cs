@@ -12,8 +12,9 @@ namespace UnityEngine
         void OnAfterDeserialize();
     }
 
-    // The asset bundles of Unity's build cannot be read here: a file that exists loads as a bundle known by its file
-    // name that holds no asset; a missing file fails (null, with Unity's error in the log), as in Unity.
+    // The asset bundles of Unity's build cannot be read here: a file that exists loads as a blank bundle known by its
+    // file name, whose manifest lists no bundle and which holds no other asset; a missing file fails (null, with Unity's
+    // error in the log), as in Unity.
     public class AssetBundle : Object
     {
         public static AssetBundle LoadFromFile(string path)
@@ -26,7 +27,7 @@ namespace UnityEngine
             return new AssetBundle { name = Path.GetFileName(path).ToLowerInvariant() };
         }
 
-        public T LoadAsset<T>(string name) where T : Object => null;
+        public T LoadAsset<T>(string name) where T : Object => name == "AssetBundleManifest" ? new AssetBundleManifest() as T : null;
         public Object LoadAsset(string name) => null;
         public Object[] LoadAllAssets() => new Object[0];
         public string[] GetAllScenePaths() => new string[0];
