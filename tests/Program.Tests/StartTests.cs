@@ -1,6 +1,7 @@
 using System.IO;
 using TellaDor.Configuration;
 using TellaDor.Services;
+using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 
@@ -8,17 +9,19 @@ namespace Program.Tests
 {
     public class StartTests
     {
-        // How far the boot gets: the global installers bind the configuration read from the shipped data/ and, with
-        // no Babel board present, the fake output. (It then stops in GlobalInputInstaller's net controller, which
-        // finds no Rewired map: the input configuration is an engine asset.)
+        // How far the boot gets: the global installers bind the configuration read from the shipped data folder and,
+        // with no Babel board present, the fake output; the scene's OrchestratorHelper then starts every global service
+        // of the list, one at a time, to the end ("---- Starting Simulation").
         [Fact]
-        public void BootBindsTheConfigurationFromDataAndTheFakeOutputWithoutDevice()
+        public void BootInitializesEveryGlobalServiceOfTheList()
         {
-            Record.Exception(() => Start.Program.Boot(Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../data/Build/Program_Data"))));
+            Start.Program.Boot(Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../data/Build/Program_Data")));
+            Player.Run(60);
             DiContainer project = ProjectContext.Instance.Container;
 
             Assert.Equal("ObrirexCar", project.Resolve<IConfiguration>().GetStrValue("Configuration_ProductModel"));
             Assert.IsType<FakeOutputService>(project.Resolve<IOutputService>());
+            Assert.True(project.Resolve<GlobalOrchestratorFromList>().AreServiceInitialized);
         }
     }
 }
