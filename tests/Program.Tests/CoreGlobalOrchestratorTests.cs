@@ -10,10 +10,12 @@ using Zenject;
 namespace Program.Tests
 {
     // A recording stand-in for a collaborator interface the job under test calls but does not rest on: it records
-    // each call, keeps event handlers so a test can raise them, and answers defaults.
+    // each call, keeps event handlers so a test can raise them, and answers what Returns holds for a member
+    // (e.g. "get_ConfigurationInstructor"), otherwise defaults.
     public class Fake : DispatchProxy
     {
         public readonly List<(string Name, object[] Args)> Calls = new List<(string, object[])>();
+        public readonly Dictionary<string, object> Returns = new Dictionary<string, object>();
         private readonly Dictionary<string, Delegate> events = new Dictionary<string, Delegate>();
 
         public static T Of<T>() where T : class => Create<T, Fake>();
@@ -30,6 +32,7 @@ namespace Program.Tests
                 events[method.Name.Substring(7)] = Delegate.Remove(events.GetValueOrDefault(method.Name.Substring(7)), (Delegate)args[0]);
             else
                 Calls.Add((method.Name, args));
+            if (Returns.TryGetValue(method.Name, out var answer)) return answer;
             return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
         }
     }

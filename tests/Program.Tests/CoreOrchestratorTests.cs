@@ -208,5 +208,36 @@ namespace Program.Tests
             Assert.Equal(new[] { "init Scenery" }, steps);
             Assert.Equal(new[] { "Service [" + typeof(ITrafficC) + "] not found" }, failures);
         }
+
+        // The exercise configuration step of the Simulation mode takes the exercise chosen in the menus from the
+        // ContextService, validates its parameters, and fails when no exercise was chosen.
+        [Fact]
+        public void ExerciseConfigurationStepTakesTheChosenExerciseOrFailsWithoutOne()
+        {
+            var failures = new List<(int, int, string)>();
+            var plugins = new List<SimExerciseConfigurationPlugin>();
+            foreach (var chosen in new[] { new TellaDor.ExerciseConfiguration(new ExerciseTemplate("Parking", "Park", "")), null })
+            {
+                var context = new ContextService(new BaseStudent(), null) { CurrentExerciseConfiguration = chosen };
+                context.OriginalExerciseParameteres["VEHICLE_TYPE"] = "BUS";
+                var container = new DiContainer();
+                container.BindInstance<IContextService>(context);
+                container.BindInstance(Fake.Of<TellaDor.Configuration.IConfiguration>());
+                container.BindInstance(Fake.Of<ICoroutineService>());
+                container.BindInstance(gui);
+                container.Bind<SimExerciseConfigurationPlugin>().AsSingle();
+                var plugin = container.Resolve<SimExerciseConfigurationPlugin>();
+                plugin.OnPluginInitialized += p => steps.Add("initialized");
+                plugin.OnPluginError += (group, code, reason) => failures.Add((group, code, reason));
+                plugin.Initialize(new InterludeMessageData(""));
+                Assert.True(context.ExerciseParametersAreValid());
+                plugins.Add(plugin);
+            }
+
+            Assert.Equal(new[] { "initialized" }, steps);
+            Assert.Equal("Parking", plugins[0].ExerciseConfiguration.Id);
+            Assert.Equal("BUS", plugins[0].ExerciseParams["VEHICLE_TYPE"]);
+            Assert.Equal(new[] { ((int)ErrorGUIType.ORCHESTATOR_RETRY, (int)ErrorSubType.CONFIGURATION_FILE_CORRUPTED, "Configuration is Null") }, failures);
+        }
     }
 }
