@@ -13,7 +13,7 @@ namespace Program.Tests
     public class CoreConfigurationTests
     {
         private static readonly string Data =
-            Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../data"));
+            Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../data/Build/Program_Data"));
 
         // A copy of the shipped data/ with the given files replaced (path under configuration/ -> XML text).
         private static string DataWith(params (string file, string xml)[] files)

@@ -19,7 +19,7 @@ namespace Program.Tests
     public class PlayMakerLoginTests
     {
         private static readonly string Data =
-            Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../data"));
+            Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../data/Build/Program_Data"));
 
         private static IConfiguration ShippedConfiguration()
         {

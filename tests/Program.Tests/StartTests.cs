@@ -1,6 +1,7 @@
 using System.IO;
 using TellaDor.Configuration;
 using TellaDor.Services;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
@@ -15,6 +16,8 @@ namespace Program.Tests
         [Fact]
         public void BootInitializesEveryGlobalServiceOfTheList()
         {
+            foreach (GameObject go in Object.FindObjectsOfType<GameObject>()) // what other tests left in the player
+                if (go.transform.parent == null) Object.DestroyImmediate(go);
             Start.Program.Boot(Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../data/Build/Program_Data")));
             Player.Run(60);
             DiContainer project = ProjectContext.Instance.Container;
