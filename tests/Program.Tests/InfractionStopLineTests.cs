@@ -26,7 +26,7 @@ namespace Program.Tests
                 return (proxy, (Fake)(object)proxy);
             }
 
-            public void Raise(string name) => (events.TryGetValue(name, out Delegate d) ? d as Action : null)?.Invoke();
+            public void Raise(string name, params object[] args) => events.GetValueOrDefault(name)?.DynamicInvoke(args);
 
             protected override object Invoke(MethodInfo method, object[] args)
             {
