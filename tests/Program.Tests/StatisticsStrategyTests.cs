@@ -9,7 +9,7 @@ namespace Program.Tests
     public class StatisticsStrategyTests
     {
         // The scene's data bus, where the vehicle publishes its values and the statistics listen.
-        private static LiveDataBusService DataBus()
+        internal static LiveDataBusService DataBus()
         {
             var bus = new GameObject("LiveDataBusService").AddComponent<LiveDataBusService>();
             var container = new DiContainer();
