@@ -1,0 +1,34 @@
+using TellaDor.Services;
+using TellaDor.Services.Passengers;
+using UnityEngine;
+using Xunit;
+using Zenject;
+using static Program.Tests.InfractionStopLineTests;
+
+namespace Program.Tests
+{
+    public class PassengersStopRequestTests
+    {
+        // Job (stop requests at bus stops, BusStopPassengersManager): a request made while no bus stop is chosen
+        // yet is kept for each kind of passenger until it is cleared, and counts as a pending request.
+        [Fact]
+        public void StopRequestBeforeAStopIsChosenIsKeptPerPassengerKind()
+        {
+            var manager = new GameObject("BusStopPassengersManager").AddComponent<BusStopPassengersManager>();
+            var container = new DiContainer();
+            container.BindInstance(Fake.Of<IPassengerFactoryService>().Item1);
+            container.Inject(manager);
+            manager.Init(new BusStopPassengersDescriptor[0]);
+            Assert.False(manager.AnyRequest());
+
+            manager.RequestStop(PassengerType.Handicapped);
+            Assert.True(manager.IsStopRequested(PassengerType.Handicapped));
+            Assert.False(manager.IsStopRequested(PassengerType.Common));
+            Assert.True(manager.AnyRequest());
+
+            manager.ClearRequest(PassengerType.Handicapped);
+            Assert.False(manager.AnyRequest());
+            Object.Destroy(manager.gameObject);
+        }
+    }
+}
