@@ -24,10 +24,29 @@ namespace Program.Tests
             return configuration;
         }
 
-        // Job (Training Manager editor, then the simulator): an exercise made and saved in the editor
-        // (TMConfigMenu.CreateExerciseTemplate, then SaveExerciseTemplate) is a <ExercisesDB> .tm file with its
-        // locutions beside it and a zip of its folder; TrainingManagerGlobalService.LoadExercise plays it: the
-        // exercise becomes the context's current one, its goals the objectives and its locutions localized texts.
+        // An exercise made and saved in the editor (TMConfigMenu.CreateExerciseTemplate, then SaveExerciseTemplate):
+        // its path as the simulator gets it, with Windows separators (the loaders split it on '\'), so a copy is named so.
+        private static string SaveInEditor(DefaultConfiguration configuration)
+        {
+            var editor = new TrainingManagerEditorGlobalService(configuration, null, new LocalizationService(configuration), null);
+            editor.Id = "ex" + System.Guid.NewGuid().ToString("N");
+            editor.CreateExerciseTemplate();
+            editor.CreateExerciseFolders();
+            editor.Title = "Parking";
+            editor.Description = "Park between the cones";
+            editor.AddOrModifyExerciseLocution("goal_park", "Aparca entre los conos");
+            editor.AddExerciseGoal(new TMGoal("goal_park", 2));
+            editor.SaveExerciseTemplate();
+
+            string folder = editor.ExercisePath, id = editor.Exercise.Id;
+            Assert.True(File.Exists(folder + ".zip"));
+            File.Copy(Path.Combine(folder, id + ".tm"), folder + "\\" + id + ".tm");
+            return folder + "\\" + id + ".tm";
+        }
+
+        // Job (Training Manager editor, then the simulator): the saved .tm (<ExercisesDB>) and its locutions file are
+        // played by TrainingManagerGlobalService.LoadExercise: the exercise becomes the context's current one, its
+        // goals the objectives and its locutions localized texts.
         [Fact]
         public void ExerciseSavedInTheEditorLoadsForASimulationRun()
         {
@@ -36,33 +55,47 @@ namespace Program.Tests
             {
                 var configuration = ShippedConfiguration();
                 Player.DataPath = Directory.CreateTempSubdirectory("tm").FullName;
+                string path = SaveInEditor(configuration);
+
                 var localization = new LocalizationService(configuration);
-                var editor = new TrainingManagerEditorGlobalService(configuration, null, localization, null);
-                editor.Id = "ex" + System.Guid.NewGuid().ToString("N");
-                editor.CreateExerciseTemplate();
-                editor.CreateExerciseFolders();
-                editor.Title = "Parking";
-                editor.Description = "Park between the cones";
-                editor.AddOrModifyExerciseLocution("goal_park", "Aparca entre los conos");
-                editor.AddExerciseGoal(new TMGoal("goal_park", 2));
-                editor.SaveExerciseTemplate();
-
-                string folder = editor.ExercisePath, id = editor.Exercise.Id;
-                Assert.True(File.Exists(folder + ".zip"));
-                // The simulator gets the path with Windows separators (it splits it on '\'): name a copy so.
-                string windowsPath = folder + "\\" + id + ".tm";
-                File.Copy(Path.Combine(folder, id + ".tm"), windowsPath);
-
                 var context = new ContextService(new BaseStudent(), null);
                 var player = new TrainingManagerGlobalService();
                 Inject(player, configuration, context, localization);
-                IExerciseTemplate loaded = player.LoadExercise(windowsPath);
+                IExerciseTemplate loaded = player.LoadExercise(path);
 
                 Assert.Equal("Parking", loaded.Title);
                 Assert.Contains(loaded.Parameters, p => p.key == "SESSION_TIME");
                 Assert.Same(loaded, context.CurrentExerciseConfiguration.ExerciseTemplate);
                 Assert.Equal(2, player.GetObjectives().Single(g => g.Alias == "goal_park").Repetitions);
                 Assert.Equal("Aparca entre los conos", localization.Get("goal_park"));
+            }
+            finally
+            {
+                Player.DataPath = saved;
+            }
+        }
+
+        // Job (editor reopens an exercise, TMDialogManager -> LoadExerciseTemplate): the exercise and its locutions
+        // come back, the goals get their texts, and the editor reports the load.
+        [Fact]
+        public void ExerciseSavedInTheEditorReopensWithItsGoalTexts()
+        {
+            var saved = Player.DataPath;
+            try
+            {
+                var configuration = ShippedConfiguration();
+                Player.DataPath = Directory.CreateTempSubdirectory("tm").FullName;
+                string path = SaveInEditor(configuration);
+
+                var editor = new TrainingManagerEditorGlobalService(configuration, null, new LocalizationService(configuration), null);
+                bool reported = false;
+                editor.OnLoadExerciseTemplateSuccess += () => reported = true;
+                editor.LoadExerciseTemplate(path);
+
+                Assert.True(reported);
+                Assert.Equal("Park between the cones", editor.Exercise.Description);
+                Assert.Equal("Aparca entre los conos", editor.Exercise.TrainingManagerExercise.Goals.Single().Text);
+                Assert.Equal("Aparca entre los conos", editor.Localization.Get("goal_park"));
             }
             finally
             {
