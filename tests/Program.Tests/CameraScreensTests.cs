@@ -27,6 +27,7 @@ namespace Program.Tests
                 Player.ResourcesPath = Directory.CreateTempSubdirectory("screens").FullName;
                 File.WriteAllText(Path.Combine(Player.ResourcesPath, "Default.json"),
                     "{\"screens\":[" + Screen("Left") + "," + Screen("Main") + "," + Screen("Right") + "]}");
+                Object.DestroyImmediate(Resources.Load<ScreensConfiguration>("Default")); // an earlier load's asset
                 var (vr, _) = Fake.Of<IGlobalVRService>();
                 var container = new DiContainer();
                 container.BindInstance(configuration);
@@ -46,6 +47,7 @@ namespace Program.Tests
             }
             finally
             {
+                Object.DestroyImmediate(Resources.Load<ScreensConfiguration>("Default"));
                 Player.ResourcesPath = null;
                 Player.DataPath = savedData;
             }
