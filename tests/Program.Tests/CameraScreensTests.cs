@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
-using static Program.Tests.InfractionStopLineTests;
 using static ScreenConfiguration;
 
 namespace Program.Tests
@@ -28,7 +27,7 @@ namespace Program.Tests
                 File.WriteAllText(Path.Combine(Player.ResourcesPath, "Default.json"),
                     "{\"screens\":[" + Screen("Left") + "," + Screen("Main") + "," + Screen("Right") + "]}");
                 Object.DestroyImmediate(Resources.Load<ScreensConfiguration>("Default")); // an earlier load's asset
-                var (vr, _) = Fake.Of<IGlobalVRService>();
+                var (vr, _) = Fake.Pair<IGlobalVRService>();
                 var container = new DiContainer();
                 container.BindInstance(configuration);
                 container.BindInstance(vr);

@@ -12,16 +12,14 @@ namespace Program.Tests
     // Application.xml, SimFleetConfig.xml (web services), the product file and the data files under dataPath.
     public class CoreConfigurationTests
     {
-        private static readonly string Data =
-            Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../data/Build/Program_Data"));
 
         // A copy of the shipped data/ with the given files replaced (path under configuration/ -> XML text).
         private static string DataWith(params (string file, string xml)[] files)
         {
             var dir = Directory.CreateTempSubdirectory("config").FullName;
-            foreach (var source in Directory.GetFiles(Data, "*", SearchOption.AllDirectories))
+            foreach (var source in Directory.GetFiles(TestData.Folder, "*", SearchOption.AllDirectories))
             {
-                var target = Path.Combine(dir, Path.GetRelativePath(Data, source));
+                var target = Path.Combine(dir, Path.GetRelativePath(TestData.Folder, source));
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
                 File.Copy(source, target);
             }
@@ -30,26 +28,10 @@ namespace Program.Tests
             return dir;
         }
 
-        private static DefaultConfiguration Load(string dataPath)
-        {
-            var saved = Player.DataPath;
-            Player.DataPath = dataPath;
-            try
-            {
-                var configuration = new DefaultConfiguration();
-                configuration.Initialize();
-                return configuration;
-            }
-            finally
-            {
-                Player.DataPath = saved;
-            }
-        }
-
         [Fact]
         public void ShippedDataGivesTheProductAndItsExerciseTemplates()
         {
-            var configuration = Load(Data);
+            var configuration = TestData.Configuration();
 
             Assert.True(configuration.IsServiceReady);
             Assert.Equal("ObrirexCar", configuration.GetStrValue("Configuration_ProductModel"));
@@ -62,7 +44,7 @@ namespace Program.Tests
         public void WebServiceValueBeatsProductWhichBeatsTheProductRootAndApplicationDefaults()
         {
             var data = DataWith(
-                ("Application.xml", File.ReadAllText(Path.Combine(Data, "configuration/Application.xml"))
+                ("Application.xml", File.ReadAllText(Path.Combine(TestData.Folder, "configuration/Application.xml"))
                     .Replace("</Configuration>", "<Param key=\"K_Default\" value=\"app\" /><Param key=\"K_Product\" value=\"app\" /><Param key=\"K_Fleet\" value=\"app\" /></Configuration>")),
                 ("products/SimFleetConfig.xml", "<Configuration><Param key=\"K_Fleet\" value=\"fleet\" /></Configuration>"),
                 ("products/product_config_ObrirexCar.xml", "<product><Param key=\"Configuration_ProductRoot\" value=\"Car\" />" +
@@ -70,7 +52,7 @@ namespace Program.Tests
                     "<Param key=\"K_Product\" value=\"product\" /><Param key=\"K_Fleet\" value=\"product\" /><Param key=\"K_Root\" value=\"product\" /></product>"),
                 ("products/product_config_Car.xml", "<product><Param key=\"K_Root\" value=\"root\" /><Param key=\"K_RootOnly\" value=\"root\" /></product>"));
 
-            var configuration = Load(data);
+            var configuration = TestData.Configuration(data);
 
             Assert.Equal("app", configuration.GetStrValue("K_Default"));
             Assert.Equal("product", configuration.GetStrValue("K_Product"));
@@ -86,7 +68,7 @@ namespace Program.Tests
         [Fact]
         public void StoredChoiceIsTakenOnlyWhenInTheKeysDomain()
         {
-            var configuration = Load(DataWith(("Application.xml", File.ReadAllText(Path.Combine(Data, "configuration/Application.xml"))
+            var configuration = TestData.Configuration(DataWith(("Application.xml", File.ReadAllText(Path.Combine(TestData.Folder, "configuration/Application.xml"))
                 .Replace("</Configuration>", "<Param key=\"K_Screen\" value=\"1\"><value>2</value><value>1</value></Param></Configuration>"))));
             try
             {

@@ -11,16 +11,24 @@ namespace Program.Tests
 {
     // A recording stand-in for a collaborator interface the job under test calls but does not rest on: it records
     // each call, keeps event handlers so a test can raise them, and answers what Returns holds for a member
-    // (e.g. "get_ConfigurationInstructor"), otherwise defaults.
+    // (e.g. "get_ConfigurationInstructor") or, computed at each call, what Answers holds for it (by property name for a
+    // getter), otherwise defaults.
     public class Fake : DispatchProxy
     {
         public readonly List<(string Name, object[] Args)> Calls = new List<(string, object[])>();
         public readonly Dictionary<string, object> Returns = new Dictionary<string, object>();
+        public readonly Dictionary<string, Func<object>> Answers = new Dictionary<string, Func<object>>();
         private readonly Dictionary<string, Delegate> events = new Dictionary<string, Delegate>();
 
         public static T Of<T>() where T : class => Create<T, Fake>();
 
         public static Fake Of(object proxy) => (Fake)proxy;
+
+        public static (T, Fake) Pair<T>() where T : class
+        {
+            T proxy = Of<T>();
+            return (proxy, Of(proxy));
+        }
 
         public void Raise(string name, params object[] args) => events.GetValueOrDefault(name)?.DynamicInvoke(args);
 
@@ -32,6 +40,7 @@ namespace Program.Tests
                 events[method.Name.Substring(7)] = Delegate.Remove(events.GetValueOrDefault(method.Name.Substring(7)), (Delegate)args[0]);
             else
                 Calls.Add((method.Name, args));
+            if (Answers.TryGetValue(method.Name.StartsWith("get_") ? method.Name.Substring(4) : method.Name, out var compute)) return compute();
             if (Returns.TryGetValue(method.Name, out var answer)) return answer;
             return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
         }

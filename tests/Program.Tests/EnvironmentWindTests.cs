@@ -3,7 +3,6 @@ using TellaDor.Services.EnvironmentService;
 using UnityEngine;
 using VehicleFactory;
 using Xunit;
-using static Program.Tests.InfractionStopLineTests;
 using static TellaDor.Services.PhysicEnvironmentService;
 
 namespace Program.Tests
@@ -17,11 +16,11 @@ namespace Program.Tests
         [Fact]
         public void ExerciseAndInstructorSetTheWindOnTheVehicle()
         {
-            var (parser, p) = Fake.Of<IVehicleConfigurationParserService>();
+            var (parser, p) = Fake.Pair<IVehicleConfigurationParserService>();
             p.Answers["WindIntesity"] = () => "MODERATE";
             p.Answers["WindDirection"] = () => "EAST";
             p.Answers["WindSpace"] = () => "SELF";
-            var (environment, env) = Fake.Of<IEnvironmentService>();
+            var (environment, env) = Fake.Pair<IEnvironmentService>();
             var drag = new GameObject("Wind").AddComponent<DragForceManager>();
 
             var wind = new PhysicWindManager(drag, parser, environment);

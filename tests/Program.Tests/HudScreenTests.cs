@@ -18,8 +18,6 @@ namespace Program.Tests
     // component(s) named there; ShowMessage then reaches the components that can show messages.
     public class HudScreenTests
     {
-        private static readonly string Data =
-            Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../data/Build/Program_Data"));
 
         private static DiContainer Container(Dictionary<string, string> descriptorsToComponents)
         {
@@ -36,7 +34,7 @@ namespace Program.Tests
         [Fact]
         public void InterludeScreenGetsTheShippedComponentOfItsDescriptorAndShowsTheMessageWithElapsedSeconds()
         {
-            var map = ParamUtils.LoadParamFile(Path.Combine(Data, "configuration/hud/Resources/DescriptorsToHandler.xml"), "map")
+            var map = ParamUtils.LoadParamFile(Path.Combine(TestData.Folder, "configuration/hud/Resources/DescriptorsToHandler.xml"), "map")
                 .Values.ToDictionary(p => p.key, p => p.value);
             var root = new GameObject("InterludeScreen");
             var panel = new GameObject("Panel");

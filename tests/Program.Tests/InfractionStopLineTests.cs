@@ -14,46 +14,22 @@ namespace Program.Tests
 {
     public class InfractionStopLineTests
     {
-        // A stand-in for one of the vehicle's interfaces: members answer what the test set, events can be raised.
-        public class Fake : DispatchProxy
-        {
-            public readonly Dictionary<string, Func<object>> Answers = new Dictionary<string, Func<object>>();
-            private readonly Dictionary<string, Delegate> events = new Dictionary<string, Delegate>();
-
-            public static (T, Fake) Of<T>() where T : class
-            {
-                T proxy = Create<T, Fake>();
-                return (proxy, (Fake)(object)proxy);
-            }
-
-            public void Raise(string name, params object[] args) => events.GetValueOrDefault(name)?.DynamicInvoke(args);
-
-            protected override object Invoke(MethodInfo method, object[] args)
-            {
-                string name = method.Name;
-                if (name.StartsWith("add_")) { events[name.Substring(4)] = Delegate.Combine(events.GetValueOrDefault(name.Substring(4)), (Delegate)args[0]); return null; }
-                if (name.StartsWith("remove_")) { events[name.Substring(7)] = Delegate.Remove(events.GetValueOrDefault(name.Substring(7)), (Delegate)args[0]); return null; }
-                if (Answers.TryGetValue(name.StartsWith("get_") ? name.Substring(4) : name, out Func<object> answer)) return answer();
-                return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
-            }
-        }
-
         private float speed;
         private Fake perception;
 
         // The rule as the infractions prefab holds it, injected with a vehicle whose speed and perception the test drives.
         private StopTriggerInfraction StopLineRule()
         {
-            var (rigidbody, rb) = Fake.Of<IVehicleRigidbody>();
+            var (rigidbody, rb) = Fake.Pair<IVehicleRigidbody>();
             rb.Answers["SpeedInMeterPerSecond"] = () => speed;
-            var (dynamics, dyn) = Fake.Of<IVehicle>();
+            var (dynamics, dyn) = Fake.Pair<IVehicle>();
             dyn.Answers["VehicleRigidbody"] = () => rigidbody;
-            var (sensors, p) = Fake.Of<IVehiclePerceptionController>();
+            var (sensors, p) = Fake.Pair<IVehiclePerceptionController>();
             perception = p;
-            var (vehicle, v) = Fake.Of<IUserVehicle>();
+            var (vehicle, v) = Fake.Pair<IUserVehicle>();
             v.Answers["Dynamics"] = () => dynamics;
             v.Answers["PerceptionController"] = () => sensors;
-            var (vehicles, vs) = Fake.Of<IVehicleService>();
+            var (vehicles, vs) = Fake.Pair<IVehicleService>();
             vs.Answers["MainVehicle"] = () => vehicle;
 
             var rule = new GameObject("StopTriggerInfraction").AddComponent<StopTriggerInfraction>();

@@ -6,13 +6,11 @@ namespace Program.Tests
 {
     public class ParamDBTests
     {
-        private static readonly string Data =
-            Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../data/Build/Program_Data"));
 
         [Fact]
         public void ShippedEncryptedExerciseParametersLoad()
         {
-            var db = ParamDB.LoadConfigFile(Path.Combine(Data, "configuration/data/ExerciseParameters.xml"));
+            var db = ParamDB.LoadConfigFile(Path.Combine(TestData.Folder, "configuration/data/ExerciseParameters.xml"));
 
             Assert.Empty(db.Parameters);
             Assert.Null(db.GetParamByID("Exercise_Duration"));

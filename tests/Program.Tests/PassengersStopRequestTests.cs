@@ -3,7 +3,6 @@ using TellaDor.Services.Passengers;
 using UnityEngine;
 using Xunit;
 using Zenject;
-using static Program.Tests.InfractionStopLineTests;
 
 namespace Program.Tests
 {
@@ -16,7 +15,7 @@ namespace Program.Tests
         {
             var manager = new GameObject("BusStopPassengersManager").AddComponent<BusStopPassengersManager>();
             var container = new DiContainer();
-            container.BindInstance(Fake.Of<IPassengerFactoryService>().Item1);
+            container.BindInstance(Fake.Of<IPassengerFactoryService>());
             container.Inject(manager);
             manager.Init(new BusStopPassengersDescriptor[0]);
             Assert.False(manager.AnyRequest());

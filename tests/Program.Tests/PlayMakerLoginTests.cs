@@ -18,25 +18,6 @@ namespace Program.Tests
     // defaults for what the server left out, into the ContextService and leaves by its Scheduled event.
     public class PlayMakerLoginTests
     {
-        private static readonly string Data =
-            Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../data/Build/Program_Data"));
-
-        private static IConfiguration ShippedConfiguration()
-        {
-            var saved = Player.DataPath;
-            Player.DataPath = Data;
-            try
-            {
-                var configuration = new DefaultConfiguration();
-                configuration.Initialize();
-                return configuration;
-            }
-            finally
-            {
-                Player.DataPath = saved;
-            }
-        }
-
         // The login FSM: a Login state with the action (injected by the FsmInjector on the FSM's GameObject), leaving
         // to Exercise, Menu or Error by the action's events.
         private static (PlayMakerFSM, IInteropService, ContextService) LoginFsm()
@@ -46,7 +27,7 @@ namespace Program.Tests
             var container = new DiContainer();
             container.BindInstance(interop);
             container.BindInstance<IContextService>(context);
-            container.BindInstance(ShippedConfiguration());
+            container.BindInstance<IConfiguration>(TestData.Configuration());
             var go = new GameObject("LoginFSM");
             var fsm = go.AddComponent<PlayMakerFSM>();
             var login = fsm.Fsm.AddState("Login");

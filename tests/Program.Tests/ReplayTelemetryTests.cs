@@ -5,7 +5,6 @@ using TellaDor.Services.Telemetry;
 using TellaDor;
 using Xunit;
 using Zenject;
-using static Program.Tests.InfractionStopLineTests;
 
 namespace Program.Tests
 {
@@ -19,14 +18,14 @@ namespace Program.Tests
         {
             var context = new ContextService(new BaseStudent(), null);
             context.SetVariableValue("TelemetryFilePath", telemetryFile);
-            var (replay, r) = Fake.Of<ISceneReplayService>();
+            var (replay, r) = Fake.Pair<ISceneReplayService>();
             r.Answers["LastReplayIndex"] = () => 100;
             r.Answers["CurrentReplayIndex"] = () => replayIndex;
             var container = new DiContainer();
             container.BindInstance<IContextService>(context);
             container.BindInstance(replay);
-            container.BindInstance(Fake.Of<IGlobalTelemetryService>().Item1);
-            container.BindInstance(Fake.Of<IErrorHandler>().Item1);
+            container.BindInstance(Fake.Of<IGlobalTelemetryService>());
+            container.BindInstance(Fake.Of<IErrorHandler>());
             var telemetry = new ReplayTelemetryService();
             container.Inject(telemetry);
             telemetry.InitializeInScene(null);

@@ -18,7 +18,7 @@ namespace Program.Tests
         {
             foreach (GameObject go in Object.FindObjectsOfType<GameObject>()) // what other tests left in the player
                 if (go.transform.parent == null) Object.DestroyImmediate(go);
-            Start.Program.Boot(Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../data/Build/Program_Data")));
+            Start.Program.Boot(TestData.Folder);
             Player.Run(60);
             DiContainer project = ProjectContext.Instance.Container;
 

@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
-using static Program.Tests.InfractionStopLineTests;
 
 namespace Program.Tests
 {
@@ -62,7 +61,7 @@ namespace Program.Tests
             INetworkMessageService simulatorSide = Station.Join(null), instructorSide = Station.Join(simulatorSide);
 
             var simulator = new NetTelemetryManager();
-            simulator.InitSendMode(Fake.Of<INetworkService>().Item1, simulatorSide, coroutines,
+            simulator.InitSendMode(Fake.Of<INetworkService>(), simulatorSide, coroutines,
                 new[] { new TelemetryData(bus, DataBusKey.Velocity, "Speed", typeof(float)) });
             var instructor = new NetTelemetryManager();
             instructor.InitReceiveMode(instructorSide);

@@ -12,13 +12,11 @@ namespace Program.Tests
 {
     public class TrainingManagerExerciseTests
     {
-        private static readonly string Data =
-            Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../data"));
 
         // The configuration GlobalInstaller makes, read from the shipped data/.
         internal static DefaultConfiguration ShippedConfiguration()
         {
-            Player.DataPath = Data;
+            Player.DataPath = TestData.Folder;
             var configuration = new DefaultConfiguration();
             configuration.Initialize();
             return configuration;
