@@ -99,7 +99,7 @@ public static class SocratesParametersTranslator
         int socrates_val;
         if (int.TryParse(val, out socrates_val))
         {
-            sim_val = string.Format("{0:0.00}", socrates_val / 100f);
+            sim_val = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.00}", socrates_val / 100f);
         }
 	return sim_val;
     }

@@ -53,6 +53,8 @@ namespace Program.Tests
         public void ScheduledExerciseFillsTheContextWithTranslatedSettingsAndDefaults()
         {
             var (fsm, interop, context) = LoginFsm();
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("es-ES"); // the product's country
             try
             {
                 Player.Run(1);
@@ -73,6 +75,7 @@ namespace Program.Tests
             }
             finally
             {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
                 UnityEngine.Object.DestroyImmediate(fsm.gameObject);
             }
         }

@@ -1,4 +1,5 @@
 using TellaDor.Services;
+using TellaDor.Services.Statistics;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -53,6 +54,19 @@ namespace Program.Tests
 
             Assert.Equal(2f, (float)braking.GetResponse(), 2);
             Assert.Equal("<BLINKERS>2</BLINKERS>", blinks.BuildXmlNode());
+        }
+
+        // The gear-shift statistic counts shifts into a gear, not into neutral (0).
+        [Fact]
+        public void GearShiftsDoNotCountNeutral()
+        {
+            var bus = DataBus();
+            var shifts = new StatistCounter(StatisticId.GearNumberOfChanges.Header, DataBusKey.Gear);
+            shifts.SubscribeBus(bus);
+
+            foreach (int gear in new[] { 1, 0, 2, 3 }) bus.Write(DataBusKey.Gear, gear);
+
+            Assert.Equal(3, shifts.GetResponse());
         }
     }
 }

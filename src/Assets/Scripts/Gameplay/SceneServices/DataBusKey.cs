@@ -90,7 +90,7 @@ public sealed class DataBusKey
     public static readonly DataBusKey FuelRate = new DataBusKey(61, "FuelRate");
     public static readonly DataBusKey FullBeamLights = new DataBusKey(62, "FullBeamLights");
     public static readonly DataBusKey GasPedal = new DataBusKey(63, "GasPedal");
-    public static readonly DataBusKey Gear = new DataBusKey(64, "Gear");
+    public static readonly DataBusKey Gear = new DataBusKey(64, "GEARSHIFTS"); // StatistCounter compares it with the gear-shift statistic's header
     public static readonly DataBusKey GearInSecuencial = new DataBusKey(65, "GearInSecuencial");
     public static readonly DataBusKey HandAccelerator = new DataBusKey(66, "HandAccelerator");
     public static readonly DataBusKey HandBrake = new DataBusKey(67, "HandBrake");
