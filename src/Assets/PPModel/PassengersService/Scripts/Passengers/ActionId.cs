@@ -3,7 +3,7 @@ namespace TellaDor.Services.Passengers
 {
     public enum ActionId
     {
-        ResetPassenger = 500,
+        ResetPassenger = 520,
         BusStopCommon,
         UploadCommon,
         BusStopHandicapped,
