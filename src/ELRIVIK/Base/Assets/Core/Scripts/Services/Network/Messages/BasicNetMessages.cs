@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine.Networking;
 
-// The project's simple network messages: no payload, one value, or an error id. UNet serializes public fields.
+// The project's simple network messages: no payload, one value, or an error id; each writes and reads its own fields.
 namespace TellaDor.Services.Network.Messages
 {
     public class EmptyNetMessage : BaseNetMessage
@@ -15,6 +15,16 @@ namespace TellaDor.Services.Network.Messages
         public IntNetMessage() { }
 
         public IntNetMessage(int value) { this.value = value; }
+
+        public override void Serialize(NetworkWriter writer)
+        {
+            writer.Write(value);
+        }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            value = reader.ReadInt32();
+        }
     }
 
     public class FloatNetMessage : BaseNetMessage
@@ -24,6 +34,16 @@ namespace TellaDor.Services.Network.Messages
         public FloatNetMessage() { }
 
         public FloatNetMessage(float value) { this.value = value; }
+
+        public override void Serialize(NetworkWriter writer)
+        {
+            writer.Write(value);
+        }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            value = reader.ReadSingle();
+        }
     }
 
     public class SingleBoolNetMessage : BaseNetMessage
@@ -33,6 +53,16 @@ namespace TellaDor.Services.Network.Messages
         public SingleBoolNetMessage() { }
 
         public SingleBoolNetMessage(bool value) { this.value = value; }
+
+        public override void Serialize(NetworkWriter writer)
+        {
+            writer.Write(value);
+        }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            value = reader.ReadBoolean();
+        }
     }
 
     public class ErrorNetMessage : BaseNetMessage
@@ -42,6 +72,16 @@ namespace TellaDor.Services.Network.Messages
         public ErrorNetMessage() { }
 
         public ErrorNetMessage(NetError errorId) { this.errorId = errorId; }
+
+        public override void Serialize(NetworkWriter writer)
+        {
+            writer.Write((int)errorId);
+        }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            errorId = (NetError)reader.ReadInt32();
+        }
     }
 
     public class CrossingSpawnDistanceNetMessage : BaseNetMessage
@@ -51,6 +91,16 @@ namespace TellaDor.Services.Network.Messages
         public CrossingSpawnDistanceNetMessage() { }
 
         public CrossingSpawnDistanceNetMessage(float distance) { this.distance = distance; }
+
+        public override void Serialize(NetworkWriter writer)
+        {
+            writer.Write(distance);
+        }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            distance = reader.ReadSingle();
+        }
     }
 
     public class NetIdentityNetMessage : BaseNetMessage
@@ -60,6 +110,16 @@ namespace TellaDor.Services.Network.Messages
         public NetIdentityNetMessage() { }
 
         public NetIdentityNetMessage(NetworkInstanceId instanceId) { this.instanceId = instanceId; }
+
+        public override void Serialize(NetworkWriter writer)
+        {
+            writer.Write(instanceId);
+        }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            instanceId = reader.ReadNetworkId();
+        }
     }
 
     public class DestroyRequestNetMessage : BaseNetMessage
@@ -69,6 +129,18 @@ namespace TellaDor.Services.Network.Messages
         public DestroyRequestNetMessage() { }
 
         public DestroyRequestNetMessage(NetworkIdentity identity) { this.identity = identity; }
+
+        public override void Serialize(NetworkWriter writer)
+        {
+            writer.Write(identity.netId);
+        }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            // As UNet reads a NetworkIdentity: by its net id among the spawned objects.
+            UnityEngine.GameObject go = ClientScene.FindLocalObject(reader.ReadNetworkId());
+            identity = go == null ? null : go.GetComponent<NetworkIdentity>();
+        }
     }
 
     public class SpawnRequestNetMessage : BaseNetMessage
@@ -85,6 +157,20 @@ namespace TellaDor.Services.Network.Messages
             this.assetName = assetName;
             this.assetId = assetId;
         }
+
+        public override void Serialize(NetworkWriter writer)
+        {
+            writer.Write(requestId);
+            writer.Write(assetName);
+            writer.Write(assetId);
+        }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            requestId = reader.ReadInt32();
+            assetName = reader.ReadString();
+            assetId = reader.ReadNetworkHash128();
+        }
     }
 
     public class SpawnResponseNetMessage : BaseNetMessage
@@ -98,6 +184,18 @@ namespace TellaDor.Services.Network.Messages
         {
             this.requestId = requestId;
             this.instanceId = instanceId;
+        }
+
+        public override void Serialize(NetworkWriter writer)
+        {
+            writer.Write(requestId);
+            writer.Write(instanceId);
+        }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            requestId = reader.ReadInt32();
+            instanceId = reader.ReadNetworkId();
         }
     }
 }
