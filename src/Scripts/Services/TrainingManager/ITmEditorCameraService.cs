@@ -7,7 +7,7 @@ using Zenject;
 // The project's ITmEditorCameraService: the public surface of TrainingManagerEditorCameraService, which implements it, plus ISceneService.
 namespace TellaDor.Services
 {
-    public interface ITmEditorCameraService : ISceneService
+    public interface ITmEditorCameraService : ISceneService, System.IDisposable
     {
         event CameraPivotChanged OnCameraPivotChanged;
         event LogicCameraCreated OnCameraCreated;
