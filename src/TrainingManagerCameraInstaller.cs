@@ -16,5 +16,7 @@ public class TrainingManagerCameraInstaller : SMKMonoInstaller
         Container.BindInstance(LogicCameraTemplate).WhenInjectedInto<IFactory<LogicCameraSetting, CamParams, ILogicCamera>>();
 
         Container.Bind(typeof(TrainingManagerEditorCameraService), typeof(IAWSCameraService), typeof(ISceneService), typeof(System.IDisposable)).To<TrainingManagerEditorCameraService>().AsSingle();
+
+        Container.BindAllInterfaces<RearviewService>().To<RearviewService>().AsSingle();
     }
 }
