@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using TellaDor.Services;
+using TellaDor.Services.TrainingManager;
+using TellaDor.SimulatorModes;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Zenject;
+
+namespace Program.Tests
+{
+    public class StartTrainingManagerTests
+    {
+        // The Training Manager editor from the start: a copy of the shipped data whose Application.xml names the TM product
+        // (as `-Configuration_ProductModel TM` does on the command line). The TM global list runs to its end, the TM editor's
+        // global service included; the scene orchestrator then finds no exercise in the context (the TM menu scene sets it).
+        [Fact]
+        public void BootInTrainingManagerModeInitializesTheTrainingManagerGlobalList()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "StartTrainingManagerTests", Guid.NewGuid().ToString("N"));
+            Copy(Path.GetFullPath(Path.Combine(TestData.Folder, "../..")), root);
+            string data = Path.Combine(root, "Build/Program_Data");
+            string application = Path.Combine(data, "configuration/Application.xml");
+            File.WriteAllText(application, File.ReadAllText(application).Replace(
+                "key=\"Configuration_ProductModel\" value=\"ObrirexCar\"", "key=\"Configuration_ProductModel\" value=\"TM\""));
+
+            foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>()) // what other tests left in the player
+                if (go.transform.parent == null) UnityEngine.Object.DestroyImmediate(go);
+            Start.Program.Boot(data);
+            Player.Run(60);
+            DiContainer project = ProjectContext.Instance.Container;
+
+            Assert.True(project.Resolve<ISimulatorModes>().IsTrainingManagerMode());
+            Assert.True(project.Resolve<TrainingManagerEditorGlobalService>().IsServiceReady);
+            Assert.True(project.Resolve<GlobalOrchestratorFromList>().AreServiceInitialized);
+            Directory.Delete(root, true);
+        }
+
+        static void Copy(string from, string to)
+        {
+            foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
+                Directory.CreateDirectory(dir.Replace(from, to));
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+                File.Copy(file, file.Replace(from, to));
+        }
+    }
+}
