@@ -109,49 +109,28 @@ namespace HutongGames.PlayMaker
         public void Update()
         {
             transitionsSinceUpdate = 0;
-            FsmState state = ActiveState;
-            if (state == null)
-                return;
-            int entry = entries;
-            foreach (FsmStateAction action in state.Actions)
-            {
-                if (!action.Enabled || action.Finished)
-                    continue;
-                action.OnUpdate();
-                if (entries != entry)
-                    return;
-            }
-            SendFinishedIfDone(state, entry);
+            RunActions(ActiveState, action => action.OnUpdate());
         }
 
-        public void FixedUpdate()
-        {
-            FsmState state = ActiveState;
-            if (state == null)
-                return;
-            int entry = entries;
-            foreach (FsmStateAction action in state.Actions)
-            {
-                if (!action.Enabled || action.Finished)
-                    continue;
-                action.OnFixedUpdate();
-                if (entries != entry)
-                    return;
-            }
-            SendFinishedIfDone(state, entry);
-        }
+        public void FixedUpdate() => RunActions(ActiveState, action => action.OnFixedUpdate());
 
         public void LateUpdate()
         {
-            FsmState state = ActiveState;
-            if (state == null || !HandleLateUpdate)
+            if (HandleLateUpdate)
+                RunActions(ActiveState, action => action.OnLateUpdate());
+        }
+
+        // Calls each enabled, unfinished action of the state, until one of them leaves the state.
+        private void RunActions(FsmState state, Action<FsmStateAction> call)
+        {
+            if (state == null)
                 return;
             int entry = entries;
             foreach (FsmStateAction action in state.Actions)
             {
                 if (!action.Enabled || action.Finished)
                     continue;
-                action.OnLateUpdate();
+                call(action);
                 if (entries != entry)
                     return;
             }
