@@ -1,12 +1,79 @@
 // Stand-in for Unity (UnityEngine.Networking, legacy UNet): messages, the message delegate and the Command/ClientRpc attributes.
 using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine.Networking
 {
+    // A message that does not write itself sends its public fields in declaration order, as UNet's weaver makes it do.
     public abstract class MessageBase
     {
-        public virtual void Deserialize(NetworkReader reader) { }
-        public virtual void Serialize(NetworkWriter writer) { }
+        public virtual void Deserialize(NetworkReader reader) => WeavedFields.Read(reader, this);
+        public virtual void Serialize(NetworkWriter writer) => WeavedFields.Write(writer, this);
+    }
+
+    // The fields the weaver serializes: numbers, bools, strings, enums (as int), net and asset ids, a NetworkIdentity
+    // (by its net id), lists of these, and classes made of these.
+    internal static class WeavedFields
+    {
+        private static FieldInfo[] Fields(object o) =>
+            o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).OrderBy(f => f.MetadataToken).ToArray();
+
+        internal static void Write(NetworkWriter writer, object o)
+        {
+            foreach (FieldInfo f in Fields(o))
+                WriteValue(writer, f.FieldType, f.GetValue(o));
+        }
+
+        internal static void Read(NetworkReader reader, object o)
+        {
+            foreach (FieldInfo f in Fields(o))
+                f.SetValue(o, ReadValue(reader, f.FieldType));
+        }
+
+        private static void WriteValue(NetworkWriter writer, Type t, object v)
+        {
+            if (t.IsEnum || t == typeof(int)) writer.Write(Convert.ToInt32(v));
+            else if (t == typeof(float)) writer.Write((float)v);
+            else if (t == typeof(bool)) writer.Write((bool)v);
+            else if (t == typeof(string)) writer.Write((string)v);
+            else if (t == typeof(NetworkInstanceId)) writer.Write((NetworkInstanceId)v);
+            else if (t == typeof(NetworkHash128)) writer.Write((NetworkHash128)v);
+            else if (t == typeof(NetworkIdentity)) writer.Write(((NetworkIdentity)v).netId);
+            else if (v is IList list)
+            {
+                writer.Write(list.Count);
+                foreach (object item in list)
+                    WriteValue(writer, t.GetGenericArguments()[0], item);
+            }
+            else Write(writer, v);
+        }
+
+        private static object ReadValue(NetworkReader reader, Type t)
+        {
+            if (t.IsEnum) return Enum.ToObject(t, reader.ReadInt32());
+            if (t == typeof(int)) return reader.ReadInt32();
+            if (t == typeof(float)) return reader.ReadSingle();
+            if (t == typeof(bool)) return reader.ReadBoolean();
+            if (t == typeof(string)) return reader.ReadString();
+            if (t == typeof(NetworkInstanceId)) return reader.ReadNetworkId();
+            if (t == typeof(NetworkHash128)) return reader.ReadNetworkHash128();
+            if (t == typeof(NetworkIdentity))
+            {
+                GameObject go = ClientScene.FindLocalObject(reader.ReadNetworkId());
+                return go == null ? null : go.GetComponent<NetworkIdentity>();
+            }
+            object o = Activator.CreateInstance(t);
+            if (o is IList list)
+            {
+                for (int n = reader.ReadInt32(); n > 0; n--)
+                    list.Add(ReadValue(reader, t.GetGenericArguments()[0]));
+                return o;
+            }
+            Read(reader, o);
+            return o;
+        }
     }
 
     public class NetworkMessage

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine.Networking;
 
-// The project's simple network messages: no payload, one value, or an error id; each writes and reads its own fields.
+// The project's simple network messages: no payload, one value, or an error id. UNet serializes public fields.
 namespace TellaDor.Services.Network.Messages
 {
     public class EmptyNetMessage : BaseNetMessage
@@ -15,16 +15,6 @@ namespace TellaDor.Services.Network.Messages
         public IntNetMessage() { }
 
         public IntNetMessage(int value) { this.value = value; }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(value);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            value = reader.ReadInt32();
-        }
     }
 
     public class FloatNetMessage : BaseNetMessage
@@ -34,16 +24,6 @@ namespace TellaDor.Services.Network.Messages
         public FloatNetMessage() { }
 
         public FloatNetMessage(float value) { this.value = value; }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(value);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            value = reader.ReadSingle();
-        }
     }
 
     public class SingleBoolNetMessage : BaseNetMessage
@@ -53,16 +33,6 @@ namespace TellaDor.Services.Network.Messages
         public SingleBoolNetMessage() { }
 
         public SingleBoolNetMessage(bool value) { this.value = value; }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(value);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            value = reader.ReadBoolean();
-        }
     }
 
     public class ErrorNetMessage : BaseNetMessage
@@ -72,16 +42,6 @@ namespace TellaDor.Services.Network.Messages
         public ErrorNetMessage() { }
 
         public ErrorNetMessage(NetError errorId) { this.errorId = errorId; }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write((int)errorId);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            errorId = (NetError)reader.ReadInt32();
-        }
     }
 
     public class CrossingSpawnDistanceNetMessage : BaseNetMessage
@@ -91,16 +51,6 @@ namespace TellaDor.Services.Network.Messages
         public CrossingSpawnDistanceNetMessage() { }
 
         public CrossingSpawnDistanceNetMessage(float distance) { this.distance = distance; }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(distance);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            distance = reader.ReadSingle();
-        }
     }
 
     public class NetIdentityNetMessage : BaseNetMessage
@@ -110,16 +60,6 @@ namespace TellaDor.Services.Network.Messages
         public NetIdentityNetMessage() { }
 
         public NetIdentityNetMessage(NetworkInstanceId instanceId) { this.instanceId = instanceId; }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(instanceId);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            instanceId = reader.ReadNetworkId();
-        }
     }
 
     public class DestroyRequestNetMessage : BaseNetMessage
@@ -129,18 +69,6 @@ namespace TellaDor.Services.Network.Messages
         public DestroyRequestNetMessage() { }
 
         public DestroyRequestNetMessage(NetworkIdentity identity) { this.identity = identity; }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(identity.netId);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            // As UNet reads a NetworkIdentity: by its net id among the spawned objects.
-            UnityEngine.GameObject go = ClientScene.FindLocalObject(reader.ReadNetworkId());
-            identity = go == null ? null : go.GetComponent<NetworkIdentity>();
-        }
     }
 
     public class SpawnRequestNetMessage : BaseNetMessage
@@ -157,20 +85,6 @@ namespace TellaDor.Services.Network.Messages
             this.assetName = assetName;
             this.assetId = assetId;
         }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(requestId);
-            writer.Write(assetName);
-            writer.Write(assetId);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            requestId = reader.ReadInt32();
-            assetName = reader.ReadString();
-            assetId = reader.ReadNetworkHash128();
-        }
     }
 
     public class SpawnResponseNetMessage : BaseNetMessage
@@ -184,18 +98,6 @@ namespace TellaDor.Services.Network.Messages
         {
             this.requestId = requestId;
             this.instanceId = instanceId;
-        }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(requestId);
-            writer.Write(instanceId);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            requestId = reader.ReadInt32();
-            instanceId = reader.ReadNetworkId();
         }
     }
 }

@@ -15,21 +15,6 @@ namespace TellaDor.Services.Network.Messages
         public MultipleNetIdentityNetMessage() { }
 
         public MultipleNetIdentityNetMessage(List<NetworkInstanceId> instancesId) { this.instancesId = instancesId; }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(instancesId.Count);
-            foreach (NetworkInstanceId id in instancesId)
-                writer.Write(id);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            int count = reader.ReadInt32();
-            instancesId = new List<NetworkInstanceId>(count);
-            for (int i = 0; i < count; i++)
-                instancesId.Add(reader.ReadNetworkId());
-        }
     }
 
     public class PIEventNetMessage : BaseNetMessage
@@ -39,16 +24,6 @@ namespace TellaDor.Services.Network.Messages
         public PIEventNetMessage() { }
 
         public PIEventNetMessage(int actionId) { this.actionId = actionId; }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(actionId);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            actionId = reader.ReadInt32();
-        }
     }
 
     public class UnloadCargoNetMessage : BaseNetMessage
@@ -62,18 +37,6 @@ namespace TellaDor.Services.Network.Messages
         {
             this.addedCargo = addedCargo;
             this.cargoType = cargoType;
-        }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(addedCargo);
-            writer.Write((int)cargoType);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            addedCargo = reader.ReadSingle();
-            cargoType = (CargoType)reader.ReadInt32();
         }
     }
 
@@ -94,27 +57,6 @@ namespace TellaDor.Services.Network.Messages
             VehicleBreakdownsList = new List<Id>(breakdownsCount);
             if (breakdowns != null)
                 VehicleBreakdownsList.AddRange(breakdowns);
-        }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(InstanceId);
-            writer.Write(InstanceGraphicId);
-            writer.Write(MenuKey);
-            writer.Write(VehicleBreakdownsList.Count);
-            foreach (Id breakdown in VehicleBreakdownsList)
-                writer.Write((int)breakdown);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            InstanceId = reader.ReadNetworkId();
-            InstanceGraphicId = reader.ReadNetworkId();
-            MenuKey = reader.ReadString();
-            int count = reader.ReadInt32();
-            VehicleBreakdownsList = new List<Id>(count);
-            for (int i = 0; i < count; i++)
-                VehicleBreakdownsList.Add((Id)reader.ReadInt32());
         }
     }
 
@@ -138,39 +80,6 @@ namespace TellaDor.Services.Network.Messages
             PiecesPassengersNetIds = piecesPassengers;
             Length = length;
         }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(Length);
-            writer.Write(PiecesPassengersNetIds.Count);
-            foreach (PiecesPassengerData data in PiecesPassengersNetIds)
-            {
-                writer.Write(data.PassengerId);
-                writer.Write(data.Length);
-                writer.Write(data.PiecesPassengerId.Count);
-                foreach (NetworkInstanceId piece in data.PiecesPassengerId)
-                    writer.Write(piece);
-                writer.Write(data.status);
-            }
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            Length = reader.ReadInt32();
-            int count = reader.ReadInt32();
-            PiecesPassengersNetIds = new List<PiecesPassengerData>(count);
-            for (int i = 0; i < count; i++)
-            {
-                PiecesPassengerData data = new PiecesPassengerData();
-                data.PassengerId = reader.ReadNetworkId();
-                data.Length = reader.ReadInt32();
-                int pieces = reader.ReadInt32();
-                for (int j = 0; j < pieces; j++)
-                    data.PiecesPassengerId.Add(reader.ReadNetworkId());
-                data.status = reader.ReadBoolean();
-                PiecesPassengersNetIds.Add(data);
-            }
-        }
     }
 
     public class InfractionNetData
@@ -188,18 +97,6 @@ namespace TellaDor.Services.Network.Messages
         public void AddData(int infractionId, int categoryId, string locution)
         {
             Data = new InfractionNetData() { infractionId = infractionId, categoryId = categoryId, locution = locution };
-        }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(Data.infractionId);
-            writer.Write(Data.categoryId);
-            writer.Write(Data.locution);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            Data = new InfractionNetData() { infractionId = reader.ReadInt32(), categoryId = reader.ReadInt32(), locution = reader.ReadString() };
         }
     }
 
@@ -228,28 +125,6 @@ namespace TellaDor.Services.Network.Messages
                 data[ids[i]] = values[i];
             return data;
         }
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(ids.Count);
-            for (int i = 0; i < ids.Count; i++)
-            {
-                writer.Write(ids[i]);
-                writer.Write(values[i]);
-            }
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            int count = reader.ReadInt32();
-            ids = new List<int>(count);
-            values = new List<float>(count);
-            for (int i = 0; i < count; i++)
-            {
-                ids.Add(reader.ReadInt32());
-                values.Add(reader.ReadSingle());
-            }
-        }
     }
 
     public class TrafficLightNetMessage : BaseNetMessage
@@ -258,21 +133,5 @@ namespace TellaDor.Services.Network.Messages
         public TSTrafficLight.LightType lightOn;
         public int timer;
         public int rotX;
-
-        public override void Serialize(NetworkWriter writer)
-        {
-            writer.Write(trafficLightId);
-            writer.Write((int)lightOn);
-            writer.Write(timer);
-            writer.Write(rotX);
-        }
-
-        public override void Deserialize(NetworkReader reader)
-        {
-            trafficLightId = reader.ReadInt32();
-            lightOn = (TSTrafficLight.LightType)reader.ReadInt32();
-            timer = reader.ReadInt32();
-            rotX = reader.ReadInt32();
-        }
     }
 }
