@@ -16,13 +16,7 @@ namespace Program.Tests
         // A copy of the shipped data/ with the given files replaced (path under configuration/ -> XML text).
         private static string DataWith(params (string file, string xml)[] files)
         {
-            var dir = Directory.CreateTempSubdirectory("config").FullName;
-            foreach (var source in Directory.GetFiles(TestData.Folder, "*", SearchOption.AllDirectories))
-            {
-                var target = Path.Combine(dir, Path.GetRelativePath(TestData.Folder, source));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(source, target);
-            }
+            var dir = TestData.Copy();
             foreach (var (file, xml) in files)
                 File.WriteAllText(Path.Combine(dir, "configuration", file), xml);
             return dir;

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using TellaDor.Services;
 using TellaDor.Services.TrainingManager;
@@ -18,9 +17,7 @@ namespace Program.Tests
         [Fact]
         public void BootInTrainingManagerModeInitializesTheTrainingManagerGlobalList()
         {
-            string root = Path.Combine(Path.GetTempPath(), "StartTrainingManagerTests", Guid.NewGuid().ToString("N"));
-            Copy(Path.GetFullPath(Path.Combine(TestData.Folder, "../..")), root);
-            string data = Path.Combine(root, "Build/Program_Data");
+            string data = TestData.Copy();
             string application = Path.Combine(data, "configuration/Application.xml");
             File.WriteAllText(application, File.ReadAllText(application).Replace(
                 "key=\"Configuration_ProductModel\" value=\"ObrirexCar\"", "key=\"Configuration_ProductModel\" value=\"TM\""));
@@ -34,16 +31,7 @@ namespace Program.Tests
             Assert.True(project.Resolve<ISimulatorModes>().IsTrainingManagerMode());
             Assert.True(project.Resolve<TrainingManagerEditorGlobalService>().IsServiceReady);
             Assert.True(project.Resolve<GlobalOrchestratorFromList>().AreServiceInitialized);
-            Directory.Delete(root, true);
-        }
-
-        static void Copy(string from, string to)
-        {
-            foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
-                Directory.CreateDirectory(dir.Replace(from, to));
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-                File.Copy(file, file.Replace(from, to));
+            Directory.Delete(Path.GetFullPath(Path.Combine(data, "../..")), true);
         }
     }
 }
