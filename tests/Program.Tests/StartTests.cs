@@ -16,15 +16,21 @@ namespace Program.Tests
         [Fact]
         public void BootInitializesEveryGlobalServiceOfTheList()
         {
-            foreach (GameObject go in Object.FindObjectsOfType<GameObject>()) // what other tests left in the player
-                if (go.transform.parent == null) Object.DestroyImmediate(go);
-            Start.Program.Boot(TestData.Folder);
-            Player.Run(60);
-            DiContainer project = ProjectContext.Instance.Container;
+            DiContainer project = Boot(TestData.Folder);
 
             Assert.Equal("ObrirexCar", project.Resolve<IConfiguration>().GetStrValue("Configuration_ProductModel"));
             Assert.IsType<FakeOutputService>(project.Resolve<IOutputService>());
             Assert.True(project.Resolve<GlobalOrchestratorFromList>().AreServiceInitialized);
+        }
+
+        // The start on a data folder, in a player emptied of what other tests left, for 60 frames; the project's container.
+        internal static DiContainer Boot(string dataFolder)
+        {
+            foreach (GameObject go in Object.FindObjectsOfType<GameObject>())
+                if (go.transform.parent == null) Object.DestroyImmediate(go);
+            Start.Program.Boot(dataFolder);
+            Player.Run(60);
+            return ProjectContext.Instance.Container;
         }
     }
 }

@@ -2,8 +2,6 @@ using System.IO;
 using TellaDor.Services;
 using TellaDor.Services.TrainingManager;
 using TellaDor.SimulatorModes;
-using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 
@@ -22,11 +20,7 @@ namespace Program.Tests
             File.WriteAllText(application, File.ReadAllText(application).Replace(
                 "key=\"Configuration_ProductModel\" value=\"ObrirexCar\"", "key=\"Configuration_ProductModel\" value=\"TM\""));
 
-            foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>()) // what other tests left in the player
-                if (go.transform.parent == null) UnityEngine.Object.DestroyImmediate(go);
-            Start.Program.Boot(data);
-            Player.Run(60);
-            DiContainer project = ProjectContext.Instance.Container;
+            DiContainer project = StartTests.Boot(data);
 
             Assert.True(project.Resolve<ISimulatorModes>().IsTrainingManagerMode());
             Assert.True(project.Resolve<TrainingManagerEditorGlobalService>().IsServiceReady);
