@@ -18,6 +18,8 @@ namespace Start
     {
         static readonly string[] GlobalInstallers =
             { "GlobalPriorityInstaller", "GlobalInstaller", "GlobalServicesInstaller", "GlobalInputInstaller", "GlobalOutputInstaller" };
+        // Unity's build settings: the scenes by build index.
+        static readonly string[] BuildScenes = { "StartingScene", "SimulationScene" };
         static readonly string[] StartingSceneInstallers = { "StartingSceneInstaller" };
         static readonly string[] StartingSceneComponents = { "LoadSimScene" };
         static readonly string[] SimulationSceneInstallers =
@@ -53,6 +55,7 @@ namespace Start
         {
             Player.DataPath = dataFolder;
             Player.SceneLoader = LoadScene;
+            Player.BuildScenes = BuildScenes;
             ProjectContext project = ProjectContext.Instance;
             AddInstallers(project, GlobalInstallers);
             project.Run();

@@ -62,6 +62,13 @@ namespace TellaDor.Services
 
         public void Initialize()
         {
+            // A scene loaded after the list has finished (the next exercise) goes on at once.
+            if (this.AreServiceInitialized)
+            {
+                this.OnInitializationComplete?.Invoke();
+                return;
+            }
+
             this._guiService.OnServiceReady += SetLoadingScreen;
 
             this.MapInterfacesToServices();

@@ -12,8 +12,8 @@ namespace Program.Tests
         {
             var db = ParamDB.LoadConfigFile(Path.Combine(TestData.Folder, "configuration/data/ExerciseParameters.xml"));
 
-            Assert.Empty(db.Parameters);
-            Assert.Null(db.GetParamByID("Exercise_Duration"));
+            Assert.Equal("Testland", db.GetParamByID("SCENARIO").value);
+            Assert.Contains(db.GetParamByID("VEHICLE_TYPE").Values, v => v.Value == "URBAN_BUS");
         }
 
         [Fact]

@@ -23,13 +23,13 @@ namespace Program.Tests
             Assert.True(project.Resolve<GlobalOrchestratorFromList>().AreServiceInitialized);
         }
 
-        // The start on a data folder, in a player emptied of what other tests left, for 60 frames; the project's container.
+        // The start on a data folder, in a player emptied of what other tests left, for 120 frames; the project's container.
         internal static DiContainer Boot(string dataFolder)
         {
             foreach (GameObject go in Object.FindObjectsOfType<GameObject>())
                 if (go.transform.parent == null) Object.DestroyImmediate(go);
             Start.Program.Boot(dataFolder);
-            Player.Run(60);
+            Player.Run(120);
             return ProjectContext.Instance.Container;
         }
     }

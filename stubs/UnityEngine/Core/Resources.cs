@@ -92,6 +92,7 @@ namespace UnityEngine
             try
             {
                 if (ext == ".prefab" && type.IsAssignableFrom(typeof(GameObject))) return PrefabFile.Read(file, Placeholder(name));
+                if (ext == ".asset") return PrefabFile.ReadAsset(file, type, name);
                 if (type.IsAssignableFrom(typeof(TextAsset)) && (textExtensions.Contains(ext) || type == typeof(TextAsset)))
                     return new TextAsset(File.ReadAllBytes(file)) { name = name };
                 if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(ScriptableObject))

@@ -33,6 +33,7 @@ namespace TellaDor.Services.Orchestrator.Plugins {
     }
 
     public override void Dispose() {
+      coroutineService.StopAllCoroutines(this);
       Disposed();
     }
   }

@@ -50,7 +50,7 @@ namespace TellaDor.Services.EnvironmentService
                 var param = _configuration.OriginalSimParametersDB.GetParamByID("SCENARIO");
                 var value = param.Values.First(x => x.Value.Equals(scene));
                 if(ObjectUtil.IsNotNull(value.DebugEnvironment))
-                    environmentSettings.environmentType = value.DebugEnvironment.Equals(0) 
+                    environmentSettings.environmentType = value.DebugEnvironment.Equals("0") 
                         ? Settings.EnvironmentType.Unity 
                         : Settings.EnvironmentType.DebugUnity;
             }
