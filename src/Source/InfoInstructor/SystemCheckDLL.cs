@@ -78,6 +78,7 @@ public class SystemCheckWS: WS
     protected override string Request(string request)
     {
         authStruct systemResult = systemcheck.CheckSimulatorInstallation();
+        SetInitialChecking(systemResult);
         
         return "<Empty/>";
     }
