@@ -111,6 +111,19 @@ namespace Program.Tests
             Assert.Equal(2, Directory.GetFiles(Path.Combine(store, "Sessions")).Length);
         }
 
+        // The simulator's initial login names no student: the server asks for the login (106), the FSM goes to it.
+        [Fact]
+        public void InitialLoginWithNoStudentGoesToTheLogin()
+        {
+            PlayMakerFSM initial = Run<InitialLoginAction>(a =>
+            {
+                (a.eventSendToLogin, a.eventSendToMainMenu, a.eventSendToConfirmation) = (FsmEvent.GetFsmEvent("Login"), FsmEvent.GetFsmEvent("Menu"), FsmEvent.GetFsmEvent("Exercise"));
+                (a.eventError, a.eventSendToLogout) = (FsmEvent.GetFsmEvent("Error"), FsmEvent.GetFsmEvent("Logout"));
+                (a.responseResult, a.LoginResponse, a.storeInteropResultsIn) = (new FsmInt(), new FsmObject(), new FsmObject("Popup"));
+            }, "Login", "Menu", "Exercise", "Error", "Logout");
+            Assert.Equal("Login", initial.Fsm.ActiveStateName);
+        }
+
         // Job 2: the exercise info of a teaching plan's exercise hands the store's Training Manager file to
         // TrainingManagerGlobalService.LoadExercise (which makes the context's exercise configuration from it).
         [Fact]

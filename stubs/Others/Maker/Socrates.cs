@@ -6,7 +6,8 @@
 //   Students/<CPF>.xml  the student's login reply (StudentProfile, freeExercise, exercises, scheduledExercise);
 //   Exercises/<ID>.xml  the exercise-info reply (ExerciseType, ScheduledExercise, ExerciseConfig, TMFilePath under TM/);
 //   Sessions/<N>.xml    written here: the requests of each session it opens (at login and at an exercise's begin).
-// An unknown student, exercise or session gets ReturnCode 1, a TM file not in the store 502 (the TM download error).
+// A login naming no student (the simulator's initial login) gets 106 (ask for the login); an unknown student, exercise
+// or session gets 1; a TM file not in the store 502 (the TM download error).
 // The mark of an ended exercise is 1 (passed) when its results hold no infraction, else 0; it is kept in the
 // student's teaching plan.
 using System;
@@ -39,6 +40,7 @@ namespace SMKsocratesCOMDLL
             switch (request.Name.LocalName)
             {
                 case "LoginRequest":
+                    if (string.IsNullOrEmpty(Field("StudentCPF") + Field("StudentFingerprint"))) return Reply("LoginResponse", 106, "Ask for login");
                     if (Field("StudentCPF") == null || !File.Exists(student)) return Reply("LoginResponse", 1, "Unknown student");
                     return Reply(XElement.Load(student), 0, "OK", new XElement("SessionID", Open(sessions, request)));
                 case "ExerciseInfoRequest":
