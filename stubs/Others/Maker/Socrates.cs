@@ -1,8 +1,8 @@
 // Stand-in for the maker's COM SOAP clients of its servers (SMKsocratesCOMDLL.socratesSOAP, ProSimuladorDLL.proSimSOAP,
 // DynadvertDLL.Dynadvert). ProSimulador and Dynadvert are not reachable: a request fails as a refused connection.
 // The school server (socratesSOAP) is played from a store, the folder the SOCRATES_STORE environment variable names
-// (unset: no server, a request is never answered and the callers' own timeout reports it). It answers each request at once,
-// through the given callback, in the reply layout the callers parse:
+// (unset: no server, a request is never answered and the callers' own timeout reports it). It answers each request at
+// once, through the given callback, in the reply layout the callers parse:
 //   Students/<CPF>.xml  the student's login reply (StudentProfile, freeExercise, exercises, scheduledExercise);
 //   Exercises/<ID>.xml  the exercise-info reply (ExerciseType, ScheduledExercise, ExerciseConfig, TMFilePath under TM/);
 //   Sessions/<N>.xml    written here: the requests of each session it opens (at login and at an exercise's begin).
