@@ -46,7 +46,7 @@ namespace TellaDor.Services.TrainingManager
         public IExerciseTemplate LoadExercise(string path)
         {   
             var etdb = ExerciseTemplateDB.LoadExerciseTemplateFile(path, true);
-            ExerciseTemplate template = etdb.GetTemplate(path.Split('\\').Last().Replace(".tm", string.Empty));
+            ExerciseTemplate template = etdb.GetTemplate(path.Split('\\', '/').Last().Replace(".tm", string.Empty));
 
             ContextService.CurrentExerciseConfiguration = new ExerciseConfiguration(template);
 
@@ -83,7 +83,7 @@ namespace TellaDor.Services.TrainingManager
 
         private string CalculateLocutionsFilePath(string path)
         {
-            var actualParts = path.Split('\\');
+            var actualParts = path.Split('\\', '/');
             actualParts[actualParts.Length - 1] = actualParts[actualParts.Length - 1].Replace(".tm", "_" + configuration.Language + ".loc");
 
             string str = string.Empty;

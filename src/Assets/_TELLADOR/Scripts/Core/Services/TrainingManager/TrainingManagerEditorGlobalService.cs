@@ -493,7 +493,7 @@ namespace TellaDor.Services.TrainingManager
             ExerciseTemplateDB templateDB = ExerciseTemplateDB.LoadExerciseTemplateFile(path, true);
 
 
-            _exercisePath = path.Substring(0, path.LastIndexOf("\\", StringComparison.Ordinal));
+            _exercisePath = path.Substring(0, path.LastIndexOfAny(new[] { '\\', '/' }));
 
             // Store the loaded template to the global variable
             _templateDB = templateDB;
