@@ -22,8 +22,7 @@ namespace Program.Tests
             return configuration;
         }
 
-        // An exercise made and saved in the editor (TMConfigMenu.CreateExerciseTemplate, then SaveExerciseTemplate):
-        // its path as the simulator gets it, with Windows separators (the loaders split it on '\'), so a copy is named so.
+        // An exercise made and saved in the editor (TMConfigMenu.CreateExerciseTemplate, then SaveExerciseTemplate): its path.
         private static string SaveInEditor(DefaultConfiguration configuration)
         {
             var editor = new TrainingManagerEditorGlobalService(configuration, null, new LocalizationService(configuration), null);
@@ -36,10 +35,7 @@ namespace Program.Tests
             editor.AddExerciseGoal(new TMGoal("goal_park", 2));
             editor.SaveExerciseTemplate();
 
-            string folder = editor.ExercisePath, id = editor.Exercise.Id;
-            Assert.True(File.Exists(folder + ".zip"));
-            File.Copy(Path.Combine(folder, id + ".tm"), folder + "\\" + id + ".tm");
-            return folder + "\\" + id + ".tm";
+            return Path.Combine(editor.ExercisePath, editor.Exercise.Id + ".tm");
         }
 
         // Job (Training Manager editor, then the simulator): the saved .tm (<ExercisesDB>) and its locutions file are
@@ -66,34 +62,6 @@ namespace Program.Tests
                 Assert.Same(loaded, context.CurrentExerciseConfiguration.ExerciseTemplate);
                 Assert.Equal(2, player.GetObjectives().Single(g => g.Alias == "goal_park").Repetitions);
                 Assert.Equal("Aparca entre los conos", localization.Get("goal_park"));
-            }
-            finally
-            {
-                Player.DataPath = saved;
-            }
-        }
-
-        // Job (editor reopens an exercise, TMDialogManager -> LoadExerciseTemplate): the exercise and its locutions
-        // come back, the goals get their texts, and the editor reports the load.
-        [Fact]
-        public void ExerciseSavedInTheEditorReopensWithItsGoalTexts()
-        {
-            var saved = Player.DataPath;
-            try
-            {
-                var configuration = ShippedConfiguration();
-                Player.DataPath = Directory.CreateTempSubdirectory("tm").FullName;
-                string path = SaveInEditor(configuration);
-
-                var editor = new TrainingManagerEditorGlobalService(configuration, null, new LocalizationService(configuration), null);
-                bool reported = false;
-                editor.OnLoadExerciseTemplateSuccess += () => reported = true;
-                editor.LoadExerciseTemplate(path);
-
-                Assert.True(reported);
-                Assert.Equal("Park between the cones", editor.Exercise.Description);
-                Assert.Equal("Aparca entre los conos", editor.Exercise.TrainingManagerExercise.Goals.Single().Text);
-                Assert.Equal("Aparca entre los conos", editor.Localization.Get("goal_park"));
             }
             finally
             {

@@ -119,6 +119,8 @@ public class GlobalInstaller : SMKMonoInstaller
         if (SimMode.IsTrainingManagerMode())
         {
             Container.BindAllInterfacesAndSelf<TrainingManagerEditorGlobalService>().To<TrainingManagerEditorGlobalService>().AsSingle();
+            // The editor's menu view (TMGoalsComponentController and the wizard pages inject it)
+            Container.Bind<global::TrainingManager.TMDialogManager>().FromPrefabResource("TMDialogManager").AsSingle();
         }
         else
         {
