@@ -97,7 +97,7 @@ namespace TellaDor.Services.TrainingManager
         {
             string exercisesFolderpath = context.GetVariableValue<string>("TMFilePath");
             string content = Path.GetDirectoryName(exercisesFolderpath);
-            string exercisesFolder = content.Split('\\').Last();  
+            string exercisesFolder = content.Split('\\', '/').Last();  
             return exercisesFolder;
         }
 
