@@ -79,6 +79,13 @@ namespace Zenject
             this.binding = binding;
         }
 
+        internal BindingBuilder Instance(object instance)
+        {
+            binding.Source = BindingSource.Instance;
+            binding.Instance = instance;
+            return this;
+        }
+
         public BindingBuilder To<TConcrete>() => To(typeof(TConcrete));
 
         public BindingBuilder To(Type concreteType)

@@ -18,6 +18,26 @@ namespace Zenject
         }
     }
 
+    // A prefab's component that binds the components it lists in the container of the context that holds it.
+    public class ZenjectBinding : MonoBehaviour
+    {
+        public enum BindTypes { Self, AllInterfaces, AllInterfacesAndSelf }
+
+        public Component[] _components;
+        public BindTypes _bindType;
+
+        internal void Bind(DiContainer container)
+        {
+            foreach (Component c in _components)
+            {
+                var contracts = new System.Collections.Generic.List<System.Type>();
+                if (_bindType != BindTypes.Self) contracts.AddRange(c.GetType().GetInterfaces());
+                if (_bindType != BindTypes.AllInterfaces) contracts.Add(c.GetType());
+                container.Bind(contracts.ToArray()).Instance(c);
+            }
+        }
+    }
+
     // Holds a container and the installers that fill it. The start program adds the installer components to
     // Installers (in the order a scene would list them) and calls Run().
     public abstract class Context : MonoBehaviour

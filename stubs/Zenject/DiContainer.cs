@@ -340,6 +340,7 @@ namespace Zenject
         private void InstallPrefabInstallers(GameObject go)
         {
             DefaultParent = go.transform; // what the sub-container creates lives under its clone
+            foreach (ZenjectBinding binding in go.GetComponentsInChildren<ZenjectBinding>(true)) binding.Bind(this);
             foreach (MonoInstaller installer in go.GetComponentsInChildren<MonoInstaller>(true))
             {
                 Inject(installer);
