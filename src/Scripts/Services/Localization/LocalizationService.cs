@@ -4,7 +4,8 @@ using TellaDor.Log;
 using UnityEngine;
 
 // The project's localization service: the texts of the configured language (Resources TextAsset
-// "Localization/<Configuration_Language>", key=value lines) plus the texts exercises add at run time.
+// "Localization/<Configuration_Language>", key=value lines) plus the texts exercises add at run time; a key with no
+// text is shown as it is.
 namespace TellaDor.Services
 {
     public interface ILocalizationService : IGlobalService
@@ -59,7 +60,8 @@ namespace TellaDor.Services
         {
             if (string.IsNullOrEmpty(key))
                 return string.Empty;
-            return handler.Get(key);
+            string text = handler.Get(key);
+            return string.IsNullOrEmpty(text) ? key : text; // a text with no entry (an error title, a code) shows as given
         }
 
         public void AddText(Dictionary<string, string> texts)

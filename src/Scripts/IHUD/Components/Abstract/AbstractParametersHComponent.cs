@@ -58,7 +58,7 @@ namespace TellaDor.HUD
 		/// </summary>
 		public void SaveParameters ()
 		{
-			_context.CurrentExerciseConfiguration = exerciseConfiguration;
+			exerciseConfiguration = _context.CurrentExerciseConfiguration;
 			_context.ValidateParameters (_modifiedParameters);
 			logger.Log (LOG_TAG, "Stored parameters in context");
 		}
