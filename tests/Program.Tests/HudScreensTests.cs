@@ -41,8 +41,12 @@ namespace Program.Tests
             }
             gui.ShowMessage(new InterludeMessageData("interlude_loading_scenery"));
             Assert.NotEqual("", Object.FindObjectOfType<HCOM_Interlude>().GetComponent<HDES_Interlude>().messageLabel.text);
-            foreach (string popup in new[] { "DefaultBlockPopupPrefab", "DefaultBlockSmallPopupPrefab", "InterludePopupPrefab", "MonitorSettingsPrefab" })
-                Assert.NotNull(gui.ShowPopup(ScriptableObject.CreateInstance<PopUpData>(), popup));
+            foreach (string popup in new[] { "DefaultBlockPopupPrefab", "DefaultBlockSmallPopupPrefab", "InterludePopupPrefab", "MonitorSettingsPrefab", "ExerciseConfirmationPopup" })
+            {
+                var popupData = ScriptableObject.CreateInstance<ExerciseParamsPopupData>();
+                popupData.Params = new System.Collections.Generic.Dictionary<string, string>();
+                Assert.NotNull(gui.ShowPopup(popupData, popup));
+            }
         }
     }
 }
