@@ -16,7 +16,6 @@ namespace Program.Tests
     // reaches the other station's handler with the data the sender put in it.
     public class NetworkMessagesTests : IDisposable
     {
-        private const int Port = 7777;
         private readonly GameObject pump = new GameObject("NetworkManager");
         private readonly NetworkClient simulatorClient = new NetworkClient(), instructorClient = new NetworkClient();
         private readonly NetworkMessageService simulator, instructor;
@@ -24,7 +23,7 @@ namespace Program.Tests
         public NetworkMessagesTests()
         {
             pump.AddComponent<NetworkManager>();
-            NetworkServer.Listen(Port);
+            NetworkServer.Listen(0);
             simulator = Station(simulatorClient);
             instructor = Station(instructorClient);
             Player.Frame();
@@ -41,7 +40,7 @@ namespace Program.Tests
 
         private static NetworkMessageService Station(NetworkClient client)
         {
-            client.Connect("localhost", Port);
+            client.Connect("localhost", NetworkServer.listenPort);
             var (net, fake) = Fake.Pair<INetworkService>();
             fake.Returns["IsConnected"] = true;
             fake.Returns["get_Connection"] = client.connection;

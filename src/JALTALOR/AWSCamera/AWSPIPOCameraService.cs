@@ -9,7 +9,7 @@ using UnityEngine;
 // both (APPLY_ON_CAMERA) to the next local or remote external pivot, back to a driving pivot, or to a free camera.
 namespace TellaDor.Services
 {
-    public class AWSPIPOCameraService : AWSCameraService, IAWSPIPOCameraService
+    public class AWSPIPOCameraService : AWSCameraService, IAWSPIPOCameraService, IDisposable
     {
         private const string piLogTag = "AWSPIPOCameraService";
 

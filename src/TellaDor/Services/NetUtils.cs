@@ -8,9 +8,20 @@ namespace TellaDor.Services
 {
     public static class NetUtils
     {
-        // The first IPv4 address of an interface that is up and is not the loopback; the loopback when none is.
+        // The address the configuration names (Configuration_NetAddress: the shipped one names the loopback, every station
+        // running on this machine); else the first IPv4 address of an interface that is up and is not the loopback,
+        // the loopback when none is.
         public static string GetLocalIPAddress()
         {
+            try
+            {
+                string configured = JALTALORMonoInstaller.Configuration?.GetStrValue("Configuration_NetAddress");
+                if (!string.IsNullOrEmpty(configured))
+                    return configured;
+            }
+            catch (TellaDor.Exceptions.SMKException)
+            {
+            }
             try
             {
                 foreach (NetworkInterface nic in NetworkInterface.GetAllNetworkInterfaces())

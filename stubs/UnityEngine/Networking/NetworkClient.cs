@@ -1,5 +1,7 @@
-// Stand-in for Unity (UnityEngine.Networking, legacy UNet): NetworkClient and ClientScene, the in-process client side.
+// Stand-in for Unity (UnityEngine.Networking, legacy UNet): NetworkClient and ClientScene, the client side: it connects
+// to a server's TCP port on this machine (see NetworkConnection for the transport).
 using System.Collections.Generic;
+using System.Net.Sockets;
 
 namespace UnityEngine.Networking
 {
@@ -27,22 +29,26 @@ namespace UnityEngine.Networking
         public Dictionary<short, NetworkMessageDelegate> handlers => m_Handlers;
         public bool isConnected => m_Connection != null && m_Connection.isConnected;
 
-        // Only a server of this process on that port, at an address of this machine, can be reached.
+        // Only a server at an address of this machine can be reached.
         public void Connect(string serverIp, int serverPort)
         {
             this.serverIp = serverIp;
             this.serverPort = serverPort;
             m_Connection = NewConnection(serverIp);
-            if (NetworkServer.active && NetworkServer.listenPort == serverPort && LocalTransport.IsLocalAddress(serverIp))
+            m_Connection.isConnected = true;
+            var socket = new Socket(SocketType.Stream, ProtocolType.Tcp);
+            try
             {
-                NetworkServer.Accept(m_Connection, false);
-                m_Connection.isConnected = true;
+                if (!LocalTransport.IsLocalAddress(serverIp)) throw new SocketException((int)SocketError.HostUnreachable);
+                socket.Connect(serverIp, serverPort);
+                LocalTransport.Open(m_Connection, socket);
+                m_Connection.connectionId = 1;
                 LocalTransport.PostSystem(m_Connection, MsgType.Connect);
             }
-            else
+            catch (SocketException)
             {
                 // No server answers: the attempt ends with a disconnect, as a timed-out connection would.
-                m_Connection.isConnected = true;
+                socket.Close();
                 LocalTransport.PostSystem(m_Connection, MsgType.Disconnect);
             }
         }
@@ -53,7 +59,7 @@ namespace UnityEngine.Networking
             serverIp = "localServer";
             serverPort = NetworkServer.listenPort;
             m_Connection = NewConnection(serverIp);
-            NetworkServer.Accept(m_Connection, true);
+            NetworkServer.Accept(m_Connection);
             m_Connection.isConnected = true;
             LocalTransport.PostSystem(m_Connection, MsgType.Connect);
         }

@@ -1,10 +1,12 @@
-// Stand-in for Unity (UnityEngine.Networking, legacy UNet): connections and the in-process loopback transport.
-// Servers and clients live in the same process: a connection's bytes are queued for its peer and delivered
-// when the queue is pumped (each frame, by NetworkManager/NetworkDiscovery), so a reply arrives a frame later as on a network.
+// Stand-in for Unity (UnityEngine.Networking, legacy UNet): connections and their transport. A client of another
+// process (or another client of this one) is joined by a TCP socket on this machine, each packet framed as
+// [int length][byte channel][bytes]; the host's own client by an in-process queue. Both are read when the transport is
+// pumped (each frame, by NetworkManager/NetworkDiscovery), so a reply arrives a frame later as on a network.
 using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.NetworkInformation;
+using System.Net.Sockets;
 
 namespace UnityEngine.Networking
 {
@@ -20,6 +22,8 @@ namespace UnityEngine.Networking
         private readonly HashSet<NetworkInstanceId> m_ClientOwnedObjects = new HashSet<NetworkInstanceId>();
 
         internal NetworkConnection peer;
+        internal Socket socket;
+        internal byte[] received = new byte[0];
         internal Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
         internal Action<NetworkConnection> onDisconnected;
 
@@ -55,9 +59,10 @@ namespace UnityEngine.Networking
 
         public virtual bool SendBytes(byte[] bytes, int numBytes, int channelId)
         {
-            if (!isConnected || peer == null) return false;
+            if (!isConnected || (peer == null && socket == null)) return false;
             byte[] data = new byte[numBytes];
             Array.Copy(bytes, data, numBytes);
+            if (socket != null) return LocalTransport.Send(this, data, channelId);
             LocalTransport.Post(peer, data, channelId);
             return true;
         }
@@ -68,6 +73,7 @@ namespace UnityEngine.Networking
             if (!isConnected) return;
             isConnected = false;
             if (peer != null && peer.isConnected) LocalTransport.PostSystem(peer, MsgType.Disconnect);
+            LocalTransport.Close(this);
             onDisconnected?.Invoke(this);
         }
 
@@ -97,6 +103,7 @@ namespace UnityEngine.Networking
                 if (msgType == MsgType.Disconnect)
                 {
                     isConnected = false;
+                    LocalTransport.Close(this);
                     onDisconnected?.Invoke(this);
                     return;
                 }
@@ -141,7 +148,41 @@ namespace UnityEngine.Networking
         }
 
         private static readonly Queue<Packet> s_Queue = new Queue<Packet>();
+        private static readonly List<NetworkConnection> s_Sockets = new List<NetworkConnection>();
         private static int s_LastPumpFrame = -1;
+        internal static TcpListener listener;
+
+        internal static void Open(NetworkConnection conn, Socket socket)
+        {
+            socket.NoDelay = true;
+            conn.socket = socket;
+            s_Sockets.Add(conn);
+        }
+
+        internal static void Close(NetworkConnection conn)
+        {
+            if (conn.socket == null) return;
+            s_Sockets.Remove(conn);
+            conn.socket.Close();
+            conn.socket = null;
+        }
+
+        internal static bool Send(NetworkConnection conn, byte[] data, int channelId)
+        {
+            var frame = new byte[data.Length + 5];
+            BitConverter.GetBytes(data.Length).CopyTo(frame, 0);
+            frame[4] = (byte)channelId;
+            data.CopyTo(frame, 5);
+            try
+            {
+                conn.socket.Send(frame);
+                return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
 
         internal static void Post(NetworkConnection target, byte[] data, int channelId)
         {
@@ -167,6 +208,10 @@ namespace UnityEngine.Networking
 
         internal static void PumpNow()
         {
+            while (listener != null && listener.Pending())
+                NetworkServer.Accept(listener.AcceptSocket());
+            foreach (NetworkConnection conn in s_Sockets.ToArray())
+                Receive(conn);
             int count = s_Queue.Count;
             for (int i = 0; i < count && s_Queue.Count > 0; i++)
             {
@@ -180,6 +225,60 @@ namespace UnityEngine.Networking
                 {
                     Debug.LogException(ex);
                 }
+            }
+        }
+
+        // Reads what has arrived and hands on each whole packet; a socket closed by the other end is a Disconnect.
+        private static void Receive(NetworkConnection conn)
+        {
+            Socket socket = conn.socket;
+            bool closed;
+            try
+            {
+                closed = socket.Poll(0, SelectMode.SelectRead) && socket.Available == 0;
+                if (socket.Available > 0)
+                {
+                    var chunk = new byte[socket.Available];
+                    int n = socket.Receive(chunk);
+                    var all = new byte[conn.received.Length + n];
+                    conn.received.CopyTo(all, 0);
+                    Array.Copy(chunk, 0, all, conn.received.Length, n);
+                    conn.received = all;
+                }
+            }
+            catch (SocketException)
+            {
+                closed = true;
+            }
+            int at = 0;
+            while (conn.socket != null && conn.received.Length - at >= 5 && conn.received.Length - at - 5 >= BitConverter.ToInt32(conn.received, at))
+            {
+                int length = BitConverter.ToInt32(conn.received, at);
+                var data = new byte[length];
+                Array.Copy(conn.received, at + 5, data, 0, length);
+                int channelId = conn.received[at + 4];
+                at += length + 5;
+                Deliver(conn, data, channelId);
+            }
+            conn.received = conn.received[at..];
+            if (closed && conn.socket != null)
+            {
+                var writer = new NetworkWriter();
+                writer.StartMessage(MsgType.Disconnect);
+                writer.FinishMessage();
+                Deliver(conn, writer.ToArray(), 0);
+            }
+        }
+
+        private static void Deliver(NetworkConnection conn, byte[] data, int channelId)
+        {
+            try
+            {
+                conn.HandleBytes(data, channelId);
+            }
+            catch (Exception ex)
+            {
+                Debug.LogException(ex);
             }
         }
 

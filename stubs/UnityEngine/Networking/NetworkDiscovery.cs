@@ -1,16 +1,17 @@
 // Stand-in for Unity (UnityEngine.Networking, legacy UNet): NetworkDiscovery, LAN broadcast of a server's presence.
-// The broadcast stays inside this process: a running client hears every running server with the same port,
-// key and version, once when it starts and then every broadcastInterval milliseconds.
-using System.Collections.Generic;
+// A server broadcasts [key][version][subversion][data] by UDP to the loopback broadcast address (this machine only) on
+// the broadcast port, once when it starts and then every broadcastInterval milliseconds; a client listens on that port
+// and hears every server with the same key and version.
 using System.Diagnostics;
+using System.IO;
 using System.Net;
+using System.Net.Sockets;
 
 namespace UnityEngine.Networking
 {
     public class NetworkDiscovery : MonoBehaviour
     {
-        private static readonly List<NetworkDiscovery> s_Servers = new List<NetworkDiscovery>();
-        private static readonly List<NetworkDiscovery> s_Clients = new List<NetworkDiscovery>();
+        private static readonly IPAddress s_BroadcastAddress = IPAddress.Parse("127.255.255.255");
 
         [SerializeField] private int m_BroadcastPort = 47777;
         [SerializeField] private int m_BroadcastKey = 2222;
@@ -19,7 +20,8 @@ namespace UnityEngine.Networking
         [SerializeField] private int m_BroadcastInterval = 1000;
         [SerializeField] private string m_BroadcastData = "HELLO";
 
-        private readonly Stopwatch m_SinceLastReceive = new Stopwatch();
+        private readonly Stopwatch m_SinceLastSend = new Stopwatch();
+        private UdpClient m_Socket;
         private bool m_Initialized;
 
         public int broadcastPort { get => m_BroadcastPort; set => m_BroadcastPort = value; }
@@ -47,57 +49,81 @@ namespace UnityEngine.Networking
         public bool StartAsClient()
         {
             if (!m_Initialized || running) return false;
+            try
+            {
+                m_Socket = new UdpClient();
+                m_Socket.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                m_Socket.Client.Bind(new IPEndPoint(IPAddress.Any, m_BroadcastPort));
+            }
+            catch (SocketException ex)
+            {
+                Debug.LogError("NetworkDiscovery StartAsClient - could not listen on port " + m_BroadcastPort + ": " + ex.Message);
+                StopBroadcast();
+                return false;
+            }
             running = true;
             isClient = true;
-            s_Clients.Add(this);
-            HearServers();
             return true;
         }
 
         public bool StartAsServer()
         {
             if (!m_Initialized || running) return false;
+            m_Socket = new UdpClient { EnableBroadcast = true };
             running = true;
             isServer = true;
-            s_Servers.Add(this);
-            foreach (NetworkDiscovery listener in s_Clients.ToArray())
-                if (Matches(listener)) listener.Receive(this);
+            Broadcast();
             return true;
         }
 
         public void StopBroadcast()
         {
-            s_Servers.Remove(this);
-            s_Clients.Remove(this);
+            m_Socket?.Close();
+            m_Socket = null;
             running = false;
             isServer = false;
             isClient = false;
-            m_SinceLastReceive.Reset();
+            m_SinceLastSend.Reset();
         }
 
         public virtual void OnReceivedBroadcast(string fromAddress, string data) { }
 
-        private bool Matches(NetworkDiscovery other)
-            => other.m_BroadcastPort == m_BroadcastPort && other.m_BroadcastKey == m_BroadcastKey
-               && other.m_BroadcastVersion == m_BroadcastVersion && other.m_BroadcastSubVersion == m_BroadcastSubVersion;
-
-        private void HearServers()
+        private void Broadcast()
         {
-            m_SinceLastReceive.Restart();
-            foreach (NetworkDiscovery server in s_Servers.ToArray())
-                if (server != this && Matches(server)) Receive(server);
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write(m_BroadcastKey);
+            writer.Write(m_BroadcastVersion);
+            writer.Write(m_BroadcastSubVersion);
+            writer.Write(m_BroadcastData ?? string.Empty);
+            m_Socket.Send(stream.ToArray(), (int)stream.Length, new IPEndPoint(s_BroadcastAddress, m_BroadcastPort));
+            m_SinceLastSend.Restart();
         }
 
-        private void Receive(NetworkDiscovery server)
+        private void Hear()
         {
-            OnReceivedBroadcast(IPAddress.Loopback.ToString(), server.m_BroadcastData);
+            while (m_Socket != null && m_Socket.Available > 0)
+            {
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                var reader = new BinaryReader(new MemoryStream(m_Socket.Receive(ref from)));
+                try
+                {
+                    if (reader.ReadInt32() == m_BroadcastKey && reader.ReadInt32() == m_BroadcastVersion && reader.ReadInt32() == m_BroadcastSubVersion)
+                        OnReceivedBroadcast(from.Address.ToString(), reader.ReadString());
+                }
+                catch (EndOfStreamException)
+                {
+                }
+            }
         }
 
         private void Update()
         {
             LocalTransport.Pump();
-            if (isClient && running && m_SinceLastReceive.ElapsedMilliseconds >= m_BroadcastInterval)
-                HearServers();
+            if (isServer && running && m_SinceLastSend.ElapsedMilliseconds >= m_BroadcastInterval)
+                Broadcast();
+            if (isClient && running)
+                Hear();
         }
 
         private void OnDestroy()

@@ -1,7 +1,10 @@
-// Stand-in for Unity (UnityEngine.Networking, legacy UNet): NetworkServer, the in-process server side.
+// Stand-in for Unity (UnityEngine.Networking, legacy UNet): NetworkServer, the server side: it listens on a TCP port of
+// this machine (see NetworkConnection for the transport).
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 
 namespace UnityEngine.Networking
 {
@@ -28,13 +31,26 @@ namespace UnityEngine.Networking
         public static bool Listen(string ipAddress, int serverPort)
         {
             if (active && listenPort != serverPort) return false;
-            listenPort = serverPort;
-            bindAddress = ipAddress;
             if (!active)
             {
+                try
+                {
+                    IPAddress ip = string.IsNullOrEmpty(ipAddress) ? IPAddress.Any : Dns.GetHostAddresses(ipAddress)[0];
+                    LocalTransport.listener = new TcpListener(ip, serverPort);
+                    LocalTransport.listener.Start();
+                }
+                catch (SocketException ex)
+                {
+                    Debug.LogError("NetworkServer could not listen on " + ipAddress + ":" + serverPort + ": " + ex.Message);
+                    LocalTransport.listener = null;
+                    return false;
+                }
                 active = true;
                 RegisterSystemHandlers();
+                serverPort = ((IPEndPoint)LocalTransport.listener.LocalEndpoint).Port;
             }
+            listenPort = serverPort;
+            bindAddress = ipAddress;
             return true;
         }
 
@@ -55,39 +71,42 @@ namespace UnityEngine.Networking
             }
             s_Connections.Clear();
             s_Handlers.Clear();
+            LocalTransport.listener?.Stop();
+            LocalTransport.listener = null;
             active = false;
             localClientActive = false;
             listenPort = 0;
             s_NextConnectionId = 1;
         }
 
-        // A client of this process asks to connect: the server-side end is created and paired with it.
-        internal static NetworkConnection Accept(NetworkConnection clientSide, bool local)
+        // The host's own client asks to connect: the server-side end is created and paired with it.
+        internal static NetworkConnection Accept(NetworkConnection clientSide)
         {
-            int id = local ? 0 : s_NextConnectionId++;
-            var serverSide = new NetworkConnection
-            {
-                hostId = local ? -1 : 0,
-                connectionId = id,
-                address = local ? "localClient" : System.Net.IPAddress.Loopback.ToString(),
-                handlers = s_Handlers,
-                peer = clientSide,
-                isConnected = true
-            };
-            serverSide.onDisconnected = RemoveConnection;
+            NetworkConnection serverSide = NewConnection(0, "localClient");
+            serverSide.hostId = -1;
+            serverSide.peer = clientSide;
             clientSide.peer = serverSide;
-            clientSide.connectionId = id;
-            if (local)
-            {
-                localClientActive = true;
-                s_Connections.Insert(0, serverSide);
-            }
-            else
-            {
-                s_Connections.Add(serverSide);
-            }
+            clientSide.connectionId = 0;
+            localClientActive = true;
+            s_Connections.Insert(0, serverSide);
             LocalTransport.PostSystem(serverSide, MsgType.Connect);
             return serverSide;
+        }
+
+        // A client has connected to the listening socket.
+        internal static void Accept(Socket socket)
+        {
+            NetworkConnection serverSide = NewConnection(s_NextConnectionId++, ((IPEndPoint)socket.RemoteEndPoint).Address.MapToIPv4().ToString());
+            LocalTransport.Open(serverSide, socket);
+            s_Connections.Add(serverSide);
+            LocalTransport.PostSystem(serverSide, MsgType.Connect);
+        }
+
+        private static NetworkConnection NewConnection(int id, string address)
+        {
+            var conn = new NetworkConnection { hostId = 0, connectionId = id, address = address, handlers = s_Handlers, isConnected = true };
+            conn.onDisconnected = RemoveConnection;
+            return conn;
         }
 
         private static void RemoveConnection(NetworkConnection conn)
