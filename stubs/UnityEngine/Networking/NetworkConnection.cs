@@ -232,6 +232,7 @@ namespace UnityEngine.Networking
         private static void Receive(NetworkConnection conn)
         {
             Socket socket = conn.socket;
+            if (socket == null) return;
             bool closed;
             try
             {
