@@ -21,7 +21,10 @@ namespace TellaDor.Services
         public void StartListener(int port)
         {
             Close();
-            listener = new UdpClient(port);
+            // Shared with the other stations' processes that run on this machine.
+            listener = new UdpClient();
+            listener.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            listener.Client.Bind(new IPEndPoint(IPAddress.Any, port));
             listener.BeginReceive(OnReceive, listener);
         }
 
