@@ -109,7 +109,10 @@ namespace Start
                     if (value == null && field.FieldType == typeof(GameObject))
                         field.SetValue(holder, Resources.Load<GameObject>(field.Name));
                     else if (value == null && typeof(Component).IsAssignableFrom(field.FieldType) && !(holder is MonoInstaller))
-                        field.SetValue(holder, Resources.Load<GameObject>(field.Name + "_" + field.FieldType.Name).AddComponent(field.FieldType));
+                    {
+                        GameObject prefab = Resources.Load<GameObject>(field.Name + "_" + field.FieldType.Name);
+                        field.SetValue(holder, prefab.GetComponent(field.FieldType) ?? prefab.AddComponent(field.FieldType));
+                    }
                     else if (value == null && typeof(ScriptableObject).IsAssignableFrom(field.FieldType))
                         field.SetValue(holder, Resources.Load(field.Name, field.FieldType));
                     else if (value != null && field.FieldType.IsClass && field.FieldType.IsDefined(typeof(SerializableAttribute), false) && !(value is UnityEngine.Object))
