@@ -5,8 +5,9 @@ public enum RewiredActions
     BlockingBucketControlK = 400,
     BucketWheelLoaderK,
     ForwardK,
-    KeyIgnition1K,
-    KeyIgnition2K,
+    // The ignition key's first position is the switch the keyboard filter latches (FlankFilter) and the instructor's keeps on (PIFilter).
+    KeyIgnition1K = 30,
+    KeyIgnition2K = 404,
     LeftTrackK,
     LeverCloseCruiseOrLimitK,
     LeverDecreaseCruiseOrIncreaseLimitK,

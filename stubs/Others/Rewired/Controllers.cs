@@ -1,5 +1,5 @@
-// Stand-in for Rewired: controllers. No device is read: element values are set by code (custom controllers are fed by the
-// project each input update; a test may set any controller's values).
+// Stand-in for Rewired: controllers. Custom controllers' element values are set by code (the project feeds them each input
+// update); the keyboard's keys are the host's (UnityEngine.Input), each key an element whose id is its KeyCode.
 using System.Collections.Generic;
 
 namespace Rewired
@@ -41,7 +41,7 @@ namespace Rewired
             return e != null ? e.value : 0f;
         }
 
-        public float GetElementValue(int elementId)
+        public virtual float GetElementValue(int elementId)
         {
             Element e = elements.Find(x => x.id == elementId);
             return e != null ? e.value : 0f;
@@ -88,6 +88,8 @@ namespace Rewired
     public class Keyboard : Controller
     {
         public Keyboard() : base(0, "Keyboard", null, ControllerType.Keyboard) { }
+
+        public override float GetElementValue(int elementId) => UnityEngine.Input.GetKey((UnityEngine.KeyCode)elementId) ? 1f : 0f;
     }
 
     public class Mouse : Controller

@@ -1,6 +1,7 @@
 // Stand-in for Rewired: ReInput, the entry point holding the players, controllers and mapping. ReInput.Update runs one
 // input frame: it raises InputSourceUpdateEvent (custom controllers are fed), then every player samples its actions.
-// The actions come from the input configuration file, Rewired/Actions.xml under the data folder.
+// The actions come from the input configuration file, Rewired/Actions.xml under the data folder; the map categories, layouts
+// and each player's maps (keyboard, custom controllers) from Rewired/Maps.xml.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +24,7 @@ namespace Rewired
             {
                 var p = new Player(id, name);
                 players.Add(p);
+                mapping.LoadMaps(p);
                 InputManager.EnsureRunning();
                 return p;
             }
@@ -30,7 +32,11 @@ namespace Rewired
             public Player GetPlayer(int playerId) => players.FirstOrDefault(p => p.id == playerId);
 
             // The configuration file lists no player: a player asked for by a name that is not set up yet is made then.
-            public Player GetPlayer(string name) => players.FirstOrDefault(p => p.name == name) ?? AddPlayer(players.Count, name);
+            public Player GetPlayer(string name)
+            {
+                InputManager.EnsureRunning();
+                return players.FirstOrDefault(p => p.name == name) ?? AddPlayer(players.Count, name);
+            }
 
         }
 
@@ -39,6 +45,8 @@ namespace Rewired
             readonly List<Joystick> joysticks = new List<Joystick>();
 
             public IList<Joystick> Joysticks => joysticks;
+
+            public Keyboard Keyboard { get; } = new Keyboard();
 
             public void AddJoystick(Joystick joystick) => joysticks.Add(joystick);
 
@@ -52,6 +60,7 @@ namespace Rewired
             readonly List<InputMapCategory> categories = new List<InputMapCategory>();
             readonly List<InputLayout> keyboardLayouts = new List<InputLayout>();
             readonly List<InputLayout> customControllerLayouts = new List<InputLayout>();
+            readonly List<XElement> playerMaps = new List<XElement>();
 
             // The actions of the input configuration, as the Input Manager holds them: Rewired/Actions.xml under the data folder.
             public MappingHelper()
@@ -60,6 +69,46 @@ namespace Rewired
                 if (!File.Exists(file)) return;
                 foreach (XElement a in XDocument.Load(file).Root.Elements("Action"))
                     AddAction((int)a.Attribute("id"), (string)a.Attribute("name"), Enum.Parse<InputActionType>((string)a.Attribute("type")));
+                string mapsFile = Path.Combine(UnityEngine.Application.dataPath, "Rewired", "Maps.xml");
+                if (!File.Exists(mapsFile)) return;
+                XElement maps = XDocument.Load(mapsFile).Root;
+                foreach (XElement c in maps.Elements("Category")) AddMapCategory((int)c.Attribute("id"), (string)c.Attribute("name"));
+                foreach (XElement l in maps.Elements("KeyboardLayout")) AddKeyboardLayout((int)l.Attribute("id"), (string)l.Attribute("name"));
+                foreach (XElement l in maps.Elements("CustomControllerLayout")) AddCustomControllerLayout((int)l.Attribute("id"), (string)l.Attribute("name"));
+                playerMaps.AddRange(maps.Elements("Player"));
+            }
+
+            // The maps a player starts with, as the Input Manager gives them: keyboard maps bind keys (KeyCode names) to
+            // actions; a custom controller named by its tag gets a button for each button action, bound to it (element id = action id).
+            internal void LoadMaps(Player player)
+            {
+                foreach (XElement m in playerMaps.Where(p => (string)p.Attribute("name") == player.name).Elements())
+                {
+                    bool keyboard = m.Name == "Keyboard";
+                    Controller controller = keyboard ? controllers.Keyboard
+                        : new CustomController(player.controllers.assigned.OfType<CustomController>().Count(), (string)m.Attribute("tag"), (string)m.Attribute("tag"));
+                    player.controllers.AddController(controller, false);
+                    var map = new ControllerMap
+                    {
+                        controllerId = controller.id, controllerType = controller.type, categoryId = GetMapCategoryId((string)m.Attribute("category")),
+                        layoutId = keyboard ? GetKeyboardLayoutId((string)m.Attribute("layout")) : GetCustomControllerLayoutId((string)m.Attribute("layout")),
+                        enabled = (bool?)m.Attribute("enabled") ?? true
+                    };
+                    if (keyboard)
+                        foreach (XElement k in m.Elements("Key"))
+                            map.AllMaps.Add(new ActionElementMap
+                            {
+                                actionId = (int)k.Attribute("action"), elementIdentifierId = (int)Enum.Parse<UnityEngine.KeyCode>((string)k.Attribute("key")),
+                                elementType = ControllerElementType.Button, axisContribution = (float?)k.Attribute("contribution") ?? 1f
+                            });
+                    else
+                        foreach (InputAction a in actions.Where(a => a.type == InputActionType.Button))
+                        {
+                            controller.AddElement(a.id, a.name, ControllerElementType.Button);
+                            map.AllMaps.Add(new ActionElementMap { actionId = a.id, elementIdentifierId = a.id, elementType = ControllerElementType.Button });
+                        }
+                    player.controllers.maps.AddMap(map);
+                }
             }
 
             public IEnumerable<InputAction> Actions => actions;

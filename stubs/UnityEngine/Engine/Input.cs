@@ -7,22 +7,22 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
+        Backspace = 8,
+        Tab = 9,
         Return = 13,
         Escape = 27,
+        Space = 32,
         Comma = 44,
         Period = 46,
-        Alpha4 = 52,
-        C = 99,
-        N = 110,
-        Q = 113,
-        V = 118,
-        W = 119,
-        Keypad5 = 261,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
         UpArrow = 273,
         DownArrow = 274,
         RightArrow = 275,
         LeftArrow = 276,
-        F12 = 293,
+        Insert = 277, Home, End, PageUp, PageDown,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
     }
 
     // The legacy Input class. Nothing reads a device: a host (or a test) tells it what is pressed with
