@@ -8,6 +8,7 @@ namespace TellaDor.Services.Bus
         {
             bus.Write(DataBusKey.RpmNormalized, component.RpmNormalized);
             bus.Write(DataBusKey.VelocityNormalized, component.SpeedNormalized);
+            bus.Write(DataBusKey.Velocity, component.SpeedInKmPerHour);
             bus.Write(DataBusKey.MotorOilTem, component.OilTemperature);
             bus.Write(DataBusKey.MotorWTem, component.EngineTemperature);
             bus.Write(DataBusKey.EngineTemperature, component.EngineTemperature);
