@@ -22,6 +22,9 @@ public class DataBusInstaller : SMKMonoInstaller
                       To<LiveDataBusService>().
                       FromPrefab(dataBusService).
                       AsSingle();
+            Container.Bind<IInitializable>().To<TellaDor.Services.Bus.BusWriters>().AsSingle();
+            Container.Bind<ITickable>().To<TellaDor.Services.Bus.BusWriters>().AsSingle();
+            Container.Bind<System.IDisposable>().To<TellaDor.Services.Bus.BusWriters>().AsSingle();
         }
     }
 }

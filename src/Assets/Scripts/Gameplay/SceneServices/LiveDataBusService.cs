@@ -4,10 +4,6 @@ using System.Linq;
 using TellaDor;
 using TellaDor.Exceptions;
 using TellaDor.Services;
-using TellaDor.Services.Bus;
-using TellaDor.Configuration;
-using VehicleDynamics;
-using Zenject;
 
 public class LiveDataBusService : MonoService, IDataBusService
 {
@@ -15,16 +11,6 @@ public class LiveDataBusService : MonoService, IDataBusService
     private Dictionary<DataBusKey, DataBusObject> busInfo;
     private Dictionary<DataBusKey, List<Action<DataBusObject>>> busCallbacksOnWrite;
     private Dictionary<DataBusKey, List<Action<DataBusObject>>> busCallbacksOnChange;
-    private List<IBusWriter> writers = new List<IBusWriter>();
-
-    [Inject] private IVehicleService vehicleService;
-    [Inject] private IInputService inputService;
-    [Inject] private IConfiguration configuration;
-    [Inject] private IContextService contextService;
-    [Inject] private IVehicleLightsController lightsController;
-    [InjectOptional] private IPassengersService passengersService;
-    [InjectOptional] private IMiningOperationsService miningOperationsService;
-    [InjectOptional] private ITrafficService trafficService;
 
     public override event ServiceReady OnServiceReady;
     public override event ServiceInitializationFailed OnServiceFailed;
@@ -45,45 +31,10 @@ public class LiveDataBusService : MonoService, IDataBusService
         busCallbacksOnChange = new Dictionary<DataBusKey, List<Action<DataBusObject>>>(s);
 
         IsServiceReady = true;
-        vehicleService.SubscribeVehicleReady(CreateWriters);
         
         if(ObjectUtil.IsNotNull(OnServiceReady))
             OnServiceReady(this);
             
-    }
-
-    // The writers of the user vehicle's parts (each made when the vehicle has that part) and of the scene services that
-    // publish on the bus; all write once a frame.
-    private void CreateWriters()
-    {
-        IBusWriter[] all =
-        {
-            AidsWriter.CreateWithFirstFound(this, vehicleService), BackhoeLoaderWriter.CreateWithFirstFound(this, vehicleService),
-            BrakesWriter.CreateWithFirstFound(this, vehicleService), BulldozerWriter.CreateWithFirstFound(this, vehicleService),
-            CargoWriter.CreateWithFirstFound(this, vehicleService), DumperWriter.CreateWithFirstFound(this, vehicleService),
-            EngineWriter.CreateWithFirstFound(this, vehicleService), ExcavatorWriter.CreateWithFirstFound(this, vehicleService),
-            FifthWheelWriter.CreateWithFirstFound(this, vehicleService), ForkControllerWriter.CreateWithFirstFound(this, vehicleService),
-            FuelTankWriter.CreateWithFirstFound(this, vehicleService), GearPreselectorWriter.CreateWithFirstFound(this, vehicleService),
-            GearboxWriter.CreateWithFirstFound(this, vehicleService), IgnitionWriter.CreateWithFirstFound(this, vehicleService),
-            InclinometerWriter.CreateWithFirstFound(this, vehicleService), KickstandWriter.CreateWithFirstFound(this, vehicleService),
-            MachineryBladeWriter.CreateWithFirstFound(this, vehicleService), RabbitTurtleModeWriter.CreateWithFirstFound(this, vehicleService),
-            RampWriter.CreateWithFirstFound(this, vehicleService), RipperWriter.CreateWithFirstFound(this, vehicleService),
-            SensorControllerWriter.CreateWithFirstFound(this, vehicleService), SnowPlowWriter.CreateWithFirstFound(this, vehicleService),
-            SpeedControlDeviceWriter.CreateWithFirstFound(this, vehicleService), StabilizersWriter.CreateWithFirstFound(this, vehicleService),
-            TransferWriter.CreateWithFirstFound(this, vehicleService), WheelLoaderWriter.CreateWithFirstFound(this, vehicleService),
-            WindWriter.CreateWithFirstFound(this, vehicleService),
-            VehicleInputWriter.Create(this, vehicleService, inputService), DoorsWriter.Create(this, vehicleService),
-            LightsWriter.Create(this, lightsController), ExtendedLightsWriter.Create(this, vehicleService, lightsController),
-            PassengersWriter.Create(this, passengersService), SceneryCargoManagerWriter.Create(this, miningOperationsService),
-            TrafficWriter.Create(this, trafficService, configuration, contextService)
-        };
-        writers = all.Where(writer => writer != null).ToList();
-    }
-
-    private void Update()
-    {
-        foreach (IBusWriter writer in writers)
-            writer.Write();
     }
 
     public DataBusObject Read(DataBusKey id)
@@ -220,8 +171,6 @@ public class LiveDataBusService : MonoService, IDataBusService
 
     public void FinalizeInScene()
     {
-        writers.ForEach(writer => writer.Dispose());
-        writers.Clear();
         busInfo.Clear();
 
         for (int i = 0; i < busCallbacksOnWrite.Keys.Count; i++)
