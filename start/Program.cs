@@ -19,7 +19,7 @@ namespace Start
         static readonly string[] GlobalInstallers =
             { "GlobalPriorityInstaller", "GlobalInstaller", "GlobalServicesInstaller", "GlobalInputInstaller", "GlobalOutputInstaller" };
         static readonly string[] StartingSceneInstallers = { "StartingSceneInstaller" };
-        static readonly string[] StartingSceneComponents = { "LoadSimScene" };
+        static readonly string[] StartingSceneComponents = { "LoadSimScene", "PerformanceDebuggerManager" };
         static readonly string[] SimulationSceneInstallers =
         {
             "SimulationSceneInstaller", "DataBusInstaller", "MiniMapServiceInstaller", "InfractionInstaller", "PassengersSceneInstaller",
@@ -27,7 +27,7 @@ namespace Start
             "TelemetryInstaller", "StatisticInstaller"
         };
         static readonly string[] TrainingManagerInstallers = { "TrainingManagerSceneInstaller", "TrainingManagerCameraInstaller" };
-        static readonly string[] SimulationSceneComponents = { "OrchestratorHelper" };
+        static readonly string[] SimulationSceneComponents = { "OrchestratorHelper", "ScenePerformanceDebugger" };
 
         // The program's components by class name, as a scene names its scripts.
         static readonly Dictionary<string, Type> Components = Assembly.Load("Program").GetTypes()
@@ -53,6 +53,7 @@ namespace Start
         {
             Player.DataPath = dataFolder;
             Player.SceneLoader = LoadScene;
+            Player.CallOnGUI = true; // as Unity, which sends OnGUI every frame
             ProjectContext project = ProjectContext.Instance;
             AddInstallers(project, GlobalInstallers);
             project.Run();

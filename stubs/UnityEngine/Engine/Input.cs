@@ -27,7 +27,7 @@ namespace UnityEngine
 
     // The legacy Input class. Nothing reads a device: a host (or a test) tells it what is pressed with
     // SetKey and moves the mouse with mousePosition; a key pressed or released shows in GetKeyDown/GetKeyUp
-    // during the frame (Time.frameCount) in which it changed.
+    // during the frame that follows (Unity reads the devices at a frame's start).
     public static class Input
     {
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
@@ -36,11 +36,11 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; set; }
 
-        // Presses (down = true) or releases a key in the current frame.
+        // Presses (down = true) or releases a key, for the next frame.
         public static void SetKey(KeyCode key, bool down)
         {
-            if (down && held.Add(key)) pressedAt[key] = Time.frameCount;
-            else if (!down && held.Remove(key)) releasedAt[key] = Time.frameCount;
+            if (down && held.Add(key)) pressedAt[key] = Time.frameCount + 1;
+            else if (!down && held.Remove(key)) releasedAt[key] = Time.frameCount + 1;
         }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);

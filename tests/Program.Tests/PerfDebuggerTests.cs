@@ -1,0 +1,53 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Program.Tests
+{
+    public class PerfDebuggerTests
+    {
+        private const string Menu = "Performance Debugger";
+
+        // Job (performance debugger): in the running program F12 shows the menu, whose toggles open its windows; a click
+        // on the quality window's "+" and a drag of its shadow slider change the settings, and the FPS window logs FPS
+        // and memory to CSV files (Temp/FpsMemory) until it is closed. Before F12 the menu takes no click.
+        [Fact]
+        public void F12MenuOpensWindowsThatApplyTheUsersChanges()
+        {
+            string cwd = Directory.GetCurrentDirectory();
+            (int level, float shadows) = (QualitySettings.qualityLevel, QualitySettings.shadowDistance);
+            try
+            {
+                Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("perf").FullName);
+                StartTests.Boot(TestData.Folder);
+                GUIUser.Click("QualitySettings", Menu);
+                Player.Run(2);
+                Assert.Null(Object.FindObjectOfType<FENVENIA.PerformanceDebugger.Windows.QualitySettingsWindow>());
+
+                Input.SetKey(KeyCode.F12, true);
+                Player.Run(1);
+                Input.SetKey(KeyCode.F12, false);
+                GUIUser.Click("QualitySettings", Menu);
+                GUIUser.Click("FPS", Menu);
+                Player.Run(1);
+                GUIUser.Click("+", "QualitySettingsWindow");
+                GUIUser.Slide("Shadow distance", 320f, "QualitySettingsWindow");
+                Player.Run(30);
+                GUIUser.Click("FPS", Menu);
+                Player.Run(1);
+
+                Assert.Equal((level + 1, 320f), (QualitySettings.qualityLevel, QualitySettings.shadowDistance));
+                string[] fps = File.ReadAllLines("Temp/FpsMemory/FpsLog.csv"), memory = File.ReadAllLines("Temp/FpsMemory/MemoryLog.csv");
+                Assert.Equal("Current;Average;", fps[0]);
+                Assert.True(fps.Length > 3 && memory.Length > 3);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+                QualitySettings.shadowDistance = shadows;
+                QualitySettings.SetQualityLevel(level, true);
+            }
+        }
+    }
+}
