@@ -1,42 +1,56 @@
 using System.IO;
+using System.Linq;
 using TellaDor.Services.VR;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using Zenject;
 
 namespace Program.Tests
 {
     public class VrCalibrationTests
     {
-        // Job (VR calibration, GlobalVRService): the calibration saved beside the data folder (Temp/calibration.vrc,
-        // "piece;x;y;z" a line, as VRCalibrationWindow writes it) gives each calibrated cockpit piece its position;
-        // a piece not calibrated answers the invalid position.
+        // Job (VR with no headset: GlobalVRService, SceneVRService): the debugger's VR calibration window saves the cockpit
+        // pieces' places (Temp/calibration.vrc beside the data folder); when the scene's VR service starts, with no headset
+        // and the Leap rig off in the configuration, it reads them back: a saved piece takes its place, another keeps its own.
         [Fact]
-        public void CalibratedPiecesTakeTheirSavedPositions()
+        public void SceneVrServiceWithoutHeadsetGivesPiecesTheirSavedCalibration()
         {
-            var saved = Player.DataPath;
-            try
-            {
-                string root = Directory.CreateTempSubdirectory("vr").FullName;
-                Player.DataPath = Directory.CreateDirectory(Path.Combine(root, "Data")).FullName;
-                Directory.CreateDirectory(Path.Combine(root, "Temp"));
-                File.WriteAllLines(Path.Combine(root, "Temp", "calibration.vrc"), new[]
-                {
-                    $"{(int)CalibrableObject.CalibrablePiece.Wheel};{0.25f};{1.1f};{-0.4f}",
-                    $"{(int)CalibrableObject.CalibrablePiece.Throne};{0f};{0.5f};{-1.2f}",
-                });
+            string data = TestData.Copy();
+            Directory.CreateDirectory(Path.Combine(data, "../Temp"));
+            StartTests.Boot(data);
+            DiContainer scene = Object.FindObjectsOfType<SceneContext>().Single(c => c.gameObject.scene.name == "SimulationScene").Container;
+            CalibrableObject wheel = Piece(scene, CalibrableObject.CalibrablePiece.Wheel, new Vector3(0.25f, 1.1f, -0.4f));
 
-                var vr = new GlobalVRService();
-                vr.LoadCalibration();
+            Input.SetKey(KeyCode.F12, true);
+            Player.Run(1);
+            Input.SetKey(KeyCode.F12, false);
+            GUIUser.Click("VRCalibration", "Performance Debugger");
+            Player.Run(1);
+            GUIUser.Click("Save Current Calibration", "VRCalibrationWindow");
+            Player.Run(1);
+            wheel.transform.localPosition = Vector3.zero;
+            CalibrableObject throne = Piece(scene, CalibrableObject.CalibrablePiece.Throne, new Vector3(0f, 0.5f, -1.2f));
+            var vr = scene.Resolve<ISceneVRService>();
+            vr.InitializeInScene(null);
 
-                Assert.Equal(new Vector3(0.25f, 1.1f, -0.4f), vr.GetCalibratedPosition(CalibrableObject.CalibrablePiece.Wheel));
-                Assert.Equal(new Vector3(0f, 0.5f, -1.2f), vr.GetCalibratedPosition(CalibrableObject.CalibrablePiece.Throne));
-                Assert.Equal(CalibrableObject.INVALID_POSITION, vr.GetCalibratedPosition(CalibrableObject.CalibrablePiece.Handlers));
-            }
-            finally
-            {
-                Player.DataPath = saved;
-            }
+            var global = scene.Resolve<IGlobalVRService>();
+            Assert.True(global.IsServiceReady && vr.IsServiceReady);
+            Assert.False(global.IsVR() || global.UsesLeapMotion());
+            Assert.Null(GameObject.Find("LeapRig(Clone)"));
+            Assert.Equal(new Vector3(0.25f, 1.1f, -0.4f), wheel.transform.localPosition);
+            Assert.Equal(new Vector3(0f, 0.5f, -1.2f), throne.transform.localPosition);
+        }
+
+        // A cockpit piece of the scene, injected by the scene's container as the vehicle's prefab is.
+        private static CalibrableObject Piece(DiContainer scene, CalibrableObject.CalibrablePiece piece, Vector3 place)
+        {
+            var go = new GameObject(piece.ToString());
+            go.transform.localPosition = place;
+            var calibrable = go.AddComponent<CalibrableObject>();
+            calibrable.piece = piece;
+            scene.InjectGameObject(go);
+            return calibrable;
         }
     }
 }
