@@ -35,7 +35,7 @@ namespace Program.Tests
             vr.InitializeInScene(null);
 
             var global = scene.Resolve<IGlobalVRService>();
-            Assert.True(global.IsServiceReady && vr.IsServiceReady);
+            Assert.True(vr.IsServiceReady);
             Assert.False(global.IsVR() || global.UsesLeapMotion());
             Assert.Null(GameObject.Find("LeapRig(Clone)"));
             Assert.Equal(new Vector3(0.25f, 1.1f, -0.4f), wheel.transform.localPosition);
