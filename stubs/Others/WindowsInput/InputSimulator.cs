@@ -1,6 +1,7 @@
-// Stand-in for Windows Input Simulator (WindowsInput): synthetic key presses. No keystroke reaches the operating system
-// here; the simulator keeps which keys it holds down.
+// Stand-in for Windows Input Simulator (WindowsInput): synthetic key presses. There is no operating system to send them
+// to: they go to the keyboard the program reads (Unity's legacy Input), where the system would pass them on.
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace WindowsInput
 {
@@ -14,11 +15,18 @@ namespace WindowsInput
 
     public static class InputSimulator
     {
-        static readonly HashSet<VirtualKeyCode> held = new HashSet<VirtualKeyCode>();
+        static readonly Dictionary<VirtualKeyCode, KeyCode> keys = new Dictionary<VirtualKeyCode, KeyCode>
+        {
+            { VirtualKeyCode.RETURN, KeyCode.Return }, { VirtualKeyCode.ESCAPE, KeyCode.Escape }, { VirtualKeyCode.LEFT, KeyCode.LeftArrow },
+            { VirtualKeyCode.UP, KeyCode.UpArrow }, { VirtualKeyCode.RIGHT, KeyCode.RightArrow }, { VirtualKeyCode.DOWN, KeyCode.DownArrow },
+            { VirtualKeyCode.VK_4, KeyCode.Alpha4 }, { VirtualKeyCode.VK_N, KeyCode.N }, { VirtualKeyCode.VK_Q, KeyCode.Q },
+            { VirtualKeyCode.VK_W, KeyCode.W }, { VirtualKeyCode.NUMPAD5, KeyCode.Keypad5 }, { VirtualKeyCode.F12, KeyCode.F12 },
+            { VirtualKeyCode.OEM_COMMA, KeyCode.Comma }, { VirtualKeyCode.OEM_PERIOD, KeyCode.Period }
+        };
 
-        public static void SimulateKeyDown(VirtualKeyCode keyCode) => held.Add(keyCode);
+        public static void SimulateKeyDown(VirtualKeyCode keyCode) => Input.SetKey(keys[keyCode], true);
 
-        public static void SimulateKeyUp(VirtualKeyCode keyCode) => held.Remove(keyCode);
+        public static void SimulateKeyUp(VirtualKeyCode keyCode) => Input.SetKey(keys[keyCode], false);
 
         public static void SimulateKeyPress(VirtualKeyCode keyCode)
         {
