@@ -21,7 +21,7 @@ namespace Start
         // Unity's build settings: the scenes by build index.
         static readonly string[] BuildScenes = { "StartingScene", "SimulationScene" };
         static readonly string[] StartingSceneInstallers = { "StartingSceneInstaller" };
-        static readonly string[] StartingSceneComponents = { "LoadSimScene" };
+        static readonly string[] StartingSceneComponents = { "LoadSimScene", "PerformanceDebuggerManager" };
         static readonly string[] SimulationSceneInstallers =
         {
             "SimulationSceneInstaller", "DataBusInstaller", "MiniMapServiceInstaller", "InfractionInstaller", "PassengersSceneInstaller",
@@ -29,7 +29,7 @@ namespace Start
             "TelemetryInstaller", "StatisticInstaller"
         };
         static readonly string[] TrainingManagerInstallers = { "TrainingManagerSceneInstaller", "TrainingManagerCameraInstaller" };
-        static readonly string[] SimulationSceneComponents = { "OrchestratorHelper" };
+        static readonly string[] SimulationSceneComponents = { "OrchestratorHelper", "ScenePerformanceDebugger" };
 
         // The program's components by class name, as a scene names its scripts.
         static readonly Dictionary<string, Type> Components = Assembly.Load("Program").GetTypes()
@@ -56,6 +56,7 @@ namespace Start
             Player.DataPath = dataFolder;
             Player.SceneLoader = LoadScene;
             Player.BuildScenes = BuildScenes;
+            Player.CallOnGUI = true; // as Unity, which sends OnGUI every frame
             ProjectContext project = ProjectContext.Instance;
             AddInstallers(project, GlobalInstallers);
             project.Run();
