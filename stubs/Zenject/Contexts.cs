@@ -18,6 +18,12 @@ namespace Zenject
         }
     }
 
+    // A prefab's own context: its part of the hierarchy is injected from a sub-container that its ZenjectBindings and
+    // installers fill.
+    public class GameObjectContext : MonoBehaviour
+    {
+    }
+
     // A prefab's component that binds the components it lists in the container of the context that holds it.
     public class ZenjectBinding : MonoBehaviour
     {

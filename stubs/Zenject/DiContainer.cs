@@ -557,16 +557,29 @@ namespace Zenject
         public void InjectGameObject(GameObject gameObject) => InjectGameObject(gameObject, true);
 
         // recursive: also the components of the children (inactive ones included).
-        public void InjectGameObject(GameObject gameObject, bool recursive)
+        public void InjectGameObject(GameObject gameObject, bool recursive) => InjectGameObject(gameObject, recursive, null);
+
+        // A GameObjectContext below has its part injected from a sub-container of its own bindings and installers.
+        private void InjectGameObject(GameObject gameObject, bool recursive, GameObjectContext own)
         {
             if (gameObject == null) throw new ZenjectException("InjectGameObject was given a null GameObject");
             MonoBehaviour[] behaviours = recursive
                 ? gameObject.GetComponentsInChildren<MonoBehaviour>(true)
                 : gameObject.GetComponents<MonoBehaviour>();
+            List<GameObjectContext> contexts = recursive
+                ? gameObject.GetComponentsInChildren<GameObjectContext>(true).Where(c => c != own).ToList() : new List<GameObjectContext>();
             foreach (MonoBehaviour mb in behaviours)
             {
-                if (mb == null || mb is Context || mb is MonoInstaller || mb is ContextRunner) continue;
+                if (mb == null || mb is Context || mb is MonoInstaller || mb is ContextRunner || mb is GameObjectContext) continue;
+                if (contexts.Any(c => mb.transform.IsChildOf(c.transform))) continue;
                 Inject(mb);
+            }
+            foreach (GameObjectContext c in contexts.Where(c => !contexts.Any(o => o != c && c.transform.IsChildOf(o.transform))))
+            {
+                DiContainer sub = CreateSubContainer();
+                sub.InstallPrefabInstallers(c.gameObject);
+                sub.InjectGameObject(c.gameObject, true, c);
+                c.gameObject.AddComponent<ContextRunner>().Run(sub);
             }
         }
 

@@ -5,13 +5,14 @@ using TellaDor.Configuration;
 using VehicleDynamics;
 using Zenject;
 
-// The project's bus writers' owner in a live scene: once the user vehicle is ready it makes the writers of the parts the
+// The project's bus writers' owner in a live scene: once the scene is initialized and the user vehicle ready it makes the writers of the parts the
 // vehicle has and of the scene services that publish on the bus (as their Create methods allow), and has them write
 // every frame.
 namespace TellaDor.Services.Bus
 {
-    public class BusWriters : IInitializable, ITickable, IDisposable
+    public class BusWriters : IInitializable, IInitializeInScene, ITickable, IDisposable
     {
+        [Inject] private IOrchestrator orchestrator;
         [Inject] private IDataBusService bus;
         [Inject] private IVehicleService vehicleService;
         [Inject] private IInputService inputService;
@@ -24,6 +25,12 @@ namespace TellaDor.Services.Bus
         private List<IBusWriter> writers = new List<IBusWriter>();
 
         public void Initialize()
+        {
+            orchestrator.SubscribeInitializeInScene(this);
+        }
+
+        // After the scene's parts (the lights among them) have initialized.
+        public void InitializeInScene()
         {
             vehicleService.SubscribeVehicleReady(CreateWriters);
         }

@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+[System.Serializable]
 public class EnviroWeatherEffects
 {
     public GameObject prefab;
@@ -29,6 +30,7 @@ public class EnviroVolumeLight : MonoBehaviour
     public Light Light;
 }
 
+[System.Serializable]
 public class EnviroWeather
 {
     public List<EnviroWeatherPreset> weatherPresets = new List<EnviroWeatherPreset>();
@@ -42,16 +44,19 @@ public class EnviroZone : MonoBehaviour
 }
 
 // The scene components the sky drives.
+[System.Serializable]
 public class EnviroComponents
 {
     public WindZone windZone;
 }
 
+[System.Serializable]
 public class EnviroLightShaftsSettings
 {
     public float intensity = 1f;
 }
 
+[System.Serializable]
 public class EnviroTime
 {
     public float Hours;
@@ -81,14 +86,39 @@ public class EnviroSky : MonoBehaviour
     public event ZoneWeatherChanged OnZoneWeatherChanged;
     public event ThunderEvent OnThunder;
 
+    // Assign in runtime: the sky starts once a camera tagged CameraTag is there (else at Start).
+    public bool AssignInRuntime;
+    public string CameraTag = "MainCamera";
+    public Camera PlayerCamera;
+    bool started;
+
     public void OnEnable()
     {
         instance = this;
     }
 
-    // Builds the effects: under EffectsHolder/VFX, one object per weather preset holding the particle systems of its effects.
+    public void OnDestroy()
+    {
+        if (instance == this) instance = null;
+    }
+
     public void Start()
     {
+        if (!AssignInRuntime) Init();
+    }
+
+    void AssignCamera()
+    {
+        GameObject tagged = GameObject.FindWithTag(CameraTag);
+        if (tagged == null) return;
+        PlayerCamera = tagged.GetComponent<Camera>();
+        Init();
+    }
+
+    // Builds the effects: under EffectsHolder/VFX, one object per weather preset holding the particle systems of its effects.
+    void Init()
+    {
+        started = true;
         if (EffectsHolder == null)
         {
             EffectsHolder = new GameObject("Enviro Effects");
@@ -140,6 +170,7 @@ public class EnviroSky : MonoBehaviour
     // During a lightning storm, a strike (OnThunder) every thunderInterval seconds or so.
     public void Update()
     {
+        if (!started && AssignInRuntime) AssignCamera();
         if (Weather.currentActiveWeatherPreset == null || !Weather.currentActiveWeatherPreset.isLightningStorm)
         {
             thunderTimer = 0f;

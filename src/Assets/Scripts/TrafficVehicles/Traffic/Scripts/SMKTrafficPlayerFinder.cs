@@ -9,8 +9,8 @@ public class SMKTrafficPlayerFinder : MonoBehaviour
 {
     private const float SearchRadius = 30f;
 
-    public int laneFound = -1;
-    public int pointFound = -1;
+    public int laneFound;
+    public int pointFound;
     public int connectorFound = -1;
 
     public float CurrentDistanceToPoint { get; private set; } = float.MaxValue;

@@ -40,7 +40,7 @@ namespace TellaDor.Services.EnvironmentService
             _enviroSkyModifierManager = new EnviroSkyModifierManager();
             _enviroSkyCeilingManager = new EnviroSkyCeilingManager();
             if (ObjectUtil.IsNotNull(_coroutineService))
-                _coroutineService.StartCoroutine(this, EnviroSkyReady());
+                _coroutineService.StartCoroutine(this, EnviroSkyReady(enviroSky));
             
 			if (_sceneryService.IsServiceReady)
 				OnSceneryServiceReady(null);
@@ -80,9 +80,9 @@ namespace TellaDor.Services.EnvironmentService
             _modifierEnvironment = (DaytimeModifier) daytimeModifier;
         }
 
-        IEnumerator<float> EnviroSkyReady()
+        IEnumerator<float> EnviroSkyReady(EnviroSky enviroSky)
         {
-            while (EnviroSky.instance.Weather.WeatherPrefabs.Count == 0)
+            while (enviroSky.Weather.WeatherPrefabs.Count == 0)
             {
                 yield return CoroutineUtils.WaitForTheNextFrame();
             }
