@@ -114,6 +114,8 @@ namespace Start
                         GameObject prefab = Resources.Load<GameObject>(field.Name + "_" + field.FieldType.Name);
                         field.SetValue(holder, prefab.GetComponent(field.FieldType) ?? prefab.AddComponent(field.FieldType));
                     }
+                    else if (value == null && typeof(Component).IsAssignableFrom(field.FieldType)) // an installer's: only a shipped prefab's
+                        field.SetValue(holder, Resources.Load<GameObject>(field.Name + "_" + field.FieldType.Name).GetComponent(field.FieldType));
                     else if (value == null && typeof(ScriptableObject).IsAssignableFrom(field.FieldType))
                         field.SetValue(holder, Resources.Load(field.Name, field.FieldType));
                     else if (value != null && field.FieldType.IsClass && field.FieldType.IsDefined(typeof(SerializableAttribute), false) && !(value is UnityEngine.Object))

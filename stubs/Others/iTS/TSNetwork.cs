@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+[Serializable]
 public class TSPoints
 {
     public Vector3 point;
@@ -15,6 +16,7 @@ public class TSPoints
     public TSPoints[] otherConnectorsPoints = new TSPoints[0];
 }
 
+[Serializable]
 public class TSLaneConnector
 {
     public enum Direction { Straight, Left, Right }
@@ -27,6 +29,7 @@ public class TSLaneConnector
     public bool connectorReservedByTrafficLight;
 }
 
+[Serializable]
 public class TSLaneInfo
 {
     [Flags]
