@@ -10,7 +10,7 @@ using Zenject;
 // every frame.
 namespace TellaDor.Services.Bus
 {
-    public class BusWriters : IInitializable, IInitializeInScene, ITickable, IDisposable
+    public class BusWriters : IInitializable, IInitializeInScene, IFinalizeInScene, ITickable, IDisposable
     {
         [Inject] private IOrchestrator orchestrator;
         [Inject] private IDataBusService bus;
@@ -27,6 +27,13 @@ namespace TellaDor.Services.Bus
         public void Initialize()
         {
             orchestrator.SubscribeInitializeInScene(this);
+            orchestrator.SubscribeFinalizeInScene(this);
+        }
+
+        // The scene's services are finalized after this: the writers stop first.
+        public void FinalizeInScene()
+        {
+            Dispose();
         }
 
         // After the scene's parts (the lights among them) have initialized.

@@ -1,0 +1,82 @@
+using System.Linq;
+using HutongGames.PlayMaker;
+using TellaDor;
+using TellaDor.Configuration;
+using TellaDor.PlayMaker.Actions;
+using TellaDor.Services;
+using TellaDor.Signals;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using VehicleDynamics;
+using Xunit;
+using Zenject;
+
+namespace Program.Tests
+{
+    public class ExerciseRunTests
+    {
+        // What the product's FSMs do after a passed licence check, on the program as the start boots it: the login leaves the
+        // free practice in the context (the product's first template, the default parameters), the menu starts the network
+        // (StartNetAction) and loads the simulation scene for the exercise (build index 1); the frames run until its
+        // orchestrator has loaded the exercise. The simulation scene's container.
+        internal static DiContainer StartExercise(string vehicleType = "RIGID_TRUCK")
+        {
+            DiContainer project = StartTests.Boot(TestData.Folder);
+            var configuration = project.Resolve<IConfiguration>();
+            var context = project.Resolve<IContextService>();
+            context.CurrentExerciseConfiguration = new ExerciseConfiguration(configuration.ExerciseTemplatesDB[configuration.ProductExercises[0]]);
+            var parameters = ParamHelper.DefaultParams();
+            parameters["VEHICLE_TYPE"] = vehicleType;
+            context.ValidateParameters(parameters);
+            project.Resolve<INetworkService>().StartNetwork();
+            SceneManager.LoadScene(1, LoadSceneMode.Single);
+            Player.Run(2);
+            DiContainer scene = Object.FindObjectsOfType<SceneContext>().Single().Container;
+            for (int i = 0; i < 900 && !scene.Resolve<IOrchestrator>().OrchestratorReady; i++) Player.Run(1);
+            return scene;
+        }
+
+        // The exercise FSM's spawn at SPAWN_POINT, then its end: OnExerciseEnd and OrchestratorFinalizeExerciseAction.
+        internal static PlayMakerFSM ExerciseFsm(DiContainer scene)
+        {
+            var fsm = new GameObject("ExerciseEnd").AddComponent<PlayMakerFSM>();
+            fsm.Fsm.AddState("Drive").AddTransition("End", "End");
+            fsm.Fsm.AddState("End").AddAction<OnExerciseEnd>();
+            fsm.Fsm.GetState("End").AddTransition("FINISHED", "Close");
+            fsm.Fsm.AddState("Close").AddAction<OrchestratorFinalizeExerciseAction>();
+            fsm.Fsm.GetState("Close").AddTransition("FINISHED", "Menu");
+            fsm.Fsm.AddState("Menu");
+            fsm.gameObject.AddComponent<FsmInjector>();
+            scene.InjectGameObject(fsm.gameObject);
+            return fsm;
+        }
+
+        [Theory]
+        [InlineData("RIGID_TRUCK")]
+        [InlineData("URBAN_BUS")]
+        [InlineData("MERCEDES_ACTROS_TRAILER")]
+        [InlineData("SNOWPLOW_WEDGE")]
+        public void ExerciseLoadsWithItsVehicleRunsAndCloses(string vehicleType)
+        {
+            DiContainer scene = StartExercise(vehicleType);
+            var orchestrator = scene.Resolve<IOrchestrator>();
+            var vehicles = scene.Resolve<IVehicleService>();
+            Assert.True(orchestrator.OrchestratorReady);
+            Assert.Equal(vehicleType, vehicles.StaticInfo.MenuKey);
+
+            Transform spawnPoint = scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform;
+            spawnPoint.position = new Vector3(5, 0, 20);
+            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(spawnPoint);
+            Player.Run(120);
+            Assert.Equal(spawnPoint.position, vehicles.MainVehicle.Transform.position);
+
+            PlayMakerFSM fsm = ExerciseFsm(scene);
+            fsm.SendEvent("End");
+            Player.Run(60 * 5 + 30);
+            Assert.Equal("Menu", fsm.Fsm.ActiveStateName);
+            Assert.False(vehicles.IsServiceReady);
+            Object.DestroyImmediate(fsm.gameObject);
+        }
+    }
+}
