@@ -125,6 +125,7 @@ namespace TellaDor.Services
         private void SetWindSettings()
         {
             DragForceManager _windManager = this.extendedGroundMaterialManager.GetComponent<DragForceManager>();
+            WindManager = _windManager;
             windManager = new PhysicWindManager(_windManager, vehicleParser, environmentService);
         }
 

@@ -90,6 +90,8 @@ namespace TellaDor.Services.EnvironmentService
             Dictionary<string, string> parameters = _contextService != null ? _contextService.OriginalExerciseParameteres : null;
             CurrentWeather = Parse(parameters, "WEATHER_TYPE", TWeather.SUNNY);
             CurrentIntensity = Parse(parameters, "WEATHER_INTENSITY", TIntensity.NONE);
+            if (!EnvironmentConditions.IntensityDefault[CurrentWeather].Contains(CurrentIntensity))
+                CurrentIntensity = EnvironmentConditions.IntensityDefault[CurrentWeather][0];
             CurrentDaytime = Parse(parameters, "DAYTIME", TDaytime.DAY);
             CurrentIntensityWind = Parse(parameters, "WIND_INTENSITY", TIntensity.NONE);
             CurrentWindDirection = Parse(parameters, "WIND_DIRECTION", TDirection.NORTH);

@@ -1,0 +1,46 @@
+using TellaDor.Services;
+using TellaDor.Services.EnvironmentService;
+using UnityEngine;
+using UnityEngine.StandIn;
+using VehiclePhysics;
+using VehicleDynamics;
+using Xunit;
+using Zenject;
+using static TellaDor.Services.EnvironmentService.EnvironmentParams;
+
+namespace Program.Tests
+{
+    public class WorldEnvironmentTests
+    {
+        // Job (environment in the exercise): the exercise's SUNNY LOW sets the clear-sky preset (a sunny sky has no
+        // intensity) and dry grip; the instructor's heavy rain at night with strong wind sets the Enviro preset and the
+        // hour, makes the asphalt wet and blows on the vehicle; snow makes it icy.
+        [Fact]
+        public void WeatherDaytimeAndWindSetTheSkyTheGripAndTheWind()
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise();
+            var environment = scene.Resolve<IEnvironmentService>();
+            scene.Resolve<TellaDor.Signals.SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
+            Player.Run(60);
+            GroundMaterial asphalt = Object.FindObjectOfType<ExtendedGroundMaterialManager>().GroundMaterials[0];
+            Assert.Equal("Clear Sky", EnviroSky.instance.Weather.currentActiveWeatherPreset.Name);
+            Assert.Equal(TIntensity.NONE, environment.EnvironmentConfig.CurrentIntensity);
+            Assert.Equal(1f, asphalt.grip);
+
+            environment.SetModifier(TWeather.RAINY);
+            environment.SetIntensity(TIntensity.HIGH);
+            environment.SetModifier(TDaytime.NIGHT);
+            environment.SetWindIntensity(TIntensity.HIGH);
+            Player.Run(10);
+            Assert.Equal("Heavy Rain", EnviroSky.instance.Weather.currentActiveWeatherPreset.Name);
+            Assert.Equal(23f, EnviroSky.instance.GameTime.Hours);
+            Assert.Equal(0.7f, asphalt.grip, 3);
+            Assert.Equal(37f, scene.Resolve<IPhysicEnvironmentService>().WindManager.mainVelocity.magnitude, 3);
+
+            environment.SetModifier(TWeather.SNOW);
+            Player.Run(10);
+            Assert.Equal("Heavy Snow", EnviroSky.instance.Weather.currentActiveWeatherPreset.Name);
+            Assert.Equal(0.2f, asphalt.grip, 3);
+        }
+    }
+}
