@@ -58,6 +58,9 @@ public static class AkSoundEngine
     }
 
 
+    // Whether an event is playing on a GameObject (what a listener would hear).
+    public static bool IsPlaying(string eventName, GameObject gameObject) => playing.ContainsValue((eventName, gameObject));
+
     public static void StopPlayingID(uint playingId) => playing.Remove(playingId);
 
     public static void StopAll() => playing.Clear();

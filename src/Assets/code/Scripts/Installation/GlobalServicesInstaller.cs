@@ -64,6 +64,7 @@ public class GlobalServicesInstaller : SMKMonoInstaller
 
         Container.Bind<IGlobalVRService>().To<GlobalVRService>().AsSingle();
         Container.Bind<IGlobalService>().To<GlobalVRService>().AsSingle();
+        Container.Bind<IHeadTrackingService>().To<FakeHeadTrackingService>().AsSingle();
 
         Container.BindAllInterfaces<VehicleDatabaseService>().To<VehicleDatabaseService>().FromPrefab(vehicleDatabaseService).AsSingle();
 
