@@ -18,7 +18,7 @@ namespace MojoSharp.Machine
             "- RearBrakeFailure - SnowPlowHydraulicFailure - TransmissionBroken - BlowoutLeftTire")]
         public void Break()
         {
-            var id = EnumUtils.ParseValue<VehicleDynamics.Breakdown.Id> (Stack.PopString());
+            var id = EnumUtils.ParseValue<VehicleDynamics.Breakdown.Id> (Stack.PopString().ToUpperInvariant());
             MainThread.Execute(() => vehicleService.MainVehicle.BreakdownController.Break(id));
         }
 
@@ -29,7 +29,7 @@ namespace MojoSharp.Machine
             "- RearBrakeFailure - SnowPlowHydraulicFailure - TransmissionBroken - BlowoutLeftTire")]
         public void Repair()
         {
-            var id = EnumUtils.ParseValue<VehicleDynamics.Breakdown.Id>(Stack.PopString());
+            var id = EnumUtils.ParseValue<VehicleDynamics.Breakdown.Id>(Stack.PopString().ToUpperInvariant());
             MainThread.Execute(() => vehicleService.MainVehicle.BreakdownController.Repair(id));
         }
 
