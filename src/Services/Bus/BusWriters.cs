@@ -22,6 +22,7 @@ namespace TellaDor.Services.Bus
         [InjectOptional] private IPassengersService passengersService;
         [InjectOptional] private IMiningOperationsService miningOperationsService;
         [InjectOptional] private ITrafficService trafficService;
+        [InjectOptional] private Infraction.IInfractionService infractionService;
         private List<IBusWriter> writers = new List<IBusWriter>();
 
         public void Initialize()
@@ -63,7 +64,7 @@ namespace TellaDor.Services.Bus
                 VehicleInputWriter.Create(bus, vehicleService, inputService), DoorsWriter.Create(bus, vehicleService),
                 LightsWriter.Create(bus, lightsController), ExtendedLightsWriter.Create(bus, vehicleService, lightsController),
                 PassengersWriter.Create(bus, passengersService), SceneryCargoManagerWriter.Create(bus, miningOperationsService),
-                TrafficWriter.Create(bus, trafficService, configuration, contextService)
+                TrafficWriter.Create(bus, trafficService, configuration, contextService), InfractionWriter.Create(bus, infractionService)
             };
             writers = all.Where(writer => writer != null).ToList();
         }
