@@ -17,7 +17,7 @@ namespace Program.Tests
     public class ExerciseRunTests
     {
         // What the product's FSMs do after a passed licence check, on the program as the start boots it: the login leaves the
-        // free practice in the context (the product's first template, the default parameters), the menu starts the network
+        // free practice and the school server's session id in the context (the product's first template, the default parameters), the menu starts the network
         // (StartNetAction) and loads the simulation scene for the exercise (build index 1); the frames run until its
         // orchestrator has loaded the exercise. The simulation scene's container.
         internal static DiContainer StartExercise(string vehicleType = "RIGID_TRUCK")
@@ -29,6 +29,7 @@ namespace Program.Tests
             var parameters = ParamHelper.DefaultParams();
             parameters["VEHICLE_TYPE"] = vehicleType;
             context.ValidateParameters(parameters);
+            context.SetVariableValue("SessionID", "S1");
             project.Resolve<INetworkService>().StartNetwork();
             SceneManager.LoadScene(1, LoadSceneMode.Single);
             Player.Run(2);
