@@ -5,7 +5,7 @@ namespace TellaDor.Services.Replay
 {
     public enum RecorderID : short
     {
-        END_GAMEOBJECT = 0,
+        END_GAMEOBJECT = -2,
         TRANSFORM = 1,
         CAMERA_PIVOT = 2,
         USER_VEHICLE_WHEEL = 3,
