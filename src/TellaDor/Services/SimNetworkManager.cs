@@ -25,6 +25,7 @@ namespace TellaDor.Services
         private bool _clientHasBeenStoped;
         private IConfiguration _configuration;
         private IErrorHandler _errorHandler;
+        private IContextService _context;
         private ProductFsmFactory _productFactory;
 
         #endregion
@@ -367,8 +368,9 @@ namespace TellaDor.Services
 
         [Inject]
         private void ResolveDependencies(IConfiguration configuration, ICoroutineService coroutineService,
-            ProductFsmFactory productFactory, IErrorHandler errorHandler, IBundleService bs)
+            ProductFsmFactory productFactory, IErrorHandler errorHandler, IBundleService bs, IContextService context)
         {
+            this._context = context;
             this._configuration = configuration;
             this._productFactory = productFactory;
             this.coroutineService = coroutineService;
@@ -540,6 +542,7 @@ namespace TellaDor.Services
         {
             this.networkPort = int.Parse(port);
             this.networkAddress = host;
+            _context.SetVariableValue("Remote_IP", host); // the simulator this station joins (its replays, its UDP messages)
         }
 
         public void SetSimulationScene(string scene)

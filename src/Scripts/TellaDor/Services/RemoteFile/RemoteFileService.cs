@@ -39,7 +39,10 @@ namespace TellaDor.Services.RemoteFile {
 
     public RemoteFileDownloadPaths DownloadRemoteReplay(string ip, string sid) {
       using (Impersonation.LogonUser(remoteFile.GetDirectoryPath(ip), "ReplayShareUser", "", LogonType.NewCredentials)) {
-        return remoteFile.DownloadRemoteReplayFile(ip, sid);
+        RemoteFileDownloadPaths paths = remoteFile.DownloadRemoteReplayFile(ip, sid);
+        context.SetVariableValue("ReplayFilePath", paths.ReplayPath); // what Replay mode plays (ReplayExerciseConfigurationPlugin, ReplayTelemetryService)
+        context.SetVariableValue("TelemetryFilePath", paths.TelemetryPath);
+        return paths;
       }
     }
 

@@ -29,9 +29,9 @@ namespace TellaDor.Services.Replay
 
 			if (file.Contains("smkrz"))
 			{
-				string path = System.Environment.GetEnvironmentVariable("Temp");
+				string path = Path.GetTempPath(); // %Temp% on Windows
 
-				int lastIndex = file.LastIndexOf(@"\");
+				int lastIndex = file.LastIndexOfAny(new[] { '\\', '/' }); // the file name after the last separator of either kind
 				if (lastIndex == -1)
 					lastIndex = file.LastIndexOf(@"/");
 
