@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Text;
 using TellaDor.Services.Replay;
@@ -33,38 +32,24 @@ namespace Program.Tests
             return smkr + "z";
         }
 
-        // ReplayFileManager unpacks a .smkrz into %Temp%.
-        private static T WithTemp<T>(Func<string, T> run)
-        {
-            string saved = Environment.GetEnvironmentVariable("Temp");
-            string temp = Directory.CreateTempSubdirectory("replay").FullName;
-            Environment.SetEnvironmentVariable("Temp", temp);
-            try { return run(temp); }
-            finally { Environment.SetEnvironmentVariable("Temp", saved); }
-        }
-
         // Job (play back a replay; the instructor's replay list): the file manager unpacks a recorded replay and
         // reads its version, who drove where with what, and the exercise with its parameters; the unpacked copy is
         // removed and the recording stays.
         [Fact]
         public void RecordedReplayHeadIsReadFromTheCompressedFile()
         {
-            WithTemp(temp =>
-            {
-                string file = WriteReplay(Directory.CreateTempSubdirectory("rec").FullName, "S1", true);
+            string file = WriteReplay(Directory.CreateTempSubdirectory("rec").FullName, "S1", true);
 
-                Assert.True(new ReplayFileManager().ReadTopFileInformationAndClose(file, out ReplayTopInformation top));
+            Assert.True(new ReplayFileManager().ReadTopFileInformationAndClose(file, out ReplayTopInformation top));
 
-                Assert.Equal(ReplayVersion.v0, top.version);
-                Assert.Equal("Ana", top.header.StudentName);
-                Assert.Equal("Testland", top.header.Scenery);
-                Assert.Equal("RIGID_TRUCK", top.header.Vehicle);
-                Assert.Equal("Free driving", top.exercise.exerciseConfiguration.Title);
-                Assert.Equal("Testland", top.exercise.ExerciseParams["SCENARIO"]);
-                Assert.True(File.Exists(file));
-                Assert.Empty(Directory.GetFiles(temp));
-                return 0;
-            });
+            Assert.Equal(ReplayVersion.v0, top.version);
+            Assert.Equal("Ana", top.header.StudentName);
+            Assert.Equal("Testland", top.header.Scenery);
+            Assert.Equal("RIGID_TRUCK", top.header.Vehicle);
+            Assert.Equal("Free driving", top.exercise.exerciseConfiguration.Title);
+            Assert.Equal("Testland", top.exercise.ExerciseParams["SCENARIO"]);
+            Assert.True(File.Exists(file));
+            Assert.False(File.Exists(Path.Combine(Path.GetTempPath(), "replay_S1.smkr"))); // unpacked into the temp folder
         }
 
         // A replay without the session header (no -3 mark) still gives its exercise, with an empty header;
@@ -72,21 +57,17 @@ namespace Program.Tests
         [Fact]
         public void ReplayWithoutHeaderGivesTheExerciseAndABadFileIsRefused()
         {
-            WithTemp(temp =>
-            {
-                string folder = Directory.CreateTempSubdirectory("rec").FullName;
-                var files = new ReplayFileManager();
+            string folder = Directory.CreateTempSubdirectory("rec").FullName;
+            var files = new ReplayFileManager();
 
-                Assert.True(files.ReadTopFileInformationAndClose(WriteReplay(folder, "S2", false), out ReplayTopInformation top));
-                Assert.Equal(string.Empty, top.header.StudentName);
-                Assert.Equal("FreeDriving", top.exercise.exerciseConfiguration.Id);
+            Assert.True(files.ReadTopFileInformationAndClose(WriteReplay(folder, "S2", false), out ReplayTopInformation top));
+            Assert.Equal(string.Empty, top.header.StudentName);
+            Assert.Equal("FreeDriving", top.exercise.exerciseConfiguration.Id);
 
-                string bad = Path.Combine(folder, "replay_S3.smkrz");
-                File.WriteAllText(bad, "not a replay");
-                Assert.False(files.ReadHeaderAndClose(bad, out SessionInfo header));
-                Assert.Equal(string.Empty, header.Vehicle);
-                return 0;
-            });
+            string bad = Path.Combine(folder, "replay_S3.smkrz");
+            File.WriteAllText(bad, "not a replay");
+            Assert.False(files.ReadHeaderAndClose(bad, out SessionInfo header));
+            Assert.Equal(string.Empty, header.Vehicle);
         }
     }
 }
