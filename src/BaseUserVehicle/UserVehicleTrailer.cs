@@ -89,7 +89,9 @@ namespace TellaDor.Vehicles
 			}
 			var front = coupling.connectedBody.transform;
 			Vector3 hitchWorld = front.TransformPoint(coupling.connectedAnchor);
-			dynamics.Reposition(hitchWorld - front.rotation * coupling.anchor, front.rotation);
+			Vector3 placed = hitchWorld - front.rotation * coupling.anchor;
+			vehiclePhysics.Reposition(placed, front.rotation); // a trailer's dynamics reposition only its cargo
+			dynamics.Reposition(placed, front.rotation);
 		}
 	}
 }
