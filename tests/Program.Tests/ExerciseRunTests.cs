@@ -19,8 +19,9 @@ namespace Program.Tests
         // What the product's FSMs do after a passed licence check, on the program as the start boots it: the login leaves the
         // free practice in the context (the product's first template, the default parameters), the menu starts the network
         // (StartNetAction) and loads the simulation scene for the exercise (build index 1); the frames run until its
-        // orchestrator has loaded the exercise. The simulation scene's container.
-        internal static DiContainer StartExercise(string vehicleType = "RIGID_TRUCK")
+        // orchestrator has loaded the exercise; menu, if given, does on the project what the menus do before the load (screens,
+        // parameters). The simulation scene's container.
+        internal static DiContainer StartExercise(string vehicleType = "RIGID_TRUCK", System.Action<DiContainer> menu = null)
         {
             DiContainer project = StartTests.Boot(TestData.Folder);
             var configuration = project.Resolve<IConfiguration>();
@@ -30,6 +31,7 @@ namespace Program.Tests
             parameters["VEHICLE_TYPE"] = vehicleType;
             context.ValidateParameters(parameters);
             project.Resolve<INetworkService>().StartNetwork();
+            menu?.Invoke(project);
             SceneManager.LoadScene(1, LoadSceneMode.Single);
             Player.Run(2);
             DiContainer scene = Object.FindObjectsOfType<SceneContext>().Single().Container;

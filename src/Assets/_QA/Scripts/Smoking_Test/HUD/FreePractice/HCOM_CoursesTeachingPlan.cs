@@ -63,6 +63,14 @@ namespace TellaDor.HUD
             label.ApplyData ( Localization.Get ( "Locution_1432" ) );
             if ( btn_first == null ) btn_first = label.GetComponent<Button> ();
 
+            // Under the parameters' header, a button for each parameter of the database.
+            foreach ( ExerciseParam param in injectedConfiguration.OriginalSimParametersDB.Parameters )
+            {
+                var paramButton = (HWID_ExerciseParameterHSelectionButton) _guiService.CreateHUDElement ( param.GetType ().ToString (), MenuGrid.gameObject );
+                paramButton.ParentComponent = this;
+                paramButton.SetExerciseParam ( param );
+            }
+
             for ( int i = 0; i < _courses.Course.Length; i++ )
             {
                 HWidget course = _guiService.CreateHUDElement ( HButtonCourseAction.ToString (), MenuGrid.gameObject );
