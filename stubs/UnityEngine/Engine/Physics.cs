@@ -1,5 +1,6 @@
 // Stand-in for Unity (UnityEngine): physics. No simulation runs; bodies hold what is set on them, and the queries
-// (Raycast, Linecast, BoxCastAll...) test rays against the colliders that exist, with their shapes in world space.
+// (Raycast, Linecast, BoxCastAll...) test rays against the colliders that exist, with their shapes in world space;
+// triggers get their enter/stay/exit messages from the boxes around the shapes.
 using System;
 using System.Collections.Generic;
 
@@ -650,6 +651,30 @@ namespace UnityEngine
 
         private static readonly HashSet<(Collider, Collider)> ignoredPairs = new HashSet<(Collider, Collider)>();
         private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
+        private static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+        // A fixed step's trigger messages: a trigger whose box overlaps that of a collider with another rigidbody gets
+        // OnTriggerEnter, then OnTriggerStay while they overlap, then OnTriggerExit; each side is told of the other.
+        internal static void StepTriggers()
+        {
+            List<Collider> live = Collider.Live();
+            var now = new HashSet<(Collider, Collider)>();
+            foreach (Collider t in live)
+                if (t.isTrigger)
+                    foreach (Collider o in live)
+                        if (o != t && o.attachedRigidbody != null && o.attachedRigidbody != t.attachedRigidbody && t.bounds.Intersects(o.bounds))
+                            now.Add((t, o));
+            foreach (var pair in now) Tell(pair, touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+            foreach (var pair in touching) if (!now.Contains(pair)) Tell(pair, "OnTriggerExit");
+            touching = now;
+        }
+
+        private static void Tell((Collider t, Collider o) pair, string message)
+        {
+            if (pair.t.gameObject != null) StandIn.Messages.SendTo(pair.t.gameObject, message, pair.o);
+            if (pair.o.gameObject != null) StandIn.Messages.SendTo(pair.o.gameObject, message, pair.t);
+        }
 
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers { get; set; } = true;
