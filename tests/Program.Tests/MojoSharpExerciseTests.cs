@@ -28,13 +28,16 @@ namespace Program.Tests
         }
 
         // Job 4: the handed-over exercise's scripts are compiled by the step manager and run by its smart objects: the
-        // exercise's OnStart when the load completes (a locution spoken, the wind changed), the trigger's OnHit when the
-        // vehicle, respawned into it, enters it (the goal advanced).
+        // exercise's OnStart when the load completes (a locution spoken, the wind changed), the trigger's OnHit and the spawn
+        // point's OnEnter when the vehicle, respawned into each, enters it (the goal advanced).
         [Fact]
         public void ExerciseScriptsRunOnLoadAndWhenTheVehicleEntersTheTrigger()
         {
             var exercise = new TmExercise();
             exercise.SpawnPoints.Add(new TMSpawnPoint { Name = "Start", InitialSpawnPoint = true, Enabled = true });
+            var bay = new TMSpawnPoint { Name = "Bay", Position = new Vector3(20, 0, 0), Enabled = true };
+            bay.Scripts.Add(new TMScript { MethodName = "OnEnter", FileName = "bay" });
+            exercise.SpawnPoints.Add(bay);
             var gate = new TMTrigger { Name = "Gate", Position = new Vector3(0, 0, 40), Size = new Vector3(6, 4, 2), Enabled = true };
             gate.Scripts.Add(new TMScript { MethodName = "OnHit", FileName = "gate" });
             exercise.Triggers.Add(gate);
@@ -47,7 +50,8 @@ namespace Program.Tests
             {
                 DiContainer scene = TrainingManagerRuntimeTests.StartTMExercise(exercise,
                     ("start", "Locution.Play(\"loc_welcome\", false)\n Environment.ChangeWindIntensity(\"HIGH\")"),
-                    ("gate", "Objective.Increase(\"goal_park\")"));
+                    ("gate", "Objective.Increase(\"goal_park\")"), ("bay", "Objective.Increase(\"goal_park\")"));
+                Assert.True(scene.Resolve<IOrchestrator>().OrchestratorReady);
                 var environment = scene.Resolve<IEnvironmentService>();
                 RunUntil(() => environment.EnvironmentConfig.CurrentIntensityWind == EnvironmentParams.TIntensity.HIGH);
                 Assert.Equal(EnvironmentParams.TIntensity.HIGH, environment.EnvironmentConfig.CurrentIntensityWind);
@@ -58,6 +62,9 @@ namespace Program.Tests
                 scene.Resolve<IVehicleSpawnerService>().RequestSpawnAt(gate.Position, Quaternion.identity);
                 RunUntil(() => goal.CurrentValue == 1);
                 Assert.Equal(1, goal.CurrentValue);
+                scene.Resolve<IVehicleSpawnerService>().RequestSpawnAt(bay.Position, Quaternion.identity);
+                RunUntil(() => goal.CurrentValue == 2);
+                Assert.Equal(2, goal.CurrentValue);
             }
             finally
             {
