@@ -20,7 +20,7 @@ namespace Program.Tests
         // free practice in the context (the product's first template, the default parameters), the menu starts the network
         // (StartNetAction) and loads the simulation scene for the exercise (build index 1); the frames run until its
         // orchestrator has loaded the exercise. The simulation scene's container.
-        internal static DiContainer StartExercise(string vehicleType = "RIGID_TRUCK")
+        internal static DiContainer StartExercise(string vehicleType = "RIGID_TRUCK", params (string Key, string Value)[] more)
         {
             DiContainer project = StartTests.Boot(TestData.Folder);
             var configuration = project.Resolve<IConfiguration>();
@@ -28,6 +28,7 @@ namespace Program.Tests
             context.CurrentExerciseConfiguration = new ExerciseConfiguration(configuration.ExerciseTemplatesDB[configuration.ProductExercises[0]]);
             var parameters = ParamHelper.DefaultParams();
             parameters["VEHICLE_TYPE"] = vehicleType;
+            foreach (var (key, value) in more) parameters[key] = value;
             context.ValidateParameters(parameters);
             project.Resolve<INetworkService>().StartNetwork();
             SceneManager.LoadScene(1, LoadSceneMode.Single);

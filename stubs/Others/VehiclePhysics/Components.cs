@@ -78,6 +78,9 @@ namespace VehiclePhysics
         public bool enableHotKey = true;
     }
 
+    // Liquid in a tank: the vehicle's body carries its mass; the liquid's centre sloshes off the tank's middle
+    // (localPosition) as a damped pendulum pushed by the vehicle's horizontal acceleration, within the tank, damped by
+    // viscosityFactor, and its pull on the tank walls acts on the body there.
     public class VPLiquidCargo : VehicleBehaviour
     {
         public float maxCargoMass = 1000f;
@@ -85,8 +88,34 @@ namespace VehiclePhysics
         public float viscosityFactor = 1f;
         public Vector3 localPosition;
         public Vector3 tankerSize;
+        public Vector3 liquidOffset;
+
+        const float Stiffness = 4f;
+        Vector3 liquidVelocity, lastVelocity;
+        float tare = -1f;
 
         public float cargoMass => maxCargoMass * (fillLevel < 0f ? 0f : fillLevel > 1f ? 1f : fillLevel);
+
+        public override void FixedUpdateVehicle()
+        {
+            Rigidbody rb = vehicle.cachedRigidbody;
+            if (rb == null) return;
+            float dt = Time.fixedDeltaTime;
+            if (tare < 0f) { tare = rb.mass; lastVelocity = rb.velocity; }
+            rb.mass = tare + cargoMass;
+            Transform t = vehicle.cachedTransform;
+            Vector3 acceleration = t.InverseTransformDirection(rb.velocity - lastVelocity) / dt;
+            Vector3 pull = Stiffness * liquidOffset + viscosityFactor * 0.01f * liquidVelocity;
+            Vector3 a = -acceleration - pull;
+            a.y = 0f;
+            liquidVelocity += a * dt;
+            liquidOffset += liquidVelocity * dt;
+            // The tank's walls stop the liquid.
+            if (Mathf.Abs(liquidOffset.x) > tankerSize.x / 2f) { liquidOffset.x = Mathf.Sign(liquidOffset.x) * tankerSize.x / 2f; liquidVelocity.x = 0f; }
+            if (Mathf.Abs(liquidOffset.z) > tankerSize.z / 2f) { liquidOffset.z = Mathf.Sign(liquidOffset.z) * tankerSize.z / 2f; liquidVelocity.z = 0f; }
+            rb.AddForceAtPosition(t.TransformDirection(pull * cargoMass), t.TransformPoint(localPosition + liquidOffset));
+            lastVelocity = rb.velocity;
+        }
     }
 
     // Suspension that adapts to load; AdjustNow recomputes the ride height at once (counted so callers can observe it).

@@ -1,0 +1,46 @@
+using TellaDor.Services;
+using TellaDor.Signals;
+using UnityEngine;
+using UnityEngine.StandIn;
+using VehicleDynamics;
+using VehiclePhysics;
+using Xunit;
+using Zenject;
+
+namespace Program.Tests
+{
+    public class CargoLiquidTests
+    {
+        // The tanker truck of an exercise with half a load of low viscosity: the body carries the liquid's mass; when the
+        // truck sets off at 15 m/s the liquid surges back, less far once it is made viscous.
+        [Fact]
+        public void TankerLoadWeighsAndSloshesLessWhenViscous()
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise("TANKER_TRUCK", ("WEIGHT_CHARGE", "0.5"), ("CHARGE_VISCOSITY", "LOW"));
+            var vehicles = scene.Resolve<IVehicleService>();
+            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
+            Player.Run(180);
+
+            ICargo cargo = vehicles.MainVehicle.Dynamics.GetInteriorComponent<ICargo>();
+            Rigidbody body = vehicles.MainVehicle.Dynamics.VehicleBase.cachedRigidbody;
+            var liquid = ((Component)cargo).GetComponent<VPLiquidCargo>();
+            Assert.Equal(Cargo.Type.Liquid, cargo.Type);
+            Assert.Equal(10000f, cargo.LoadWeight, 1f);
+            Assert.Equal(cargo.Tare + 10000f, body.mass, 1f);
+
+            float SetOff()
+            {
+                body.velocity = body.transform.forward * 15f;
+                Player.Run(20);
+                float surge = -liquid.liquidOffset.z;
+                body.velocity = Vector3.zero;
+                Player.Run(600);
+                return surge;
+            }
+            float low = SetOff();
+            cargo.SetViscosity(Cargo.ViscosityMode.High);
+            float high = SetOff();
+            Assert.True(high > 0f && low > high, $"low {low}, high {high}");
+        }
+    }
+}
