@@ -16,6 +16,7 @@ namespace TellaDor.Vehicles
         PlateController						plate;
         BrakeAllWheelsOnParkingMode         brakeAllWheelsOnParkingMode;
         private ColorMaskHandler			colorMask;
+        [Inject] private TellaDor.Services.INetworkMessageService networkMessageService;
 		
         public override void Create(Transform t, VehicleFactory.VehicleFactory myFactory, BaseUserVehicle frontUserVehicle, VehicleFactory.VehicleFactory frontFactory)
 		{
@@ -100,6 +101,7 @@ namespace TellaDor.Vehicles
             brakeAllWheelsOnParkingMode = new BrakeAllWheelsOnParkingMode(dynamics, null);
             AddUserVehicleBehaviour(brakeAllWheelsOnParkingMode);
             ResolveRamp();
+            ResolveSnowPlow();
         }
 
         protected override void ApplyParsedSettings()
@@ -147,6 +149,17 @@ namespace TellaDor.Vehicles
             if (rampControl != null && rampAnimationHandler != null) {
                 AddUserVehicleBehaviour(new RampAnimatorHandler(rampControl, rampAnimationHandler));
             }
+        }
+
+        // The snow plow's blades follow it on the model; its salt spreader's particles follow the spreader.
+        private void ResolveSnowPlow() {
+            var snowPlow = dynamics.GetInteriorComponent<ISnowPlow>();
+            var snowPlowDescriptor = model3D.GetComponent<SnowPlowDescriptor>();
+            if (snowPlow == null || snowPlowDescriptor == null) return;
+
+            AddUserVehicleBehaviour(new SnowPlowAnimationHandler(snowPlow, snowPlowDescriptor, networkMessageService));
+            var saltSpreaderHandler = model3D.GetComponentInChildren<SaltSpreaderHandler>(true);
+            if (saltSpreaderHandler != null) saltSpreaderHandler.Init(snowPlow);
         }
 
         public override void DisablePhysics()
