@@ -16,7 +16,12 @@ namespace Program.Tests
         [Fact]
         public void TankerLoadWeighsAndSloshesLessWhenViscous()
         {
-            DiContainer scene = ExerciseRunTests.StartExercise("TANKER_TRUCK", ("WEIGHT_CHARGE", "0.5"), ("CHARGE_VISCOSITY", "LOW"));
+            DiContainer scene = ExerciseRunTests.StartExercise("TANKER_TRUCK", project =>
+            {
+                var parameters = project.Resolve<IContextService>().OriginalExerciseParameteres;
+                parameters["WEIGHT_CHARGE"] = "0.5";
+                parameters["CHARGE_VISCOSITY"] = "LOW";
+            });
             var vehicles = scene.Resolve<IVehicleService>();
             scene.Resolve<SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
             Player.Run(180);
