@@ -36,6 +36,7 @@ namespace Program.Tests
             var bar = Object.FindObjectOfType<HDES_Replay>();
             Transform truck = Object.FindObjectsOfType<RegistrableIdentity>().Single(r => r.GUID == "TruckModel").transform;
             Assert.Equal("IP 127.0.0.1", Object.FindObjectOfType<HDES_Replay_GeneralPanel>().IPText.text);
+            Assert.Equal(new[] { truck.gameObject }, replay.GraphicVehicles); // the service recorder's list of user vehicles
 
             bar.slider.value = 0.3f; // the truck drove in the second quarter of the session
             bar.playButton.onClick.Invoke();
