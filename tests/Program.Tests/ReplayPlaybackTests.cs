@@ -1,4 +1,5 @@
 using System.Linq;
+using HutongGames.PlayMaker;
 using TellaDor;
 using TellaDor.HUD;
 using TellaDor.Services;
@@ -25,7 +26,12 @@ namespace Program.Tests
         public void FetchedReplayPlaysPausesSeeksToItsEnd()
         {
             DiContainer pi = ReplayFetchTests.Fetch();
-            pi.Resolve<ISimulatorModes>().Mode = Mode.Replay;
+            var fsm = new GameObject("PIReplay").AddComponent<PlayMakerFSM>();
+            fsm.Fsm.AddState("Replay").AddAction<SetSimulatorModeAction>(a => a.modeSelected = Mode.Replay);
+            fsm.gameObject.AddComponent<FsmInjector>();
+            pi.InjectGameObject(fsm.gameObject);
+            Player.Run(1);
+            Assert.True(pi.Resolve<ISimulatorModes>().IsReplayMode());
             SceneManager.LoadScene(1, LoadSceneMode.Single);
             Player.Run(2);
             DiContainer scene = Object.FindObjectsOfType<SceneContext>().Single().Container;
