@@ -100,6 +100,12 @@ namespace VehiclePhysics
             else
             {
                 mode = Gearbox.AutomaticGear.M;
+                // A gear shift (+1 up, -1 down) moves the manual gear from the engaged one and is then cleared.
+                if (input[InputData.GearShift] != 0)
+                {
+                    input[InputData.ManualGear] = vehicleValues[VehicleData.GearboxGear] + input[InputData.GearShift];
+                    input[InputData.GearShift] = 0;
+                }
                 gear = Math.Max(-gearbox.reverseGearRatios.Length, Math.Min(gearbox.forwardGearRatios.Length, input[InputData.ManualGear]));
             }
 
