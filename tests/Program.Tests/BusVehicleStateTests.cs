@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using HutongGames.PlayMaker;
+using TellaDor.HUD;
 using TellaDor.Services;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -13,14 +14,20 @@ namespace Program.Tests
 {
     public class BusVehicleStateTests
     {
-        // Job: driven by keys, the truck's state is written on the data bus every frame and read back: the statistics
+        static float Needle(AbstractHComponentDescriptor.Needle needle) => Mathf.DeltaAngle(0f, needle.Pivot.localEulerAngles.z);
+
+        // Job: driven by keys, the truck's state is written on the data bus every frame and read back: the truck's
+        // cluster (the dashboard screen, as the FSM opens it) shows its speed, rpm, fuel and dipped lights; the statistics
         // count the gear shifts, the time on the throttle, the driving time and the fuel used, given at the exercise's
         // end; the telemetry file gets a line a second with the engine's rpm.
         [Fact]
-        public void StatisticsAndTelemetryFollowTheDrivenTruck()
+        public void ClusterStatisticsAndTelemetryFollowTheDrivenTruck()
         {
             DiContainer scene = ExerciseRunTests.StartExercise();
+            var bus = scene.Resolve<IDataBusService>();
             VPVehicleController vpp = SpawnTruck(scene);
+            var gui = scene.Resolve<IGUIService>();
+            gui.ChangeScreen("VehicleDashboardScreen");
             Tap(KeyCode.K);
             Tap(KeyCode.T);
             Press(KeyCode.C);
@@ -28,10 +35,15 @@ namespace Program.Tests
             Press(KeyCode.UpArrow);
             vpp.cachedRigidbody.velocity = vpp.transform.forward * 5f; // as VPP's physics would move it
             Press(KeyCode.C, false);
+            Tap(KeyCode.L);
             Player.Run(180);
             Press(KeyCode.UpArrow, false);
 
-            var bus = scene.Resolve<IDataBusService>();
+            Assert.Equal(120f - 240f * 18f / 120f, Needle(Object.FindObjectOfType<HDES_TP_Velocity>().VelocityNeedle), 1);
+            Assert.Equal(120f - 240f * bus.Read<float>(DataBusKey.RPM) / 3000f, Needle(Object.FindObjectOfType<HDES_TP_RPM>().RPMNeedle), 1);
+            Assert.Equal(-60f, Needle(Object.FindObjectOfType<HDES_TP_Gasoline>().FuelNeedle), 0);
+            var lights = Object.FindObjectOfType<HDES_TP_Lights>();
+            Assert.Equal((1f, 0f), (lights.BeamLights.color.a, lights.FullBeamLights.color.a));
             Assert.Equal(1, bus.Read<int>(DataBusKey.Gear));
             Assert.Equal(18f, bus.Read<float>(DataBusKey.Velocity), 1);
             string[] lines;
@@ -41,12 +53,13 @@ namespace Program.Tests
             Assert.StartsWith("Timestamp;PosX;PosY;PosZ;Speed", lines[0]);
             Assert.Equal("18", lines.Last().Split(';')[4]);
 
+            gui.ChangeScreen("EmptyScreen");
             PlayMakerFSM fsm = ExerciseRunTests.ExerciseFsm(scene);
             fsm.SendEvent("End");
             Player.Run(60 * 5 + 30);
             var statistics = scene.Resolve<IContextService>().CurrentExerciseStatistics;
             Assert.Equal("1", statistics["GEARSHIFTS"]);
-            Assert.InRange(float.Parse(statistics["GAS_TIME"], System.Globalization.CultureInfo.InvariantCulture), 3f, 3.2f);
+            Assert.InRange(float.Parse(statistics["GAS_TIME"], System.Globalization.CultureInfo.InvariantCulture), 3f, 3.3f);
             Assert.True(float.Parse(statistics["DRIVING_TIME"], System.Globalization.CultureInfo.InvariantCulture) > 0);
             Assert.True(float.Parse(statistics["ACCUMULATED_CONSUMPTION"], System.Globalization.CultureInfo.InvariantCulture) > 0);
             Object.DestroyImmediate(fsm.gameObject);

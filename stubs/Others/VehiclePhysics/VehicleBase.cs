@@ -26,7 +26,8 @@ namespace VehiclePhysics
             public Vector2 tireForce;
         }
 
-        public DataBus data = new DataBus();
+        // Made by each vehicle, not copied from its prefab (VPP does not serialize it).
+        [NonSerialized] public DataBus data = new DataBus();
         public WheelState[] wheelState = new WheelState[0];
         public float wheelSleepVelocity = 0.2f;
         public VehicleSleepCriteria vehicleSleepCriteria = VehicleSleepCriteria.Relaxed;
