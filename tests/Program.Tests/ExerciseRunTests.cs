@@ -20,9 +20,10 @@ namespace Program.Tests
         // free practice in the context (the product's first template, the default parameters), the menu starts the network
         // (StartNetAction) and loads the simulation scene for the exercise (build index 1); the frames run until its
         // orchestrator has loaded the exercise. The simulation scene's container.
-        internal static DiContainer StartExercise(string vehicleType = "RIGID_TRUCK")
+        internal static DiContainer StartExercise(string vehicleType = "RIGID_TRUCK", System.Action<DiContainer> booted = null)
         {
             DiContainer project = StartTests.Boot(TestData.Folder);
+            booted?.Invoke(project);
             var configuration = project.Resolve<IConfiguration>();
             var context = project.Resolve<IContextService>();
             context.CurrentExerciseConfiguration = new ExerciseConfiguration(configuration.ExerciseTemplatesDB[configuration.ProductExercises[0]]);
