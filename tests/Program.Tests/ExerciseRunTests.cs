@@ -19,11 +19,12 @@ namespace Program.Tests
         // What the product's FSMs do after a passed licence check, on the program as the start boots it: the login leaves the
         // free practice and the school server's session id in the context (the product's first template, the default parameters), the menu starts the network
         // (StartNetAction) and loads the simulation scene for the exercise (build index 1); the frames run until its
-        // orchestrator has loaded the exercise; menu, if given, does on the project what the menus do before the load (screens,
-        // parameters). The simulation scene's container.
-        internal static DiContainer StartExercise(string vehicleType = "RIGID_TRUCK", System.Action<DiContainer> menu = null)
+        // orchestrator has loaded the exercise; booted and menu, if given, do on the project what is done after the boot and
+        // what the menus do before the load (screens, parameters). The simulation scene's container.
+        internal static DiContainer StartExercise(string vehicleType = "RIGID_TRUCK", System.Action<DiContainer> menu = null, System.Action<DiContainer> booted = null)
         {
             DiContainer project = StartTests.Boot(TestData.Folder);
+            booted?.Invoke(project);
             var configuration = project.Resolve<IConfiguration>();
             var context = project.Resolve<IContextService>();
             context.CurrentExerciseConfiguration = new ExerciseConfiguration(configuration.ExerciseTemplatesDB[configuration.ProductExercises[0]]);
