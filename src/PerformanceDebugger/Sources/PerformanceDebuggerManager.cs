@@ -29,6 +29,7 @@ namespace FENVENIA.PerformanceDebugger
 
         private void Awake()
         {
+            DontDestroyOnLoad(gameObject); // the debugger stays over the scenes, each ScenePerformanceDebugger hands it its container
             if (afps == null)
                 afps = GetComponent<AFPSCounter>();
             if (afps == null)
