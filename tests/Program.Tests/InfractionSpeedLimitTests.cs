@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using HutongGames.PlayMaker;
+using TellaDor.HUD;
 using TellaDor.Services;
 using TellaDor.Services.Infraction;
 using TellaDor.Signals;
 using UnityEngine;
+using TrainingManager;
 using UnityEngine.StandIn;
 using VehicleDynamics;
 using Xunit;
@@ -14,13 +16,20 @@ namespace Program.Tests
     public class InfractionSpeedLimitTests
     {
         // Job (infractions in the exercise): the truck driven above its speed limit (60 km/h) commits the speed-limit
-        // infraction, raised once with its text key from the results database; it reaches the bus the HUD's infractions
-        // bar reads, takes the template's 4 points off the licence's 12, and is counted in the exercise's statistics.
+        // infraction, raised once with its text key from the results database; it reaches the HUD's infractions bar (by
+        // the bus), takes the exercise's 4 points for it off the licence's 12 (as a TM exercise sets them), and is
+        // counted in the exercise's statistics.
         [Fact]
         public void SpeedingRaisesTheInfractionForTheHudTheLicenceAndTheStatistics()
         {
-            DiContainer scene = ExerciseRunTests.StartExercise();
+            DiContainer scene = ExerciseRunTests.StartExercise(menu: project =>
+            {
+                TmExercise exercise = project.Resolve<IContextService>().CurrentExerciseConfiguration.ExerciseTemplate.TrainingManagerExercise;
+                exercise.TotalLicensePoints = 12;
+                exercise.Infractions = new List<TMInfraction> { new TMInfraction(((int)InfractionId.SpeedLimit).ToString(), 4) };
+            });
             scene.Resolve<SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
+            scene.Resolve<IGUIService>().ChangeScreen("InGameScreen");
             Player.Run(60);
             var infractions = scene.Resolve<IInfractionService>();
             var raised = new List<InfractionEventData>();
@@ -35,9 +44,7 @@ namespace Program.Tests
 
             InfractionEventData speeding = Assert.Single(raised);
             Assert.Equal((InfractionId.SpeedLimit, "Infraction_SpeedLimit"), (speeding.Id, speeding.LocutionKey));
-            Assert.True(scene.Resolve<IDataBusService>().TryRead(DataBusKey.Infraction, out DataBusObject onBus));
-            Assert.Same(speeding, onBus.Value);
-            Assert.Equal(1, infractions.Count(Category.Infraction));
+            Assert.Equal("x1", Object.FindObjectOfType<HDES_IG_InfractionsBar>().counterInfraction.text);
             Assert.Equal(8, scene.Resolve<IDriverLicenseService>().CurrentPoints);
 
             PlayMakerFSM fsm = ExerciseRunTests.ExerciseFsm(scene);
