@@ -41,7 +41,7 @@ namespace Program.Tests
             Assert.Equal(new Vector3(3, 0, 7), scene.Resolve<IVehicleService>().MainVehicle.Transform.position);
             Assert.Equal(2500f, Object.FindObjectOfType<VehiclePhysics.VPVehicleController>().engine.maxRpm);
             Assert.Equal(450f, VegetationStudioManager.Instance.VegetationSystemList[0].VegetationSettings.AdditionalTreeMeshDistance);
-            Assert.Equal(new Vector3(5, 0, 35), Object.FindObjectOfType<SMKTrafficAI>(true).transform.position);
+            Assert.Contains(Object.FindObjectsOfType<SMKTrafficAI>(true), car => car.transform.position == new Vector3(5, 0, 35)); // among the pooled cars
             Assert.Equal(new Vector3(0, 0, 20), GameObject.Find("Crash(Clone)").transform.position);
         }
     }

@@ -69,7 +69,18 @@ public class TSTrafficSpawner : MonoBehaviour
         addedCars.Clear();
     }
 
-    protected virtual void Update() { }
+    // Each frame: the placed cars within reach of the spawner (it follows the player) are shown; those beyond it are parked far away.
+    protected virtual void Update()
+    {
+        if (!initialized || trafficCars == null) return;
+        myPosition = transform.position;
+        for (int i = 0; i < trafficCars.Length; i++)
+        {
+            if (trafficCars[i] == null || trafficCarsFarIndexes[i]) continue;
+            if ((trafficCarsTransform[i].position - myPosition).sqrMagnitude > maxDistanceSQRMax) RemoveCar(i);
+            else if (!trafficCars[i].gameObject.activeSelf) trafficCars[i].gameObject.SetActive(true);
+        }
+    }
 
     // Sets the spawner up and places the first cars.
     public void InitializeMe()

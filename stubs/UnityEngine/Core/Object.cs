@@ -127,8 +127,14 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
 
+        // As Unity's, the array is of the type asked (so "as T[]" holds).
         public static Object[] FindObjectsOfType(Type type, bool includeInactive)
-            => Registry.All().Where(o => type.IsInstanceOfType(o) && (includeInactive ? !IsAsset(o) : IsFindable(o))).ToArray();
+        {
+            Object[] found = Registry.All().Where(o => type.IsInstanceOfType(o) && (includeInactive ? !IsAsset(o) : IsFindable(o))).ToArray();
+            var typed = (Object[])Array.CreateInstance(type, found.Length);
+            Array.Copy(found, typed, found.Length);
+            return typed;
+        }
 
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T), false).Cast<T>().ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray();
