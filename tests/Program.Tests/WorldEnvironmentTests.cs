@@ -1,3 +1,4 @@
+using AwesomeTechnologies.VegetationStudio;
 using TellaDor.Services;
 using TellaDor.Services.EnvironmentService;
 using UnityEngine;
@@ -14,7 +15,7 @@ namespace Program.Tests
     {
         // Job (environment in the exercise): the exercise's SUNNY LOW sets the clear-sky preset (a sunny sky has no
         // intensity) and dry grip; the instructor's heavy rain at night with strong wind sets the Enviro preset and the
-        // hour, makes the asphalt wet and blows on the vehicle; snow makes it icy.
+        // hour, makes the asphalt wet and blows on the vehicle; heavy snow makes it icy and covers the vegetation.
         [Fact]
         public void WeatherDaytimeAndWindSetTheSkyTheGripAndTheWind()
         {
@@ -41,6 +42,7 @@ namespace Program.Tests
             Player.Run(10);
             Assert.Equal("Heavy Snow", EnviroSky.instance.Weather.currentActiveWeatherPreset.Name);
             Assert.Equal(0.2f, asphalt.grip, 3);
+            Assert.Equal(1f, VegetationStudioManager.Instance.VegetationSystemList[0].EnvironmentSettings.SnowAmount);
         }
     }
 }
