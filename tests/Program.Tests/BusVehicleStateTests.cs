@@ -47,7 +47,7 @@ namespace Program.Tests
             Assert.Equal(1, bus.Read<int>(DataBusKey.Gear));
             Assert.Equal(18f, bus.Read<float>(DataBusKey.Velocity), 1);
             string[] lines;
-            using (var file = new FileStream("Temp/telemetry_.smkt", FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (var file = new FileStream("Temp/telemetry_S1.smkt", FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 lines = new StreamReader(file).ReadToEnd().Split('\n', System.StringSplitOptions.RemoveEmptyEntries);
             Assert.InRange(lines.Length, 5, 7);
             Assert.StartsWith("Timestamp;PosX;PosY;PosZ;Speed", lines[0]);
