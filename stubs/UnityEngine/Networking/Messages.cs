@@ -109,4 +109,33 @@ namespace UnityEngine.Networking
     {
         public int channel = 0;
     }
+
+    internal class ObjectSpawnMessage : MessageBase
+    {
+        public NetworkInstanceId netId;
+        public NetworkHash128 assetId;
+        public Vector3 position;
+        public Quaternion rotation;
+
+        public override void Serialize(NetworkWriter writer) { writer.Write(netId); writer.Write(assetId); writer.Write(position); writer.Write(rotation); }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            netId = reader.ReadNetworkId();
+            assetId = reader.ReadNetworkHash128();
+            position = reader.ReadVector3();
+            rotation = reader.ReadQuaternion();
+        }
+    }
+
+    internal class ObjectDestroyMessage : MessageBase
+    {
+        public NetworkInstanceId netId;
+    }
+
+    internal class ClientAuthorityMessage : MessageBase
+    {
+        public NetworkInstanceId netId;
+        public bool authority;
+    }
 }

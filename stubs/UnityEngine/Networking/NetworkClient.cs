@@ -18,6 +18,9 @@ namespace UnityEngine.Networking
             active = true;
             m_Handlers[MsgType.Rpc] = ClientScene.OnRpcMessage;
             m_Handlers[MsgType.NotReady] = ClientScene.OnNotReadyMessage;
+            m_Handlers[MsgType.ObjectSpawn] = ClientScene.OnObjectSpawn;
+            m_Handlers[MsgType.ObjectDestroy] = ClientScene.OnObjectDestroy;
+            m_Handlers[MsgType.LocalClientAuthority] = ClientScene.OnClientAuthority;
         }
 
         public static List<NetworkClient> allClients => s_Clients;
@@ -187,6 +190,36 @@ namespace UnityEngine.Networking
                 return;
             }
             identity.HandleRpc(rpcHash, netMsg.reader);
+        }
+
+        // A server object of another process: a copy of its registered prefab, under the server's id.
+        internal static void OnObjectSpawn(NetworkMessage netMsg)
+        {
+            var msg = netMsg.ReadMessage<ObjectSpawnMessage>();
+            if (NetworkIdentity.spawned.TryGetValue(msg.netId, out NetworkIdentity existing) && existing != null)
+            {
+                existing.transform.SetPositionAndRotation(msg.position, msg.rotation);
+                return;
+            }
+            if (!s_Prefabs.TryGetValue(msg.assetId, out GameObject prefab))
+            {
+                Debug.LogError("Failed to spawn server object, did you forget to add it to the NetworkManager? assetId=" + msg.assetId + " netId=" + msg.netId);
+                return;
+            }
+            Object.Instantiate(prefab, msg.position, msg.rotation).GetComponent<NetworkIdentity>().OnClientSpawned(msg.netId);
+        }
+
+        internal static void OnObjectDestroy(NetworkMessage netMsg)
+        {
+            GameObject go = FindLocalObject(netMsg.ReadMessage<ObjectDestroyMessage>().netId);
+            if (go != null) Object.Destroy(go);
+        }
+
+        internal static void OnClientAuthority(NetworkMessage netMsg)
+        {
+            var msg = netMsg.ReadMessage<ClientAuthorityMessage>();
+            if (NetworkIdentity.spawned.TryGetValue(msg.netId, out NetworkIdentity identity) && identity != null)
+                identity.SetClientAuthority(msg.authority);
         }
 
         internal static void OnNotReadyMessage(NetworkMessage netMsg)

@@ -65,7 +65,17 @@ namespace UnityEngine.Networking
             m_HasAuthority = true;
             m_Observers.Clear();
             m_Observers.AddRange(NetworkServer.connections);
+            NetworkServer.SendSpawn(this, null);
         }
+
+        // A server's object copied on a client in another process: it takes the server's id.
+        internal void OnClientSpawned(NetworkInstanceId netId)
+        {
+            m_NetId = netId;
+            spawned[netId] = this;
+        }
+
+        internal void SetClientAuthority(bool authority) => m_HasAuthority = authority;
 
         internal void OnDespawned()
         {
@@ -112,6 +122,7 @@ namespace UnityEngine.Networking
             m_ClientAuthorityOwner = conn;
             m_ConnectionToClient = conn;
             conn.clientOwnedObjects.Add(m_NetId);
+            if (conn.hostId != -1) conn.Send(MsgType.LocalClientAuthority, new ClientAuthorityMessage { netId = m_NetId, authority = true });
             return true;
         }
 

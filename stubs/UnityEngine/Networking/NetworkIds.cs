@@ -129,6 +129,7 @@ namespace UnityEngine.Networking
         public const short ObjectSpawn = 3;
         public const short Owner = 4;
         public const short Command = 5;
+        public const short LocalClientAuthority = 15;
         public const short Connect = 32;
         public const short Disconnect = 33;
         public const short Error = 34;

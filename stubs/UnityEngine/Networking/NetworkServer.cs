@@ -163,9 +163,23 @@ namespace UnityEngine.Networking
                 if (conn.isReady) conn.SendWriter(writer, channelId);
         }
 
+        // A client of another process that becomes ready is sent every spawned object.
         public static void SetClientReady(NetworkConnection conn)
         {
-            if (conn != null) conn.isReady = true;
+            if (conn == null) return;
+            bool wasReady = conn.isReady;
+            conn.isReady = true;
+            if (wasReady || conn.hostId == -1) return;
+            foreach (NetworkIdentity identity in NetworkIdentity.spawned.Values.ToArray())
+                if (identity != null && identity.isServer) SendSpawn(identity, conn);
+        }
+
+        // Ready clients of other processes get a spawned object as a copy of its prefab (the host's own client shares it).
+        internal static void SendSpawn(NetworkIdentity identity, NetworkConnection only)
+        {
+            var msg = new ObjectSpawnMessage { netId = identity.netId, assetId = identity.assetId, position = identity.transform.position, rotation = identity.transform.rotation };
+            foreach (NetworkConnection conn in only != null ? new[] { only } : s_Connections.ToArray())
+                if (conn.hostId != -1 && conn.isReady) conn.Send(MsgType.ObjectSpawn, msg);
         }
 
         public static void SetClientNotReady(NetworkConnection conn)
@@ -227,7 +241,10 @@ namespace UnityEngine.Networking
             if (identity != null)
             {
                 foreach (NetworkConnection conn in s_Connections)
+                {
                     conn.clientOwnedObjects.Remove(identity.netId);
+                    if (conn.hostId != -1 && conn.isReady) conn.Send(MsgType.ObjectDestroy, new ObjectDestroyMessage { netId = identity.netId });
+                }
                 identity.OnDespawned();
             }
             Object.Destroy(obj);

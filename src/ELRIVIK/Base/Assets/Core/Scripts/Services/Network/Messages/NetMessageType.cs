@@ -5,7 +5,9 @@ namespace TellaDor.Services.Network.Messages
     {
         BOARD_PASSENGERS = 100,
         CLIENT_NOT_READY = 101,
-        CLIENT_READY_FIRST = 102,
+        // The first client ready step (NetInitializeFirstStepPlugin) is the message the host answers by setting the client not
+        // ready (NetworkMessageService.OnClientNotReady) until its second step readies it again.
+        CLIENT_READY_FIRST = CLIENT_NOT_READY,
         CLIENT_REQUESTING_SESSION_TIME = 103,
         DESTROY_REQUEST = 104,
         EXERCISE_PARAMETERS = 105,

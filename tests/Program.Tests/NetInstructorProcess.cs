@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using TellaDor;
+using TellaDor.Services;
+using TellaDor.SimulatorModes;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Zenject;
+
+namespace Program.Tests
+{
+    // The instructor station as a second program instance: `dotnet Program.Tests.dll pi` boots the PI product as the start
+    // does and does what its FSM does (Instructor mode as SetSimulatorModeAction, StartNetAction to the simulator on this
+    // machine, the simulation scene); it then runs the commands read on stdin and answers on stdout.
+    public static class NetInstructorProcess
+    {
+        public static int Main(string[] args)
+        {
+            if (args.Length == 0 || args[0] != "pi") return 1;
+            string data = TestData.Copy();
+            string application = Path.Combine(data, "configuration/Application.xml");
+            File.WriteAllText(application, File.ReadAllText(application).Replace("value=\"ObrirexCar\"", "value=\"ObrirexCarPI\""));
+            var commands = new BlockingCollection<string>();
+            new System.Threading.Thread(() => { string line; while ((line = Console.ReadLine()) != null) commands.Add(line); commands.Add("quit"); }) { IsBackground = true }.Start();
+
+            DiContainer project = StartTests.Boot(data);
+            project.Resolve<ISimulatorModes>().Mode = Mode.Instructor;
+            var net = project.Resolve<INetworkService>();
+            net.SetSimulationAddress("127.0.0.1", "7777");
+            net.StartNetwork();
+            SceneManager.LoadScene(1, LoadSceneMode.Single);
+            Player.Run(2);
+            DiContainer scene = UnityEngine.Object.FindObjectsOfType<SceneContext>().Single().Container;
+            var orchestrator = scene.Resolve<IOrchestrator>();
+            for (int i = 0; i < 3000 && !orchestrator.OrchestratorReady; i++) { Player.Run(1); System.Threading.Thread.Sleep(2); }
+            var context = project.Resolve<IContextService>();
+            Say("ready " + orchestrator.OrchestratorReady + " " + context.GetVariableValue<string>("VEHICLE_TYPE_SIM"));
+            while (true)
+            {
+                while (commands.TryTake(out string command))
+                {
+                    if (command == "quit") { Directory.Delete(Path.GetFullPath(Path.Combine(data, "../..")), true); return 0; }
+                }
+                Player.Run(1);
+                System.Threading.Thread.Sleep(5);
+            }
+        }
+
+        static void Say(string line) => Console.WriteLine("[PI] " + line);
+
+        // Starts the instructor station beside this test process; its answers go into the queue.
+        internal static Process Start(BlockingCollection<string> answers)
+        {
+            var info = new ProcessStartInfo("dotnet", "\"" + typeof(NetInstructorProcess).Assembly.Location + "\" pi")
+            { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+            Process process = Process.Start(info);
+            process.OutputDataReceived += (_, e) => { if (e.Data != null && e.Data.StartsWith("[PI] ")) answers.Add(e.Data.Substring(5)); if (e.Data != null) File.AppendAllText("/tmp/pi.log", e.Data + "\n"); };
+            process.BeginOutputReadLine();
+            process.ErrorDataReceived += (_, e) => { if (e.Data != null) File.AppendAllText("/tmp/pi.log", "ERR " + e.Data + "\n"); };
+            process.BeginErrorReadLine();
+            return process;
+        }
+
+        // Runs this process's frames until the instructor station answers.
+        internal static string Wait(BlockingCollection<string> answers, int frames = 3000)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (answers.TryTake(out string answer)) return answer;
+                Player.Run(1);
+                System.Threading.Thread.Sleep(5);
+            }
+            return null;
+        }
+    }
+}
