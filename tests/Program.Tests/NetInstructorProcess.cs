@@ -5,11 +5,13 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using TellaDor;
+using TellaDor.HUD;
 using TellaDor.Services;
 using TellaDor.SimulatorModes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
+using VehicleDynamics;
 using Zenject;
 
 namespace Program.Tests
@@ -45,6 +47,20 @@ namespace Program.Tests
                 while (commands.TryTake(out string command))
                 {
                     if (command == "quit") { Directory.Delete(Path.GetFullPath(Path.Combine(data, "../..")), true); return 0; }
+                    var vehicles = scene.Resolve<IVehicleService>();
+                    if (command.StartsWith("press "))
+                    {
+                        // The instructor presses a panel button (HCOM_PI_Value) that carries the action.
+                        var button = new GameObject("PIButton");
+                        var descriptor = button.AddComponent<HDES_PI_Value>();
+                        descriptor.actionId = int.Parse(command.Substring(6));
+                        var component = button.AddComponent<HCOM_PI_Value>();
+                        scene.InjectGameObject(button);
+                        component.InitializeComponent(null, descriptor);
+                        component.OnPointerClick(null);
+                    }
+                    if (command == "vehicle")
+                        Say(vehicles.RemoteMotorVehicle == null ? "no vehicle" : vehicles.RemoteStaticInfo.MenuKey + " " + vehicles.RemoteMotorVehicle.Position);
                 }
                 Player.Run(1);
                 System.Threading.Thread.Sleep(5);
