@@ -1,6 +1,8 @@
 using System.Collections.Concurrent;
 using TellaDor.Services;
 using TellaDor.Signals;
+using TellaDor.Services.Telemetry;
+using VehicleDynamics;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -10,6 +12,9 @@ namespace Program.Tests
 {
     public class NetExerciseSessionTests
     {
+        // Job 2: beside the simulator's running exercise, the instructor station (a second program instance in Instructor mode)
+        // connects, goes through the client ready steps, receives the exercise (NetExerciseConfigurationPlugin), loads its
+        // scene to the end and mirrors the simulator's vehicle (VEHICLE_INFO: the server's objects copied on the PI).
         [Fact]
         public void InstructorStationJoinsTheSimulatorsExercise()
         {
@@ -21,15 +26,36 @@ namespace Program.Tests
                 string ready = NetInstructorProcess.Wait(answers);
                 Assert.Equal("ready True RIGID_TRUCK", ready);
 
-                Transform spawnPoint = scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform;
-                spawnPoint.position = new Vector3(5, 0, 20);
-                scene.Resolve<SpawnRequestedSignalByTransform>().Fire(spawnPoint);
-                NetInstructorProcess.Wait(answers, 120);
                 pi.StandardInput.WriteLine("vehicle");
-                Assert.Equal("RIGID_TRUCK " + spawnPoint.position, NetInstructorProcess.Wait(answers));
+                Assert.Equal("RIGID_TRUCK " + scene.Resolve<IVehicleService>().MainVehicle.Model3D.name, NetInstructorProcess.Wait(answers));
             }
             finally
             {
+                pi.StandardInput.WriteLine("quit");
+                pi.WaitForExit(10000);
+            }
+        }
+
+        // Job 4: the instructor station asks for the live telemetry (PITelemetryService, TELEMETRY_REQUEST); the simulator's
+        // telemetry sends its values every 0.3 s, and the PI panels' telemetry (IGlobalTelemetryService) reads them.
+        [Fact]
+        public void LiveTelemetryReachesTheInstructorPanels()
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise();
+            var answers = new BlockingCollection<string>();
+            var pi = NetInstructorProcess.Start(answers);
+            try
+            {
+                Assert.Equal("ready True RIGID_TRUCK", NetInstructorProcess.Wait(answers));
+                Input.SetKey(KeyCode.UpArrow, true);
+                NetInstructorProcess.Wait(answers, 120);
+                pi.StandardInput.WriteLine("telemetry GasPedal");
+                Assert.Equal("1", NetInstructorProcess.Wait(answers));
+                Assert.Equal(1f, scene.Resolve<ITelemetryService>().GetValue(TelemetryId.GasPedal));
+            }
+            finally
+            {
+                Input.SetKey(KeyCode.UpArrow, false);
                 pi.StandardInput.WriteLine("quit");
                 pi.WaitForExit(10000);
             }

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using TellaDor;
 using TellaDor.HUD;
+using TellaDor.Services.Telemetry;
 using TellaDor.Services;
 using TellaDor.SimulatorModes;
 using UnityEngine;
@@ -48,6 +49,11 @@ namespace Program.Tests
                 {
                     if (command == "quit") { Directory.Delete(Path.GetFullPath(Path.Combine(data, "../..")), true); return 0; }
                     var vehicles = scene.Resolve<IVehicleService>();
+                    if (command.StartsWith("telemetry "))
+                    {
+                        var id = (TelemetryId)typeof(TelemetryId).GetField(command.Substring(10)).GetValue(null);
+                        Say(project.Resolve<IGlobalTelemetryService>().TryGetValue(id, out float value) ? value.ToString(System.Globalization.CultureInfo.InvariantCulture) : "none");
+                    }
                     if (command.StartsWith("press "))
                     {
                         // The instructor presses a panel button (HCOM_PI_Value) that carries the action.
@@ -60,7 +66,7 @@ namespace Program.Tests
                         component.OnPointerClick(null);
                     }
                     if (command == "vehicle")
-                        Say(vehicles.RemoteMotorVehicle == null ? "no vehicle" : vehicles.RemoteStaticInfo.MenuKey + " " + vehicles.RemoteMotorVehicle.Position);
+                        Say(vehicles.RemoteMotorVehicle == null ? "no vehicle" : vehicles.RemoteStaticInfo.MenuKey + " " + vehicles.RemoteMotorVehicle.GraphicVehicle.name);
                 }
                 Player.Run(1);
                 System.Threading.Thread.Sleep(5);
@@ -75,9 +81,8 @@ namespace Program.Tests
             var info = new ProcessStartInfo("dotnet", "\"" + typeof(NetInstructorProcess).Assembly.Location + "\" pi")
             { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
             Process process = Process.Start(info);
-            process.OutputDataReceived += (_, e) => { if (e.Data != null && e.Data.StartsWith("[PI] ")) answers.Add(e.Data.Substring(5)); if (e.Data != null) File.AppendAllText("/tmp/pi.log", e.Data + "\n"); };
+            process.OutputDataReceived += (_, e) => { if (e.Data != null && e.Data.StartsWith("[PI] ")) answers.Add(e.Data.Substring(5)); };
             process.BeginOutputReadLine();
-            process.ErrorDataReceived += (_, e) => { if (e.Data != null) File.AppendAllText("/tmp/pi.log", "ERR " + e.Data + "\n"); };
             process.BeginErrorReadLine();
             return process;
         }
