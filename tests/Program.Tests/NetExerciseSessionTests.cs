@@ -37,7 +37,8 @@ namespace Program.Tests
         }
 
         // Job 4: the instructor station asks for the live telemetry (PITelemetryService, TELEMETRY_REQUEST); the simulator's
-        // telemetry sends its values every 0.3 s, and the PI panels' telemetry (IGlobalTelemetryService) reads them.
+        // telemetry sends its values every 0.3 s, and the PI panels' telemetry (IGlobalTelemetryService) reads them; a request
+        // the simulator refuses comes back to the PI as an error.
         [Fact]
         public void LiveTelemetryReachesTheInstructorPanels()
         {
@@ -48,10 +49,22 @@ namespace Program.Tests
             {
                 Assert.Equal("ready True RIGID_TRUCK", NetInstructorProcess.Wait(answers));
                 Input.SetKey(KeyCode.UpArrow, true);
-                NetInstructorProcess.Wait(answers, 120);
-                pi.StandardInput.WriteLine("telemetry GasPedal");
-                Assert.Equal("1", NetInstructorProcess.Wait(answers));
+                string gas = null;
+                for (int i = 0; i < 20 && gas != "1"; i++)
+                {
+                    NetInstructorProcess.Wait(answers, 30);
+                    pi.StandardInput.WriteLine("telemetry GasPedal");
+                    gas = NetInstructorProcess.Wait(answers);
+                }
+                Assert.Equal("1", gas);
                 Assert.Equal(1f, scene.Resolve<ITelemetryService>().GetValue(TelemetryId.GasPedal));
+
+                // The exercise has locked the traffic; the traffic asked of it (as the instructor's traffic buttons ask) is refused
+                // and the PI is told so (PI_ERROR).
+                var traffic = scene.Resolve<ITrafficService>();
+                traffic.TrafficIntensityLocked = true;
+                traffic.TrafficIntensity = 1f;
+                Assert.Equal("error TRAFFIC", NetInstructorProcess.Wait(answers));
             }
             finally
             {

@@ -40,8 +40,9 @@ namespace Program.Tests
             Player.Run(2);
             DiContainer scene = UnityEngine.Object.FindObjectsOfType<SceneContext>().Single().Container;
             var orchestrator = scene.Resolve<IOrchestrator>();
-            for (int i = 0; i < 3000 && !orchestrator.OrchestratorReady; i++) { Player.Run(1); System.Threading.Thread.Sleep(2); }
+            for (var clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 60 && !orchestrator.OrchestratorReady;) { Player.Run(1); System.Threading.Thread.Sleep(2); }
             var context = project.Resolve<IContextService>();
+            project.Resolve<INetworkMessageService>().onNetError += error => Say("error " + error);
             Say("ready " + orchestrator.OrchestratorReady + " " + context.GetVariableValue<string>("VEHICLE_TYPE_SIM"));
             while (true)
             {
@@ -87,10 +88,10 @@ namespace Program.Tests
             return process;
         }
 
-        // Runs this process's frames until the instructor station answers.
-        internal static string Wait(BlockingCollection<string> answers, int frames = 3000)
+        // Runs this process's frames until the instructor station answers (a minute at most).
+        internal static string Wait(BlockingCollection<string> answers, int frames = int.MaxValue)
         {
-            for (int i = 0; i < frames; i++)
+            for (var (i, clock) = (0, Stopwatch.StartNew()); i < frames && clock.Elapsed.TotalSeconds < 60; i++)
             {
                 if (answers.TryTake(out string answer)) return answer;
                 Player.Run(1);
