@@ -14,7 +14,8 @@ namespace Program.Tests
     {
         // Job 2: beside the simulator's running exercise, the instructor station (a second program instance in Instructor mode)
         // connects, goes through the client ready steps, receives the exercise (NetExerciseConfigurationPlugin), loads its
-        // scene to the end and mirrors the simulator's vehicle (VEHICLE_INFO: the server's objects copied on the PI).
+        // scene to the end and mirrors the simulator's vehicle (VEHICLE_INFO: the server's objects copied on the PI; the model's
+        // TransformSync carries it to the spawn point).
         [Fact]
         public void InstructorStationJoinsTheSimulatorsExercise()
         {
@@ -26,8 +27,13 @@ namespace Program.Tests
                 string ready = NetInstructorProcess.Wait(answers);
                 Assert.Equal("ready True RIGID_TRUCK", ready);
 
+                Transform spawnPoint = scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform;
+                spawnPoint.position = new Vector3(5, 0, 20);
+                scene.Resolve<SpawnRequestedSignalByTransform>().Fire(spawnPoint);
+                NetInstructorProcess.Wait(answers, 240);
+                var model = scene.Resolve<IVehicleService>().MainVehicle.Model3D;
                 pi.StandardInput.WriteLine("vehicle");
-                Assert.Equal("RIGID_TRUCK " + scene.Resolve<IVehicleService>().MainVehicle.Model3D.name, NetInstructorProcess.Wait(answers));
+                Assert.Equal("RIGID_TRUCK " + model.name + " " + spawnPoint.position, NetInstructorProcess.Wait(answers));
             }
             finally
             {

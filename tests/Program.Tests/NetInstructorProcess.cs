@@ -67,7 +67,7 @@ namespace Program.Tests
                         component.OnPointerClick(null);
                     }
                     if (command == "vehicle")
-                        Say(vehicles.RemoteMotorVehicle == null ? "no vehicle" : vehicles.RemoteStaticInfo.MenuKey + " " + vehicles.RemoteMotorVehicle.GraphicVehicle.name);
+                        Say(vehicles.RemoteMotorVehicle == null ? "no vehicle" : vehicles.RemoteStaticInfo.MenuKey + " " + vehicles.RemoteMotorVehicle.GraphicVehicle.name + " " + vehicles.RemoteMotorVehicle.GraphicVehicle.transform.position);
                 }
                 Player.Run(1);
                 System.Threading.Thread.Sleep(5);
