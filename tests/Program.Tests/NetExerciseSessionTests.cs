@@ -1,0 +1,107 @@
+using System.Collections.Concurrent;
+using TellaDor.Services;
+using TellaDor.Signals;
+using TellaDor.Services.Telemetry;
+using VehicleDynamics;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Zenject;
+
+namespace Program.Tests
+{
+    public class NetExerciseSessionTests
+    {
+        // Job 2: beside the simulator's running exercise, the instructor station (a second program instance in Instructor mode)
+        // connects, goes through the client ready steps, receives the exercise (NetExerciseConfigurationPlugin), loads its
+        // scene to the end and mirrors the simulator's vehicle (VEHICLE_INFO: the server's objects copied on the PI; the model's
+        // TransformSync carries it to the spawn point).
+        [Fact]
+        public void InstructorStationJoinsTheSimulatorsExercise()
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise();
+            var answers = new BlockingCollection<string>();
+            var pi = NetInstructorProcess.Start(answers);
+            try
+            {
+                string ready = NetInstructorProcess.Wait(answers);
+                Assert.Equal("ready True RIGID_TRUCK", ready);
+
+                Transform spawnPoint = scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform;
+                spawnPoint.position = new Vector3(5, 0, 20);
+                scene.Resolve<SpawnRequestedSignalByTransform>().Fire(spawnPoint);
+                NetInstructorProcess.Wait(answers, 240);
+                var model = scene.Resolve<IVehicleService>().MainVehicle.Model3D;
+                pi.StandardInput.WriteLine("vehicle");
+                Assert.Equal("RIGID_TRUCK " + model.name + " " + spawnPoint.position, NetInstructorProcess.Wait(answers));
+            }
+            finally
+            {
+                pi.StandardInput.WriteLine("quit");
+                pi.WaitForExit(10000);
+            }
+        }
+
+        // Job 4: the instructor station asks for the live telemetry (PITelemetryService, TELEMETRY_REQUEST); the simulator's
+        // telemetry sends its values every 0.3 s, and the PI panels' telemetry (IGlobalTelemetryService) reads them; a request
+        // the simulator refuses comes back to the PI as an error.
+        [Fact]
+        public void LiveTelemetryReachesTheInstructorPanels()
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise();
+            var answers = new BlockingCollection<string>();
+            var pi = NetInstructorProcess.Start(answers);
+            try
+            {
+                Assert.Equal("ready True RIGID_TRUCK", NetInstructorProcess.Wait(answers));
+                Input.SetKey(KeyCode.UpArrow, true);
+                string gas = null;
+                for (int i = 0; i < 20 && gas != "1"; i++)
+                {
+                    NetInstructorProcess.Wait(answers, 30);
+                    pi.StandardInput.WriteLine("telemetry GasPedal");
+                    gas = NetInstructorProcess.Wait(answers);
+                }
+                Assert.Equal("1", gas);
+                Assert.Equal(1f, scene.Resolve<ITelemetryService>().GetValue(TelemetryId.GasPedal));
+
+                // The exercise has locked the traffic; the traffic asked of it (as the instructor's traffic buttons ask) is refused
+                // and the PI is told so (PI_ERROR).
+                var traffic = scene.Resolve<ITrafficService>();
+                traffic.TrafficIntensityLocked = true;
+                traffic.TrafficIntensity = 1f;
+                Assert.Equal("error TRAFFIC", NetInstructorProcess.Wait(answers));
+            }
+            finally
+            {
+                Input.SetKey(KeyCode.UpArrow, false);
+                pi.StandardInput.WriteLine("quit");
+                pi.WaitForExit(10000);
+            }
+        }
+
+        // Job 3: an instructor's press on a panel button (HCOM_PI_Value, PIEventNetMessage) crosses to the simulator, whose Net
+        // controller presses the action on its input: F2 there turns the camera to the external pivot.
+        [Fact]
+        public void InstructorPressReachesTheSimulatorsInput()
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise();
+            var answers = new BlockingCollection<string>();
+            var pi = NetInstructorProcess.Start(answers);
+            try
+            {
+                Assert.Equal("ready True RIGID_TRUCK", NetInstructorProcess.Wait(answers));
+                var cameras = scene.Resolve<IAWSCameraService>();
+                GameObject driving = cameras.CurrentPivot;
+                pi.StandardInput.WriteLine("press " + ButtonInputCode.F2);
+                for (int i = 0; i < 600 && cameras.CurrentPivot == driving; i++) NetInstructorProcess.Wait(answers, 1);
+                Assert.NotEqual(driving, cameras.CurrentPivot);
+            }
+            finally
+            {
+                pi.StandardInput.WriteLine("quit");
+                pi.WaitForExit(10000);
+            }
+        }
+    }
+}
