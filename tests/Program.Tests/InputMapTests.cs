@@ -26,7 +26,6 @@ namespace Program.Tests
             DiContainer project = StartTests.Boot(TestData.Folder);
             IInputService input = project.Resolve<IInputService>();
             IInputMapService maps = project.Resolve<IInputMapService>();
-            Reset(maps); // the Rewired player is the process's: an earlier test may have left its keyboard maps all on
             try
             {
                 maps.SetMapEnabled("Camera", false);
@@ -50,16 +49,7 @@ namespace Program.Tests
             finally
             {
                 maps.SetLayoutEnabled("default");
-                Reset(maps);
             }
-        }
-
-        // All keyboard maps on, then the layout switched away and back: only the default layout's maps stay on.
-        static void Reset(IInputMapService maps)
-        {
-            maps.SetKeyboardMapEnabled(true);
-            maps.SetLayoutEnabled("WASD");
-            maps.SetLayoutEnabled("default");
         }
     }
 }

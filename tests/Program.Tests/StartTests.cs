@@ -30,6 +30,11 @@ namespace Program.Tests
                 if (go.transform.parent == null) Object.DestroyImmediate(go);
             Start.Program.Boot(dataFolder);
             Player.Run(120);
+            // The Rewired player is the process's: its maps come back to the default layout's, all on, as a new process has them.
+            var maps = ProjectContext.Instance.Container.Resolve<IInputMapService>();
+            maps.SetKeyboardMapEnabled(true);
+            maps.SetLayoutEnabled("WASD");
+            maps.SetLayoutEnabled("default");
             return ProjectContext.Instance.Container;
         }
     }
