@@ -80,6 +80,35 @@ namespace Program.Tests
             }
         }
 
+        // Job 4: an infraction on the simulator (speeding) is sent to the PI (INFRACTION_EVENT), whose infraction service
+        // raises it as the product asks (Product_InfractionsNotification).
+        [Fact]
+        public void SpeedingOnTheSimulatorIsReportedToTheInstructor()
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise();
+            var answers = new BlockingCollection<string>();
+            var pi = NetInstructorProcess.Start(answers);
+            try
+            {
+                Assert.Equal("ready True RIGID_TRUCK", NetInstructorProcess.Wait(answers));
+                scene.Resolve<SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
+                Player.Run(60);
+                VehiclePhysics.VehicleBase truck = scene.Resolve<IVehicleService>().MainVehicle.Dynamics.VehicleBase;
+                string answer = null;
+                for (int i = 0; i < 120 && answer == null; i++)
+                {
+                    truck.cachedRigidbody.velocity = truck.cachedTransform.forward * 25f; // 90 km/h
+                    answer = NetInstructorProcess.Wait(answers, 1);
+                }
+                Assert.Equal("infraction SpeedLimit Infraction_SpeedLimit", answer ?? NetInstructorProcess.Wait(answers));
+            }
+            finally
+            {
+                pi.StandardInput.WriteLine("quit");
+                pi.WaitForExit(10000);
+            }
+        }
+
         // Job 3: an instructor's press on a panel button (HCOM_PI_Value, PIEventNetMessage) crosses to the simulator, whose Net
         // controller presses the action on its input: F2 there turns the camera to the external pivot.
         [Fact]

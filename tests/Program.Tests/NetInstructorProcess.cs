@@ -43,6 +43,7 @@ namespace Program.Tests
             for (var clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 60 && !orchestrator.OrchestratorReady;) { Player.Run(1); System.Threading.Thread.Sleep(2); }
             var context = project.Resolve<IContextService>();
             project.Resolve<INetworkMessageService>().onNetError += error => Say("error " + error);
+            scene.Resolve<TellaDor.Services.Infraction.IInfractionService>().SubscribeAnyInfraction(e => Say("infraction " + e.Id + " " + e.LocutionKey));
             Say("ready " + orchestrator.OrchestratorReady + " " + context.GetVariableValue<string>("VEHICLE_TYPE_SIM"));
             while (true)
             {
