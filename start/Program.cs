@@ -109,13 +109,13 @@ namespace Start
                     object value = field.GetValue(holder);
                     if (value == null && field.FieldType == typeof(GameObject))
                         field.SetValue(holder, Resources.Load<GameObject>(field.Name));
-                    else if (value == null && typeof(Component).IsAssignableFrom(field.FieldType) && !(holder is MonoInstaller))
+                    else if (value == null && typeof(Component).IsAssignableFrom(field.FieldType))
                     {
+                        // the shipped "<field>_<Type>" prefab's component; a settings class gets it added to a blank one, an installer does not
                         GameObject prefab = Resources.Load<GameObject>(field.Name + "_" + field.FieldType.Name);
-                        field.SetValue(holder, prefab.GetComponent(field.FieldType) ?? prefab.AddComponent(field.FieldType));
+                        Component component = prefab.GetComponent(field.FieldType);
+                        field.SetValue(holder, component != null || holder is MonoInstaller ? component : prefab.AddComponent(field.FieldType));
                     }
-                    else if (value == null && typeof(Component).IsAssignableFrom(field.FieldType)) // an installer's: only a shipped prefab's
-                        field.SetValue(holder, Resources.Load<GameObject>(field.Name + "_" + field.FieldType.Name).GetComponent(field.FieldType));
                     else if (value == null && typeof(ScriptableObject).IsAssignableFrom(field.FieldType))
                         field.SetValue(holder, Resources.Load(field.Name, field.FieldType));
                     else if (value != null && field.FieldType.IsClass && field.FieldType.IsDefined(typeof(SerializableAttribute), false) && !(value is UnityEngine.Object))

@@ -69,7 +69,8 @@ namespace UnityEngine
                 info.CreateObject = () => CreateAny(type);
         }
 
-        private static object CreateAny(Type type)
+        // A new object of the type: its constructor without arguments, else one made without any.
+        internal static object CreateAny(Type type)
         {
             try { return Activator.CreateInstance(type, nonPublic: true); }
             catch (MissingMethodException) { return RuntimeHelpers.GetUninitializedObject(type); }
