@@ -41,10 +41,12 @@ namespace Program.Tests
             return scene;
         }
 
-        // The exercise FSM's spawn at SPAWN_POINT, then its end: OnExerciseEnd and OrchestratorFinalizeExerciseAction.
-        internal static PlayMakerFSM ExerciseFsm(DiContainer scene)
+        // The exercise FSM's end: OnExerciseEnd and OrchestratorFinalizeExerciseAction, from its Drive state (after the states
+        // load adds first, if given), injected from the container.
+        internal static PlayMakerFSM ExerciseFsm(DiContainer container, System.Action<Fsm> load = null)
         {
-            var fsm = new GameObject("ExerciseEnd").AddComponent<PlayMakerFSM>();
+            var fsm = new GameObject("ExerciseFSM").AddComponent<PlayMakerFSM>();
+            load?.Invoke(fsm.Fsm);
             fsm.Fsm.AddState("Drive").AddTransition("End", "End");
             fsm.Fsm.AddState("End").AddAction<OnExerciseEnd>();
             fsm.Fsm.GetState("End").AddTransition("FINISHED", "Close");
@@ -52,7 +54,7 @@ namespace Program.Tests
             fsm.Fsm.GetState("Close").AddTransition("FINISHED", "Menu");
             fsm.Fsm.AddState("Menu");
             fsm.gameObject.AddComponent<FsmInjector>();
-            scene.InjectGameObject(fsm.gameObject);
+            container.InjectGameObject(fsm.gameObject);
             return fsm;
         }
 

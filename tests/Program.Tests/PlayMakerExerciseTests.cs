@@ -43,18 +43,11 @@ namespace Program.Tests
             container.BindSignal<PILeavingNetSessionSignal>();
             container.BindSignal<PIClosedNetSessionSignal>();
 
-            var fsm = new GameObject("ExerciseFSM").AddComponent<PlayMakerFSM>();
-            fsm.Fsm.AddState("Load").AddAction<OrchestratorLoadExerciseAction>(a => a.StartExerciseEvent = FsmEvent.GetFsmEvent("StartExercise"));
-            fsm.Fsm.GetState("Load").AddTransition("StartExercise", "Drive");
-            fsm.Fsm.AddState("Drive").AddTransition("End", "End");
-            fsm.Fsm.AddState("End").AddAction<OnExerciseEnd>();
-            fsm.Fsm.GetState("End").AddTransition("FINISHED", "Close");
-            fsm.Fsm.AddState("Close").AddAction<OrchestratorFinalizeExerciseAction>();
-            fsm.Fsm.GetState("Close").AddTransition("FINISHED", "Menu");
-            fsm.Fsm.AddState("Menu");
-            fsm.gameObject.AddComponent<FsmInjector>();
-            container.InjectGameObject(fsm.gameObject);
-            return fsm;
+            return ExerciseRunTests.ExerciseFsm(container, load =>
+            {
+                load.AddState("Load").AddAction<OrchestratorLoadExerciseAction>(a => a.StartExerciseEvent = FsmEvent.GetFsmEvent("StartExercise"));
+                load.GetState("Load").AddTransition("StartExercise", "Drive");
+            });
         }
 
         [Fact]
