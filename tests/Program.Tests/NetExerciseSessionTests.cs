@@ -125,6 +125,7 @@ namespace Program.Tests
                 pi.StandardInput.WriteLine("press " + ButtonInputCode.F2);
                 for (int i = 0; i < 600 && cameras.CurrentPivot == driving; i++) NetInstructorProcess.Wait(answers, 1);
                 Assert.NotEqual(driving, cameras.CurrentPivot);
+                Player.Run(2); // the Net controller lets the press go in its next frame; its buttons are the process's Rewired player's
             }
             finally
             {
