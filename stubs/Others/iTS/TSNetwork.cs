@@ -75,7 +75,8 @@ public class TSMainManager : MonoBehaviour
     public List<TSVehicleTypePreset> vehicleTypePresets = new List<TSVehicleTypePreset>();
 }
 
-// A traffic light: its lights cycle; lightToPlay is the index of the one on.
+// A traffic light: its lights cycle; lightToPlay is the index of the one on. While it is not green it holds the connectors it
+// rules (those marked connectorReservedByTrafficLight on the lanes that name it): their first point is reserved by it.
 public class TSTrafficLight : MonoBehaviour
 {
     public enum LightType { Green, Yellow, Red, Off }
@@ -91,10 +92,28 @@ public class TSTrafficLight : MonoBehaviour
     public int lightToPlay;
     public bool initialized;
 
+    TSMainManager manager;
+
     public void Initialize()
     {
         initialized = true;
         if (lightToPlay < 0 || lightToPlay >= lights.Length) lightToPlay = 0;
+        manager = FindObjectOfType<TSMainManager>();
+    }
+
+    void Update()
+    {
+        if (!initialized || manager == null || lights.Length == 0) return;
+        LightType on = lights[lightToPlay].lightType;
+        int id = on == LightType.Green || on == LightType.Off ? 0 : GetInstanceID();
+        foreach (TSLaneInfo lane in manager.lanes)
+            if (lane.trafficLight == this)
+                foreach (TSLaneConnector connector in lane.connectors)
+                {
+                    if (!connector.connectorReservedByTrafficLight || connector.points.Length == 0) continue;
+                    TSPoints first = connector.points[0];
+                    if (first.reservationID == 0 || first.reservationID == GetInstanceID()) first.reservationID = id;
+                }
     }
 
     // Switches to the first light of the given kind.

@@ -94,7 +94,7 @@ public class TSNavigation : MonoBehaviour
     }
 
     // Moves on to the next waypoint; at the end of a lane or connector, goes on along the path
-    // (or the lane's first connector). Returns false when there is nowhere to go.
+    // (or the lane's first connector). Returns false when there is nowhere to go, or not yet.
     internal bool NextWaypoint()
     {
         if (waypoints == null) return false;
@@ -107,10 +107,13 @@ public class TSNavigation : MonoBehaviour
         TSLaneInfo lane = lanes[currentLane];
         if (!travelingOnConector)
         {
-            int connector = 0;
             TSNextLaneSelection step = path.Find(p => p.isConnector && p.nextLane == currentLane);
-            if (step != null) { connector = step.nextConnector; path.Remove(step); }
+            int connector = step != null ? step.nextConnector : 0;
             if (lane.connectors.Length == 0 || connector < 0 || connector >= lane.connectors.Length) return false;
+            // A connector held by its traffic light is not entered until the light frees it.
+            TSLaneConnector held = lane.connectors[connector];
+            if (held.connectorReservedByTrafficLight && held.points.Length > 0 && held.points[0].reservationID != 0) return false;
+            if (step != null) path.Remove(step);
             lastSelectedConnector = lane.connectors[connector];
             lastConnectorIndex = connector;
             travelingOnConector = true;
