@@ -67,6 +67,8 @@ namespace Program.Tests
                         component.InitializeComponent(null, descriptor);
                         component.OnPointerClick(null);
                     }
+                    if (command == "light")
+                        Say("light " + UnityEngine.Object.FindObjectOfType<LogicTrafficLight>().LightOn());
                     if (command == "vehicle")
                         Say(vehicles.RemoteMotorVehicle == null ? "no vehicle" : vehicles.RemoteStaticInfo.MenuKey + " " + vehicles.RemoteMotorVehicle.GraphicVehicle.name + " " + vehicles.RemoteMotorVehicle.GraphicVehicle.transform.position);
                 }

@@ -54,5 +54,32 @@ namespace Program.Tests
             Assert.Equal(new[] { "lane 0", "light seen", "lane 0 connector", "light crossed", "lane 0 connector", "light finished", "lane 1" }, events);
             Assert.Equal(1, traffic.CurrentLaneInfo().Id);
         }
+
+        // The lights are the simulator's: the instructor station (a second program instance) asks for them (TRAFFICLIGHT_REQUEST)
+        // and shows, without cycling its own, the light each one has on the simulator (TRAFFICLIGHT_INFO, sent a tenth of a second).
+        [Fact]
+        public void TheInstructorStationShowsTheSimulatorsLights()
+        {
+            ExerciseRunTests.StartExercise();
+            var light = Object.FindObjectOfType<LogicTrafficLight>();
+            var answers = new System.Collections.Concurrent.BlockingCollection<string>();
+            var pi = NetInstructorProcess.Start(answers);
+            try
+            {
+                Assert.Equal("ready True RIGID_TRUCK", NetInstructorProcess.Wait(answers));
+                foreach (var on in new[] { TSTrafficLight.LightType.Red, TSTrafficLight.LightType.Green })
+                {
+                    RunUntil(light, on);
+                    NetInstructorProcess.Wait(answers, 30);
+                    pi.StandardInput.WriteLine("light");
+                    Assert.Equal("light " + on, NetInstructorProcess.Wait(answers));
+                }
+            }
+            finally
+            {
+                pi.StandardInput.WriteLine("quit");
+                pi.WaitForExit(10000);
+            }
+        }
     }
 }
