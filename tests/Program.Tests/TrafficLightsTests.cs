@@ -81,5 +81,25 @@ namespace Program.Tests
                 pi.WaitForExit(10000);
             }
         }
+
+        // Crossings: a pedestrian the instructor or the script sends (SpawnCrossingEntityByDifficulty, as MojoSharp's Traffic.Cross)
+        // steps off beside the user's lane ahead, walks across it and is put away after its time; the event log records it.
+        [Fact]
+        public void APedestrianSentCrossesTheLaneAheadAndIsLogged()
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise();
+            var traffic = scene.Resolve<ITrafficService>();
+            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
+            Player.Run(30);
+
+            traffic.SpawnCrossingEntityByDifficulty(TCrossingEntityType.pedestrian, TDifficulty.Medium);
+            Transform walker = Object.FindObjectOfType<CrossingEntityMovement>().transform;
+            Assert.True(walker.position.x > 20f && walker.position.z > 19f && walker.position.z < 20f);
+            for (int i = 0; i < 1500 && walker.position.x > -1f; i++) Player.Run(1);
+            Assert.InRange(walker.position.x, -1.1f, -1f);
+            Assert.Contains(scene.Resolve<TellaDor.EventLog.EventHistoryLogger>().eventHistoryLog, e => e.Body.EndsWith(" pedestrian"));
+            Player.Run(600);
+            Assert.True(walker.position.y > 1000f);
+        }
     }
 }
