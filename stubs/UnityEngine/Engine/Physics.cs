@@ -648,6 +648,7 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const int IgnoreRaycastLayer = 1 << 2;
+        public const int AllLayers = ~0;
 
         private static readonly HashSet<(Collider, Collider)> ignoredPairs = new HashSet<(Collider, Collider)>();
         private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
@@ -781,6 +782,11 @@ namespace UnityEngine
             Vector3 d = end - start;
             return Raycast(start, d, out hitInfo, d.magnitude, layerMask, queryTriggerInteraction);
         }
+
+        // The colliders whose world box comes within the sphere.
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers,
+            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Collider.Live().FindAll(c => Accepts(c, layerMask, queryTriggerInteraction) && (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
 
         // A box swept along a direction: each collider's world box, grown by the half extents of the swept box
         // (turned by its orientation), is tested against the ray of the box centre.

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using TellaDor.Services;
+using TellaDor.Services.Infraction;
+using TellaDor.Signals;
+using UnityEngine;
+using UnityEngine.StandIn;
+using VehicleDynamics;
+using Xunit;
+using Zenject;
+
+namespace Program.Tests
+{
+    public class PerceptionSensorsTests
+    {
+        // Job (perception feeding the infractions): the truck's eyes (SightAwareness) see the scenery's stop line
+        // (StopLine1, tagged StopTrigger); its stop trigger sensor tells the stop-line rule of the infractions prefab,
+        // which raises ToRunAStop when the truck drives through without standing still there for a second.
+        [Fact]
+        public void DrivingThroughTheStopLineIsSeenAndRaisesTheInfraction()
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise();
+            Transform spawnPoint = scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform;
+            spawnPoint.SetPositionAndRotation(new Vector3(0, 0, -10), Quaternion.identity);
+            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(spawnPoint);
+            Player.Run(60);
+            var raised = new List<InfractionEventData>();
+            scene.Resolve<IInfractionService>().SubscribeAnyInfraction(raised.Add);
+            VehiclePhysics.VehicleBase truck = scene.Resolve<IVehicleService>().MainVehicle.Dynamics.VehicleBase;
+
+            for (int i = 0; i < 60; i++)
+            {
+                truck.cachedRigidbody.velocity = Vector3.forward * 8f;
+                truck.cachedTransform.position += Vector3.forward * 0.4f;
+                Player.Run(1);
+            }
+
+            Assert.Equal(InfractionId.ToRunAStop, Assert.Single(raised).Id);
+        }
+    }
+}
