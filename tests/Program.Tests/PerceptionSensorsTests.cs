@@ -36,5 +36,28 @@ namespace Program.Tests
 
             Assert.Equal(InfractionId.ToRunAStop, Assert.Single(raised).Id);
         }
+
+        // Job (perception feeding the aids): a car beside and behind the truck on its left is in the blind spot sensor; with
+        // the left blinker held, the truck's perception sound (VehiclePerceptionAudioManager) plays the blind-spot warning.
+        [Fact]
+        public void ACarInTheBlindSpotSoundsTheWarningWhenSignalling()
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise();
+            Transform spawnPoint = scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform;
+            spawnPoint.SetPositionAndRotation(new Vector3(0, 0, 40), Quaternion.identity);
+            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(spawnPoint);
+            Player.Run(60);
+            var vehicle = scene.Resolve<IVehicleService>().MainVehicle;
+            var car = new GameObject("Car").AddComponent<BoxCollider>();
+            car.transform.position = ((Component)vehicle.PerceptionController).transform.position + new Vector3(-3, 0.5f, -5);
+            Input.SetKey(KeyCode.Z, true);
+            Player.Run(3);
+            Input.SetKey(KeyCode.Z, false);
+            bool seen = vehicle.PerceptionController.IsEntityInBlindSpotOnTheLeft;
+            Object.Destroy(car.gameObject);
+
+            Assert.True(seen);
+            Assert.True(AkSoundEngine.IsPlaying("Blind_Sensor_On", vehicle.Model3D));
+        }
     }
 }

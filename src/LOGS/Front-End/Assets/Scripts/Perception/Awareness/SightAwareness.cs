@@ -8,9 +8,10 @@ namespace Perception.Awareness
     public class SightAwareness : MonoBehaviour, IAwareness
     {
         [SerializeField] private float range = 30f;
+        [SerializeField] private Vector3 eyes; // where the driver looks from, in the vehicle's frame (inside its body)
         private ConsciousnessController consciousness;
 
-        public Vector3 Position => transform.position;
+        public Vector3 Position => transform.TransformPoint(eyes);
         public Vector3 Forward => transform.forward;
 
         private void Awake()
