@@ -14,7 +14,7 @@ namespace Program.Tests
     {
         // Job (perception feeding the infractions): the truck's eyes (SightAwareness) see the scenery's stop line
         // (StopLine1, tagged StopTrigger); its stop trigger sensor tells the stop-line rule of the infractions prefab,
-        // which raises ToRunAStop when the truck drives through without standing still there for a second.
+        // which raises ToRunAStop (its text from the results database) when the truck drives through without standing still there for a second.
         [Fact]
         public void DrivingThroughTheStopLineIsSeenAndRaisesTheInfraction()
         {
@@ -34,7 +34,8 @@ namespace Program.Tests
                 Player.Run(1);
             }
 
-            Assert.Equal(InfractionId.ToRunAStop, Assert.Single(raised).Id);
+            InfractionEventData stop = Assert.Single(raised);
+            Assert.Equal((InfractionId.ToRunAStop, "Infraction_ToRunAStop"), (stop.Id, stop.LocutionKey));
         }
 
         // Job (perception feeding the aids): a car beside and behind the truck on its left is in the blind spot sensor; with
