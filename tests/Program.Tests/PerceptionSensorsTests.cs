@@ -20,7 +20,7 @@ namespace Program.Tests
         {
             DiContainer scene = ExerciseRunTests.StartExercise();
             Transform spawnPoint = scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform;
-            spawnPoint.SetPositionAndRotation(new Vector3(0, 0, -10), Quaternion.identity);
+            spawnPoint.SetPositionAndRotation(new Vector3(0, 0, 190), Quaternion.identity);
             scene.Resolve<SpawnRequestedSignalByTransform>().Fire(spawnPoint);
             Player.Run(60);
             var raised = new List<InfractionEventData>();
