@@ -26,7 +26,7 @@ namespace Program.Tests
         // The start on a data folder, in a player emptied of what other tests left, for 120 frames; the project's container.
         internal static DiContainer Boot(string dataFolder)
         {
-            foreach (GameObject go in Object.FindObjectsOfType<GameObject>())
+            foreach (GameObject go in Object.FindObjectsOfType<GameObject>(true))
                 if (go.transform.parent == null) Object.DestroyImmediate(go);
             Start.Program.Boot(dataFolder);
             Player.Run(120);

@@ -77,7 +77,7 @@ namespace UnityEngine
         }
 
         // A blank prefab named after the asked name: an inactive template that Instantiate copies.
-        private static GameObject Placeholder(string name)
+        internal static GameObject Placeholder(string name)
         {
             var go = new GameObject(name);
             go.IsAssetObject = true;

@@ -12,11 +12,14 @@ namespace UnityEngine
         void OnAfterDeserialize();
     }
 
-    // The asset bundles of Unity's build cannot be read here: a file that exists loads as a blank bundle known by its
-    // file name, whose manifest lists no bundle and which holds no other asset; a missing file fails (null, with Unity's
-    // error in the log), as in Unity.
+    // The asset bundles of Unity's build cannot be read here: a file that exists loads as a bundle known by its file
+    // name, whose manifest lists no bundle; an empty file holds no asset, else it is a JSON table of its prefabs by name
+    // (asked with or without ".prefab"), each in the prefab form of PrefabFile; a missing file fails (null, with Unity's error in the log), as in Unity.
     public class AssetBundle : Object
     {
+        private string file;
+        private readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
         public static AssetBundle LoadFromFile(string path)
         {
             if (string.IsNullOrEmpty(path) || !File.Exists(path))
@@ -24,11 +27,21 @@ namespace UnityEngine
                 Debug.LogError("Unable to open archive file: " + path);
                 return null;
             }
-            return new AssetBundle { name = Path.GetFileName(path).ToLowerInvariant() };
+            return new AssetBundle { name = Path.GetFileName(path).ToLowerInvariant(), file = path };
         }
 
-        public T LoadAsset<T>(string name) where T : Object => name == "AssetBundleManifest" ? new AssetBundleManifest() as T : null;
-        public Object LoadAsset(string name) => null;
+        public T LoadAsset<T>(string name) where T : Object => name == "AssetBundleManifest" ? new AssetBundleManifest() as T : LoadAsset(name) as T;
+
+        public Object LoadAsset(string name)
+        {
+            if (loaded.TryGetValue(name, out Object asset)) return asset;
+            string text = file == null ? "" : File.ReadAllText(file);
+            if (text.Trim().Length == 0) return null;
+            foreach (var p in System.Text.Json.JsonDocument.Parse(text).RootElement.EnumerateObject())
+                if (string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase) || string.Equals(p.Name + ".prefab", name, StringComparison.OrdinalIgnoreCase))
+                    return loaded[name] = PrefabFile.Read(p.Value, Resources.Placeholder(p.Name));
+            return null;
+        }
         public Object[] LoadAllAssets() => new Object[0];
         public string[] GetAllScenePaths() => new string[0];
         public string[] GetAllAssetNames() => new string[0];

@@ -92,6 +92,7 @@ namespace TellaDor.Services.Passengers
 
         public void InitializeInScene(IExerciseConfiguration exerciseConfiguration)
         {
+            passengerFactoryService.InitializeInScene(exerciseConfiguration);
             foreach (var manager in initializableManagers)
             {
                 manager.Init();
