@@ -12,6 +12,8 @@ namespace TellaDor.Services
         private readonly SpawnRequestedSignalByTransform spawnByTransform;
         private readonly SpawnRequestedSignalByVectorQuaternion spawnByVectorQuaternion;
         private readonly IVehicleService vehicleService;
+        private readonly IGUIService guiService;
+        private RespawnManager respawnManager;
 
         public override event ServiceReady OnServiceReady;
         public override event ServiceInitializationFailed OnServiceFailed;
@@ -19,11 +21,12 @@ namespace TellaDor.Services
         public VehicleSpawnerService(ServiceHelper serviceHelper,
             SpawnRequestedSignalByTransform spawnByTransform,
             SpawnRequestedSignalByVectorQuaternion spawnByVectorQuaternion,
-            IVehicleService vehicleService) : base(serviceHelper)
+            IVehicleService vehicleService, IGUIService guiService) : base(serviceHelper)
         {
             this.spawnByTransform = spawnByTransform;
             this.spawnByVectorQuaternion = spawnByVectorQuaternion;
             this.vehicleService = vehicleService;
+            this.guiService = guiService;
         }
 
         public void InitializeInScene(IExerciseConfiguration exerciseConfiguration)
@@ -33,6 +36,7 @@ namespace TellaDor.Services
                 OnServiceFailed?.Invoke(this, 19, 1, string.Format(SERVICE_INITIALIZED_TWICE_ERRMSG, ServiceName));
                 return;
             }
+            respawnManager = new RespawnManager(this, guiService);
             IsServiceReady = true;
             OnServiceReady?.Invoke(this);
         }
@@ -44,6 +48,7 @@ namespace TellaDor.Services
 
         public void FinalizeInScene()
         {
+            respawnManager?.Finalize();
         }
 
         public void RequestSpawnAt(Vector3 position, Quaternion rotation)
