@@ -1,5 +1,6 @@
 using System.Linq;
 using Core.CullingSystem.Behaviours;
+using Perception;
 using TellaDor.HUD;
 using TellaDor.Services;
 using TellaDor.Signals;
@@ -45,6 +46,58 @@ namespace Program.Tests
             Assert.Equal(placed, barrier.position);
             Assert.Equal(spawnPoint.position, truck.MainVehicle.Transform.position);
             Assert.Contains(Object.FindObjectsOfType<SimplePopup>(), popup => popup.titleLabel.text == "Vehículo recolocado");
+        }
+
+        // Rule: a restricted area respawns only the user vehicle's trigger collider (layer P_UserVehicle), neither its
+        // solid body nor another car's trigger.
+        [Fact]
+        public void ARestrictedAreaRespawnsOnlyTheUserVehiclesTrigger()
+        {
+            var area = new GameObject("Area");
+            area.AddComponent<BoxCollider>().isTrigger = true;
+            area.AddComponent<RigidBodyObservable>();
+            area.AddComponent<MultiTag>().AddTag(Tags.RestrictedArea);
+            var (spawner, calls) = Fake.Pair<IVehicleSpawnerService>();
+            var manager = new RespawnManager(spawner, Fake.Of<IGUIService>());
+            int user = LayerMask.NameToLayer("P_UserVehicle");
+            GameObject Car(int layer, bool trigger)
+            {
+                var car = new GameObject("Car") { layer = layer };
+                car.AddComponent<Rigidbody>();
+                car.AddComponent<BoxCollider>().isTrigger = trigger;
+                return car;
+            }
+            var cars = new[] { Car(user, false), Car(0, true) };
+            Player.Run(2);
+            Assert.DoesNotContain(calls.Calls, c => c.Name == "SpawnToTheNearestPoint");
+            GameObject truck = Car(user, true);
+            Player.Run(2);
+            Assert.Single(calls.Calls, c => c.Name == "SpawnToTheNearestPoint");
+            manager.Finalize();
+            foreach (GameObject go in new[] { area, truck, cars[0], cars[1] }) Object.DestroyImmediate(go);
+        }
+
+        // Rule: a stateful prop made of parts (no body of its own) puts each part back and joins again a part whose
+        // fixed joint broke, to the same body with the same break force.
+        [Fact]
+        public void AComposedPropRespawnsItsPartsAndTheirBrokenJoints()
+        {
+            var prop = new GameObject("Fence");
+            var post = new GameObject("Post").AddComponent<Rigidbody>();
+            var board = new GameObject("Board").AddComponent<Rigidbody>();
+            post.transform.SetParent(prop.transform, false);
+            board.transform.SetParent(prop.transform, false);
+            board.transform.localPosition = new Vector3(1, 0, 0);
+            var joint = board.gameObject.AddComponent<FixedJoint>();
+            (joint.connectedBody, joint.breakForce) = (post, 500f);
+            var descriptor = prop.AddComponent<StatefulGODescriptor>();
+
+            Object.DestroyImmediate(joint);
+            board.transform.localPosition = new Vector3(4, 0, 2);
+            descriptor.Respawn();
+            Assert.Equal(new Vector3(1, 0, 0), board.transform.localPosition);
+            Assert.Equal((post, 500f), (board.GetComponent<FixedJoint>().connectedBody, board.GetComponent<FixedJoint>().breakForce));
+            Object.DestroyImmediate(prop);
         }
     }
 }
