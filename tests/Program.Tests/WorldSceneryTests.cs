@@ -1,4 +1,3 @@
-using System.Linq;
 using Core.CullingSystem.Behaviours;
 using Perception;
 using TellaDor.HUD;
