@@ -16,12 +16,14 @@ namespace Program.Tests
     // reaches the other station's handler with the data the sender put in it.
     public class NetworkMessagesTests : IDisposable
     {
-        private readonly GameObject pump = new GameObject("NetworkManager");
+        private readonly GameObject pump;
         private readonly NetworkClient simulatorClient = new NetworkClient(), instructorClient = new NetworkClient();
         private readonly NetworkMessageService simulator, instructor;
 
         public NetworkMessagesTests()
         {
+            StartTests.EmptyPlayer(); // an earlier test's scene (its traffic lights' sync) would send on this server too
+            pump = new GameObject("NetworkManager");
             pump.AddComponent<NetworkManager>();
             NetworkServer.Listen(0);
             simulator = Station(simulatorClient);

@@ -26,8 +26,7 @@ namespace Program.Tests
         // The start on a data folder, in a player emptied of what other tests left, for 120 frames; the project's container.
         internal static DiContainer Boot(string dataFolder)
         {
-            foreach (GameObject go in Object.FindObjectsOfType<GameObject>(true))
-                if (go.transform.parent == null) Object.DestroyImmediate(go);
+            EmptyPlayer();
             Start.Program.Boot(dataFolder);
             Player.Run(120);
             // The Rewired player is the process's: its maps come back to the default layout's, all on, as a new process has them.
@@ -36,6 +35,12 @@ namespace Program.Tests
             maps.SetLayoutEnabled("WASD");
             maps.SetLayoutEnabled("default");
             return ProjectContext.Instance.Container;
+        }
+
+        internal static void EmptyPlayer()
+        {
+            foreach (GameObject go in Object.FindObjectsOfType<GameObject>(true))
+                if (go.transform.parent == null) Object.DestroyImmediate(go);
         }
     }
 }
