@@ -52,6 +52,7 @@ namespace Program.Tests
         [Fact]
         public void ARestrictedAreaRespawnsOnlyTheUserVehiclesTrigger()
         {
+            StartTests.EmptyPlayer(); // an earlier exercise's restricted area and truck would be found too
             var area = new GameObject("Area");
             area.AddComponent<BoxCollider>().isTrigger = true;
             area.AddComponent<RigidBodyObservable>();
