@@ -15,7 +15,8 @@ namespace Program.Tests
     {
         // Job (environment in the exercise): the exercise's SUNNY LOW sets the clear-sky preset (a sunny sky has no
         // intensity) and dry grip; the instructor's heavy rain at night with strong wind sets the Enviro preset and the
-        // hour, makes the asphalt wet and blows on the vehicle; heavy snow makes it icy and covers the vegetation.
+        // hour, makes the asphalt wet and blows on the vehicle; heavy snow makes it icy and covers the vegetation, whose
+        // density and distances are the scenario's (Scenery/VegetationSetting).
         [Fact]
         public void WeatherDaytimeAndWindSetTheSkyTheGripAndTheWind()
         {
@@ -27,6 +28,8 @@ namespace Program.Tests
             Assert.Equal("Clear Sky", EnviroSky.instance.Weather.currentActiveWeatherPreset.Name);
             Assert.Equal(TIntensity.NONE, environment.EnvironmentConfig.CurrentIntensity);
             Assert.Equal(1f, asphalt.grip);
+            var vegetation = VegetationStudioManager.Instance.VegetationSystemList[0].VegetationSettings;
+            Assert.Equal((0.5f, 0.7f, 300f), (vegetation.TreeDensity, vegetation.GrassDensity, vegetation.AdditionalTreeMeshDistance));
 
             environment.SetModifier(TWeather.RAINY);
             environment.SetIntensity(TIntensity.HIGH);

@@ -86,6 +86,7 @@ public class VegetationService : MonoService, IVegetationService
             }
 
             bakedVegetationHolder = GameObject.FindObjectOfType<PersistentVegetationStorage>();
+            UpdateVegetation();
             SubscribeToLights();
 
             IsServiceReady = true;
