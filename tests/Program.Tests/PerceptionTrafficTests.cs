@@ -52,5 +52,33 @@ namespace Program.Tests
             InfractionEventData ran = Assert.Single(raised);
             Assert.Equal((InfractionId.ToRunARedLight, "Infraction_ToRunARedLight"), (ran.Id, ran.LocutionKey));
         }
+
+        // The stop sign (lane 0's second connector, userForcedStop) taken without stopping: the perception reports it seen, then
+        // being done, and the exercise FSM's HasStop and DoStop send the infraction event.
+        [Fact]
+        public void TakingTheStopWithoutStoppingSendsTheInfractionEvent()
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise();
+            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
+            Player.Run(60);
+            PlayMakerFSM fsm = ExerciseRunTests.ExerciseFsm(scene, f =>
+            {
+                f.AddState("Watch").AddTransition("STOP", "AtStop").AddAction<HasStop>(a => (a.everyFrame, a.sendEvent) = (true, FsmEvent.GetFsmEvent("STOP")));
+                f.AddState("AtStop").AddTransition("RAN", "Ran").AddAction<DoStop>(a =>
+                    (a.everyFrame, a.sendInfractionEvent, a.sendContinueEvent) = (true, FsmEvent.GetFsmEvent("RAN"), FsmEvent.GetFsmEvent("GO")));
+                f.AddState("Ran");
+            });
+            IUserVehicle truck = scene.Resolve<IVehicleService>().MainVehicle;
+            var perceived = new List<string>();
+            foreach (Vector3 at in new[] { new Vector3(0, 0, 26), new Vector3(-2, 0, 33) })
+            {
+                truck.Dynamics.VehicleBase.transform.position = at;
+                Player.Run(3);
+                perceived.Add(truck.PerceptionController.HasStop + " " + truck.PerceptionController.CurrentStopStatus + " " + fsm.Fsm.ActiveStateName);
+            }
+
+            Assert.Equal(new[] { "True Seen AtStop", "True Doing Ran" }, perceived);
+            Object.DestroyImmediate(fsm.gameObject);
+        }
     }
 }
