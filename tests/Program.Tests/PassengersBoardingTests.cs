@@ -39,6 +39,7 @@ namespace Program.Tests
         private static void PassengerFsm(string prefab)
         {
             Fsm fsm = Resources.Load<GameObject>("Passengers/" + prefab).GetComponent<PlayMakerFSM>().Fsm;
+            if (fsm.GetState("Own") != null) return; // built by an earlier test of this process (Resources keeps its prefabs)
             fsm.AddState("Own").AddAction<Do>(a => a.step = f => (f.Variables.GetFsmObject("Passenger").Value = f.GameObject.GetComponent<Passenger>()) != null);
             fsm.GetState("Own").AddTransition("FINISHED", "Idle");
             fsm.AddState("Idle");
@@ -60,24 +61,62 @@ namespace Program.Tests
             fsm.GetState("Walk").AddTransition("FINISHED", "Idle");
         }
 
+        // The bus exercise with the passengers' FSMs; the bus waits 80 m short of the stop.
+        internal static DiContainer BusExercise(out Transform spawnPoint)
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise("URBAN_BUS");
+            PassengerFsm("PassengerCommon");
+            PassengerFsm("PassengerHandicapped");
+            spawnPoint = scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform;
+            spawnPoint.position = new Vector3(-2, 0, -80);
+            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(spawnPoint);
+            Player.Run(60);
+            return scene;
+        }
+
+        internal static FsmStateAction Step(Func<bool> step) => new Do { step = f => step() };
+
+        // The passengers' flow (the engine FSM of PassengersFlow): when a door opens it runs the steps in order, then stops.
+        internal static PlayMakerFSM Flow(DiContainer scene, params (string, FsmStateAction)[] steps)
+        {
+            PlayMakerFSM flowFsm = ((Component)scene.Resolve<IPassengersService>()).GetComponent<PlayMakerFSM>();
+            flowFsm.enabled = false;
+            var doorsOpen = new FsmBool();
+            flowFsm.Fsm.AddState("Drive").AddAction<AreDoorsOpen>(a => { (a.DoorsOpen, a.everyFrame) = (doorsOpen, true); scene.Inject(a); });
+            flowFsm.Fsm.GetState("Drive").AddAction<Do>(a => a.step = f => doorsOpen.Value);
+            flowFsm.Fsm.GetState("Drive").AddTransition("FINISHED", steps[0].Item1);
+            flowFsm.Fsm.AddGlobalTransition("FORCE FLOW", steps[0].Item1).AddGlobalTransition("FORCE START", "Drive");
+            for (int i = 0; i < steps.Length; i++)
+            {
+                scene.Inject(steps[i].Item2);
+                flowFsm.Fsm.AddState(steps[i].Item1).AddAction(steps[i].Item2).AddTransition("FINISHED", i + 1 < steps.Length ? steps[i + 1].Item1 : "Stopped");
+            }
+            flowFsm.Fsm.AddState("Stopped");
+            flowFsm.enabled = true;
+            return flowFsm;
+        }
+
+        // The bus halts within the chosen stop.
+        internal static void HaltAtTheStop(DiContainer scene, Transform spawnPoint)
+        {
+            BusStopPassengersDescriptor busStop = scene.Resolve<IPassengersService>().GetSelectedBusStop();
+            spawnPoint.position = busStop.busStopCollider.TransformPoint(busStop.busStopBounds.center) - scene.Resolve<IVehicleService>().MainVehicle.Dynamics.VehicleSizeQuery.Bounds.center;
+            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(spawnPoint);
+            Player.Run(60);
+        }
+
         // Job (bus exercise): a passenger on board requests the stop and one at the stop asks to board; with the bus halted
         // at the chosen stop and its door open, the passengers' flow lets the one on board leave for the stop's place and the
         // waiting one board to the freed seat, each walking there, and the requests are cleared.
         [Fact]
         public void PassengersLeaveAndBoardThroughTheOpenDoorAtTheStop()
         {
-            DiContainer scene = ExerciseRunTests.StartExercise("URBAN_BUS");
-            PassengerFsm("PassengerCommon");
-            PassengerFsm("PassengerHandicapped");
+            DiContainer scene = BusExercise(out Transform spawnPoint);
             var passengers = scene.Resolve<IPassengersService>();
             var vehicles = scene.Resolve<IVehicleService>();
             var events = new List<string>();
             passengers.OnUnboardingCompleted += t => events.Add("left " + t);
             passengers.OnBoardingCompleted += t => events.Add("boarded " + t);
-            Transform spawnPoint = scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform;
-            spawnPoint.position = new Vector3(-2, 0, -80);
-            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(spawnPoint);
-            Player.Run(60);
 
             passengers.RequestBusStop(PassengerType.Common);
             passengers.UploadRequested(PassengerType.Common);
@@ -87,35 +126,15 @@ namespace Program.Tests
             Assert.True(passengers.IsStopRequested(PassengerType.Common) && passengers.IsUploadStopRequested(PassengerType.Common));
             IPassenger leaving = First(bus), boarding = First(stop);
 
-            // The passengers' flow (the engine FSM of PassengersFlow): the door opens, those on board leave, those waiting board.
+            // The door opens, those on board leave, those waiting board.
             var flow = service.GetComponent<PassengersFlow>();
-            PlayMakerFSM flowFsm = service.GetComponent<PlayMakerFSM>();
-            flowFsm.enabled = false;
-            var doorsOpen = new FsmBool();
-            flowFsm.Fsm.AddState("Drive").AddAction<AreDoorsOpen>(a => { (a.DoorsOpen, a.everyFrame) = (doorsOpen, true); scene.Inject(a); });
-            flowFsm.Fsm.GetState("Drive").AddAction<Do>(a => a.step = f => doorsOpen.Value);
-            flowFsm.Fsm.GetState("Drive").AddTransition("FINISHED", "Unboard");
-            flowFsm.Fsm.AddGlobalTransition("FORCE FLOW", "Unboard").AddGlobalTransition("FORCE START", "Drive");
-            (string, Func<bool>)[] steps =
-            {
-                ("Unboard", () => { flow.NotifyStartFlow(); flow.PrepareToFlow(); flow.Unboard(); return true; }),
-                ("Unboarding", () => flow.UnboardCommonCompleted()), ("Board", () => { flow.Board(); return true; }),
-                ("Boarding", () => flow.UnboardCompleted()), ("End", () => { flow.NotifyFinishFlow(); return true; }),
-            };
-            for (int i = 0; i < steps.Length; i++)
-            {
-                Func<bool> step = steps[i].Item2;
-                flowFsm.Fsm.AddState(steps[i].Item1).AddAction<Do>(a => a.step = f => step());
-                flowFsm.Fsm.GetState(steps[i].Item1).AddTransition("FINISHED", i + 1 < steps.Length ? steps[i + 1].Item1 : "Stopped");
-            }
-            flowFsm.Fsm.AddState("Stopped");
-            flowFsm.enabled = true;
+            PlayMakerFSM flowFsm = Flow(scene,
+                ("Unboard", Step(() => { flow.NotifyStartFlow(); flow.PrepareToFlow(); flow.Unboard(); return true; })),
+                ("Unboarding", Step(flow.UnboardCommonCompleted)), ("Board", Step(() => { flow.Board(); return true; })),
+                ("Boarding", Step(flow.UnboardCompleted)), ("End", Step(() => { flow.NotifyFinishFlow(); return true; })));
 
             // The bus halts within the stop and the driver opens the main door.
-            BusStopPassengersDescriptor busStop = passengers.GetSelectedBusStop();
-            spawnPoint.position = busStop.busStopCollider.TransformPoint(busStop.busStopBounds.center) - vehicles.MainVehicle.Dynamics.VehicleSizeQuery.Bounds.center;
-            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(spawnPoint);
-            Player.Run(60);
+            HaltAtTheStop(scene, spawnPoint);
             Assert.Equal("Drive", flowFsm.Fsm.ActiveStateName);
             vehicles.MainVehicle.Dynamics.GetInteriorComponent<IDoorCollection>().ToogleMainDoor();
             Player.Run(60 * 20);
@@ -124,10 +143,10 @@ namespace Program.Tests
             Assert.Equal(new[] { "left Common", "boarded Common" }, events);
             Assert.False(passengers.AnyRequest());
             Assert.Same(boarding, First(bus));
-            Assert.Equal(busStop.unboardPassengers[0].transform.position, ((Component)leaving).transform.position);
+            Assert.Equal(passengers.GetSelectedBusStop().unboardPassengers[0].transform.position, ((Component)leaving).transform.position);
         }
 
-        private static IPassenger First(IEnumerable<IPassenger> passengers)
+        internal static IPassenger First(IEnumerable<IPassenger> passengers)
         {
             foreach (IPassenger p in passengers) return p;
             return null;
