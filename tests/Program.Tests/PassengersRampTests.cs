@@ -15,9 +15,9 @@ namespace Program.Tests
     public class PassengersRampTests
     {
         // Job (bus exercise): a wheelchair user on board requests the stop and one at the stop asks to board; at the stop,
-        // which needs the ramp, the driver holds the secondary doors' key (R): the door opens and the ramp extends; only once
-        // it is out does the flow let the wheelchair leave to the stop's place and the waiting one board; a short press
-        // folds the ramp and closes the door.
+        // which needs the ramp, the driver presses the secondary doors' key (R): the door opens, the ramp stays in and the
+        // flow waits; held 2 s the key extends the ramp, and once it is out the flow lets the wheelchair leave to the stop's
+        // place and the waiting one board; a short press then folds the ramp and closes the door.
         [Fact]
         public void AWheelchairLeavesAndBoardsOverTheRampTheDriverExtends()
         {
@@ -33,7 +33,9 @@ namespace Program.Tests
             IPassenger leaving = First(service.GetComponent<BusPassengers>());
 
             var flow = service.GetComponent<PassengersFlow>();
-            IRampControl ramp = scene.Resolve<IVehicleService>().MainVehicle.Dynamics.GetInteriorComponent<IRampControl>();
+            IVehicle bus = scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+            IRampControl ramp = bus.GetInteriorComponent<IRampControl>();
+            IDoorCollection doors = bus.GetInteriorComponent<IDoorCollection>();
             var needsRamp = new FsmBool();
             PlayMakerFSM flowFsm = Flow(scene,
                 ("Start", Step(() => { flow.NotifyStartFlow(); flow.PrepareToFlow(); return true; })),
@@ -44,10 +46,12 @@ namespace Program.Tests
                 ("End", Step(() => { flow.NotifyFinishFlow(); return true; })));
 
             HaltAtTheStop(scene, spawnPoint);
-            Input.SetKey(KeyCode.R, true);
-            Player.Run((int)(60 * 2.5f));
-            Input.SetKey(KeyCode.R, false);
-            Player.Run(1);
+            Press(KeyCode.R, 10);
+            Player.Run(60);
+            Assert.True(doors.IsSecondaryDoorsOpen());
+            Assert.Equal(RampControl.State.Retracted, ramp.MainState);
+            Assert.Equal("Ramp", flowFsm.Fsm.ActiveStateName);
+            Press(KeyCode.R, 150);
             Assert.Equal("Ramp", flowFsm.Fsm.ActiveStateName);
             Assert.Equal(RampControl.State.Extending, ramp.MainState);
             Player.Run(60 * 20);
@@ -56,12 +60,18 @@ namespace Program.Tests
             Assert.Equal(new[] { "left Handicapped", "boarded Handicapped" }, events);
             Assert.False(passengers.AnyRequest());
             Assert.Equal(passengers.GetSelectedBusStop().unboardPassengers[1].transform.position, ((Component)leaving).transform.position);
-            Input.SetKey(KeyCode.R, true);
-            Player.Run(10);
-            Input.SetKey(KeyCode.R, false);
+            Press(KeyCode.R, 10);
             Player.Run(60 * 5);
             Assert.Equal(RampControl.State.Retracted, ramp.MainState);
-            Assert.False(scene.Resolve<IVehicleService>().MainVehicle.Dynamics.GetInteriorComponent<IDoorCollection>().IsAnyOpen());
+            Assert.False(doors.IsAnyOpen());
+        }
+
+        private static void Press(KeyCode key, int frames)
+        {
+            Input.SetKey(key, true);
+            Player.Run(frames);
+            Input.SetKey(key, false);
+            Player.Run(1);
         }
     }
 }
