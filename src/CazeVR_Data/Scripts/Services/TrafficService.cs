@@ -645,6 +645,7 @@ namespace TellaDor.Services
                 Quaternion trainRot = Quaternion.LookRotation((_trafficNetworkManager.lanes[lc.lane].points[1].point - _trafficNetworkManager.lanes[lc.lane].conectorA).normalized);
                 trainRot.eulerAngles = new Vector3(0f, trainRot.eulerAngles.y, 0f);
                 _trafficSpawner.AddCarAtPositionWithRotation(train.GetComponent<SMKTrafficAI>(), _trafficNetworkManager.lanes[lc.lane].conectorA + new Vector3(0f, 1f, 0f), trainRot, lc.lane, 0);
+                train.SetActive(true);
 
                 // SET TRAFFIC LIGHTS RED
                 foreach (LogicTrafficLight x in _TrafficLightList)

@@ -14,6 +14,7 @@ public class LogicTrafficLight : MonoBehaviour
     public float currentTime;
 
     private bool cycling = true;
+    private int playing;
 
     public TSTrafficLight.LightType LightOn()
     {
@@ -73,6 +74,8 @@ public class LogicTrafficLight : MonoBehaviour
 
         if (cycling && tsTrafficLight.lights.Length > 0)
         {
+            // A light set from outside (a train at the level crossing) lasts its whole time.
+            if (playing != tsTrafficLight.lightToPlay) currentTime = 0f;
             currentTime += Time.deltaTime;
             TSTrafficLight.TSLight current = tsTrafficLight.lights[Mathf.Clamp(tsTrafficLight.lightToPlay, 0, tsTrafficLight.lights.Length - 1)];
             if (currentTime >= current.lightTime)
@@ -80,6 +83,9 @@ public class LogicTrafficLight : MonoBehaviour
                 currentTime = 0f;
                 tsTrafficLight.lightToPlay = (tsTrafficLight.lightToPlay + 1) % tsTrafficLight.lights.Length;
             }
+            playing = tsTrafficLight.lightToPlay;
+            if (barrier != null)
+                barrier.transform.localEulerAngles = new Vector3(LightOn() == TSTrafficLight.LightType.Red ? 0f : 270f, 0f, 0f);
         }
         ShowLamps();
     }
