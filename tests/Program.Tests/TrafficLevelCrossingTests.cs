@@ -12,6 +12,7 @@ namespace Program.Tests
         // Job (a train at the level crossing): the instructor's train request (SpawnTrainInLevelCrossing) has the factory make
         // the train, which starts on LevelCrossing1's railway lane (lane 2) and runs through the crossing; the crossing's light
         // turns red and its barrier comes down; at the end of the railway the train is put away and a new request is taken.
+        // The truck's perception knows it is at a railway (RailwaySensor) by the crossing, not elsewhere.
         [Fact]
         public void ARequestedTrainRunsThroughTheLevelCrossingAndIsReleasedAtTheEnd()
         {
@@ -19,6 +20,11 @@ namespace Program.Tests
             var traffic = scene.Resolve<ITrafficService>();
             scene.Resolve<SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
             Player.Run(30);
+            var truck = scene.Resolve<VehicleDynamics.IVehicleService>().MainVehicle;
+            Assert.False(truck.PerceptionController.InARailway);
+            truck.Dynamics.VehicleBase.transform.position = new Vector3(94, 0, 0);
+            Player.Run(3);
+            Assert.True(truck.PerceptionController.InARailway);
             var light = GameObject.Find("LevelCrossing1Light").GetComponent<LogicTrafficLight>();
             Assert.True(light.LightOn() == TSTrafficLight.LightType.Green && light.barrier.transform.localEulerAngles.x == 270f);
 
