@@ -11,7 +11,8 @@ namespace Program.Tests
     {
         // Job (a train at the level crossing): the instructor's train request (SpawnTrainInLevelCrossing) has the factory make
         // the train, which starts on LevelCrossing1's railway lane (lane 2) and runs through the crossing; the crossing's light
-        // turns red and its barrier comes down; at the end of the railway the train is put away and a new request is taken.
+        // turns red and its barrier comes down; at the end of the railway the train is put away and a new request is taken
+        // (one made while the train runs is not).
         // The truck's perception knows it is at a railway (RailwaySensor) by the crossing, not elsewhere.
         [Fact]
         public void ARequestedTrainRunsThroughTheLevelCrossingAndIsReleasedAtTheEnd()
@@ -35,6 +36,8 @@ namespace Program.Tests
             Assert.Equal(TSTrafficLight.LightType.Red, light.LightOn());
             Assert.True(light.redLight.activeSelf && light.barrier.transform.localEulerAngles.x == 0f);
             Assert.True(train.transform.position.z > 0f && train.transform.position.x == 100f);
+            traffic.SpawnTrainInLevelCrossing();
+            Assert.Single(Object.FindObjectsOfType<SMKTrafficAI>(), ai => ai.myVehicleType == TSLaneInfo.VehicleType.Train);
 
             for (int i = 0; i < 1200 && train.gameObject.activeSelf; i++) Player.Run(1);
             Assert.False(train.gameObject.activeSelf);
