@@ -93,6 +93,7 @@ namespace UnityEngine
             {
                 if (ext == ".prefab" && type.IsAssignableFrom(typeof(GameObject))) return PrefabFile.Read(file, Placeholder(name));
                 if (ext == ".asset") return PrefabFile.ReadAsset(file, type, name);
+                if (ext == ".mat" && type.IsAssignableFrom(typeof(Material))) return new Material(Shader.Find(File.ReadAllText(file).Trim())) { name = name }; // a material: its shader's name
                 if (ext == ".renderTexture" && type.IsAssignableFrom(typeof(RenderTexture))) return new RenderTexture(256, 256, 24) { name = name };
                 if (type.IsAssignableFrom(typeof(TextAsset)) && (textExtensions.Contains(ext) || type == typeof(TextAsset)))
                     return new TextAsset(File.ReadAllBytes(file)) { name = name };

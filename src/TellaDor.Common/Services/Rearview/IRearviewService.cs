@@ -10,10 +10,10 @@ using UnityEngine;
 using VehicleDynamics;
 using VehicleFactory;
 
-// The project's IRearviewService: the public surface of RearviewService, which implements it, plus ISceneService.
+// The project's IRearviewService: the public surface of RearviewService, which implements it, plus ISceneService; ticked and disposed by Zenject.
 namespace TellaDor.Services
 {
-    public interface IRearviewService : ISceneService
+    public interface IRearviewService : ISceneService, Zenject.ITickable, IDisposable
     {
         event Action<bool> OnRightSwitched;
         event Action<bool> OnLeftSwitched;

@@ -1,0 +1,67 @@
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using MojoSharp.Compilator;
+using MojoSharp.Machine;
+using TellaDor.HUD;
+using TellaDor.Services;
+using TellaDor.Signals;
+using TellaDor.Vehicles;
+using UnityEngine;
+using UnityEngine.StandIn;
+using VehicleDynamics;
+using VehicleDynamics.Breakdown;
+using Xunit;
+using Zenject;
+
+namespace Program.Tests
+{
+    public class CameraMirrorsTests
+    {
+        // Job (rear-view mirrors and special screens): the truck's mirror cameras are made from their configuration on
+        // the truck; M picks the left mirror (its popup, camera keys off), keypad 6 turns it, 5 s idle closes the popup;
+        // a broken left mirror dims its glass until the respawn; the script's video shows and hides as a special screen.
+        [Fact]
+        public void MirrorsAreAdjustedAndBrokenAndTheScriptsVideoShows()
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise();
+            var spawn = scene.Resolve<SpawnRequestedSignalByTransform>();
+            var at = scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform;
+            spawn.Fire(at);
+            Player.Run(60);
+            var mirrors = scene.Resolve<IRearviewService>();
+            IUserVehicle truck = scene.Resolve<IVehicleService>().MainVehicle;
+            Camera left = mirrors.GetRearviewCameras().Single(c => c.name == "CameraLeft");
+            Assert.Equal(2, mirrors.Rearviews.Count);
+            Assert.Equal(30f, left.fieldOfView);
+            Assert.True(left.transform.IsChildOf(truck.Transform));
+
+            Input.SetKey(KeyCode.M, true);
+            Player.Run(2);
+            Input.SetKey(KeyCode.M, false);
+            Assert.Contains(Object.FindObjectsOfType<SimplePopup>(), p => p.messageLabel.text == "REARVIEW_LEFT");
+            Assert.False(scene.Resolve<IInputMapService>().IsMapEnabled("Camera"));
+            Input.SetKey(KeyCode.Keypad6, true);
+            Player.Run(60);
+            Input.SetKey(KeyCode.Keypad6, false);
+            Assert.InRange(left.transform.localEulerAngles.y, 1f, 2f);
+            Player.Run(400);
+            Assert.True(scene.Resolve<IInputMapService>().IsMapEnabled("Camera"));
+
+            var glass = truck.Model3D.GetComponent<SelectionRearviewsDescriptor>().rearviewsObjects.Select(r => r.sharedMaterial).ToList();
+            truck.BreakdownController.Break(Id.LeftMirrorBroken);
+            Assert.Equal(new[] { 1f, 0f }, glass.Select(m => m.GetFloat("_State")));
+            spawn.Fire(at);
+            Player.Run(60);
+            Assert.Equal(0f, glass[0].GetFloat("_State"));
+
+            var vm = new VirtualMachine();
+            vm.Inject(scene);
+            vm.Run(new Compiler().Compile("HelpScreens.PlayVideo(10, 20, 640, 360)"));
+            var clock = Stopwatch.StartNew();
+            while (GameObject.Find("Video(Clone)") == null && clock.Elapsed.TotalSeconds < 5) { Thread.Sleep(10); Player.Run(1); }
+            vm.Destroy();
+            Assert.Equal(new Vector2(640, 360), GameObject.Find("Video(Clone)").GetComponent<RectTransform>().sizeDelta);
+        }
+    }
+}
