@@ -19,7 +19,7 @@ namespace Program.Tests
     public class CameraMirrorsTests
     {
         // Job (rear-view mirrors and special screens): the truck's mirror cameras are made from their configuration on
-        // the truck; M picks the left mirror (its popup, camera keys off), keypad 6 turns it, 5 s idle closes the popup;
+        // the truck (culling cameras); M picks the left mirror (its popup, camera keys off), keypad 6 turns it, 5 s idle closes the popup;
         // a broken left mirror dims its glass until the respawn; the script's video shows and hides as a special screen.
         [Fact]
         public void MirrorsAreAdjustedAndBrokenAndTheScriptsVideoShows()
@@ -47,6 +47,12 @@ namespace Program.Tests
             Assert.InRange(left.transform.localEulerAngles.y, 1f, 2f);
             Player.Run(400);
             Assert.True(scene.Resolve<IInputMapService>().IsMapEnabled("Camera"));
+
+            var probe = GameObject.Find("ReflectionProbe1"); // culled by the mirrors too: seen in them within 15 m
+            truck.Transform.position = probe.transform.position;
+            scene.Resolve<IAWSCameraService>().MainCamera.transform.position = new Vector3(0, 0, 300);
+            Player.Run(2);
+            Assert.True(probe.GetComponent<ReflectionProbe>().enabled);
 
             var glass = truck.Model3D.GetComponent<SelectionRearviewsDescriptor>().rearviewsObjects.Select(r => r.sharedMaterial).ToList();
             truck.BreakdownController.Break(Id.LeftMirrorBroken);
