@@ -69,5 +69,24 @@ namespace Program.Tests
             vm.Destroy();
             Assert.Equal(new Vector2(640, 360), GameObject.Find("Video(Clone)").GetComponent<RectTransform>().sizeDelta);
         }
+
+        // Rule: in a bus the passenger camera's screen shows while a main door is open (PassengerCameraManager).
+        [Fact]
+        public void TheBusPassengerCameraScreenShowsWhileTheMainDoorIsOpen()
+        {
+            PassengersBoardingTests.BusExercise(out _);
+            Press(KeyCode.O);
+            Assert.NotNull(GameObject.Find("PassengerCam(Clone)"));
+            Press(KeyCode.O);
+            Assert.Null(GameObject.Find("PassengerCam(Clone)"));
+        }
+
+        private static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            Player.Run(2);
+            Input.SetKey(key, false);
+            Player.Run(60);
+        }
     }
 }
