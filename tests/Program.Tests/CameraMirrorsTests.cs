@@ -18,9 +18,9 @@ namespace Program.Tests
 {
     public class CameraMirrorsTests
     {
-        // Job (rear-view mirrors and special screens): the truck's mirror cameras are made from their configuration on
-        // the truck (culling cameras); M picks the left mirror (its popup, camera keys off), keypad 6 turns it, 5 s idle closes the popup;
-        // a broken left mirror dims its glass until the respawn; the script's video shows and hides as a special screen.
+        // Job (rear-view mirrors and special screens): the truck's mirror cameras are made from their configuration on the
+        // truck (culling cameras); M picks the left mirror (its popup, camera keys off), keypad 6 turns it, 5 s idle gives
+        // the keys back; a broken left mirror dims its glass until the respawn; the script's video shows as a special screen.
         [Fact]
         public void MirrorsAreAdjustedAndBrokenAndTheScriptsVideoShows()
         {
@@ -36,9 +36,7 @@ namespace Program.Tests
             Assert.Equal(30f, left.fieldOfView);
             Assert.True(left.transform.IsChildOf(truck.Transform));
 
-            Input.SetKey(KeyCode.M, true);
-            Player.Run(2);
-            Input.SetKey(KeyCode.M, false);
+            Press(KeyCode.M);
             Assert.Contains(Object.FindObjectsOfType<SimplePopup>(), p => p.messageLabel.text == "REARVIEW_LEFT");
             Assert.False(scene.Resolve<IInputMapService>().IsMapEnabled("Camera"));
             Input.SetKey(KeyCode.Keypad6, true);
