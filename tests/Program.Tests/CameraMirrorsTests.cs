@@ -19,7 +19,7 @@ namespace Program.Tests
     public class CameraMirrorsTests
     {
         // Job (rear-view mirrors and special screens): the truck's mirror cameras are made from their configuration on the
-        // truck (culling cameras); M picks the left mirror (its popup, camera keys off), keypad 6 turns it, 5 s idle gives
+        // truck (culling cameras); M picks the left mirror (its popup and selection, camera keys off), keypad 6 turns it, 5 s idle gives
         // the keys back; a broken left mirror dims its glass until the respawn; the script's video shows as a special screen.
         [Fact]
         public void MirrorsAreAdjustedAndBrokenAndTheScriptsVideoShows()
@@ -36,7 +36,10 @@ namespace Program.Tests
             Assert.Equal(30f, left.fieldOfView);
             Assert.True(left.transform.IsChildOf(truck.Transform));
 
+            GameObject selection = truck.Model3D.transform.Find("Selection_RearviewLeft").gameObject;
+            Assert.False(selection.activeSelf);
             Press(KeyCode.M);
+            Assert.True(selection.activeSelf);
             Assert.Contains(Object.FindObjectsOfType<SimplePopup>(), p => p.messageLabel.text == "REARVIEW_LEFT");
             Assert.False(scene.Resolve<IInputMapService>().IsMapEnabled("Camera"));
             Input.SetKey(KeyCode.Keypad6, true);
@@ -44,7 +47,7 @@ namespace Program.Tests
             Input.SetKey(KeyCode.Keypad6, false);
             Assert.InRange(left.transform.localEulerAngles.y, 1f, 2f);
             Player.Run(400);
-            Assert.True(scene.Resolve<IInputMapService>().IsMapEnabled("Camera"));
+            Assert.True(scene.Resolve<IInputMapService>().IsMapEnabled("Camera") && !selection.activeSelf);
 
             var probe = GameObject.Find("ReflectionProbe1"); // culled by the mirrors too: seen in them within 15 m
             truck.Transform.position = probe.transform.position;
