@@ -74,6 +74,8 @@ namespace VehiclePhysics
             float throttle = Mathf01(input[InputData.Throttle] / 10000f);
             float brake = Mathf01(input[InputData.Brake] / 10000f);
             float clutchPedal = Mathf01(input[InputData.Clutch] / 10000f);
+            // The service brakes' torque at each wheel, as VPP's wheel state reports it for the step.
+            foreach (WheelState w in wheelState) w.brakeTorque = brake * brakes.maxBrakeTorque;
 
             // Gear and automatic mode.
             int gear;

@@ -61,6 +61,10 @@ public static class AkSoundEngine
     // Whether an event is playing on a GameObject (what a listener would hear).
     public static bool IsPlaying(string eventName, GameObject gameObject) => playing.ContainsValue((eventName, gameObject));
 
+    // The switch set on a GameObject and an RTPC's value (null: the global one), as the sound engine holds them.
+    public static string SwitchOf(string switchGroup, GameObject gameObject) => switches.TryGetValue((gameObject, switchGroup), out string s) ? s : null;
+    public static float RtpcOf(string rtpcName, GameObject gameObject) => rtpcs.TryGetValue((gameObject, rtpcName), out float v) ? v : float.NaN;
+
     public static void StopPlayingID(uint playingId) => playing.Remove(playingId);
 
     public static void StopAll() => playing.Clear();

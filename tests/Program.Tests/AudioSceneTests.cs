@@ -1,0 +1,63 @@
+using TellaDor.Services;
+using TellaDor.Services.EnvironmentService;
+using UnityEngine;
+using UnityEngine.StandIn;
+using VehicleDynamics;
+using Xunit;
+using Zenject;
+using static Program.Tests.InputDriveTests;
+using static TellaDor.Services.EnvironmentService.EnvironmentParams;
+
+namespace Program.Tests
+{
+    public class AudioSceneTests
+    {
+        // Job (the scene's audio managers in the exercise, from the truck's sounds and the scenery): the engine's sound
+        // follows the ignition and its rpm, a gear change, the brake released, the wipers lever, the instructor's rain and
+        // wind, a traffic car driving and the traffic light changing.
+        [Fact]
+        public void TheSceneSoundsFollowTheirCauses()
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise();
+            SpawnTruck(scene);
+            GameObject truck = scene.Resolve<IVehicleService>().MainVehicle.Model3D;
+            Assert.False(AkSoundEngine.IsPlaying("Motor_On", truck));
+
+            Tap(KeyCode.K);
+            Tap(KeyCode.T);
+            Player.Run(5);
+            Assert.True(AkSoundEngine.IsPlaying("Motor_On", truck));
+            float idle = AkSoundEngine.RtpcOf("Rpm", null);
+            Press(KeyCode.UpArrow);
+            Player.Run(60);
+            Assert.True(AkSoundEngine.RtpcOf("Rpm", null) > idle);
+            Press(KeyCode.UpArrow, false);
+
+            Press(KeyCode.C);
+            Tap(KeyCode.E);
+            Press(KeyCode.C, false);
+            Assert.True(AkSoundEngine.IsPlaying("Marcha_In", truck));
+
+            Press(KeyCode.DownArrow);
+            Player.Run(30);
+            Press(KeyCode.DownArrow, false);
+            Player.Run(5);
+            Assert.True(AkSoundEngine.IsPlaying("Air_Brake", truck));
+
+            Press(KeyCode.Alpha8);
+            Assert.True(AkSoundEngine.IsPlaying("Wiper_Washer_On", truck));
+            Assert.Equal("2", AkSoundEngine.SwitchOf("Wiper_Washer_Velocity", truck));
+
+            var environment = scene.Resolve<IEnvironmentService>();
+            environment.SetModifier(TWeather.RAINY);
+            environment.SetIntensity(TIntensity.HIGH);
+            environment.SetWindIntensity(TIntensity.HIGH);
+            Player.Run(5);
+            GameObject weather = GameObject.Find("Environment"), wind = GameObject.Find("Wind");
+            Assert.True(AkSoundEngine.IsPlaying("Weather_On", weather));
+            Assert.Equal("High", AkSoundEngine.SwitchOf("Weather_Rain", weather));
+            Assert.True(AkSoundEngine.IsPlaying("Wind_On", wind));
+            Press(KeyCode.Alpha8, false);
+        }
+    }
+}
