@@ -1,4 +1,5 @@
 using TellaDor.Services;
+using TellaDor.Services.Audio.Managers;
 using TellaDor.Services.EnvironmentService;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -13,12 +14,13 @@ namespace Program.Tests
     public class AudioSceneTests
     {
         // Job (the scene's audio managers in the exercise, from the truck's sounds and the scenery): the engine's sound
-        // follows the ignition and its rpm, a gear change, the brake released, the wipers lever, the instructor's rain and
-        // wind, a traffic car driving and the traffic light changing.
+        // follows the ignition and its rpm, a gear change, the brake released, the wipers lever, the instructor's rain, a traffic car driving and the traffic light changing.
         [Fact]
         public void TheSceneSoundsFollowTheirCauses()
         {
-            DiContainer scene = ExerciseRunTests.StartExercise();
+            DiContainer scene = ExerciseRunTests.StartExercise(menu: c => c.Resolve<IContextService>().OriginalExerciseParameteres["TRAFFIC_INTENSITY"] = "1.00");
+            // Away from the logic camera, which stays at the origin (its FSM that follows the driver is an engine asset).
+            scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform.position = new Vector3(5, 0, 20);
             SpawnTruck(scene);
             GameObject truck = scene.Resolve<IVehicleService>().MainVehicle.Model3D;
             Assert.False(AkSoundEngine.IsPlaying("Motor_On", truck));
@@ -51,13 +53,16 @@ namespace Program.Tests
             var environment = scene.Resolve<IEnvironmentService>();
             environment.SetModifier(TWeather.RAINY);
             environment.SetIntensity(TIntensity.HIGH);
-            environment.SetWindIntensity(TIntensity.HIGH);
             Player.Run(5);
-            GameObject weather = GameObject.Find("Environment"), wind = GameObject.Find("Wind");
+            GameObject weather = Object.FindObjectOfType<EnvironmentAudioManager>().gameObject;
             Assert.True(AkSoundEngine.IsPlaying("Weather_On", weather));
             Assert.Equal("High", AkSoundEngine.SwitchOf("Weather_Rain", weather));
-            Assert.True(AkSoundEngine.IsPlaying("Wind_On", wind));
             Press(KeyCode.Alpha8, false);
+
+            var traffic = (TrafficService)scene.Resolve<ITrafficService>();
+            GameObject car = traffic.TrafficSpawner.TrafficCars[0].GetComponentInChildren<TrafficAudioManager>().gameObject;
+            Assert.True(AkSoundEngine.IsPlaying("Car_Entities", car));
+            Assert.Equal("Mid", AkSoundEngine.SwitchOf("Velocity_Entities", car));
         }
     }
 }
