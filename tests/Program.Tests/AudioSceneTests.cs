@@ -63,6 +63,12 @@ namespace Program.Tests
             GameObject car = traffic.TrafficSpawner.TrafficCars[0].GetComponentInChildren<TrafficAudioManager>().gameObject;
             Assert.True(AkSoundEngine.IsPlaying("Car_Entities", car));
             Assert.Equal("Mid", AkSoundEngine.SwitchOf("Velocity_Entities", car));
+
+            GameObject light = Object.FindObjectOfType<TrafficLightAudioManager>().gameObject;
+            for (int i = 0; i < 900 && AkSoundEngine.SwitchOf("Traffic_Lights", light) != "Red"; i++) Player.Run(1);
+            Assert.True(AkSoundEngine.IsPlaying("T_Lights_On", light));
+            for (int i = 0; i < 900 && AkSoundEngine.SwitchOf("Traffic_Lights", light) != "Green"; i++) Player.Run(1);
+            Assert.True(AkSoundEngine.IsPlaying("T_Lights_On", light));
         }
     }
 }

@@ -14,6 +14,7 @@ public class LogicTrafficLight : MonoBehaviour
     public float currentTime;
 
     private bool cycling = true;
+    private TSTrafficLight.LightType shown = TSTrafficLight.LightType.Off;
 
     public TSTrafficLight.LightType LightOn()
     {
@@ -90,5 +91,11 @@ public class LogicTrafficLight : MonoBehaviour
         if (greenLight != null) greenLight.SetActive(on == TSTrafficLight.LightType.Green);
         if (yellowLight != null) yellowLight.SetActive(on == TSTrafficLight.LightType.Yellow);
         if (redLight != null) redLight.SetActive(on == TSTrafficLight.LightType.Red);
+        if (on == shown) return;
+        shown = on;
+        // The light's sound (its TrafficLightAudioManager, if it has one) at green and at red.
+        var sound = GetComponentInChildren<TellaDor.Services.Audio.Managers.TrafficLightAudioManager>();
+        if (sound != null && on == TSTrafficLight.LightType.Green) sound.PlayGreenLightSound();
+        else if (sound != null && on == TSTrafficLight.LightType.Red) sound.PlayRedLightSound();
     }
 }
