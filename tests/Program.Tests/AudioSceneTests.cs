@@ -70,5 +70,25 @@ namespace Program.Tests
             for (int i = 0; i < 900 && AkSoundEngine.SwitchOf("Traffic_Lights", light) != "Green"; i++) Player.Run(1);
             Assert.True(AkSoundEngine.IsPlaying("T_Lights_On", light));
         }
+    
+
+        // The bus's sounds (its VehicleSounds add BusAudio): the crowd inside follows the exercise's load, and the ramp
+        // sounds while it moves (the secondary doors' key held).
+        [Fact]
+        public void TheBusCrowdFollowsItsLoadAndTheRampSoundsWhileItMoves()
+        {
+            DiContainer scene = ExerciseRunTests.StartExercise("URBAN_BUS", c => c.Resolve<IContextService>().OriginalExerciseParameteres["WEIGHT_CHARGE"] = "50");
+            SpawnTruck(scene);
+            GameObject crowd = Object.FindObjectOfType<BusAudioManager>().gameObject;
+            Assert.True(AkSoundEngine.IsPlaying("Crowd_Bus_In", crowd));
+            Assert.Equal(50f, AkSoundEngine.RtpcOf("Crowd_Intensity_Bus_In", null));
+
+            Input.SetKey(KeyCode.R, true);
+            Player.Run(150);
+            Assert.True(AkSoundEngine.IsPlaying("Entrance_Ramp", crowd));
+            Input.SetKey(KeyCode.R, false);
+            Player.Run(60 * 20);
+            Assert.False(AkSoundEngine.IsPlaying("Entrance_Ramp", crowd));
+        }
     }
 }
