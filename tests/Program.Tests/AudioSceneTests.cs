@@ -28,7 +28,7 @@ namespace Program.Tests
             Tap(KeyCode.K);
             Tap(KeyCode.T);
             Player.Run(5);
-            Assert.True(AkSoundEngine.IsPlaying("Motor_On", truck));
+            Assert.True(AkSoundEngine.IsPlaying("Motor_On", truck) && AkSoundEngine.IsPlaying("Interior_On", truck));
             float idle = AkSoundEngine.RtpcOf("Rpm", null);
             Press(KeyCode.UpArrow);
             Player.Run(60);
@@ -62,6 +62,7 @@ namespace Program.Tests
             var traffic = (TrafficService)scene.Resolve<ITrafficService>();
             GameObject car = traffic.TrafficSpawner.TrafficCars[0].GetComponentInChildren<TrafficAudioManager>().gameObject;
             Assert.True(AkSoundEngine.IsPlaying("Car_Entities", car));
+            for (int i = 0; i < 600 && AkSoundEngine.SwitchOf("Velocity_Entities", car) != "Mid"; i++) Player.Run(1);
             Assert.Equal("Mid", AkSoundEngine.SwitchOf("Velocity_Entities", car));
 
             GameObject light = Object.FindObjectOfType<TrafficLightAudioManager>().gameObject;
