@@ -14,7 +14,8 @@ namespace Program.Tests
     public class AudioSceneTests
     {
         // Job (the scene's audio managers in the exercise, from the truck's sounds and the scenery): the engine's sound
-        // follows the ignition and its rpm, a gear change, the brake released, the wipers lever, the instructor's rain, a traffic car driving and the traffic light changing.
+        // follows the ignition and its rpm; a gear change, the brake released, the wipers lever, the instructor's rain, a
+        // traffic car driving and the traffic light changing each sound.
         [Fact]
         public void TheSceneSoundsFollowTheirCauses()
         {
@@ -71,7 +72,6 @@ namespace Program.Tests
             for (int i = 0; i < 900 && AkSoundEngine.SwitchOf("Traffic_Lights", light) != "Green"; i++) Player.Run(1);
             Assert.True(AkSoundEngine.IsPlaying("T_Lights_On", light));
         }
-    
 
         // The bus's sounds (its VehicleSounds add BusAudio): the crowd inside follows the exercise's load, and the ramp
         // sounds while it moves (the secondary doors' key held).
