@@ -14,7 +14,7 @@ namespace Program.Tests
     public class AudioSceneTests
     {
         // Job (the scene's audio managers in the exercise, from the truck's sounds and the scenery): the engine's sound
-        // follows the ignition and its rpm; a gear change, the brake released, the wipers lever, the instructor's rain, a
+        // follows the ignition and its rpm; a gear change, the brake released, the wipers lever, the instructor's rain and wind, a
         // traffic car driving and the traffic light changing each sound.
         [Fact]
         public void TheSceneSoundsFollowTheirCauses()
@@ -54,10 +54,15 @@ namespace Program.Tests
             var environment = scene.Resolve<IEnvironmentService>();
             environment.SetModifier(TWeather.RAINY);
             environment.SetIntensity(TIntensity.HIGH);
+            environment.SetWindIntensity(TIntensity.HIGH);
             Player.Run(5);
             GameObject weather = Object.FindObjectOfType<EnvironmentAudioManager>().gameObject;
             Assert.True(AkSoundEngine.IsPlaying("Weather_On", weather));
             Assert.Equal("High", AkSoundEngine.SwitchOf("Weather_Rain", weather));
+            GameObject wind = Object.FindObjectOfType<WindAudioManager>().gameObject;
+            Assert.True(AkSoundEngine.IsPlaying("Wind_On", wind));
+            Assert.Equal("Wind", AkSoundEngine.SwitchOf("Wind_High", wind));
+            Assert.True(AkSoundEngine.RtpcOf("Wind", wind) > 0.5f);
             Press(KeyCode.Alpha8, false);
 
             var traffic = (TrafficService)scene.Resolve<ITrafficService>();

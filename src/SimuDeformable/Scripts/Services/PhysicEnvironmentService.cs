@@ -120,6 +120,7 @@ namespace TellaDor.Services
             adherenceManager.Init(vehicleService);
 
             SetEnvironmentSettings();
+            vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IDragForce>()?.SetDragForceManager(WindManager);
         }
 
         private void SetWindSettings()
