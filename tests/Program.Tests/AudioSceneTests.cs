@@ -14,8 +14,8 @@ namespace Program.Tests
     public class AudioSceneTests
     {
         // Job (the scene's audio managers in the exercise, from the truck's sounds and the scenery): the engine's sound
-        // follows the ignition and its rpm; a gear change, the brake released, the wipers lever, the instructor's rain and wind, a
-        // traffic car driving and the traffic light changing each sound.
+        // follows the ignition and its rpm; a gear change, the brake released, the wipers lever (silent with the key off),
+        // the instructor's rain and wind, a traffic car driving and the traffic light changing each sound.
         [Fact]
         public void TheSceneSoundsFollowTheirCauses()
         {
@@ -25,6 +25,8 @@ namespace Program.Tests
             SpawnTruck(scene);
             GameObject truck = scene.Resolve<IVehicleService>().MainVehicle.Model3D;
             Assert.False(AkSoundEngine.IsPlaying("Motor_On", truck));
+            Tap(KeyCode.Alpha8);
+            Assert.False(AkSoundEngine.IsPlaying("Wiper_Washer_On", truck));
 
             Tap(KeyCode.K);
             Tap(KeyCode.T);

@@ -53,7 +53,7 @@ namespace TellaDor.Services.Bus
                 EngineWriter.CreateWithFirstFound(bus, vehicleService), ExcavatorWriter.CreateWithFirstFound(bus, vehicleService),
                 FifthWheelWriter.CreateWithFirstFound(bus, vehicleService), ForkControllerWriter.CreateWithFirstFound(bus, vehicleService),
                 FuelTankWriter.CreateWithFirstFound(bus, vehicleService), GearPreselectorWriter.CreateWithFirstFound(bus, vehicleService),
-                GearboxWriter.CreateWithFirstFound(bus, vehicleService), IgnitionWriter.CreateWithFirstFound(bus, vehicleService),
+                GearboxWriter.CreateWithFirstFound(bus, vehicleService),
                 InclinometerWriter.CreateWithFirstFound(bus, vehicleService), KickstandWriter.CreateWithFirstFound(bus, vehicleService),
                 MachineryBladeWriter.CreateWithFirstFound(bus, vehicleService), RabbitTurtleModeWriter.CreateWithFirstFound(bus, vehicleService),
                 RampWriter.CreateWithFirstFound(bus, vehicleService), RipperWriter.CreateWithFirstFound(bus, vehicleService),
@@ -61,6 +61,7 @@ namespace TellaDor.Services.Bus
                 SpeedControlDeviceWriter.CreateWithFirstFound(bus, vehicleService), StabilizersWriter.CreateWithFirstFound(bus, vehicleService),
                 TransferWriter.CreateWithFirstFound(bus, vehicleService), WheelLoaderWriter.CreateWithFirstFound(bus, vehicleService),
                 WindWriter.CreateWithFirstFound(bus, vehicleService),
+                // The ignition key is VehicleInputWriter's (-1 off, 0 on, as its readers take it); IgnitionWriter's IgnitionState flipped it every frame.
                 VehicleInputWriter.Create(bus, vehicleService, inputService), DoorsWriter.Create(bus, vehicleService),
                 LightsWriter.Create(bus, lightsController), ExtendedLightsWriter.Create(bus, vehicleService, lightsController),
                 PassengersWriter.Create(bus, passengersService), SceneryCargoManagerWriter.Create(bus, miningOperationsService),
