@@ -18,6 +18,7 @@ namespace VehiclePhysics
         internal void Spin(float deltaTime) => angularPosition += angularVelocity * deltaTime;
     }
 
+    [System.Serializable]
     public class GroundMaterial
     {
         public enum SurfaceType { Hard, Soft }
