@@ -1,3 +1,4 @@
+using System.Linq;
 using TellaDor.Services;
 using TellaDor.Services.Audio.Managers;
 using TellaDor.Services.EnvironmentService;
@@ -68,10 +69,11 @@ namespace Program.Tests
             Press(KeyCode.Alpha8, false);
 
             var traffic = (TrafficService)scene.Resolve<ITrafficService>();
-            GameObject car = traffic.TrafficSpawner.TrafficCars[0].GetComponentInChildren<TrafficAudioManager>().gameObject;
-            Assert.True(AkSoundEngine.IsPlaying("Car_Entities", car));
-            for (int i = 0; i < 600 && AkSoundEngine.SwitchOf("Velocity_Entities", car) != "Mid"; i++) Player.Run(1);
-            Assert.Equal("Mid", AkSoundEngine.SwitchOf("Velocity_Entities", car));
+            var cars = traffic.TrafficSpawner.TrafficCars.Where(c => c != null).Select(c => c.GetComponentInChildren<TrafficAudioManager>()).Where(m => m != null).Select(m => m.gameObject).ToList();
+            Assert.All(cars, car => Assert.True(AkSoundEngine.IsPlaying("Car_Entities", car)));
+            // a car may spawn held at the red light: one of them drives
+            for (int i = 0; i < 600 && !cars.Any(car => AkSoundEngine.SwitchOf("Velocity_Entities", car) == "Mid"); i++) Player.Run(1);
+            Assert.Contains(cars, car => AkSoundEngine.SwitchOf("Velocity_Entities", car) == "Mid");
 
             GameObject light = Object.FindObjectOfType<TrafficLightAudioManager>().gameObject;
             for (int i = 0; i < 900 && AkSoundEngine.SwitchOf("Traffic_Lights", light) != "Red"; i++) Player.Run(1);
