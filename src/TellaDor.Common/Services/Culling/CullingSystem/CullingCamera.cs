@@ -14,6 +14,13 @@ namespace Core.CullingSystem
         public CullingDistance cullingDistanceScriptable;
         public OverrideDistance overrideMode = OverrideDistance.Fixed;
 
+        // A camera made after the culling started (the camera service's, the rearviews') is measured from too.
+        private void OnEnable()
+        {
+            CullingManager manager = FindObjectOfType<CullingManager>();
+            if (manager != null) manager.RestartCullingCameras();
+        }
+
         public float GetDistance(LodLevel level)
         {
             float[] distances = overrideMode == OverrideDistance.Scriptable && cullingDistanceScriptable != null

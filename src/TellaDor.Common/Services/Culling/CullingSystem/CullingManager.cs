@@ -43,7 +43,6 @@ namespace Core.CullingSystem
         {
             if (!running)
                 return;
-            RestartCullingCameras(); // the scene's cameras (camera service, rearviews) start after the culling service
 
             foreach (BaseCullingBehaviour behaviour in behaviours)
             {
