@@ -2,25 +2,18 @@
 // traffic lights it comes to, crosses and leaves) is placed in its consciousness as stimuli.
 using Perception.Stimulus;
 using TellaDor.Services;
-using UnityEngine;
 using Zenject;
 using Status = Perception.Stimulus.PrioritySignalStimulus.IntersectionStatus;
 
 namespace Perception.Awareness
 {
-    [RequireComponent(typeof(ConsciousnessController))]
-    public class TrafficAwareness : MonoBehaviour, IAwareness
+    public class TrafficAwareness : AwarenessBase
     {
-        private ConsciousnessController consciousness;
         private ITrafficService traffic;
-
-        public Vector3 Position => transform.position;
-        public Vector3 Forward => transform.forward;
 
         [Inject]
         private void Inject(ITrafficService trafficService)
         {
-            consciousness = GetComponent<ConsciousnessController>();
             traffic = trafficService;
             traffic.TrafficLightWatched += LightSeen;
             traffic.TrafficLightCrossed += LightDoing;
@@ -39,13 +32,6 @@ namespace Perception.Awareness
         private void StopDoing(TSPoints point) => Perceive(new PrioritySignalStimulus(Status.Doing, this));
         private void StopFinished(TSPoints point) => Perceive(new PrioritySignalStimulus(Status.Finished, this));
         private void Road(LaneInfo lane) => Perceive(new RoadStimulus(lane.Id, lane.LaneDirection > 0, false, lane.Connector != null, this));
-
-        private void Perceive(StimulusBase stimulus)
-        {
-            if (consciousness == null || consciousness.stimuli == null || consciousness.stimuli.Count == 0) return;
-            stimulus.Update();
-            consciousness.RefreshStimulus(stimulus);
-        }
 
         private void OnDestroy()
         {
