@@ -1,5 +1,6 @@
 // Stand-in for Unity (UnityEngine): WWW, a download (http, https or file URL) run in the background; yield it to wait.
 // texture decodes PNG files; other image formats give Unity's small placeholder texture and an error in the log.
+// As Unity, the data of a file URL asked before the read is done waits for it (a file is read at once).
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -51,7 +52,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!isDone)
+                if (!WaitIfFile())
                 {
                     Debug.LogError("WWW: the download is not finished; bytes are not available yet.");
                     return new byte[0];
@@ -60,13 +61,13 @@ namespace UnityEngine
             }
         }
 
-        public string text => isDone ? DecodeText(m_Bytes) : string.Empty;
+        public string text => WaitIfFile() ? DecodeText(m_Bytes) : string.Empty;
 
         public Texture2D texture
         {
             get
             {
-                if (!isDone)
+                if (!WaitIfFile())
                 {
                     Debug.LogError("WWW: the download is not finished; texture is not available yet.");
                     return null;
@@ -74,6 +75,12 @@ namespace UnityEngine
                 if (m_Texture == null) m_Texture = PngDecoder.ToTexture(m_Bytes, url);
                 return m_Texture;
             }
+        }
+
+        private bool WaitIfFile()
+        {
+            if (!isDone && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) m_Task.Wait();
+            return isDone;
         }
 
         private async Task Fetch(string address, CancellationToken token)
