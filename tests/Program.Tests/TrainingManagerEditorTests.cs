@@ -1,8 +1,12 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using TellaDor.Services.TrainingManager;
 using TrainingManager;
+using TrainingManager.UI;
 using UnityEngine;
+using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
@@ -22,8 +26,10 @@ namespace Program.Tests
         }
 
         // Job 1 (editor), from the TM start, through the menu view's buttons and fields as the host's clicks and typing reach
-        // them: a new exercise with its parameters, duration, a locution and a goal is saved (.tm, .loc, .zip), then, after
-        // another new one, reopened from the file panel with all of these back and the wizard on its next page.
+        // them: on a new exercise the wizard's Next with an empty title stays on its first page and shows the required-fields
+        // popup; the title and description typed there, a preview image chosen from the file panel (shown on the page), the
+        // parameters, duration, a locution and a goal are saved (.tm, .loc, the image in the exercise's images, .zip), then,
+        // after another new one, reopened from the file panel with all of these back and the wizard on its next page.
         [Fact]
         public void ExerciseCreatedInTheEditorIsSavedAndReopened()
         {
@@ -32,10 +38,29 @@ namespace Program.Tests
             var menu = dialog.GetComponent<TMConfigMenu>();
             var tm = project.Resolve<TrainingManagerEditorGlobalService>();
 
+            GlobalExerciseParamsController page = dialog.GlobalExerciseParams;
+            Button next = dialog.WizardPagesController.NextButton;
+
             menu.CreateExerciseTemplate();
             menu.ConfigParams(true);
-            tm.Title = "Parking";
-            tm.Description = "Park between the cones";
+            dialog.WizardPagesController.Activate();
+            next.onClick.Invoke();
+            Assert.True(page.gameObject.activeSelf);
+            Assert.True(dialog.transform.Find("RequiredFieldsPopup").gameObject.activeSelf);
+            page.TitleInputField.text = "Parking";
+            page.SetTitle();
+            page.DescriptionInputField.text = "Park between the cones";
+            page.SetDescription();
+            string image = Path.Combine(Application.dataPath, "../preview.png");
+            File.WriteAllBytes(image, new Texture2D(4, 2).EncodeToPNG());
+            SFB.StandaloneFileBrowser.Answer = new[] { image };
+            dialog.OpenFileList(1);
+            var clock = Stopwatch.StartNew();
+            while (!page.PreviewImage.gameObject.activeSelf && clock.Elapsed.TotalSeconds < 10) { Thread.Sleep(10); Player.Run(1); }
+            Assert.Equal(4, page.PreviewImage.sprite.texture.width);
+            Assert.False(page.PreviewImagePlaceholder.activeSelf);
+            next.onClick.Invoke();
+            Assert.False(page.gameObject.activeSelf);
             tm.AddExerciseParam("VEHICLE_TYPE", "URBAN_BUS", false);
             dialog.transform.Find("TimePage/15min").GetComponent<Toggle>().isOn = true;
             dialog.LocutionAlias.text = "loc_hello";
@@ -48,12 +73,14 @@ namespace Program.Tests
             menu.SaveExerciseTemplate();
             string path = Path.Combine(tm.ExercisePath, tm.Exercise.Id + ".tm");
             Assert.True(File.Exists(tm.ExercisePath + ".zip"));
+            Assert.True(File.Exists(Path.Combine(tm.ExercisePath, "images/preview.png")));
 
             menu.CreateExerciseTemplate();
             SFB.StandaloneFileBrowser.Answer = new[] { path };
             dialog.OpenFileList(0);
 
-            Assert.Equal(("Parking", 900), (tm.Exercise.Title, tm.Exercise.ExerciseTime));
+            Assert.Equal(("Parking", "Park between the cones", 900), (page.TitleInputField.text, page.DescriptionInputField.text, tm.Exercise.ExerciseTime));
+            Assert.Equal(4, page.PreviewImage.sprite.texture.width);
             Assert.Equal("URBAN_BUS", tm.Exercise.Parameters.Single(p => p.key == "VEHICLE_TYPE").value);
             Assert.Equal("Hola", tm.GetLocution("loc_hello").Text);
             TMGoal goal = Assert.Single(tm.DataSources.SelectedGoals);
