@@ -71,15 +71,24 @@ namespace Program.Tests
             Assert.Equal(new Vector2(640, 360), GameObject.Find("Video(Clone)").GetComponent<RectTransform>().sizeDelta);
         }
 
-        // Rule: in a bus the passenger camera's screen shows while a main door is open (PassengerCameraManager).
+        // Rule: in a bus the passenger camera's screen shows while a main door is open (PassengerCameraManager); the bus's
+        // broken right mirror dims its glass until the respawn, as the truck's.
         [Fact]
-        public void TheBusPassengerCameraScreenShowsWhileTheMainDoorIsOpen()
+        public void TheBusPassengerCameraScreenShowsWhileTheMainDoorIsOpenAndItsBrokenMirrorShows()
         {
-            PassengersBoardingTests.BusExercise(out _);
+            DiContainer scene = PassengersBoardingTests.BusExercise(out Transform at);
             Press(KeyCode.O);
             Assert.NotNull(GameObject.Find("PassengerCam(Clone)"));
             Press(KeyCode.O);
             Assert.Null(GameObject.Find("PassengerCam(Clone)"));
+
+            IUserVehicle bus = scene.Resolve<IVehicleService>().MainVehicle;
+            var glass = bus.Model3D.GetComponent<SelectionRearviewsDescriptor>().rearviewsObjects.Select(r => r.sharedMaterial).ToList();
+            bus.BreakdownController.Break(Id.RightMirrorBroken);
+            Assert.Equal(new[] { 0f, 1f }, glass.Select(m => m.GetFloat("_State")));
+            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(at);
+            Player.Run(60);
+            Assert.Equal(0f, glass[1].GetFloat("_State"));
         }
 
         private static void Press(KeyCode key)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using HutongGames.PlayMaker;
 using TellaDor.PlayMaker;
 using TellaDor.PlayMaker.Actions;
@@ -47,6 +48,35 @@ namespace Program.Tests
             Player.Run(1);
             Assert.False(enabled.Value);
             Object.DestroyImmediate(go);
+        }
+
+        // Job (every camera key of the shipped map, on the bus): the number and keypad keys show the bus's external pivots
+        // by their place, each at its own position around the bus, with no exception; I opens the camera configurator.
+        [Fact]
+        public void EveryCameraKeyShowsItsViewOnTheBusAndIOpensTheConfigurator()
+        {
+            DiContainer scene = PassengersBoardingTests.BusExercise(out _);
+            var cameras = scene.Resolve<IAWSCameraService>();
+            var exceptions = new List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception && stack.Contains("Camera")) exceptions.Add(text); }; // thrown through the camera code
+            Application.logMessageReceived += log;
+            var views = new List<string>();
+            var places = new HashSet<Vector3>();
+            foreach (KeyCode key in new[] { KeyCode.Keypad1, KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.Keypad2, KeyCode.Keypad3, KeyCode.Keypad4, KeyCode.Keypad5, KeyCode.Keypad6 })
+            {
+                Press(key);
+                views.Add(cameras.CurrentPivot.name);
+                places.Add(cameras.CurrentPivot.transform.localPosition);
+            }
+            Press(KeyCode.F1);
+            views.Add(cameras.CurrentPivot.name);
+            GameObject configurator = ((Component)cameras).transform.GetChild(0).gameObject;
+            Press(KeyCode.I);
+            Application.logMessageReceived -= log;
+            Assert.Empty(exceptions);
+            Assert.Equal(new[] { "Rear", "Side", "Front", "RightSide", "Top", "RearLeft", "RearRight", "Door", "Driver" }, views);
+            Assert.Equal(8, places.Count);
+            Assert.True(configurator.activeSelf);
         }
     }
 }
