@@ -1,7 +1,7 @@
 // Stand-in for Rewired: ReInput, the entry point holding the players, controllers and mapping. ReInput.Update runs one
 // input frame: it raises InputSourceUpdateEvent (custom controllers are fed), then every player samples its actions.
 // The actions come from the input configuration file, Rewired/Actions.xml under the data folder; the map categories, layouts
-// and each player's maps (keyboard, custom controllers) from Rewired/Maps.xml.
+// and the players with their maps (keyboard, custom controllers) from Rewired/Maps.xml.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,7 +31,7 @@ namespace Rewired
 
             public Player GetPlayer(int playerId) => players.FirstOrDefault(p => p.id == playerId);
 
-            // The configuration file lists no player: a player asked for by a name that is not set up yet is made then.
+            // A player asked for by a name the configuration does not list is made then.
             public Player GetPlayer(string name)
             {
                 InputManager.EnsureRunning();
@@ -111,6 +111,8 @@ namespace Rewired
                 }
             }
 
+            internal IEnumerable<string> PlayerNames => playerMaps.Select(p => (string)p.Attribute("name"));
+
             public IEnumerable<InputAction> Actions => actions;
             public IEnumerable<InputMapCategory> MapCategories => categories;
             public IEnumerable<InputLayout> KeyboardLayouts => keyboardLayouts;
@@ -144,6 +146,12 @@ namespace Rewired
         public static readonly PlayerHelper players = new PlayerHelper();
         public static readonly ControllerHelper controllers = new ControllerHelper();
         public static readonly MappingHelper mapping = new MappingHelper();
+
+        // The players the configuration lists (Rewired/Maps.xml) are there from the start, as the Input Manager sets them up.
+        static ReInput()
+        {
+            foreach (string name in mapping.PlayerNames) players.AddPlayer(players.allPlayerCount, name);
+        }
 
         // Raised at the start of each input frame so that custom controllers write their element values.
         public static event Action InputSourceUpdateEvent;

@@ -89,7 +89,8 @@ public class RewiredInputSystem : MonoBehaviour, IInputService, IInitializable
     /// </summary>
     public void GlobalInitialization()
     {
-        Initialize();
+        if (!IsServiceReady) Initialize();
+        else if (ObjectUtil.IsNotNull(OnServiceReady)) OnServiceReady(this);
     }
     /// <summary>
     /// <see cref="IInputService"/>, also executed directly by zenject
