@@ -3,8 +3,8 @@ using UnityEngine.Networking;
 
 // The project's base of the networked part synchronizers (lights, wipers, wheels, graphics...): started once the
 // network session is ready (NetInitializeThirdStepPlugin calls Start), it checks whether its object carries what it
-// syncs, sets itself up, then calls NetUpdate sendRate times per second (from LateUpdate, so subclasses keep their own Update); each subclass sends or applies state
-// depending on whether it has authority.
+// syncs, sets itself up, then, while it has authority, calls NetUpdate sendRate times per second (from LateUpdate, so subclasses keep their own
+// Update) to send its state, which the copies without authority apply.
 public abstract class NetAuthorityBehaviour : NetworkBehaviour
 {
     /// <summary>NetUpdate calls per second (0: every frame).</summary>
@@ -42,7 +42,7 @@ public abstract class NetAuthorityBehaviour : NetworkBehaviour
 
     private void LateUpdate()
     {
-        if (!started || Time.time < nextUpdateTime)
+        if (!started || !hasAuthority || Time.time < nextUpdateTime)
             return;
 
         nextUpdateTime = Time.time + (sendRate > 0f ? 1f / sendRate : 0f);

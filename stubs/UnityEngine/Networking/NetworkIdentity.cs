@@ -1,6 +1,6 @@
 // Stand-in for Unity (UnityEngine.Networking, legacy UNet): NetworkIdentity, the network id of a GameObject.
-// Server and clients share this process, so a spawned object is the same instance on every side and the
-// process holds authority over it.
+// The host's own client shares the server's objects; a client of another process holds copies (ClientScene.OnObjectSpawn).
+// The server holds authority over a spawned object until it assigns it to a client of another process.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -121,6 +121,7 @@ namespace UnityEngine.Networking
             }
             m_ClientAuthorityOwner = conn;
             m_ConnectionToClient = conn;
+            m_HasAuthority = conn.hostId == -1; // the server gives it up; the host's own client shares the object and takes it
             conn.clientOwnedObjects.Add(m_NetId);
             if (conn.hostId != -1) conn.Send(MsgType.LocalClientAuthority, new ClientAuthorityMessage { netId = m_NetId, authority = true });
             return true;
