@@ -123,6 +123,8 @@ namespace VehicleDynamics
 
         void Update()
         {
+            if( vehicleController == null )
+                return;
             if( !Utils.IsEngineWorking( vehicleController ) && ( !( CurrentMode == Mode.None ) ) )
             {
                 Deactive();

@@ -181,6 +181,8 @@ namespace VehicleDynamics
 
         void Update()
         {
+            if (!IsReady())
+                return;
             gearPreselector.Update();
             SleepWheelPatch();
             engine.Update();

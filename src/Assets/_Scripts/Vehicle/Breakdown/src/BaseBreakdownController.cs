@@ -35,7 +35,6 @@ namespace VehicleDynamics.Breakdown
             breakdownList.ForEach((breakdown) => container.Inject(breakdown));
             this.netMessageService = netMessageService;
             this.vehicleService = vehicleService;
-            this.vehicleService.OnCompletedSpawn += OnCompletedVehicleSpawned;
         }
 
         public List<Breakdown> GetBrokendowns()
@@ -92,6 +91,7 @@ namespace VehicleDynamics.Breakdown
                 b.OnRepair += HandleOnRepair;
                 b.OnBreakDown += HandleOnBreakDown;
             }
+            vehicleService.OnCompletedSpawn += OnCompletedVehicleSpawned;
         }
 
         private void CreateCollections()

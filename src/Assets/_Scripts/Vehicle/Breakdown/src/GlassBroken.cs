@@ -54,7 +54,8 @@ namespace VehicleDynamics.Breakdown
 
         public override void Dispose()
         {
-            vehicle.VehicleRigidbody.OnVehicleCollision -= OnVehicleCollision;
+            if (vehicle != null)
+                vehicle.VehicleRigidbody.OnVehicleCollision -= OnVehicleCollision;
         }
     }
 }
