@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using TellaDor.Services;
 using TellaDor.Signals;
 using TellaDor.Services.Telemetry;
@@ -15,11 +16,16 @@ namespace Program.Tests
         // Job 2: beside the simulator's running exercise, the instructor station (a second program instance in Instructor mode)
         // connects, goes through the client ready steps, receives the exercise (NetExerciseConfigurationPlugin), loads its
         // scene to the end and mirrors the simulator's vehicle (VEHICLE_INFO: the server's objects copied on the PI; the model's
-        // TransformSync carries it to the spawn point).
+        // TransformSync carries it to the spawn point). Each instance builds its own vehicle, whose pieces on the other are
+        // copies without authority: while the simulator's truck is driven, the PI asks for telemetry and presses a button,
+        // neither instance logs an exception.
         [Fact]
         public void InstructorStationJoinsTheSimulatorsExercise()
         {
             DiContainer scene = ExerciseRunTests.StartExercise();
+            var exceptions = new List<string>();
+            Application.LogCallback log = (condition, stack, type) => { if (type == LogType.Exception) exceptions.Add(condition + " " + stack.Split('\n')[0].Trim()); };
+            Application.logMessageReceived += log;
             var answers = new BlockingCollection<string>();
             var pi = NetInstructorProcess.Start(answers);
             try
@@ -34,9 +40,26 @@ namespace Program.Tests
                 var model = scene.Resolve<IVehicleService>().MainVehicle.Model3D;
                 pi.StandardInput.WriteLine("vehicle");
                 Assert.Equal("RIGID_TRUCK " + model.name + " " + spawnPoint.position, NetInstructorProcess.Wait(answers));
+
+                foreach (KeyCode key in new[] { KeyCode.K, KeyCode.T })
+                {
+                    Input.SetKey(key, true);
+                    NetInstructorProcess.Wait(answers, 30);
+                    Input.SetKey(key, false);
+                }
+                Input.SetKey(KeyCode.UpArrow, true);
+                pi.StandardInput.WriteLine("telemetry GasPedal");
+                Assert.NotNull(NetInstructorProcess.Wait(answers));
+                pi.StandardInput.WriteLine("press " + ButtonInputCode.F2);
+                NetInstructorProcess.Wait(answers, 60);
+                pi.StandardInput.WriteLine("exceptions");
+                Assert.Equal("exceptions", NetInstructorProcess.Wait(answers));
+                Assert.Empty(exceptions);
             }
             finally
             {
+                Input.SetKey(KeyCode.UpArrow, false);
+                Application.logMessageReceived -= log;
                 pi.StandardInput.WriteLine("quit");
                 pi.WaitForExit(10000);
             }

@@ -19,7 +19,8 @@ namespace Program.Tests
 {
     // The instructor station as a second program instance: `dotnet Program.Tests.dll pi` boots the PI product as the start
     // does and does what its FSM does (Instructor mode as SetSimulatorModeAction, StartNetAction to the simulator on this
-    // machine, the simulation scene); it then runs the commands read on stdin and answers on stdout.
+    // machine, the simulation scene); it then runs the commands read on stdin and answers on stdout (`exceptions`: those logged
+    // since the boot, whose own are the README's).
     public static class NetInstructorProcess
     {
         public static int Main(string[] args)
@@ -32,6 +33,8 @@ namespace Program.Tests
             new System.Threading.Thread(() => { string line; while ((line = Console.ReadLine()) != null) commands.Add(line); commands.Add("quit"); }) { IsBackground = true }.Start();
 
             DiContainer project = StartTests.Boot(data);
+            var exceptions = new List<string>();
+            Application.logMessageReceived += (condition, stack, type) => { if (type == LogType.Exception) exceptions.Add(condition + " " + stack.Split('\n')[0].Trim()); };
             project.Resolve<ISimulatorModes>().Mode = Mode.Instructor;
             var net = project.Resolve<INetworkService>();
             net.SetSimulationAddress("127.0.0.1", "7777");
@@ -67,6 +70,8 @@ namespace Program.Tests
                         component.InitializeComponent(null, descriptor);
                         component.OnPointerClick(null);
                     }
+                    if (command == "exceptions")
+                        Say("exceptions" + string.Concat(exceptions.Distinct().Select(e => " | " + e)));
                     if (command == "light")
                         Say("light " + UnityEngine.Object.FindObjectOfType<LogicTrafficLight>().LightOn());
                     if (command == "vehicle")
