@@ -120,7 +120,8 @@ namespace TellaDor.Services
             adherenceManager.Init(vehicleService);
 
             SetEnvironmentSettings();
-            vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IDragForce>()?.SetDragForceManager(WindManager);
+            foreach (var vehicle in vehicleService)
+                vehicle.Dynamics.GetInteriorComponent<IDragForce>()?.SetDragForceManager(WindManager);
         }
 
         private void SetWindSettings()
