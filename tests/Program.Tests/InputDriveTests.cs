@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using TellaDor.Services;
 using TellaDor.Signals;
+using TellaDor.Vehicles;
 using UnityEngine;
 using UnityEngine.StandIn;
 using VehicleDynamics;
+using VehicleDynamics.Breakdown;
 using VehiclePhysics;
 using Xunit;
 using Zenject;
@@ -67,6 +70,61 @@ namespace Program.Tests
             Tap(KeyCode.Alpha3);
             Assert.False(vpp.antiLock.enabled);
             foreach (KeyCode key in new[] { KeyCode.C, KeyCode.LeftArrow, KeyCode.DownArrow, KeyCode.Space }) Input.SetKey(key, false);
+        }
+
+        // Job: every vehicle of the database drives. Begun behind the licence check and spawned, it has the TransformSync
+        // the vehicle service sends the PI to mirror it, the README's keys start its engine and engage first gear, the
+        // left blinker sounds, the instructor's breakdown button (199) breaks it and 198 repairs it (thrown on the board's
+        // controller, whose map is the Net controller's), and 30 seconds of the exercise log no exception.
+        [Theory]
+        [InlineData("RIGID_TRUCK")]
+        [InlineData("URBAN_BUS")]
+        [InlineData("MERCEDES_ACTROS_TRAILER")]
+        [InlineData("SNOWPLOW_WEDGE")]
+        [InlineData("TANKER_TRUCK")]
+        public void EveryVehicleDrivesWithNoException(string vehicleType)
+        {
+            var exceptions = new List<string>();
+            void Listen(string text, string stack, LogType type)
+            {
+                if (type == LogType.Exception || text.Contains("Exception")) exceptions.Add(text + "\n" + stack);
+            }
+            try
+            {
+                DiContainer scene = ExerciseRunTests.StartExercise(vehicleType, booted: _ => Application.logMessageReceived += Listen);
+                VPVehicleController vpp = SpawnTruck(scene);
+                IUserVehicle vehicle = scene.Resolve<IVehicleService>().MainVehicle;
+                int[] state = vpp.data.Get(Channel.Vehicle);
+                Assert.NotEmpty(vehicle.GetComponentsInVehicle<TransformSync>());
+
+                Tap(KeyCode.K);
+                Tap(KeyCode.T);
+                Press(KeyCode.C);
+                Tap(KeyCode.E);
+                Press(KeyCode.UpArrow);
+                Assert.Equal(1, state[VehicleData.EngineWorking]);
+                Assert.Equal(1, state[VehicleData.GearboxGear]);
+                Tap(KeyCode.Z);
+                Player.Run(10);
+                Assert.True(AkSoundEngine.IsPlaying("Indicadores_On", vehicle.Model3D));
+
+                var board = ProjectContext.Instance.Container.Resolve<FalseEventsControllerForRewired>();
+                board.ThrowsAction(199);
+                Player.Run(2);
+                Assert.True(vehicle.BreakdownController.IsBrokenDown(Id.NoFuel));
+                board.ThrowsAction(198);
+                Player.Run(2);
+                Assert.Empty(vehicle.BreakdownController.GetBrokendowns());
+
+                Player.Run(60 * 30);
+                Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+            }
+            finally
+            {
+                Application.logMessageReceived -= Listen;
+                Input.SetKey(KeyCode.UpArrow, false);
+                Input.SetKey(KeyCode.C, false);
+            }
         }
     }
 }
