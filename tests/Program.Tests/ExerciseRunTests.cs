@@ -20,18 +20,23 @@ namespace Program.Tests
         // free practice and the school server's session id in the context (the product's first template, the default parameters), the menu starts the network
         // (StartNetAction) and loads the simulation scene for the exercise (build index 1); the frames run until its
         // orchestrator has loaded the exercise; booted and menu, if given, do on the project what is done after the boot and
-        // what the menus do before the load (screens, parameters). The simulation scene's container.
-        internal static DiContainer StartExercise(string vehicleType = "RIGID_TRUCK", System.Action<DiContainer> menu = null, System.Action<DiContainer> booted = null)
+        // what the menus do before the load (screens, parameters); login, if given, is another login's path instead of the
+        // free practice. The simulation scene's container.
+        internal static DiContainer StartExercise(string vehicleType = "RIGID_TRUCK", System.Action<DiContainer> menu = null, System.Action<DiContainer> booted = null, System.Action<DiContainer> login = null)
         {
             DiContainer project = StartTests.Boot(TestData.Folder);
             booted?.Invoke(project);
             var configuration = project.Resolve<IConfiguration>();
             var context = project.Resolve<IContextService>();
-            context.CurrentExerciseConfiguration = new ExerciseConfiguration(configuration.ExerciseTemplatesDB[configuration.ProductExercises[0]]);
-            var parameters = ParamHelper.DefaultParams();
-            parameters["VEHICLE_TYPE"] = vehicleType;
-            context.ValidateParameters(parameters);
-            context.SetVariableValue("SessionID", "S1");
+            if (login != null) login(project);
+            else
+            {
+                context.CurrentExerciseConfiguration = new ExerciseConfiguration(configuration.ExerciseTemplatesDB[configuration.ProductExercises[0]]);
+                var parameters = ParamHelper.DefaultParams();
+                parameters["VEHICLE_TYPE"] = vehicleType;
+                context.ValidateParameters(parameters);
+                context.SetVariableValue("SessionID", "S1");
+            }
             project.Resolve<INetworkService>().StartNetwork();
             menu?.Invoke(project);
             SceneManager.LoadScene(1, LoadSceneMode.Single);

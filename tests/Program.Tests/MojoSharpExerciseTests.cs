@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using HutongGames.PlayMaker;
 using TellaDor.Services;
 using TellaDor.Services.EnvironmentService;
 using TellaDor.Services.TrainingManager;
@@ -29,7 +30,8 @@ namespace Program.Tests
 
         // Job 4: the handed-over exercise's scripts are compiled by the step manager and run by its smart objects: the
         // exercise's OnStart when the load completes (a locution spoken, the wind changed), the trigger's OnHit and the spawn
-        // point's OnEnter when the vehicle, respawned into each, enters it (the goal advanced).
+        // point's OnEnter when the vehicle, respawned into each, enters it (the goal advanced, and reached at the exercise's
+        // end for the school server's results).
         [Fact]
         public void ExerciseScriptsRunOnLoadAndWhenTheVehicleEntersTheTrigger()
         {
@@ -65,6 +67,12 @@ namespace Program.Tests
                 scene.Resolve<IVehicleSpawnerService>().RequestSpawnAt(bay.Position, Quaternion.identity);
                 RunUntil(() => goal.CurrentValue == 2);
                 Assert.Equal(2, goal.CurrentValue);
+
+                PlayMakerFSM fsm = ExerciseRunTests.ExerciseFsm(scene);
+                fsm.SendEvent("End");
+                Player.Run(2);
+                Assert.Equal(new[] { "goal_park" }, scene.Resolve<TellaDor.EventLog.EventHistoryLogger>().Goals);
+                UnityEngine.Object.DestroyImmediate(fsm.gameObject);
             }
             finally
             {

@@ -5,13 +5,17 @@ using System.Linq;
 using System.Xml.Linq;
 using HutongGames.PlayMaker;
 using TellaDor;
+using TellaDor.EventLog;
 using TellaDor.HUD;
 using TellaDor.PlayMaker.Actions;
 using TellaDor.Services;
+using TellaDor.Services.Infraction;
 using TellaDor.Services.Interop;
 using TellaDor.Services.Statistics;
+using TellaDor.Signals;
 using UnityEngine;
 using UnityEngine.StandIn;
+using VehicleDynamics;
 using Xunit;
 using Zenject;
 
@@ -22,20 +26,25 @@ namespace Program.Tests
     public class SchoolServerTests : IDisposable
     {
         private readonly string store = Directory.CreateTempSubdirectory("socrates").FullName;
-        private readonly DiContainer project = StartTests.Boot(TestData.Folder);
-        private readonly IContextService context;
+        private DiContainer project;
+        private IContextService context;
 
         public SchoolServerTests()
         {
-            context = project.Resolve<IContextService>();
-            // What CheckSimAction leaves in the context after a passed licence check.
-            var simulator = ScriptableObject.CreateInstance<SimulatorInfo>();
-            (simulator.SerialNumber, simulator.HWID, simulator.IP) = ("SN1", "HW1", "127.0.0.1");
-            context.CurrentSimulatorInfo = simulator;
+            Booted(StartTests.Boot(TestData.Folder));
             Environment.SetEnvironmentVariable("SOCRATES_STORE", store);
             Write("Students/111.xml", "<LoginResponse><StudentProfile><STUDENT_NAME>Ana</STUDENT_NAME><STUDENT_ID>7</STUDENT_ID>" +
                 "</StudentProfile><freeExercise id='F1' name='Free'/><exercises><Course id='C1'><Exercise id='E1' type='1' calification='-1'/>" +
                 "</Course></exercises></LoginResponse>");
+        }
+
+        // What CheckSimAction leaves in the context of the booted program after a passed licence check.
+        private void Booted(DiContainer booted)
+        {
+            (project, context) = (booted, booted.Resolve<IContextService>());
+            var simulator = ScriptableObject.CreateInstance<SimulatorInfo>();
+            (simulator.SerialNumber, simulator.HWID, simulator.IP) = ("SN1", "HW1", "127.0.0.1");
+            context.CurrentSimulatorInfo = simulator;
         }
 
         public void Dispose() => Environment.SetEnvironmentVariable("SOCRATES_STORE", null);
@@ -191,6 +200,55 @@ namespace Program.Tests
                 (a.eventContinue, a.eventError, a.storeInteropResultsIn) = (FsmEvent.GetFsmEvent("Login"), FsmEvent.GetFsmEvent("Error"), new FsmObject("Popup"));
             }, "Login", "Error");
             Assert.Equal("Login", logout.Fsm.ActiveStateName);
+        }
+
+        // Job 4: an exercise begun with the school server (the login's scheduled exercise, its session begun), driven until
+        // the speed-limit infraction is raised and ended as the exercise FSM ends it, sends in its end request the results
+        // the program kept (EventHistoryLogger): the exercise's statistics, its infraction and its events; the mark is 0.
+        [Fact]
+        public void TheEndOfAScheduledExerciseSendsItsStatisticsInfractionAndEvents()
+        {
+            Write("Students/333.xml", "<LoginResponse><scheduledExercise><ExerciseConfig><ExerciseID>E1</ExerciseID><SessionID>S9</SessionID>" +
+                "<Scenario>2</Scenario><VehicleType>RIGID_TRUCK</VehicleType><TrafficIntensity>0.00</TrafficIntensity></ExerciseConfig>" +
+                "</scheduledExercise><exercises><Course id='C1'><Exercise id='E1' type='1' calification='-1'/></Course></exercises></LoginResponse>");
+            DiContainer scene = ExerciseRunTests.StartExercise(login: booted =>
+            {
+                Booted(booted);
+                Assert.Equal("Exercise", Login("333").Fsm.ActiveStateName);
+                Assert.Equal("Drive", Run<BeginExerciseAction>(a =>
+                {
+                    (a.EventContinue, a.EventError, a.StoreInteropResultsIn) = (FsmEvent.GetFsmEvent("Drive"), FsmEvent.GetFsmEvent("Error"), new FsmObject());
+                }, "Drive", "Error").Fsm.ActiveStateName);
+            });
+            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
+            Player.Run(60);
+            VehiclePhysics.VehicleBase truck = scene.Resolve<IVehicleService>().MainVehicle.Dynamics.VehicleBase;
+            for (int i = 0; i < 60; i++)
+            {
+                truck.cachedRigidbody.velocity = truck.cachedTransform.forward * 25f; // 90 km/h, above the truck's 60
+                Player.Run(1);
+            }
+
+            PlayMakerFSM fsm = ExerciseRunTests.ExerciseFsm(scene);
+            scene.Inject(fsm.Fsm.GetState("Menu").AddAction<EndExerciseAction>(a =>
+            {
+                (a.EventContinue, a.EventError) = (FsmEvent.GetFsmEvent("Results"), FsmEvent.GetFsmEvent("Error"));
+                (a.storeInteropResultsIn, a.ExerciseResult) = (new FsmObject(), new FsmObject { Value = scene.Resolve<EventHistoryLogger>() });
+            }));
+            fsm.Fsm.GetState("Menu").AddTransition("Results", "Results");
+            fsm.Fsm.AddState("Results");
+            fsm.SendEvent("End");
+            Player.Run(60 * 5 + 32);
+            Assert.Equal("Results", fsm.Fsm.ActiveStateName);
+            UnityEngine.Object.DestroyImmediate(fsm.gameObject);
+
+            XElement results = XElement.Load(Path.Combine(store, "Sessions", context.GetVariableValue<string>("SessionID") + ".xml"))
+                .Element("SessionEndRequestMessage").Element("ExerciseResults");
+            Assert.Equal(context.CurrentExerciseStatistics["DISTANCE_TRAVELED"], (string)results.Element("DistanceTraveled"));
+            Assert.Equal(context.CurrentExerciseStatistics["DRIVING_TIME"], (string)results.Element("DrivingTime"));
+            Assert.Equal(((int)InfractionId.SpeedLimit).ToString(), (string)Assert.Single(results.Element("infractions").Elements()).Attribute("Id"));
+            Assert.Contains(results.Element("events").Elements(), e => (string)e.Attribute("Id") == Events.VehicleSpawned.ToString());
+            Assert.Equal("0", context.GetVariableValue<string>("ExerciseCalification"));
         }
 
         // An end the server cannot match to a begun session (here one already ended) is refused with its popup.

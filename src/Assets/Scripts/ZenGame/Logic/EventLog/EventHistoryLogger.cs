@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using TellaDor.Services;
+using TellaDor.Services.Interop;
+using TellaDor.Services.TrainingManager;
 using TellaDor.Services.Infraction;
 using TellaDor.Services.EnvironmentService;
 using UnityEngine;
@@ -12,7 +15,7 @@ namespace TellaDor.EventLog
 {
 
 	[DisallowMultipleComponent]
-	public class EventHistoryLogger : MonoBehaviour, IDisposable
+	public class EventHistoryLogger : MonoBehaviour, IDisposable, IExerciseResult, IFinalizeInExercise
 	{
 		[Inject] IInfractionService infractionService;
 		[Inject] ILocalizationService localization;
@@ -24,6 +27,9 @@ namespace TellaDor.EventLog
 		[Inject] IOrchestrator orchestrator;
 		[Inject] SMKTimeManager jaltalorTimeManager;
 		[InjectOptional] IPassengersService passengersService;
+		[Inject] IContextService context;
+		[InjectOptional] ITrainingManagerGlobalService tmGlobalService;
+		[Inject] ITrainingManagerSceneService tmSceneService;
 
 		IVehicle query;
 
@@ -40,6 +46,20 @@ namespace TellaDor.EventLog
 
 		IBreakdownController breakdownController;
 
+		// The exercise's results, as the end of the session reports them to the school server (EndExerciseAction).
+		public Dictionary<string, string> Statistics => context.CurrentExerciseStatistics;
+		public List<EventHistory> Events => eventHistoryLog.Concat(breakdownHistoryLog).ToList();
+		public List<InfractionHistoryLog> Infractions => infractionHistoryLog.Cast<InfractionHistoryLog>().ToList();
+		public List<string> Goals { get; } = new List<string>();
+
+		// The goals reached, taken at the exercise's end (the Training Manager clears them when the scene finalizes; the
+		// editor has no runtime goals).
+		public void FinalizeInExercise()
+		{
+			if (ObjectUtil.IsNotNull(tmGlobalService))
+				Goals.AddRange(tmGlobalService.GetObjectives().Select(tmSceneService.GetObjective).Where(goal => goal.Accomplished()).Select(goal => goal.Name));
+		}
+
 		[Inject]
 		private void Init()
 		{
@@ -54,6 +74,7 @@ namespace TellaDor.EventLog
 			
 			orchestratorEventFactory = new OrchestratorEventFactory(localization, orchestrator, jaltalorTimeManager);
 			orchestratorEventFactory.OnEvent += OnEvent;
+			orchestrator.SubscribeFinalizeInExercise(this);
 		}
 
 		private void OnVehicleReady()
