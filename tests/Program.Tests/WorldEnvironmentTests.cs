@@ -1,4 +1,5 @@
 using AwesomeTechnologies.VegetationStudio;
+using TellaDor.Configuration;
 using TellaDor.Services;
 using TellaDor.Services.EnvironmentService;
 using UnityEngine;
@@ -13,23 +14,33 @@ namespace Program.Tests
 {
     public class WorldEnvironmentTests
     {
-        // Job (environment in the exercise): the exercise's SUNNY LOW sets the clear-sky preset (a sunny sky has no
-        // intensity) and dry grip; the instructor's heavy rain at night with strong wind sets the Enviro preset and the
-        // hour, makes the asphalt wet and blows on the vehicle; heavy snow makes it icy and covers the vegetation, whose
-        // density and distances are the scenario's (Scenery/VegetationSetting).
+        // Job (environment in the exercise): the exercise's rain at the parameter database's middle intensity is moderate
+        // rain (its Enviro preset) and makes the asphalt wet; the instructor's sunny sky takes no intensity (the clear-sky
+        // preset) and dries it; his heavy rain at night with strong wind sets the Enviro preset and the hour, makes the
+        // asphalt wet and blows on the vehicle; heavy snow makes it icy and covers the vegetation, whose density and
+        // distances are the scenario's (Scenery/VegetationSetting).
         [Fact]
         public void WeatherDaytimeAndWindSetTheSkyTheGripAndTheWind()
         {
-            DiContainer scene = ExerciseRunTests.StartExercise();
+            DiContainer scene = ExerciseRunTests.StartExercise(menu: project =>
+            {
+                var parameters = project.Resolve<IContextService>().OriginalExerciseParameteres;
+                parameters["WEATHER_TYPE"] = "RAINY";
+                parameters["WEATHER_INTENSITY"] = project.Resolve<IConfiguration>().OriginalSimParametersDB.GetParamByID("WEATHER_INTENSITY").Values[1].Value;
+            });
             var environment = scene.Resolve<IEnvironmentService>();
             scene.Resolve<TellaDor.Signals.SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
             Player.Run(60);
             GroundMaterial asphalt = Object.FindObjectOfType<ExtendedGroundMaterialManager>().GroundMaterials[0];
-            Assert.Equal("Clear Sky", EnviroSky.instance.Weather.currentActiveWeatherPreset.Name);
-            Assert.Equal(TIntensity.NONE, environment.EnvironmentConfig.CurrentIntensity);
-            Assert.Equal(1f, asphalt.grip);
+            Assert.Equal(("Light Rain", TIntensity.MODERATE), (EnviroSky.instance.Weather.currentActiveWeatherPreset.Name, environment.EnvironmentConfig.CurrentIntensity));
+            Assert.Equal(0.7f, asphalt.grip, 3);
             var vegetation = VegetationStudioManager.Instance.VegetationSystemList[0].VegetationSettings;
             Assert.Equal((0.5f, 0.7f, 300f), (vegetation.TreeDensity, vegetation.GrassDensity, vegetation.AdditionalTreeMeshDistance));
+
+            environment.SetModifier(TWeather.SUNNY);
+            Player.Run(10);
+            Assert.Equal(("Clear Sky", TIntensity.NONE), (EnviroSky.instance.Weather.currentActiveWeatherPreset.Name, environment.EnvironmentConfig.CurrentIntensity));
+            Assert.Equal(1f, asphalt.grip);
 
             environment.SetModifier(TWeather.RAINY);
             environment.SetIntensity(TIntensity.HIGH);
