@@ -74,8 +74,9 @@ namespace Program.Tests
 
         // Job: every vehicle of the database drives. Begun behind the licence check and spawned, it has the TransformSync
         // the vehicle service sends the PI to mirror it, the README's keys start its engine and engage first gear, the
-        // left blinker sounds, the instructor's breakdown button (199) breaks it and 198 repairs it (thrown on the board's
-        // controller, whose map is the Net controller's), and 30 seconds of the exercise log no exception.
+        // left blinker sounds, the wipers sound from a tap of 8 (the keyboard latches it) to the next, the instructor's
+        // breakdown button (199) breaks it and 198 repairs it (thrown on the board's controller, whose map is the Net
+        // controller's), and 30 seconds of the exercise log no exception.
         [Theory]
         [InlineData("RIGID_TRUCK")]
         [InlineData("URBAN_BUS")]
@@ -107,6 +108,10 @@ namespace Program.Tests
                 Tap(KeyCode.Z);
                 Player.Run(10);
                 Assert.True(AkSoundEngine.IsPlaying("Indicadores_On", vehicle.Model3D));
+                Tap(KeyCode.Alpha8);
+                Assert.True(AkSoundEngine.IsPlaying("Wiper_Washer_On", vehicle.Model3D));
+                Tap(KeyCode.Alpha8);
+                Assert.False(AkSoundEngine.IsPlaying("Wiper_Washer_On", vehicle.Model3D));
 
                 var board = ProjectContext.Instance.Container.Resolve<FalseEventsControllerForRewired>();
                 board.ThrowsAction(199);
