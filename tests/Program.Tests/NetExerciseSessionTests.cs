@@ -17,12 +17,15 @@ namespace Program.Tests
         // connects, goes through the client ready steps, receives the exercise (NetExerciseConfigurationPlugin), loads its
         // scene to the end and mirrors the simulator's vehicle (VEHICLE_INFO: the server's objects copied on the PI; the model's
         // TransformSync carries it to the spawn point). Each instance builds its own vehicle, whose pieces on the other are
-        // copies without authority: while the simulator's truck is driven, the PI asks for telemetry and presses a button,
-        // neither instance logs an exception.
-        [Fact]
-        public void InstructorStationJoinsTheSimulatorsExercise()
+        // copies without authority: while the simulator's truck, bus or snowplow is driven, the PI asks for telemetry and
+        // presses a button, neither instance logs an exception.
+        [Theory]
+        [InlineData("RIGID_TRUCK")]
+        [InlineData("URBAN_BUS")]
+        [InlineData("SNOWPLOW_WEDGE")]
+        public void InstructorStationJoinsTheSimulatorsExercise(string vehicleType)
         {
-            DiContainer scene = ExerciseRunTests.StartExercise();
+            DiContainer scene = ExerciseRunTests.StartExercise(vehicleType);
             var exceptions = new List<string>();
             Application.LogCallback log = (condition, stack, type) => { if (type == LogType.Exception) exceptions.Add(condition + " " + stack.Split('\n')[0].Trim()); };
             Application.logMessageReceived += log;
@@ -31,7 +34,7 @@ namespace Program.Tests
             try
             {
                 string ready = NetInstructorProcess.Wait(answers);
-                Assert.Equal("ready True RIGID_TRUCK", ready);
+                Assert.Equal("ready True " + vehicleType, ready);
 
                 Transform spawnPoint = scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform;
                 spawnPoint.position = new Vector3(5, 0, 20);
@@ -39,7 +42,7 @@ namespace Program.Tests
                 NetInstructorProcess.Wait(answers, 240);
                 var model = scene.Resolve<IVehicleService>().MainVehicle.Model3D;
                 pi.StandardInput.WriteLine("vehicle");
-                Assert.Equal("RIGID_TRUCK " + model.name + " " + spawnPoint.position, NetInstructorProcess.Wait(answers));
+                Assert.Equal(vehicleType + " " + model.name + " " + spawnPoint.position, NetInstructorProcess.Wait(answers));
 
                 foreach (KeyCode key in new[] { KeyCode.K, KeyCode.T })
                 {
