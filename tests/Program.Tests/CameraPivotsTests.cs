@@ -58,7 +58,7 @@ namespace Program.Tests
             DiContainer scene = PassengersBoardingTests.BusExercise(out _);
             var cameras = scene.Resolve<IAWSCameraService>();
             var exceptions = new List<string>();
-            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception && stack.Contains("Camera")) exceptions.Add(text); }; // thrown through the camera code
+            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text + " " + stack.Split('\n')[0].Trim()); };
             Application.logMessageReceived += log;
             var views = new List<string>();
             var places = new HashSet<Vector3>();
