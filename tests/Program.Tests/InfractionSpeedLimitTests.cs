@@ -15,7 +15,7 @@ namespace Program.Tests
 {
     public class InfractionSpeedLimitTests
     {
-        // Job (infractions in the exercise): the truck driven above its speed limit (60 km/h) commits the speed-limit
+        // Job (infractions in the exercise): the truck driven by the keys above its speed limit (60 km/h) commits the speed-limit
         // infraction, raised once with its text key from the results database; it reaches the HUD's infractions bar (by
         // the bus), takes the exercise's 4 points for it off the licence's 12 (as a TM exercise sets them), and is
         // counted in the exercise's statistics.
@@ -28,7 +28,9 @@ namespace Program.Tests
                 exercise.TotalLicensePoints = 12;
                 exercise.Infractions = new List<TMInfraction> { new TMInfraction(((int)InfractionId.SpeedLimit).ToString(), 4) };
             });
-            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
+            Transform spawnPoint = scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform;
+            spawnPoint.rotation = Quaternion.Euler(0, 180, 0); // away from the stop line
+            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(spawnPoint);
             scene.Resolve<IGUIService>().ChangeScreen("InGameScreen");
             Player.Run(60);
             var infractions = scene.Resolve<IInfractionService>();
@@ -36,11 +38,14 @@ namespace Program.Tests
             infractions.SubscribeAnyInfraction(raised.Add);
             VehiclePhysics.VehicleBase truck = scene.Resolve<IVehicleService>().MainVehicle.Dynamics.VehicleBase;
 
-            for (int i = 0; i < 60; i++)
-            {
-                truck.cachedRigidbody.velocity = truck.cachedTransform.forward * 25f; // 90 km/h
-                Player.Run(1);
-            }
+            InputDriveTests.DriveOff();
+            Player.Run(60 * 14);
+            InputDriveTests.Press(KeyCode.C);
+            InputDriveTests.Tap(KeyCode.E);
+            InputDriveTests.Press(KeyCode.C, false);
+            Player.Run(60 * 20);
+            InputDriveTests.Press(KeyCode.UpArrow, false);
+            Assert.InRange(truck.speed * 3.6f, 65f, 80f);
 
             InfractionEventData speeding = Assert.Single(raised);
             Assert.Equal((InfractionId.SpeedLimit, "Infraction_SpeedLimit"), (speeding.Id, speeding.LocutionKey));

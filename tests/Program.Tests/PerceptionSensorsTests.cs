@@ -27,10 +27,9 @@ namespace Program.Tests
             scene.Resolve<IInfractionService>().SubscribeAnyInfraction(raised.Add);
             VehiclePhysics.VehicleBase truck = scene.Resolve<IVehicleService>().MainVehicle.Dynamics.VehicleBase;
 
-            for (int i = 0; i < 60; i++)
+            for (int i = 0; i < 180; i++)
             {
                 truck.cachedRigidbody.velocity = Vector3.forward * 8f;
-                truck.cachedTransform.position += Vector3.forward * 0.4f;
                 Player.Run(1);
             }
 

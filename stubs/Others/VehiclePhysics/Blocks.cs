@@ -1,4 +1,5 @@
-// Stand-in for Vehicle Physics Pro (VehiclePhysics): the drivetrain blocks (engine, clutch, gearbox, differential, retarder) as settings holders.
+// Stand-in for Vehicle Physics Pro (VehiclePhysics): the drivetrain blocks (engine, clutch, gearbox, differential, retarder),
+// the brakes and the steering as settings holders.
 namespace VehiclePhysics
 {
     public class Engine
@@ -83,6 +84,14 @@ namespace VehiclePhysics
         {
             public float maxBrakeTorque = 3000f;
             public float handbrakeTorque = 2000f;
+        }
+    }
+
+    public class Steering
+    {
+        public class Settings
+        {
+            public float maxSteerAngle = 35f;
         }
     }
 

@@ -1,5 +1,6 @@
-// Stand-in for Vehicle Physics Pro (VehiclePhysics): the vehicle controllers. No physics engine: they hold the settings the
-// project sets and each step fill the data bus (engine state, rpm, torque, gear, speed, assists) from the inputs on the bus.
+// Stand-in for Vehicle Physics Pro (VehiclePhysics): the vehicle controllers. They hold the settings the project sets, each
+// step fill the data bus (engine state, rpm, torque, gear, speed, assists) from the inputs on the bus and drive the body:
+// no tyres, suspension or contacts, the wheels roll without slipping on flat ground.
 using System;
 using UnityEngine;
 
@@ -19,6 +20,7 @@ namespace VehiclePhysics
         public Differential.Settings differential = new Differential.Settings();
         public Retarder.Settings retarder = new Retarder.Settings();
         public Brakes.Settings brakes = new Brakes.Settings();
+        public Steering.Settings steering = new Steering.Settings();
         public AidSettings antiLock = new AidSettings();
         public AidSettings antiSpin = new AidSettings();
         public AidSettings stabilityControl = new AidSettings();
@@ -30,6 +32,7 @@ namespace VehiclePhysics
         bool engineWorking;
         bool engineStalled;
         int lastKey = -1;
+        float driveForce;
 
         public VPVehicleController()
         {
@@ -61,6 +64,7 @@ namespace VehiclePhysics
             ((Gearbox)GetInternalObject(typeof(Gearbox))).settings = gearbox;
             ((Differential)GetInternalObject(typeof(Differential))).settings = differential;
             ((Retarder)GetInternalObject(typeof(Retarder))).settings = retarder;
+            if (cachedRigidbody != null) cachedRigidbody.constraint = Drive;
             SpinWheels(Time.fixedDeltaTime);
             FillDataBus();
         }
@@ -74,8 +78,15 @@ namespace VehiclePhysics
             float throttle = Mathf01(input[InputData.Throttle] / 10000f);
             float brake = Mathf01(input[InputData.Brake] / 10000f);
             float clutchPedal = Mathf01(input[InputData.Clutch] / 10000f);
-            // The service brakes' torque at each wheel, as VPP's wheel state reports it for the step.
-            foreach (WheelState w in wheelState) w.brakeTorque = brake * brakes.maxBrakeTorque;
+            float handbrake = Mathf01(input[InputData.Handbrake] / 10000f);
+            // The service brakes' torque at each wheel, and the hand brake's at the wheels behind the first axle, as VPP's
+            // wheel state reports it for the step; the first axle steers.
+            for (int i = 0; i < wheelState.Length; i++)
+            {
+                bool front = i < wheelState.Length / Math.Max(1, GetAxleCount());
+                wheelState[i].brakeTorque = brake * brakes.maxBrakeTorque + (front ? 0f : handbrake * brakes.handbrakeTorque);
+                wheelState[i].steerAngle = front ? input[InputData.Steer] / 10000f * steering.maxSteerAngle : 0f;
+            }
 
             // Gear and automatic mode.
             int gear;
@@ -126,19 +137,21 @@ namespace VehiclePhysics
                 engineStalled = true;
             }
 
-            float rpm = 0f, torque = 0f;
+            float rpm = 0f, torque = 0f, ratio = 0f;
             if (engineWorking)
             {
                 float freeRpm = engine.idleRpm + (engine.maxRpm - engine.idleRpm) * throttle;
                 rpm = freeRpm;
                 if (gear != 0 && clutchEngaged)
                 {
-                    float ratio = gear > 0 ? gearbox.forwardGearRatios[gear - 1] : gearbox.reverseGearRatios[-gear - 1];
+                    ratio = (gear > 0 ? gearbox.forwardGearRatios[gear - 1] : -gearbox.reverseGearRatios[-gear - 1]) * differential.gearRatio;
                     float wheelRpm = Math.Abs(speed) / Math.Max(0.01f, wheelRadius) * 60f / (2f * (float)Math.PI);
-                    rpm = Math.Max(engine.idleRpm, Math.Min(engine.maxRpm, wheelRpm * ratio * differential.gearRatio));
+                    rpm = Math.Max(engine.idleRpm, Math.Min(engine.maxRpm, wheelRpm * Math.Abs(ratio)));
                 }
                 torque = ((Engine)GetInternalObject(typeof(Engine))).FullThrottleTorque(rpm) * throttle;
             }
+            // The engine's torque through the engaged gear and the differential pushes the vehicle at the wheels.
+            driveForce = torque * ratio / Math.Max(0.01f, wheelRadius);
             float powerKw = torque * rpm * 2f * (float)Math.PI / 60f / 1000f;
 
             vehicleValues[VehicleData.Speed] = (int)(speed * 1000f);
@@ -159,6 +172,25 @@ namespace VehiclePhysics
             vehicleValues[VehicleData.AsrEngaged] = antiSpin.enabled && throttle > 0.8f && Math.Abs(speed) < 3f && gear != 0 ? 1 : 0;
             vehicleValues[VehicleData.EscEngaged] = 0;
             vehicleValues[VehicleData.TcsEngaged] = tractionControl.enabled && vehicleValues[VehicleData.AsrEngaged] == 1 ? 1 : 0;
+        }
+
+        // The wheels on the ground, before the body moves in the physics step: the drive force and the wheels' brake
+        // torques change the forward speed the step's forces left (the brakes down to a standstill, where they hold the
+        // vehicle); the body turns about its origin as a bicycle would on the steered first axle, and keeps no sideways or
+        // vertical speed, nor any turn but its heading's.
+        void Drive(float dt)
+        {
+            Rigidbody rb = cachedRigidbody;
+            if (!isActiveAndEnabled || wheelState.Length == 0) return;
+            float mass = Math.Max(1f, rb.mass);
+            float braking = 0f;
+            foreach (WheelState w in wheelState) braking += w.brakeTorque;
+            float v = Vector3.Dot(rb.velocity, cachedTransform.forward) + driveForce / mass * dt;
+            float stop = braking / Math.Max(0.01f, wheelRadius) / mass * dt;
+            speed = Math.Abs(v) <= stop ? 0f : v - Math.Sign(v) * stop;
+            rb.velocity = cachedTransform.forward * speed;
+            float wheelbase = GetWheelLocalPosition(wheelState[0].wheelCol).z - GetWheelLocalPosition(wheelState[wheelState.Length - 1].wheelCol).z;
+            rb.angularVelocity = wheelbase > 0f ? cachedTransform.up * (speed * Mathf.Tan(wheelState[0].steerAngle * Mathf.Deg2Rad) / wheelbase) : Vector3.zero;
         }
 
         // The wheels roll with the vehicle's speed.

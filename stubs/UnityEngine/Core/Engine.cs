@@ -49,6 +49,7 @@ namespace UnityEngine.StandIn
                 {
                     foreach (MonoBehaviour mb in Snapshot())
                         if (mb.started && mb.isActiveAndEnabled) Messages.Invoke(mb, "FixedUpdate");
+                    Rigidbody.Step(Time.fixedDeltaTime);
                     Physics.StepTriggers();
                     Coroutines.Resume(Coroutines.Phase.Fixed);
                 }

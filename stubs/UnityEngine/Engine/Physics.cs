@@ -1,6 +1,6 @@
-// Stand-in for Unity (UnityEngine): physics. No simulation runs; bodies hold what is set on them, and the queries
-// (Raycast, Linecast, BoxCastAll...) test rays against the colliders that exist, with their shapes in world space;
-// triggers get their enter/stay/exit messages from the boxes around the shapes.
+// Stand-in for Unity (UnityEngine): physics. Each fixed step the bodies move by their velocities (no gravity, contacts or
+// joints: no ground would hold a body up); the queries (Raycast, Linecast, BoxCastAll...) test rays against the colliders
+// that exist, with their shapes in world space; triggers get their enter/stay/exit messages from the boxes around the shapes.
 using System;
 using System.Collections.Generic;
 
@@ -83,10 +83,35 @@ namespace UnityEngine
         public PhysicMaterialCombine bounceCombine { get; set; }
     }
 
-    // A body: holds its state; forces change the velocities at once, as one fixed step (Time.fixedDeltaTime) would.
+    // A body: holds its state; forces change the velocities at once, as one fixed step (Time.fixedDeltaTime) would, and
+    // each fixed step a body that is not kinematic moves and turns by its velocities.
     public class Rigidbody : Component
     {
+        private static readonly List<Rigidbody> all = new List<Rigidbody>();
         private Vector3? inertiaSet;
+
+        public Rigidbody() { lock (all) all.Add(this); }
+
+        // What holds the body, as the solver's contacts would: called each fixed step, with the step's forces in the
+        // velocities, before the body moves (VPP's wheels on the ground set it).
+        internal Action<float> constraint;
+
+        internal static void Step(float dt)
+        {
+            List<Rigidbody> moving;
+            lock (all)
+            {
+                all.RemoveAll(b => b.gameObject == null);
+                moving = all.FindAll(b => !b.isKinematic && b.gameObject.activeInHierarchy);
+            }
+            foreach (Rigidbody b in moving)
+            {
+                b.constraint?.Invoke(dt);
+                b.transform.position += b.velocity * dt;
+                Vector3 w = b.angularVelocity;
+                if (w != Vector3.zero) b.transform.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w.normalized) * b.transform.rotation;
+            }
+        }
 
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
