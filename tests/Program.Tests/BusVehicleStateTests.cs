@@ -41,6 +41,7 @@ namespace Program.Tests
             Assert.StartsWith("Timestamp;PosX;PosY;PosZ;Speed", lines[0]);
             var es = new System.Globalization.CultureInfo("es-ES");
             string[] before = lines[lines.Length - 2].Split(';'), last = lines.Last().Split(';');
+            Assert.True(float.Parse(last[3], es) > float.Parse(before[3], es), $"PosZ {before[3]} then {last[3]}");
             Assert.True(float.Parse(last[4], es) > float.Parse(before[4], es), $"Speed {before[4]} then {last[4]}");
 
             Player.Run(60); // the needles settle on the coasting truck's speed and rpm

@@ -6,6 +6,7 @@ namespace TellaDor.Services.Bus
 {
     public class VehicleInputWriter : IBusWriter
     {
+        IUserVehicle mainVehicle;
         IVehicleInput mainVehicleInput;
         IVehicleInput[] trailersInput;
         IDataBusService bus;
@@ -21,6 +22,7 @@ namespace TellaDor.Services.Bus
         {
             this.bus = bus;
             this.inputService = inputService;
+            mainVehicle = vehicleService.MainVehicle;
             mainVehicleInput = vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IVehicleInput>();
             trailersInput = vehicleService.Trailers.Select(t => t.Dynamics.GetInteriorComponent<IVehicleInput>()).ToArray();
             vehicleBrakes = vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IVehicleBrakes>();
@@ -34,6 +36,7 @@ namespace TellaDor.Services.Bus
             bus.Write(DataBusKey.Retarder, vehicleBrakes.RetarderLevel());
             bus.Write(DataBusKey.ClutchPedal, mainVehicleInput.ClutchPedal());
             bus.Write(DataBusKey.IgnitionKey, mainVehicleInput.KeyState());
+            bus.Write(DataBusKey.UserPosition, mainVehicle.Transform.position);
 
             bool isBraking = trailersInput.Length != 0;
             for (int i = 0; i < trailersInput.Length; i++)
