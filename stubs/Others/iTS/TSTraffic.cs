@@ -1,6 +1,7 @@
 // Stand-in for the iTS traffic system (TS*): a traffic car's AI and navigation. The navigation holds the lane/waypoint state
 // and the path of lanes to follow; the AI drives the car along it kinematically each physics step (no wheel physics):
-// toward the next waypoint at up to the lane's and the car's top speed, through connectors into the next lanes.
+// toward the next waypoint at up to the lane's and the car's top speed, through connectors into the next lanes; at the end of a
+// lane with no way on it asks to be respawned (ForcedRespawn).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -207,6 +208,8 @@ public class TSTrafficAI : MonoBehaviour
             if (!navigation.NextWaypoint())
             {
                 CarSpeed = 0f;
+                // At the end of a lane with no way on, the car is to be respawned (its spawner parks it).
+                ForcedRespawn = !navigation.travelingOnConector && navigation.lanes[navigation.currentLane].connectors.Length == 0;
                 break;
             }
         }

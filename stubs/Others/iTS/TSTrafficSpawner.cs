@@ -1,5 +1,6 @@
 // Stand-in for the iTS traffic system (TS*): the spawner base that keeps the pool of traffic cars (their AI, transform,
-// position and whether they are parked far away) and the traffic volumes; the project's spawner derives from it.
+// position and whether they are parked far away), keeps amount of them placed on the lanes, and the traffic volumes; the
+// project's spawner derives from it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -69,17 +70,83 @@ public class TSTrafficSpawner : MonoBehaviour
         addedCars.Clear();
     }
 
-    // Each frame: the placed cars within reach of the spawner (it follows the player) are shown; those beyond it are parked far away.
+    // Each frame: while fewer than amount cars are placed, parked cars are placed again (PlaceCar); then the placed cars within
+    // reach of the spawner (it follows the player) are shown, and those beyond it, beyond amount (the last first) or to be
+    // respawned (ForcedRespawn) are parked far away.
     protected virtual void Update()
     {
         if (!initialized || trafficCars == null) return;
         myPosition = transform.position;
+        int placed = 0;
         for (int i = 0; i < trafficCars.Length; i++)
+            if (trafficCars[i] != null && !trafficCarsFarIndexes[i]) placed++;
+        for (int i = 0; i < trafficCars.Length && placed < amount; i++)
+            if (trafficCars[i] != null && trafficCarsFarIndexes[i] && PlaceCar(i)) placed++;
+        for (int i = trafficCars.Length - 1; i >= 0; i--)
         {
             if (trafficCars[i] == null || trafficCarsFarIndexes[i]) continue;
-            if ((trafficCarsTransform[i].position - myPosition).sqrMagnitude > maxDistanceSQRMax) RemoveCar(i);
+            if (placed > amount || trafficCars[i].ForcedRespawn || (trafficCarsTransform[i].position - myPosition).sqrMagnitude > maxDistanceSQRMax)
+            {
+                RemoveCar(i);
+                placed--;
+            }
             else if (!trafficCars[i].gameObject.activeSelf) trafficCars[i].gameObject.SetActive(true);
         }
+    }
+
+    // Places a parked car at a free point (FreePoint) of a lane that takes its kind, searched from a random lane and point:
+    // the car drives on from there. False when no lane has one.
+    protected bool PlaceCar(int carIndex)
+    {
+        TSTrafficAI car = trafficCars[carIndex];
+        TSNavigation navigator = car.GetComponent<TSNavigation>();
+        int firstLane = Random.Range(0, manager.lanes.Length);
+        for (int l = 0; l < manager.lanes.Length; l++)
+        {
+            int laneIndex = (firstLane + l) % manager.lanes.Length;
+            TSLaneInfo lane = manager.lanes[laneIndex];
+            if ((lane.vehicleType & car.myVehicleType) == 0 || lane.points.Length < 2) continue;
+            int firstPoint = Random.Range(0, lane.points.Length - 1);
+            for (int p = 0; p < lane.points.Length - 1; p++)
+            {
+                int point = (firstPoint + p) % (lane.points.Length - 1);
+                if (!FreePoint(lane, point, navigator.CarOcupationLenght)) continue;
+                if (currentVolume != -1) trafficVolumes[currentVolume].carsOnThisSection.Add(car);
+                navigator.Initialize();
+                navigator.lanes = manager.lanes;
+                navigator.currentLane = navigator.lastLane = navigator.lastLaneIndex = laneIndex;
+                navigator.waypoints = navigator.lastWaypoints = lane.points;
+                navigator.currentWaypoint = point + 1;
+                navigator.travelingOnConector = navigator.wasTravelingOnConnector = false;
+                navigator.lastSelectedConnector = null;
+                navigator.currentMaxSpeed = Mathf.Min(lane.maxSpeed, car.MaxCarSpeed);
+                navigator.AddNextTrackToPath();
+                navigator.AddOcupiedLane(laneIndex);
+                car.transform.position = lane.points[point].point + globalPointOffset + Vector3.up * respawnAltitude;
+                car.transform.rotation = Quaternion.LookRotation(lane.points[point + 1].point - lane.points[point].point);
+                car.Initialize();
+                car.Enable(true);
+                trafficCarsFarIndexes[carIndex] = false;
+                _totalFarCars--;
+                return true;
+            }
+        }
+        return false;
+    }
+
+    // A point where a car may appear: within reach, outside the not-spawning radius, in a traffic volume with room, with the
+    // car's occupation length of lane ahead of it and no placed car nearer than that length.
+    bool FreePoint(TSLaneInfo lane, int point, float length)
+    {
+        Vector3 position = lane.points[point].point + globalPointOffset;
+        float distance = (position - myPosition).magnitude;
+        if (distance < initialNotSpawningRadius || distance > maxDistance || !CheckTrafficVolume(out currentVolume, position)) return false;
+        float room = 0f;
+        for (int p = point; p < lane.points.Length && room < length; p++) room += lane.points[p].distanceToNextPoint;
+        if (room < length) return false;
+        for (int i = 0; i < trafficCars.Length; i++)
+            if (trafficCars[i] != null && !trafficCarsFarIndexes[i] && (trafficCarsTransform[i].position - position).sqrMagnitude < length * length) return false;
+        return true;
     }
 
     // Sets the spawner up and places the first cars.

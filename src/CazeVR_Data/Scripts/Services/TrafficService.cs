@@ -1524,7 +1524,7 @@ namespace TellaDor.Services
                 {
                     var values = _configuration.OriginalSimParametersDB.GetParamByID("SCENARIO").Values.First(x => x.Value.Equals(scenary));
 
-                    _trafficSpawner.Amount = values.HasTraffic.Equals("1") ? Mathf.RoundToInt(_trafficSpawner.Amount * TrafficIntensity) : 0;
+                    _trafficSpawner.Amount = values.HasTraffic.Equals("1") ? Mathf.RoundToInt(_trafficSpawner.totalAmountOfCars * TrafficIntensity) : 0;
                 }
             }
         }
