@@ -8,6 +8,7 @@ namespace VehiclePhysics
 {
     public class VPVehicleController : VehicleBase
     {
+        [Serializable]
         public class Axle
         {
             public VPWheelCollider leftWheel;
