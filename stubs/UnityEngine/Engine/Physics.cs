@@ -1,6 +1,7 @@
-// Stand-in for Unity (UnityEngine): physics. Each fixed step the bodies move by their velocities (no gravity, contacts or
-// joints: no ground would hold a body up); the queries (Raycast, Linecast, BoxCastAll...) test rays against the colliders
-// that exist, with their shapes in world space; triggers get their enter/stay/exit messages from the boxes around the shapes.
+// Stand-in for Unity (UnityEngine): physics. Each fixed step the bodies move by their velocities (no gravity or contacts:
+// no ground would hold a body up), then a joint with locked linear motion holds its body at its anchor; the queries
+// (Raycast, Linecast, BoxCastAll...) test rays against the colliders that exist, with their shapes in world space;
+// triggers get their enter/stay/exit messages from the boxes around the shapes.
 using System;
 using System.Collections.Generic;
 
@@ -111,6 +112,7 @@ namespace UnityEngine
                 Vector3 w = b.angularVelocity;
                 if (w != Vector3.zero) b.transform.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w.normalized) * b.transform.rotation;
             }
+            ConfigurableJoint.Hold(moving, dt);
         }
 
         public float mass { get; set; } = 1f;
@@ -644,6 +646,7 @@ namespace UnityEngine
         }
     }
 
+    [RequireComponent(typeof(Rigidbody))]
     public class Joint : Component
     {
         public Rigidbody connectedBody { get; set; }
@@ -666,6 +669,45 @@ namespace UnityEngine
         public ConfigurableJointMotion angularXMotion { get; set; } = ConfigurableJointMotion.Free;
         public ConfigurableJointMotion angularYMotion { get; set; } = ConfigurableJointMotion.Free;
         public ConfigurableJointMotion angularZMotion { get; set; } = ConfigurableJointMotion.Free;
+
+        private static readonly List<ConfigurableJoint> all = new List<ConfigurableJoint>();
+
+        public ConfigurableJoint() { lock (all) all.Add(this); }
+
+        // After the bodies moved: a joint whose linear motion is locked brings its body's anchor onto the connected body's
+        // anchor. Free to turn about its up axis, the body first turns about its centre (that of its colliders' boxes, as
+        // Unity's centre of mass comes from its colliders) so that the way from the centre to the anchor points, seen from
+        // above, at the anchor's new place: it trails, as a trailer on its kingpin. The velocities take what the joint moved.
+        internal static void Hold(List<Rigidbody> moving, float dt)
+        {
+            List<ConfigurableJoint> joints;
+            lock (all) { all.RemoveAll(j => j.gameObject == null); joints = new List<ConfigurableJoint>(all); }
+            foreach (ConfigurableJoint j in joints)
+            {
+                Rigidbody body = j.GetComponent<Rigidbody>();
+                if (j.connectedBody == null || !moving.Contains(body) || j.xMotion != ConfigurableJointMotion.Locked
+                    || j.yMotion != ConfigurableJointMotion.Locked || j.zMotion != ConfigurableJointMotion.Locked) continue;
+                Transform t = body.transform;
+                Vector3 target = j.connectedBody.transform.TransformPoint(j.connectedAnchor);
+                if (j.angularYMotion == ConfigurableJointMotion.Free)
+                {
+                    Vector3 centre = Vector3.zero;
+                    int n = 0;
+                    foreach (Collider c in Collider.Live())
+                        if (c.attachedRigidbody == body) { centre += c.bounds.center; n++; }
+                    centre = n > 0 ? centre / n : t.position;
+                    Vector3 from = t.TransformPoint(j.anchor) - centre, to = target - centre;
+                    float yaw = Vector3.SignedAngle(new Vector3(from.x, 0f, from.z), new Vector3(to.x, 0f, to.z), Vector3.up);
+                    Quaternion turn = Quaternion.AngleAxis(yaw, Vector3.up);
+                    body.angularVelocity += Vector3.up * (yaw * Mathf.Deg2Rad / dt);
+                    t.rotation = turn * t.rotation;
+                    t.position = centre + turn * (t.position - centre);
+                }
+                Vector3 shift = target - t.TransformPoint(j.anchor);
+                body.velocity += shift / dt;
+                t.position += shift;
+            }
+        }
     }
 
     // Scene queries over the colliders that exist.
