@@ -45,8 +45,8 @@ namespace TellaDor.Vehicles
 			if (frontJoint == null || hitch == null) return;
 
 			var frontPhysics = frontUserVehicle.Transform;
-			TransformUtils.AddChildAndResetItsLocalPositionAndRotation(vehiclePhysics.transform, frontJoint.transform);
-			TransformUtils.AddChildAndResetItsLocalPositionAndRotation(frontPhysics, hitch.transform);
+			frontJoint.transform.SetParent(vehiclePhysics.transform, false); // the pieces keep their places on their vehicles
+			hitch.transform.SetParent(frontPhysics, false);
 
 			Vector3 kingpinLocal = frontJoint.transform.localPosition;
 			Vector3 hitchLocal = hitch.transform.localPosition;

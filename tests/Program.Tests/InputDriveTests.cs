@@ -134,15 +134,17 @@ namespace Program.Tests
                 if (vehicleType == "MERCEDES_ACTROS_TRAILER")
                 {
                     // Driven off and turned with the keys, the tractor pulls its semitrailer, whose kingpin stays on the
-                    // tractor's hitch; the semitrailer turns after it, less far, rolling on its own wheels at its speed.
+                    // tractor's hitch behind its cab; the semitrailer turns after it, less far, rolling on its own wheels at its speed.
                     var coupling = scene.Resolve<IVehicleService>().Trailers[0].Transform.GetComponent<ConfigurableJoint>();
                     Transform trailer = coupling.transform, tractor = coupling.connectedBody.transform;
+                    float start = trailer.position.z;
+                    Assert.Equal(-6f, tractor.InverseTransformPoint(trailer.position).z, 3);
                     Press(KeyCode.C, false);
                     Player.Run(120);
                     Press(KeyCode.LeftArrow);
                     Player.Run(90);
                     float tractorTurn = Mathf.DeltaAngle(0f, tractor.eulerAngles.y), trailerTurn = Mathf.DeltaAngle(0f, trailer.eulerAngles.y);
-                    Assert.True(tractorTurn < trailerTurn && trailerTurn < -1f && trailer.position.z > 2f, $"{tractorTurn}, {trailerTurn}, {trailer.position}");
+                    Assert.True(tractorTurn < trailerTurn && trailerTurn < -1f && trailer.position.z > start + 2f, $"{tractorTurn}, {trailerTurn}, {trailer.position}");
                     Assert.Equal(0f, Vector3.Distance(trailer.TransformPoint(coupling.anchor), tractor.TransformPoint(coupling.connectedAnchor)), 3);
                     var trailerVpp = trailer.GetComponent<VPVehicleController>();
                     Assert.True(trailerVpp.speed > 1f && trailerVpp.wheelState[0].wheelCol.transform.IsChildOf(trailer), $"{trailerVpp.speed} m/s");

@@ -177,8 +177,8 @@ namespace VehiclePhysics
 
         // The wheels on the ground, before the body moves in the physics step: the drive force and the wheels' brake
         // torques change the forward speed the step's forces left (the brakes down to a standstill, where they hold the
-        // vehicle); the body turns about its origin as a bicycle would on the steered first axle, and keeps no sideways or
-        // vertical speed, nor any turn but its heading's.
+        // vehicle); the body turns as a bicycle would on the steered first axle, about its last axle, which slides no
+        // sideways, and keeps no other sideways or vertical speed, nor any turn but its heading's.
         void Drive(float dt)
         {
             Rigidbody rb = cachedRigidbody;
@@ -189,9 +189,10 @@ namespace VehiclePhysics
             float v = Vector3.Dot(rb.velocity, cachedTransform.forward) + driveForce / mass * dt;
             float stop = braking / Math.Max(0.01f, wheelRadius) / mass * dt;
             speed = Math.Abs(v) <= stop ? 0f : v - Math.Sign(v) * stop;
-            rb.velocity = cachedTransform.forward * speed;
-            float wheelbase = GetWheelLocalPosition(wheelState[0].wheelCol).z - GetWheelLocalPosition(wheelState[wheelState.Length - 1].wheelCol).z;
+            float rear = GetWheelLocalPosition(wheelState[wheelState.Length - 1].wheelCol).z;
+            float wheelbase = GetWheelLocalPosition(wheelState[0].wheelCol).z - rear;
             rb.angularVelocity = wheelbase > 0f ? cachedTransform.up * (speed * Mathf.Tan(wheelState[0].steerAngle * Mathf.Deg2Rad) / wheelbase) : Vector3.zero;
+            rb.velocity = cachedTransform.forward * speed + Vector3.Cross(rb.angularVelocity, -rear * cachedTransform.forward);
         }
 
         // The wheels roll with the vehicle's speed.
