@@ -16,9 +16,10 @@ namespace Program.Tests
         // Job 2: beside the simulator's running exercise, the instructor station (a second program instance in Instructor mode)
         // connects, goes through the client ready steps, receives the exercise (NetExerciseConfigurationPlugin), loads its
         // scene to the end and mirrors the simulator's vehicle (VEHICLE_INFO: the server's objects copied on the PI; the model's
-        // TransformSync carries it to the spawn point). Each instance builds its own vehicle, whose pieces on the other are
-        // copies without authority: while the simulator's truck, bus or snowplow is driven, the PI asks for telemetry and
-        // presses a button, neither instance logs an exception.
+        // TransformSync carries it to the spawn point; the PI copies every object the
+        // simulator spawns, the bus's pooled passengers from the bundle too). Each instance builds its own vehicle, whose pieces
+        // on the other are copies without authority: while the simulator's truck, bus or snowplow is driven, the PI asks
+        // for telemetry and presses a button, neither instance logs an exception.
         [Theory]
         [InlineData("RIGID_TRUCK")]
         [InlineData("URBAN_BUS")]

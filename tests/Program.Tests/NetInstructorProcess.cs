@@ -20,7 +20,7 @@ namespace Program.Tests
     // The instructor station as a second program instance: `dotnet Program.Tests.dll pi` boots the PI product as the start
     // does and does what its FSM does (Instructor mode as SetSimulatorModeAction, StartNetAction to the simulator on this
     // machine, the simulation scene); it then runs the commands read on stdin and answers on stdout (`exceptions`: those logged
-    // since the boot, whose own are the README's).
+    // since the boot, whose own are the README's, and the server's objects it failed to copy).
     public static class NetInstructorProcess
     {
         public static int Main(string[] args)
@@ -34,7 +34,7 @@ namespace Program.Tests
 
             DiContainer project = StartTests.Boot(data);
             var exceptions = new List<string>();
-            Application.logMessageReceived += (condition, stack, type) => { if (type == LogType.Exception) exceptions.Add(condition + " " + stack.Split('\n')[0].Trim()); };
+            Application.logMessageReceived += (condition, stack, type) => { if (type == LogType.Exception || condition.StartsWith("Failed to spawn")) exceptions.Add(condition + " " + stack.Split('\n')[0].Trim()); };
             project.Resolve<ISimulatorModes>().Mode = Mode.Instructor;
             var net = project.Resolve<INetworkService>();
             net.SetSimulationAddress("127.0.0.1", "7777");

@@ -14,7 +14,8 @@ namespace UnityEngine
 
     // The asset bundles of Unity's build cannot be read here: a file that exists loads as a bundle known by its file
     // name, whose manifest lists no bundle; an empty file holds no asset, else it is a JSON table of its prefabs by name
-    // (asked with or without ".prefab"), each in the prefab form of PrefabFile; a missing file fails (null, with Unity's error in the log), as in Unity.
+    // (asked by name or asset path, with or without ".prefab", the same object each time), each in the prefab form of PrefabFile;
+    // a missing file fails (null, with Unity's error in the log), as in Unity.
     public class AssetBundle : Object
     {
         private string file;
@@ -34,12 +35,12 @@ namespace UnityEngine
 
         public Object LoadAsset(string name)
         {
-            if (loaded.TryGetValue(name, out Object asset)) return asset;
+            name = name.Substring(name.LastIndexOf('/') + 1);
             string text = file == null ? "" : File.ReadAllText(file);
             if (text.Trim().Length == 0) return null;
             foreach (var p in System.Text.Json.JsonDocument.Parse(text).RootElement.EnumerateObject())
                 if (string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase) || string.Equals(p.Name + ".prefab", name, StringComparison.OrdinalIgnoreCase))
-                    return loaded[name] = PrefabFile.Read(p.Value, Resources.Placeholder(p.Name));
+                    return loaded.TryGetValue(p.Name, out Object asset) ? asset : loaded[p.Name] = PrefabFile.Read(p.Value, Resources.Placeholder(p.Name));
             return null;
         }
         public Object[] LoadAllAssets() => new Object[0];
