@@ -16,14 +16,15 @@ namespace Program.Tests
         // Job 2: beside the simulator's running exercise, the instructor station (a second program instance in Instructor mode)
         // connects, goes through the client ready steps, receives the exercise (NetExerciseConfigurationPlugin), loads its
         // scene to the end and mirrors the simulator's vehicle (VEHICLE_INFO: the server's objects copied on the PI; the model's
-        // TransformSync carries it to the spawn point; the PI copies every object the
+        // TransformSync carries it to the spawn point, and the Actros's semitrailer with it; the PI copies every object the
         // simulator spawns, the bus's pooled passengers from the bundle too). Each instance builds its own vehicle, whose pieces
-        // on the other are copies without authority: while the simulator's truck, bus or snowplow is driven, the PI asks
+        // on the other are copies without authority: while the simulator's truck, bus, snowplow or Actros is driven, the PI asks
         // for telemetry and presses a button, neither instance logs an exception.
         [Theory]
         [InlineData("RIGID_TRUCK")]
         [InlineData("URBAN_BUS")]
         [InlineData("SNOWPLOW_WEDGE")]
+        [InlineData("MERCEDES_ACTROS_TRAILER")]
         public void InstructorStationJoinsTheSimulatorsExercise(string vehicleType)
         {
             DiContainer scene = ExerciseRunTests.StartExercise(vehicleType);
@@ -44,6 +45,11 @@ namespace Program.Tests
                 var model = scene.Resolve<IVehicleService>().MainVehicle.Model3D;
                 pi.StandardInput.WriteLine("vehicle");
                 Assert.Equal(vehicleType + " " + model.name + " " + spawnPoint.position, NetInstructorProcess.Wait(answers));
+                if (vehicleType == "MERCEDES_ACTROS_TRAILER")
+                {
+                    pi.StandardInput.WriteLine("trailer");
+                    Assert.Equal("trailer " + scene.Resolve<IVehicleService>().Trailers[0].Model3D.transform.position, NetInstructorProcess.Wait(answers));
+                }
 
                 foreach (KeyCode key in new[] { KeyCode.K, KeyCode.T })
                 {

@@ -74,6 +74,8 @@ namespace Program.Tests
                         Say("exceptions" + string.Concat(exceptions.Distinct().Select(e => " | " + e)));
                     if (command == "light")
                         Say("light " + UnityEngine.Object.FindObjectOfType<LogicTrafficLight>().LightOn());
+                    if (command == "trailer") // the copy of the simulator's semitrailer (the PI's own pieces are its authority)
+                        Say("trailer " + UnityEngine.Object.FindObjectsOfType<TransformSync>().FirstOrDefault(s => s.name.StartsWith("TrailerModel") && !s.hasAuthority)?.transform.position);
                     if (command == "vehicle")
                         Say(vehicles.RemoteMotorVehicle == null ? "no vehicle" : vehicles.RemoteStaticInfo.MenuKey + " " + vehicles.RemoteMotorVehicle.GraphicVehicle.name + " " + vehicles.RemoteMotorVehicle.GraphicVehicle.transform.position);
                 }
