@@ -6,7 +6,6 @@ using TellaDor.PlayMaker.Actions;
 using TellaDor.Services;
 using TellaDor.Signals;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using VehicleDynamics;
 using Xunit;
@@ -17,8 +16,8 @@ namespace Program.Tests
     public class ExerciseRunTests
     {
         // What the product's FSMs do after a passed licence check, on the program as the start boots it: the login leaves the
-        // free practice and the school server's session id in the context (the product's first template, the default parameters), the menu starts the network
-        // (StartNetAction) and loads the simulation scene for the exercise (build index 1); the frames run until its
+        // free practice and the school server's session id in the context (the product's first template, the default parameters), the menu's FSM sets the
+        // network's online scene (SetOcclusionScene) and starts the network (StartNetAction), whose host loads it; the frames run until its
         // orchestrator has loaded the exercise; booted and menu, if given, do on the project what is done after the boot and
         // what the menus do before the load (screens, parameters); login, if given, is another login's path instead of the
         // free practice. The simulation scene's container.
@@ -37,9 +36,10 @@ namespace Program.Tests
                 context.ValidateParameters(parameters);
                 context.SetVariableValue("SessionID", "S1");
             }
-            project.Resolve<INetworkService>().StartNetwork();
             menu?.Invoke(project);
-            SceneManager.LoadScene(1, LoadSceneMode.Single);
+            var network = project.Resolve<INetworkService>();
+            network.SetSimulationScene("SimulationScene");
+            network.StartNetwork();
             Player.Run(2);
             DiContainer scene = Object.FindObjectsOfType<SceneContext>().Single().Container;
             for (int i = 0; i < 900 && !scene.Resolve<IOrchestrator>().OrchestratorReady; i++) Player.Run(1);
