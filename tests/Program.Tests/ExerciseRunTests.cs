@@ -16,8 +16,9 @@ namespace Program.Tests
     public class ExerciseRunTests
     {
         // What the product's FSMs do after a passed licence check, on the program as the start boots it: the login leaves the
-        // free practice and the school server's session id in the context (the product's first template, the default parameters), the menu's FSM sets the
-        // network's online scene (SetOcclusionScene) and starts the network (StartNetAction), whose host loads it; the frames run until its
+        // free practice and the school server's session id in the context (the product's first template, the default parameters), the menu's FSM starts the
+        // session clock (SMKTimeManager.InitializeExercise), sets the network's online scene (SetOcclusionScene) and starts the
+        // network (StartNetAction), whose host loads it; the frames run until its
         // orchestrator has loaded the exercise; booted and menu, if given, do on the project what is done after the boot and
         // what the menus do before the load (screens, parameters); login, if given, is another login's path instead of the
         // free practice. The simulation scene's container.
@@ -37,6 +38,7 @@ namespace Program.Tests
                 context.SetVariableValue("SessionID", "S1");
             }
             menu?.Invoke(project);
+            project.Resolve<SMKTimeManager>().InitializeExercise();
             var network = project.Resolve<INetworkService>();
             network.SetSimulationScene("SimulationScene");
             network.StartNetwork();

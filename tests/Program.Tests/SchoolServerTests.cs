@@ -246,8 +246,15 @@ namespace Program.Tests
                 .Element("SessionEndRequestMessage").Element("ExerciseResults");
             Assert.Equal(context.CurrentExerciseStatistics["DISTANCE_TRAVELED"], (string)results.Element("DistanceTraveled"));
             Assert.Equal(context.CurrentExerciseStatistics["DRIVING_TIME"], (string)results.Element("DrivingTime"));
-            Assert.Equal(((int)InfractionId.SpeedLimit).ToString(), (string)Assert.Single(results.Element("infractions").Elements()).Attribute("Id"));
-            Assert.Contains(results.Element("events").Elements(), e => (string)e.Attribute("Id") == Events.VehicleSpawned.ToString());
+            float Value(XElement e, string name) => float.Parse((string)e.Element(name) ?? (string)e.Attribute(name), System.Globalization.CultureInfo.InvariantCulture);
+            Assert.Equal(Value(results, "DistanceTraveled") / (Value(results, "DrivingTime") / 60f), Value(results, "Speed"), 0.01f); // km/h: km over minutes
+            Assert.InRange(Value(results, "Speed"), 1f, 90f);
+            XElement infraction = Assert.Single(results.Element("infractions").Elements());
+            Assert.Equal(((int)InfractionId.SpeedLimit).ToString(), (string)infraction.Attribute("Id"));
+            XElement spawned = results.Element("events").Elements().Single(e => (string)e.Attribute("Id") == Events.VehicleSpawned.ToString());
+            // Stamped with the session time left (SESSION_TIME, 1800 s when the server gives none), the infraction after the spawn.
+            Assert.All(results.Element("events").Elements().Append(infraction), e => Assert.InRange(Value(e, "Time"), 1790f, 1800f));
+            Assert.True(Value(infraction, "Time") < Value(spawned, "Time"));
             Assert.Equal("0", context.GetVariableValue<string>("ExerciseCalification"));
         }
 
