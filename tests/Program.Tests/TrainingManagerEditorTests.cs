@@ -6,6 +6,7 @@ using TellaDor.Services.TrainingManager;
 using TrainingManager;
 using TrainingManager.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -28,8 +29,10 @@ namespace Program.Tests
         // Job 1 (editor), from the TM start, through the menu view's buttons and fields as the host's clicks and typing reach
         // them: on a new exercise the wizard's Next with an empty title stays on its first page and shows the required-fields
         // popup; the title and description typed there, a preview image chosen from the file panel (shown on the page), the
-        // parameters, duration, a locution and a goal are saved (.tm, .loc, the image in the exercise's images, .zip), then,
-        // after another new one, reopened from the file panel with all of these back and the wizard on its next page.
+        // vehicle clicked on the next page's toggles, duration, a locution and a goal are saved (.tm, .loc, the image in the
+        // exercise's images, .zip), then, after another new one (back on the page's default vehicle), reopened from the file
+        // panel with all of these back and the wizard on its next page; saved and reopened again, it keeps its vehicle.
+        // The wizard's close shows its popup.
         [Fact]
         public void ExerciseCreatedInTheEditorIsSavedAndReopened()
         {
@@ -61,7 +64,11 @@ namespace Program.Tests
             Assert.False(page.PreviewImagePlaceholder.activeSelf);
             next.onClick.Invoke();
             Assert.False(page.gameObject.activeSelf);
-            tm.AddExerciseParam("VEHICLE_TYPE", "URBAN_BUS", false);
+            Toggle actros = dialog.transform.Find("VehiclePage/Vehicle/VehicleOptions/MERCEDES_ACTROS_TRAILER").GetComponent<Toggle>();
+            Toggle rigid = dialog.transform.Find("VehiclePage/Vehicle/VehicleOptions/RIGID_TRUCK").GetComponent<Toggle>();
+            actros.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+            actros.GetComponent<ExerciseToggle>().OnPointerClick();
+            Assert.False(rigid.isOn);
             dialog.transform.Find("TimePage/15min").GetComponent<Toggle>().isOn = true;
             dialog.LocutionAlias.text = "loc_hello";
             dialog.LocutionText.text = "Hola";
@@ -76,16 +83,23 @@ namespace Program.Tests
             Assert.True(File.Exists(Path.Combine(tm.ExercisePath, "images/preview.png")));
 
             menu.CreateExerciseTemplate();
+            Assert.Equal((true, false, "RIGID_TRUCK"), (rigid.isOn, actros.isOn, tm.GetExerciseParam("VEHICLE_TYPE")));
             SFB.StandaloneFileBrowser.Answer = new[] { path };
             dialog.OpenFileList(0);
 
             Assert.Equal(("Parking", "Park between the cones", 900), (page.TitleInputField.text, page.DescriptionInputField.text, tm.Exercise.ExerciseTime));
             Assert.Equal(4, page.PreviewImage.sprite.texture.width);
-            Assert.Equal("URBAN_BUS", tm.Exercise.Parameters.Single(p => p.key == "VEHICLE_TYPE").value);
+            Assert.Equal(new[] { "MERCEDES_ACTROS_TRAILER" }, tm.Exercise.Parameters.Single(p => p.key == "VEHICLE_TYPE").values);
+            Assert.True(actros.isOn);
             Assert.Equal("Hola", tm.GetLocution("loc_hello").Text);
             TMGoal goal = Assert.Single(tm.DataSources.SelectedGoals);
             Assert.Equal(("goal_park", 2, "Aparca entre los conos"), (goal.Alias, goal.Repetitions, goal.Text));
             Assert.False(dialog.transform.Find("StartPage").gameObject.activeSelf);
+            menu.SaveExerciseTemplate();
+            dialog.OpenFileList(0);
+            Assert.Equal(new[] { "MERCEDES_ACTROS_TRAILER" }, tm.Exercise.Parameters.Single(p => p.key == "VEHICLE_TYPE").values);
+            dialog.WizardPagesController.ShowClosePopup();
+            Assert.True(dialog.transform.Find("ClosePopup").gameObject.activeSelf);
             Directory.Delete(Path.GetFullPath(Path.Combine(Application.dataPath, "../..")), true);
         }
     }

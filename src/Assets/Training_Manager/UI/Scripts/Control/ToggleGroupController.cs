@@ -136,7 +136,7 @@ namespace TrainingManager.UI
                 exerciseToggle.ToggleGroupController = this;
                 exerciseToggle.ParamName = paramValue;
 
-                var optionText = toggle.GetComponentInChildren<TextMeshProUGUI>();
+                var optionText = toggle.GetComponentInChildren<TextMeshProUGUI>(true);
 
                 optionText.text = _localizationService.Get(originalValue.Title);
 
