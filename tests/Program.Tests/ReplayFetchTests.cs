@@ -4,6 +4,7 @@ using System.Linq;
 using TellaDor;
 using TellaDor.Services;
 using TellaDor.Services.RemoteFile;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
@@ -14,10 +15,11 @@ namespace Program.Tests
     {
         // After a recorded exercise, the instructor station (PI product) boots from its own build copy; its FSM joins the
         // simulator heard at 127.0.0.1 (SetSimulationAddress), whose replay folder this machine shares as \\127.0.0.1\Telemetry
-        // (a folder link beside the program, as Windows shares the simulator's folder). The PI's project container.
-        internal static DiContainer BootInstructorStation()
+        // (a folder link beside the program, as Windows shares the simulator's folder). The PI's project container; where
+        // the recorded vehicle's graphics stopped (ReplayRecordTests.Record).
+        internal static DiContainer BootInstructorStation(string vehicleType, out Vector3[] stopped)
         {
-            ReplayRecordTests.Record();
+            ReplayRecordTests.Record(vehicleType, out stopped);
             const string share = @"\\127.0.0.1\Telemetry";
             if (Directory.Exists(share)) Directory.Delete(share);
             Directory.CreateSymbolicLink(share, Path.GetFullPath("Temp"));
@@ -32,16 +34,16 @@ namespace Program.Tests
 
         // The PI's replay list: the simulator's folder index is rewritten, its sessions listed, and the chosen one's
         // replay and telemetry copied into the PI's Temp, where Replay mode reads them.
-        internal static DiContainer Fetch()
+        internal static DiContainer Fetch(string vehicleType, out Vector3[] stopped)
         {
-            DiContainer pi = BootInstructorStation();
+            DiContainer pi = BootInstructorStation(vehicleType, out stopped);
             var remote = pi.Resolve<IRemoteFileService>();
             string ip = pi.Resolve<IContextService>().GetVariableValue<string>("Remote_IP");
             bool listed = false;
             remote.ReloadRemoteFolderInfo(ip, () => listed = true);
             for (int i = 0; i < 60 && !listed; i++) Player.Run(1);
             SessionInfo session = remote.GetAllRemoteReplays(ip).Single(s => s.SessionID == "S1");
-            Assert.Equal("RIGID_TRUCK", session.Vehicle);
+            Assert.Equal(vehicleType, session.Vehicle);
             remote.DownloadRemoteReplay(ip, session.SessionID);
             return pi;
         }
@@ -50,7 +52,7 @@ namespace Program.Tests
         [Fact]
         public void InstructorStationListsAndDownloadsTheSimulatorsReplay()
         {
-            var context = Fetch().Resolve<IContextService>();
+            var context = Fetch("RIGID_TRUCK", out _).Resolve<IContextService>();
 
             Assert.Equal("127.0.0.1", context.GetVariableValue<string>("Remote_IP"));
             string replay = context.GetVariableValue<string>("ReplayFilePath");

@@ -20,12 +20,15 @@ namespace Program.Tests
     {
         // Job (play back): on the PI, with the fetched session as ReplayFilePath, the FSM sets Replay mode
         // (SetSimulatorModeAction), loads the simulation scene and shows the replay screen. The replay service has read
-        // the file and spawned its objects; the screen's play moves the truck frame by frame, pause holds it, a release
-        // of the slider seeks; the telemetry is the file's; the replay plays to its end.
-        [Fact]
-        public void FetchedReplayPlaysPausesSeeksToItsEnd()
+        // the file and spawned its objects, the user vehicles' graphics among them (the Actros's: the tractor's and the
+        // semitrailer's); the screen's play moves them frame by frame, pause holds them, a release of the slider seeks;
+        // the telemetry is the file's; the replay plays to its end, where they stand as they stopped in the recording.
+        [Theory]
+        [InlineData("RIGID_TRUCK")]
+        [InlineData("MERCEDES_ACTROS_TRAILER")]
+        public void FetchedReplayPlaysPausesSeeksToItsEnd(string vehicleType)
         {
-            DiContainer pi = ReplayFetchTests.Fetch();
+            DiContainer pi = ReplayFetchTests.Fetch(vehicleType, out Vector3[] stopped);
             var fsm = new GameObject("PIReplay").AddComponent<PlayMakerFSM>();
             fsm.Fsm.AddState("Replay").AddAction<SetSimulatorModeAction>(a => a.modeSelected = Mode.Replay);
             fsm.gameObject.AddComponent<FsmInjector>();
@@ -40,23 +43,24 @@ namespace Program.Tests
             Player.Run(1);
             var replay = scene.Resolve<ISceneReplayService>();
             var bar = Object.FindObjectOfType<HDES_Replay>();
-            Transform truck = Object.FindObjectsOfType<RegistrableIdentity>().Single(r => r.GUID == "TruckModel").transform;
             Assert.Equal("IP 127.0.0.1", Object.FindObjectOfType<HDES_Replay_GeneralPanel>().IPText.text);
-            Assert.Equal(new[] { truck.gameObject }, replay.GraphicVehicles); // the service recorder's list of user vehicles
+            // the service recorder's list of user vehicles
+            Assert.Equal(new[] { "TruckModel", "TrailerModel" }.Take(stopped.Length), replay.GraphicVehicles.Select(g => g.GetComponent<RegistrableIdentity>().GUID));
+            Vector3[] Graphics() => replay.GraphicVehicles.Select(g => g.transform.position).ToArray();
 
-            bar.slider.value = 0.3f; // the truck drove in the second quarter of the session
+            bar.slider.value = 0.3f; // the vehicle drove in the second quarter of the session
             bar.playButton.onClick.Invoke();
             Player.Run(10);
-            float z = truck.position.z;
+            Vector3[] at = Graphics();
             Player.Run(10);
-            Assert.True(truck.position.z > z);
+            Assert.All(Graphics().Zip(at), p => Assert.True(p.First.z > p.Second.z, $"{p}"));
             bar.pauseButton.onClick.Invoke();
-            z = truck.position.z;
+            at = Graphics();
             Player.Run(30);
-            Assert.Equal(z, truck.position.z);
+            Assert.Equal(at, Graphics());
             bar.slider.value = 0f;
             bar.slider.OnPointerUp(new PointerEventData(EventSystem.current));
-            Assert.True(truck.position.z < z);
+            Assert.All(Graphics().Zip(at), p => Assert.True(p.First.z < p.Second.z, $"{p}"));
             Assert.Equal(20f, scene.Resolve<ITelemetryService>().GetValue(TelemetryId.MotorWTem));
 
             bar.slider.value = 0.9f;
@@ -65,6 +69,7 @@ namespace Program.Tests
             Assert.True(replay.CurrentReplayIndex >= replay.LastReplayIndex);
             Player.Run(60);
             Assert.True(bar.playButton.gameObject.activeSelf);
+            Assert.Equal(stopped, Graphics());
         }
     }
 }

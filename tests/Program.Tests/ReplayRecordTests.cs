@@ -14,18 +14,30 @@ namespace Program.Tests
 {
     public class ReplayRecordTests
     {
-        // The simulator's exercise behind the licence check (ExerciseRunTests.StartExercise, session S1): the truck spawns,
-        // drives 10 m along z and the exercise FSM ends it. The scene's container.
-        internal static DiContainer Record()
+        // The simulator's exercise behind the licence check (ExerciseRunTests.StartExercise, session S1) with the vehicle
+        // given: it spawns, drives off with the keys, brakes to a stop and the exercise FSM ends it. The scene's container;
+        // where the user vehicles' graphics (Model3D) stood at the end.
+        internal static DiContainer Record(string vehicleType, out Vector3[] stopped)
         {
             foreach (string old in Directory.GetFiles(".", "*_S1.smk*", SearchOption.AllDirectories)) File.Delete(old);
-            DiContainer scene = ExerciseRunTests.StartExercise();
-            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
-            Player.Run(120);
-            Transform truck = scene.Resolve<IVehicleService>().MainVehicle.Transform;
-            for (int i = 0; i < 100; i++, Player.Run(1)) truck.position += new Vector3(0, 0, 0.1f);
-            ExerciseRunTests.ExerciseFsm(scene).SendEvent("End");
-            Player.Run(60 * 5 + 30);
+            DiContainer scene = ExerciseRunTests.StartExercise(vehicleType);
+            InputDriveTests.SpawnTruck(scene);
+            try
+            {
+                InputDriveTests.DriveOff();
+                Player.Run(100);
+                Input.SetKey(KeyCode.UpArrow, false);
+                InputDriveTests.Press(KeyCode.Space);
+                Player.Run(120);
+                stopped = scene.Resolve<IVehicleService>().Select(v => v.Model3D.transform.position).ToArray();
+                ExerciseRunTests.ExerciseFsm(scene).SendEvent("End");
+                Player.Run(60 * 5 + 30);
+            }
+            finally
+            {
+                Input.SetKey(KeyCode.UpArrow, false);
+                Input.SetKey(KeyCode.Space, false);
+            }
             return scene;
         }
 
@@ -35,7 +47,7 @@ namespace Program.Tests
         [Fact]
         public void ExerciseIsRecordedWithItsTelemetryAndStatistics()
         {
-            DiContainer scene = Record();
+            DiContainer scene = Record("RIGID_TRUCK", out _);
 
             Assert.False(File.Exists("Temp/replay_S1.smkr"));
             Assert.True(new ReplayFileManager().ReadTopFileInformationAndClose("Temp/replay_S1.smkrz", out ReplayTopInformation top));
