@@ -12,7 +12,8 @@ namespace Program.Tests
     public class CargoLiquidTests
     {
         // The tanker truck of an exercise with half a load of low viscosity: the body carries the liquid's mass; when the
-        // truck sets off at 15 m/s the liquid surges back, less far once it is made viscous.
+        // truck sets off at 15 m/s the liquid surges back, less far once it is made viscous; driven off with the keys, it
+        // speeds up as the engine's push moves its whole mass, the load counted once.
         [Fact]
         public void TankerLoadWeighsAndSloshesLessWhenViscous()
         {
@@ -46,6 +47,15 @@ namespace Program.Tests
             cargo.SetViscosity(Cargo.ViscosityMode.High);
             float high = SetOff();
             Assert.True(high > 0f && low > high, $"low {low}, high {high}");
+
+            var vpp = (VPVehicleController)vehicles.MainVehicle.Dynamics.VehicleBase;
+            InputDriveTests.DriveOff();
+            Player.Run(180);
+            float speed = vpp.speed;
+            Player.Run(60);
+            Input.SetKey(KeyCode.UpArrow, false);
+            float push = vpp.data.Get(Channel.Vehicle)[VehicleData.EngineTorque] / 1000f * vpp.gearbox.forwardGearRatios[0] * vpp.differential.gearRatio / vpp.wheelRadius;
+            Assert.Equal(push / body.mass, vpp.speed - speed, 2);
         }
     }
 }

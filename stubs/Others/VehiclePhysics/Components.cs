@@ -81,7 +81,7 @@ namespace VehiclePhysics
 
     // Liquid in a tank: the vehicle's body carries its mass; the liquid's centre sloshes off the tank's middle
     // (localPosition) as a damped pendulum pushed by the vehicle's horizontal acceleration, within the tank, damped by
-    // viscosityFactor, and its pull on the tank walls acts on the body there.
+    // viscosityFactor, and the momentum its sloshing takes or gives back acts on the body there.
     public class VPLiquidCargo : VehicleBehaviour
     {
         public float maxCargoMass = 1000f;
@@ -107,14 +107,14 @@ namespace VehiclePhysics
             Transform t = vehicle.cachedTransform;
             Vector3 acceleration = t.InverseTransformDirection(rb.velocity - lastVelocity) / dt;
             Vector3 pull = Stiffness * liquidOffset + viscosityFactor * 0.01f * liquidVelocity;
-            Vector3 a = -acceleration - pull;
+            Vector3 a = -acceleration - pull, was = liquidVelocity;
             a.y = 0f;
             liquidVelocity += a * dt;
             liquidOffset += liquidVelocity * dt;
             // The tank's walls stop the liquid.
             if (Mathf.Abs(liquidOffset.x) > tankerSize.x / 2f) { liquidOffset.x = Mathf.Sign(liquidOffset.x) * tankerSize.x / 2f; liquidVelocity.x = 0f; }
             if (Mathf.Abs(liquidOffset.z) > tankerSize.z / 2f) { liquidOffset.z = Mathf.Sign(liquidOffset.z) * tankerSize.z / 2f; liquidVelocity.z = 0f; }
-            rb.AddForceAtPosition(t.TransformDirection(pull * cargoMass), t.TransformPoint(localPosition + liquidOffset));
+            rb.AddForceAtPosition(t.TransformDirection((was - liquidVelocity) * cargoMass / dt), t.TransformPoint(localPosition + liquidOffset));
             lastVelocity = rb.velocity;
         }
     }

@@ -34,6 +34,7 @@ namespace VehiclePhysics
         bool engineStalled;
         int lastKey = -1;
         float driveForce;
+        Vector3 heading;
 
         public VPVehicleController()
         {
@@ -176,9 +177,10 @@ namespace VehiclePhysics
         }
 
         // The wheels on the ground, before the body moves in the physics step: the drive force and the wheels' brake
-        // torques change the forward speed the step's forces left (the brakes down to a standstill, where they hold the
-        // vehicle); the body turns as a bicycle would on the steered first axle, about its last axle, which slides no
-        // sideways, and keeps no other sideways or vertical speed, nor any turn but its heading's.
+        // torques change the forward speed the step's forces left along the heading the body had before it turned (the
+        // brakes down to a standstill, where they hold the vehicle); the body turns as a bicycle would on the steered first
+        // axle, about its last axle, which slides no sideways, and keeps no other sideways or vertical speed, nor any turn
+        // but its heading's.
         void Drive(float dt)
         {
             Rigidbody rb = cachedRigidbody;
@@ -186,7 +188,8 @@ namespace VehiclePhysics
             float mass = Math.Max(1f, rb.mass);
             float braking = 0f;
             foreach (WheelState w in wheelState) braking += w.brakeTorque;
-            float v = Vector3.Dot(rb.velocity, cachedTransform.forward) + driveForce / mass * dt;
+            float v = Vector3.Dot(rb.velocity, heading) + driveForce / mass * dt;
+            heading = cachedTransform.forward;
             float stop = braking / Math.Max(0.01f, wheelRadius) / mass * dt;
             speed = Math.Abs(v) <= stop ? 0f : v - Math.Sign(v) * stop;
             float rear = GetWheelLocalPosition(wheelState[wheelState.Length - 1].wheelCol).z;
