@@ -18,18 +18,20 @@ namespace Program.Tests
         // scene to the end and mirrors the simulator's vehicle (VEHICLE_INFO: the server's objects copied on the PI; the model's
         // TransformSync carries it to the spawn point, and the Actros's semitrailer with it; the PI copies every object the
         // simulator spawns, the bus's pooled passengers from the bundle too). Each instance builds its own vehicle, whose pieces
-        // on the other are copies without authority: while the simulator's truck, bus, snowplow or Actros is driven, the PI asks
-        // for telemetry and presses a button, neither instance logs an exception.
+        // on the other are copies without authority: while the simulator's truck, bus, snowplow, Actros or tanker is driven, the PI asks
+        // for telemetry and presses a button; the PI's session clock (SMKTimeManager, started as its FSM does) has the simulator's
+        // time left; the simulator ends the exercise with the PI joined; neither instance logs an exception.
         [Theory]
         [InlineData("RIGID_TRUCK")]
         [InlineData("URBAN_BUS")]
         [InlineData("SNOWPLOW_WEDGE")]
         [InlineData("MERCEDES_ACTROS_TRAILER")]
+        [InlineData("TANKER_TRUCK")]
         public void InstructorStationJoinsTheSimulatorsExercise(string vehicleType)
         {
             DiContainer scene = ExerciseRunTests.StartExercise(vehicleType);
             var exceptions = new List<string>();
-            Application.LogCallback log = (condition, stack, type) => { if (type == LogType.Exception) exceptions.Add(condition + " " + stack.Split('\n')[0].Trim()); };
+            Application.LogCallback log = (condition, stack, type) => { if (type == LogType.Exception || condition.StartsWith("Trying to send command")) exceptions.Add(condition + " " + stack.Split('\n')[0].Trim()); };
             Application.logMessageReceived += log;
             var answers = new BlockingCollection<string>();
             var pi = NetInstructorProcess.Start(answers);
@@ -37,6 +39,8 @@ namespace Program.Tests
             {
                 string ready = NetInstructorProcess.Wait(answers);
                 Assert.Equal("ready True " + vehicleType, ready);
+                // The PI's session clock asked the simulator's time left (SESSIONTIME_REQUEST) and counts it down.
+                Assert.InRange(TimeLeft(pi, answers), scene.Resolve<SMKTimeManager>().GetCurrentTime() - 1, scene.Resolve<SMKTimeManager>().GetCurrentTime() + 1);
 
                 Transform spawnPoint = scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform;
                 spawnPoint.position = new Vector3(5, 0, 20);
@@ -62,6 +66,16 @@ namespace Program.Tests
                 Assert.NotNull(NetInstructorProcess.Wait(answers));
                 pi.StandardInput.WriteLine("press " + ButtonInputCode.F2);
                 NetInstructorProcess.Wait(answers, 60);
+
+                // The simulator ends the exercise: the PI acknowledges the closing (PI_LEAVING_SESSION), the simulator finalizes and
+                // destroys the session's objects, the PI's own vehicle too; the PI runs on two seconds of its time without them.
+                Input.SetKey(KeyCode.UpArrow, false);
+                PlayMakerFSM fsm = ExerciseRunTests.ExerciseFsm(scene);
+                fsm.SendEvent("End");
+                for (int i = 0; i < 1200 && fsm.Fsm.ActiveStateName != "Menu"; i++) NetInstructorProcess.Wait(answers, 1);
+                Assert.Equal("Menu", fsm.Fsm.ActiveStateName);
+                Object.DestroyImmediate(fsm.gameObject);
+                for (float end = TimeLeft(pi, answers); TimeLeft(pi, answers) > end - 2;) { }
                 pi.StandardInput.WriteLine("exceptions");
                 Assert.Equal("exceptions", NetInstructorProcess.Wait(answers));
                 Assert.Empty(exceptions);
@@ -73,6 +87,12 @@ namespace Program.Tests
                 pi.StandardInput.WriteLine("quit");
                 pi.WaitForExit(10000);
             }
+        }
+
+        static float TimeLeft(System.Diagnostics.Process pi, BlockingCollection<string> answers)
+        {
+            pi.StandardInput.WriteLine("time");
+            return float.Parse(NetInstructorProcess.Wait(answers).Substring(5), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         // Job 4: the instructor station asks for the live telemetry (PITelemetryService, TELEMETRY_REQUEST); the simulator's

@@ -20,7 +20,7 @@ namespace Program.Tests
     // The instructor station as a second program instance: `dotnet Program.Tests.dll pi` boots the PI product as the start
     // does and does what its FSM does (Instructor mode as SetSimulatorModeAction, StartNetAction to the simulator on this
     // machine, the simulation scene); it then runs the commands read on stdin and answers on stdout (`exceptions`: those logged
-    // since the boot, whose own are the README's, and the server's objects it failed to copy).
+    // since the boot, whose own are the README's, the server's objects it failed to copy and the commands it sent without authority).
     public static class NetInstructorProcess
     {
         public static int Main(string[] args)
@@ -34,7 +34,7 @@ namespace Program.Tests
 
             DiContainer project = StartTests.Boot(data);
             var exceptions = new List<string>();
-            Application.logMessageReceived += (condition, stack, type) => { if (type == LogType.Exception || condition.StartsWith("Failed to spawn")) exceptions.Add(condition + " " + stack.Split('\n')[0].Trim()); };
+            Application.logMessageReceived += (condition, stack, type) => { if (type == LogType.Exception || condition.StartsWith("Failed to spawn") || condition.StartsWith("Trying to send command")) exceptions.Add(condition + " " + stack.Split('\n')[0].Trim()); };
             project.Resolve<ISimulatorModes>().Mode = Mode.Instructor;
             var net = project.Resolve<INetworkService>();
             net.SetSimulationAddress("127.0.0.1", "7777");
@@ -44,6 +44,9 @@ namespace Program.Tests
             DiContainer scene = UnityEngine.Object.FindObjectsOfType<SceneContext>().Single().Container;
             var orchestrator = scene.Resolve<IOrchestrator>();
             for (var clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 60 && !orchestrator.OrchestratorReady;) { Player.Run(1); System.Threading.Thread.Sleep(2); }
+            var sessionTime = project.Resolve<SMKTimeManager>();
+            sessionTime.InitializeExercise();
+            for (var clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 10 && sessionTime.GetCurrentTime() == 0;) { Player.Run(1); System.Threading.Thread.Sleep(2); }
             var context = project.Resolve<IContextService>();
             project.Resolve<INetworkMessageService>().onNetError += error => Say("error " + error);
             scene.Resolve<TellaDor.Services.Infraction.IInfractionService>().SubscribeAnyInfraction(e => Say("infraction " + e.Id + " " + e.LocutionKey));
@@ -70,6 +73,8 @@ namespace Program.Tests
                         component.InitializeComponent(null, descriptor);
                         component.OnPointerClick(null);
                     }
+                    if (command == "time")
+                        Say("time " + sessionTime.GetCurrentTime().ToString(System.Globalization.CultureInfo.InvariantCulture));
                     if (command == "exceptions")
                         Say("exceptions" + string.Concat(exceptions.Distinct().Select(e => " | " + e)));
                     if (command == "light")
@@ -92,7 +97,7 @@ namespace Program.Tests
             var info = new ProcessStartInfo("dotnet", "\"" + typeof(NetInstructorProcess).Assembly.Location + "\" pi")
             { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
             Process process = Process.Start(info);
-            process.OutputDataReceived += (_, e) => { if (e.Data != null && e.Data.StartsWith("[PI] ")) answers.Add(e.Data.Substring(5)); };
+            var diag = new StreamWriter("/tmp/pi35.log") { AutoFlush = true }; process.ErrorDataReceived += (_, e) => { lock (diag) diag.WriteLine("E " + e.Data); }; process.OutputDataReceived += (_, e) => { lock (diag) diag.WriteLine(e.Data); if (e.Data != null && e.Data.StartsWith("[PI] ")) answers.Add(e.Data.Substring(5)); };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
             return process;

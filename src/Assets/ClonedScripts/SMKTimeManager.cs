@@ -92,7 +92,7 @@ public class SMKTimeManager : MonoBehaviour
 
         while (true)
         {
-            _netService.ClientSendMessageToServer(NetMessageType.CLIENT_REQUESTING_SESSION_TIME);
+            _netService.ClientSendMessageToServer(NetMessageType.SESSIONTIME_REQUEST);
 
             yield return waitTime;
         }

@@ -1534,7 +1534,7 @@ namespace TellaDor.Services
         private IEnumerator FindVehicleBehind()
         {
             WaitForSeconds findWait = new WaitForSeconds(1f);
-            while (true)
+            while (_trafficNetworkManager.lanes != null)
             {
                 var laneindex = _playerFinder.laneFound;
                 var pointindex = _playerFinder.pointFound;

@@ -45,7 +45,7 @@ public partial class TransformSync : NetAuthorityBehaviour {
 	}
 
 	void OnDisable() {
-		if (NetService.IsConnected())
+		if (NetService.IsConnected() && hasAuthority)
 			SendUnusedPosition(Time.timeSinceLevelLoad);
 	}
 

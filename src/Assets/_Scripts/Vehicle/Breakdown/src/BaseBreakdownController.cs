@@ -131,7 +131,8 @@ namespace VehicleDynamics.Breakdown
                 b.OnBreakDown -= HandleOnBreakDown;
                 b.Dispose();
             }
-            vehicleService.OnCompletedSpawn -= OnCompletedVehicleSpawned;
+            if (vehicleService != null)
+                vehicleService.OnCompletedSpawn -= OnCompletedVehicleSpawned;
         }
     }
 }

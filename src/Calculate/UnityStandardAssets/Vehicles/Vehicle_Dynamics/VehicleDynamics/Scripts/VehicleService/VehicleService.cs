@@ -235,7 +235,8 @@ namespace VehicleDynamics
 
                 foreach (var sync in vehicleTransformSyncs)
                 {
-                    sync.SendTransforms(timeStamp,respawned > 0);
+                    if (ObjectUtil.IsNotNull(sync))
+                        sync.SendTransforms(timeStamp,respawned > 0);
                 }
 
                 respawned--;
