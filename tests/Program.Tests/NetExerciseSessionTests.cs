@@ -75,7 +75,7 @@ namespace Program.Tests
                 for (int i = 0; i < 1200 && fsm.Fsm.ActiveStateName != "Menu"; i++) NetInstructorProcess.Wait(answers, 1);
                 Assert.Equal("Menu", fsm.Fsm.ActiveStateName);
                 Object.DestroyImmediate(fsm.gameObject);
-                for (float end = TimeLeft(pi, answers); TimeLeft(pi, answers) > end - 2;) { }
+                for (var (end, i) = (TimeLeft(pi, answers), 0); i < 1000 && TimeLeft(pi, answers) > end - 2; i++) { }
                 pi.StandardInput.WriteLine("exceptions");
                 Assert.Equal("exceptions", NetInstructorProcess.Wait(answers));
                 Assert.Empty(exceptions);

@@ -97,7 +97,7 @@ namespace Program.Tests
             var info = new ProcessStartInfo("dotnet", "\"" + typeof(NetInstructorProcess).Assembly.Location + "\" pi")
             { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
             Process process = Process.Start(info);
-            var diag = new StreamWriter("/tmp/pi35.log") { AutoFlush = true }; process.ErrorDataReceived += (_, e) => { lock (diag) diag.WriteLine("E " + e.Data); }; process.OutputDataReceived += (_, e) => { lock (diag) diag.WriteLine(e.Data); if (e.Data != null && e.Data.StartsWith("[PI] ")) answers.Add(e.Data.Substring(5)); };
+            process.OutputDataReceived += (_, e) => { if (e.Data != null && e.Data.StartsWith("[PI] ")) answers.Add(e.Data.Substring(5)); };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
             return process;
