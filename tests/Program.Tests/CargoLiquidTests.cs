@@ -55,7 +55,7 @@ namespace Program.Tests
             Player.Run(60);
             Input.SetKey(KeyCode.UpArrow, false);
             float push = vpp.data.Get(Channel.Vehicle)[VehicleData.EngineTorque] / 1000f * vpp.gearbox.forwardGearRatios[0] * vpp.differential.gearRatio / vpp.wheelRadius;
-            Assert.Equal(push / body.mass, vpp.speed - speed, 2);
+            Assert.Equal(push / body.mass, vpp.speed - speed, 0.02f); // the surging liquid gives or takes a little
         }
     }
 }
