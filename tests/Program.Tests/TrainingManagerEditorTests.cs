@@ -32,7 +32,7 @@ namespace Program.Tests
         // vehicle clicked on the next page's toggles, duration, a locution and a goal are saved (.tm, .loc, the image in the
         // exercise's images, .zip), then, after another new one (back on the page's default vehicle), reopened from the file
         // panel with all of these back and the wizard on its next page; saved and reopened again, it keeps its vehicle.
-        // The wizard's close shows its popup.
+        // The wizard shows one page at a time, the banner naming it; its close shows its popup with a title and a question.
         [Fact]
         public void ExerciseCreatedInTheEditorIsSavedAndReopened()
         {
@@ -43,12 +43,14 @@ namespace Program.Tests
 
             GlobalExerciseParamsController page = dialog.GlobalExerciseParams;
             Button next = dialog.WizardPagesController.NextButton;
+            string Shown() => string.Join(",", dialog.WizardPagesController.Pages.Where(p => p.Enabled).Select(p => p.name))
+                + " " + dialog.transform.Find("Wizard/PageTitle").GetComponent<TMPro.TextMeshProUGUI>().text;
 
             menu.CreateExerciseTemplate();
             menu.ConfigParams(true);
             dialog.WizardPagesController.Activate();
             next.onClick.Invoke();
-            Assert.True(page.gameObject.activeSelf);
+            Assert.Equal("StartPage ", Shown());
             Assert.True(dialog.transform.Find("RequiredFieldsPopup").gameObject.activeSelf);
             page.TitleInputField.text = "Parking";
             page.SetTitle();
@@ -63,12 +65,16 @@ namespace Program.Tests
             Assert.Equal(4, page.PreviewImage.sprite.texture.width);
             Assert.False(page.PreviewImagePlaceholder.activeSelf);
             next.onClick.Invoke();
-            Assert.False(page.gameObject.activeSelf);
+            Assert.Equal("VehiclePage Bienvenido 1/3: Vehículo", Shown());
             Toggle actros = dialog.transform.Find("VehiclePage/Vehicle/VehicleOptions/MERCEDES_ACTROS_TRAILER").GetComponent<Toggle>();
             Toggle rigid = dialog.transform.Find("VehiclePage/Vehicle/VehicleOptions/RIGID_TRUCK").GetComponent<Toggle>();
             actros.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
             actros.GetComponent<ExerciseToggle>().OnPointerClick();
             Assert.False(rigid.isOn);
+            next.onClick.Invoke();
+            Assert.Equal("TimePage Bienvenido 2/3: Duración", Shown());
+            dialog.WizardPagesController.PreviousButton.onClick.Invoke();
+            Assert.Equal("VehiclePage Bienvenido 1/3: Vehículo", Shown());
             dialog.transform.Find("TimePage/15min").GetComponent<Toggle>().isOn = true;
             dialog.LocutionAlias.text = "loc_hello";
             dialog.LocutionText.text = "Hola";
@@ -100,6 +106,8 @@ namespace Program.Tests
             Assert.Equal(new[] { "MERCEDES_ACTROS_TRAILER" }, tm.Exercise.Parameters.Single(p => p.key == "VEHICLE_TYPE").values);
             dialog.WizardPagesController.ShowClosePopup();
             Assert.True(dialog.transform.Find("ClosePopup").gameObject.activeSelf);
+            Assert.Equal(("Salir", "¿Salir del editor? Lo que no se haya guardado se perderá"), (dialog.transform.Find("ClosePopup/CloseTitle").GetComponent<TMPro.TextMeshProUGUI>().text,
+                dialog.transform.Find("ClosePopup/CloseSubtitle").GetComponent<TMPro.TextMeshProUGUI>().text));
             Directory.Delete(Path.GetFullPath(Path.Combine(Application.dataPath, "../..")), true);
         }
     }
