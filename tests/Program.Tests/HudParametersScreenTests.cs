@@ -2,7 +2,10 @@ using System.Linq;
 using TellaDor;
 using TellaDor.HUD;
 using TellaDor.Services;
+using TellaDor.Services.EnvironmentService;
 using UnityEngine;
+using UnityEngine.StandIn;
+using VehicleDynamics;
 using VehicleFactory;
 using Xunit;
 using Zenject;
@@ -11,7 +14,8 @@ namespace Program.Tests
 {
     // Issue job 4 (parameters screen): the free-practice screen has a button for each parameter of the database; a
     // value chosen on one (right arrow) is stored in the screen's component, accepting (SaveParameters, as the accept
-    // button does) puts the parameters in the context, and the exercise that loads next reads it.
+    // button does) puts the parameters in the context, and the exercise that loads next reads it. The arrows reach every
+    // vehicle of the vehicle database (the tanker) and every daytime (dawn, dusk): the exercise spawns the tanker at dusk.
     public class HudParametersScreenTests
     {
         [Fact]
@@ -27,10 +31,23 @@ namespace Program.Tests
                 var wind = buttons.Single(b => b.name == "Param_WIND_INTENSITY");
                 wind.RightArrowClick();
                 Assert.Equal("< LOW >", wind.SelectionValueLabel.text);
+                var vehicle = buttons.Single(b => b.name == "Param_VEHICLE_TYPE");
+                vehicle.LeftArrowClick();
+                Assert.Equal("< TANKER_TRUCK >", vehicle.SelectionValueLabel.text);
+                var daytime = buttons.Single(b => b.name == "Param_DAYTIME");
+                daytime.LeftArrowClick();
+                Assert.Equal("< DAWN >", daytime.SelectionValueLabel.text);
+                daytime.RightArrowClick();
+                daytime.RightArrowClick();
+                Assert.Equal("< DUSK >", daytime.SelectionValueLabel.text);
                 Object.FindObjectOfType<HCOM_CoursesTeachingPlan>().SaveParameters();
             });
 
             Assert.Equal("LOW", scene.Resolve<IVehicleConfigurationParserService>().WindIntesity);
+            scene.Resolve<TellaDor.Signals.SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
+            Player.Run(10);
+            Assert.Equal("TANKER_TRUCK", scene.Resolve<IVehicleService>().StaticInfo.MenuKey);
+            Assert.Equal((EnvironmentParams.TDaytime.DUSK, 19.5f), (scene.Resolve<IEnvironmentService>().EnvironmentConfig.CurrentDaytime, EnviroSky.instance.GameTime.Hours));
         }
     }
 }

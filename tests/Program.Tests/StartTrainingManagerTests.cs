@@ -1,7 +1,12 @@
 using System.IO;
+using HutongGames.PlayMaker;
+using TellaDor.PlayMaker.Actions;
 using TellaDor.Services;
 using TellaDor.Services.TrainingManager;
 using TellaDor.SimulatorModes;
+using TrainingManager;
+using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 
@@ -26,6 +31,35 @@ namespace Program.Tests
             Assert.True(project.Resolve<TrainingManagerEditorGlobalService>().IsServiceReady);
             Assert.True(project.Resolve<GlobalOrchestratorFromList>().AreServiceInitialized);
             Directory.Delete(Path.GetFullPath(Path.Combine(data, "../..")), true);
+        }
+
+        // The TM product's "Load TM Exercise" (ParseExerciseAction) in a PlayMaker state: with an exercise saved in the
+        // editor and put in the TrainingManager folder its menu makes, the state puts the product's template
+        // TM_TestExercise in the context and fires its success event.
+        [Fact]
+        public void LoadTMExerciseStatePutsTheTestTemplateInTheContext()
+        {
+            DiContainer project = TrainingManagerEditorTests.BootTrainingManager();
+            var menu = project.Resolve<TMDialogManager>().GetComponent<TMConfigMenu>();
+            var tm = project.Resolve<TrainingManagerEditorGlobalService>();
+            menu.CreateExerciseTemplate();
+            menu.SaveExerciseTemplate();
+            string saved = Path.Combine("TrainingManager", tm.Exercise.Id + ".tm");
+            File.Copy(Path.Combine(tm.ExercisePath, tm.Exercise.Id + ".tm"), saved);
+            var fsm = new GameObject("TMFSM").AddComponent<PlayMakerFSM>();
+            fsm.Fsm.AddState("Load").AddAction<ParseExerciseAction>(a => a.SuccessEvent = FsmEvent.GetFsmEvent("Loaded"));
+            fsm.Fsm.GetState("Load").AddTransition("Loaded", "Menu");
+            fsm.Fsm.AddState("Menu");
+            fsm.gameObject.AddComponent<FsmInjector>();
+            project.InjectGameObject(fsm.gameObject);
+            Player.Run(2);
+
+            Assert.Equal("Menu", fsm.Fsm.ActiveStateName);
+            var context = project.Resolve<IContextService>();
+            Assert.Equal(("TM_TestExercise", "RIGID_TRUCK"), (context.CurrentExerciseConfiguration.Id, context.OriginalExerciseParameteres["VEHICLE_TYPE"]));
+            Object.DestroyImmediate(fsm.gameObject);
+            File.Delete(saved);
+            Directory.Delete(Path.GetFullPath(Path.Combine(Application.dataPath, "../..")), true);
         }
     }
 }
