@@ -13,7 +13,8 @@ namespace Program.Tests
     {
         // The tanker truck of an exercise with half a load of low viscosity: the body carries the liquid's mass; when the
         // truck sets off at 15 m/s the liquid surges back, less far once it is made viscous; driven off with the keys, it
-        // speeds up as the engine's push moves its whole mass, the load counted once.
+        // speeds up as the engine's push moves its whole mass, the load counted once; respawned at 10 km/h, it stays where
+        // it is put.
         [Fact]
         public void TankerLoadWeighsAndSloshesLessWhenViscous()
         {
@@ -33,6 +34,7 @@ namespace Program.Tests
             Assert.Equal(Cargo.Type.Liquid, cargo.Type);
             Assert.Equal(10000f, cargo.LoadWeight, 1f);
             Assert.Equal(cargo.Tare + 10000f, body.mass, 1f);
+            Vector3 placed = body.position;
 
             float SetOff()
             {
@@ -56,6 +58,12 @@ namespace Program.Tests
             Input.SetKey(KeyCode.UpArrow, false);
             float push = vpp.data.Get(Channel.Vehicle)[VehicleData.EngineTorque] / 1000f * vpp.gearbox.forwardGearRatios[0] * vpp.differential.gearRatio / vpp.wheelRadius;
             Assert.Equal(push / body.mass, vpp.speed - speed, 0.02f); // the surging liquid gives or takes a little
+
+            body.velocity = body.transform.forward * 10f / 3.6f;
+            Player.Run(60);
+            scene.Resolve<SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
+            Player.Run(300);
+            Assert.Equal((0f, placed), (vpp.speed, body.position));
         }
     }
 }

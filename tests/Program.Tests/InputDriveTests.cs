@@ -49,8 +49,8 @@ namespace Program.Tests
         // Job: keys on the keyboard reach the truck's input modules through the input service and its filters; the
         // ignition starts the engine, the gearbox engages first gear, the brakes and the ABS switch act, and the vehicle
         // controller holds the pedals, steering and gear. With the clutch up the truck speeds up under the throttle, the
-        // arrow turns its front wheels and its heading; coasting at full lock (clutch down) it keeps turning and gains no
-        // speed; and the brakes stop it where it stays.
+        // arrow turns its front wheels and its heading; coasting at full lock (clutch down) it keeps turning, gains no
+        // speed and its sensors read that speed; and the brakes stop it where it stays.
         [Fact]
         public void KeysDriveTheTruck()
         {
@@ -87,6 +87,8 @@ namespace Program.Tests
             (speed, float heading) = (vpp.speed, vpp.transform.eulerAngles.y);
             Player.Run(60);
             Assert.True(vpp.speed <= speed + 1e-3f && Mathf.DeltaAngle(heading, vpp.transform.eulerAngles.y) < -1f, $"{speed} then {vpp.speed} m/s, {heading} then {vpp.transform.eulerAngles.y}");
+            float reading = vpp.transform.root.GetComponentInChildren<VehicleDynamics.Sensor.SensorController>().SpeedInKmPerHour / 3.6f;
+            Assert.True(Mathf.Abs(reading - vpp.speed) < vpp.speed / 10f, $"{reading} read at {vpp.speed} m/s");
             Press(KeyCode.DownArrow);
             Press(KeyCode.Space);
             Assert.Equal(0, input[InputData.Throttle]);

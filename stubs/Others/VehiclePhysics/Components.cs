@@ -97,6 +97,14 @@ namespace VehiclePhysics
 
         public float cargoMass => maxCargoMass * (fillLevel < 0f ? 0f : fillLevel > 1f ? 1f : fillLevel);
 
+        // Attached to the vehicle, as again after a respawn (which disables the vehicle to reposition it), the liquid
+        // starts at rest with the body.
+        public override void OnEnableVehicle()
+        {
+            liquidOffset = liquidVelocity = Vector3.zero;
+            if (vehicle.cachedRigidbody != null) lastVelocity = vehicle.cachedRigidbody.velocity;
+        }
+
         public override void FixedUpdateVehicle()
         {
             Rigidbody rb = vehicle.cachedRigidbody;

@@ -195,7 +195,7 @@ namespace VehiclePhysics
             float rear = GetWheelLocalPosition(wheelState[wheelState.Length - 1].wheelCol).z;
             float wheelbase = GetWheelLocalPosition(wheelState[0].wheelCol).z - rear;
             rb.angularVelocity = wheelbase > 0f ? cachedTransform.up * (speed * Mathf.Tan(wheelState[0].steerAngle * Mathf.Deg2Rad) / wheelbase) : Vector3.zero;
-            rb.velocity = cachedTransform.forward * speed + Vector3.Cross(rb.angularVelocity, -rear * cachedTransform.forward);
+            rb.velocity = cachedTransform.forward * speed + Vector3.Cross(rb.angularVelocity, cachedTransform.rotation * rb.centerOfMass - rear * cachedTransform.forward);
         }
 
         // The wheels roll with the vehicle's speed.

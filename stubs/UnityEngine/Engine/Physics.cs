@@ -85,7 +85,7 @@ namespace UnityEngine
     }
 
     // A body: holds its state; forces change the velocities at once, as one fixed step (Time.fixedDeltaTime) would, and
-    // each fixed step a body that is not kinematic moves and turns by its velocities.
+    // each fixed step a body that is not kinematic moves its centre of mass by its velocity and turns about it.
     public class Rigidbody : Component
     {
         private static readonly List<Rigidbody> all = new List<Rigidbody>();
@@ -108,9 +108,10 @@ namespace UnityEngine
             foreach (Rigidbody b in moving)
             {
                 b.constraint?.Invoke(dt);
-                b.transform.position += b.velocity * dt;
+                b.transform.position += b.velocity * dt + b.transform.rotation * b.centerOfMass;
                 Vector3 w = b.angularVelocity;
                 if (w != Vector3.zero) b.transform.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w.normalized) * b.transform.rotation;
+                b.transform.position -= b.transform.rotation * b.centerOfMass;
             }
             ConfigurableJoint.Hold(moving, dt);
         }
@@ -123,6 +124,8 @@ namespace UnityEngine
         public bool detectCollisions { get; set; } = true;
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
+        // In the body's local space; the origin unless set.
+        public Vector3 centerOfMass { get; set; }
         public float maxAngularVelocity { get; set; } = 7f;
         public float maxDepenetrationVelocity { get; set; } = 1e32f;
         public Quaternion inertiaTensorRotation { get; set; } = Quaternion.identity;
@@ -183,12 +186,11 @@ namespace UnityEngine
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.rotation * torque, mode);
         public void AddRelativeTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddRelativeTorque(new Vector3(x, y, z), mode);
 
-        // A force at a world point: the force on the body plus the torque of its arm about the body's origin
-        // (taken as its centre of mass).
+        // A force at a world point: the force on the body plus the torque of its arm about the body's centre of mass.
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
         {
             AddForce(force, mode);
-            AddTorque(Vector3.Cross(position - transform.position, force), mode);
+            AddTorque(Vector3.Cross(position - transform.position - transform.rotation * centerOfMass, force), mode);
         }
     }
 
