@@ -61,6 +61,8 @@ namespace TellaDor.Vehicles
 			coupling.xMotion = ConfigurableJointMotion.Locked;
 			coupling.yMotion = ConfigurableJointMotion.Locked;
 			coupling.zMotion = ConfigurableJointMotion.Locked;
+			var fifthWheel = frontUserVehicle.GetComponentInChildren<FifthWheel>(true); // the tractor's fifth wheel switches the coupling
+			if (fifthWheel != null) fifthWheel.SetCoupling(coupling);
 
 			var frontDynamics = frontUserVehicle.Dynamics as Vehicle;
 			if (frontDynamics != null) frontDynamics.SetVehicleBehind(dynamics);

@@ -140,11 +140,19 @@ namespace Program.Tests
                 {
                     // Driven off and turned with the keys, the tractor pulls its semitrailer, whose kingpin stays on the
                     // tractor's hitch behind its cab; the semitrailer turns after it, less far, rolling on its own wheels at its speed.
+                    // The engine's push moves both masses (the rigid truck alone gains push / its mass). The fifth wheel broken,
+                    // the tractor drives away from its semitrailer (the respawn, below, couples it again on the hitch,
+                    // where it follows the tractor).
                     var coupling = scene.Resolve<IVehicleService>().Trailers[0].Transform.GetComponent<ConfigurableJoint>();
                     Transform trailer = coupling.transform, tractor = coupling.connectedBody.transform;
                     float start = trailer.position.z;
                     Assert.Equal(-6f, tractor.InverseTransformPoint(trailer.position).z, 3);
                     Press(KeyCode.C, false);
+                    Player.Run(60);
+                    float speed = vpp.speed;
+                    Player.Run(60);
+                    float push = state[VehicleData.EngineTorque] / 1000f * vpp.gearbox.forwardGearRatios[0] * vpp.differential.gearRatio / vpp.wheelRadius;
+                    Assert.Equal(push / (vpp.cachedRigidbody.mass + coupling.GetComponent<Rigidbody>().mass), vpp.speed - speed, 0.01f);
                     Player.Run(120);
                     Press(KeyCode.LeftArrow);
                     Player.Run(90);
@@ -154,6 +162,9 @@ namespace Program.Tests
                     var trailerVpp = trailer.GetComponent<VPVehicleController>();
                     Assert.True(trailerVpp.speed > 1f && trailerVpp.wheelState[0].wheelCol.transform.IsChildOf(trailer), $"{trailerVpp.speed} m/s");
                     Input.SetKey(KeyCode.LeftArrow, false);
+                    vehicle.BreakdownController.Break(Id.FifthWheelBroken);
+                    Player.Run(240);
+                    Assert.True(Vector3.Distance(trailer.TransformPoint(coupling.anchor), tractor.TransformPoint(coupling.connectedAnchor)) > 3f && vpp.speed > trailerVpp.speed + 1f, $"{vpp.speed}, {trailerVpp.speed} m/s");
                 }
                 Tap(KeyCode.Z);
                 Player.Run(10);
@@ -162,6 +173,14 @@ namespace Program.Tests
                 Assert.True(AkSoundEngine.IsPlaying("Wiper_Washer_On", vehicle.Model3D));
                 Tap(KeyCode.Alpha8);
                 Assert.False(AkSoundEngine.IsPlaying("Wiper_Washer_On", vehicle.Model3D));
+                if (vehicleType == "MERCEDES_ACTROS_TRAILER")
+                {
+                    var coupling = scene.Resolve<IVehicleService>().Trailers[0].Transform.GetComponent<ConfigurableJoint>();
+                    SpawnTruck(scene);
+                    coupling.connectedBody.velocity = coupling.connectedBody.transform.forward * 5f;
+                    Player.Run(30);
+                    Assert.Equal(0f, Vector3.Distance(coupling.transform.TransformPoint(coupling.anchor), coupling.connectedBody.transform.TransformPoint(coupling.connectedAnchor)), 3);
+                }
 
                 var board = ProjectContext.Instance.Container.Resolve<FalseEventsControllerForRewired>();
                 board.ThrowsAction(199);

@@ -677,7 +677,8 @@ namespace UnityEngine
         // After the bodies moved: a joint whose linear motion is locked brings its body's anchor onto the connected body's
         // anchor. Free to turn about its up axis, the body first turns about its centre (that of its colliders' boxes, as
         // Unity's centre of mass comes from its colliders) so that the way from the centre to the anchor points, seen from
-        // above, at the anchor's new place: it trails, as a trailer on its kingpin. The velocities take what the joint moved.
+        // above, at the anchor's new place: it trails, as a trailer on its kingpin. The velocities take what the joint moved,
+        // shared by the masses with a moving connected body (a tractor feels the trailer it pulls).
         internal static void Hold(List<Rigidbody> moving, float dt)
         {
             List<ConfigurableJoint> joints;
@@ -706,6 +707,10 @@ namespace UnityEngine
                 Vector3 shift = target - t.TransformPoint(j.anchor);
                 body.velocity += shift / dt;
                 t.position += shift;
+                if (!moving.Contains(j.connectedBody)) continue;
+                Vector3 share = shift / dt * (body.mass / (body.mass + j.connectedBody.mass));
+                body.velocity -= share;
+                j.connectedBody.velocity -= share;
             }
         }
     }

@@ -5,7 +5,7 @@ namespace VehicleDynamics
 {
     public class FifthWheel : MonoBehaviour, IFifthWheel
     {
-        [SerializeField] private Joint coupling;
+        [SerializeField] private ConfigurableJoint coupling;
         [SerializeField] private bool isCoupled = true;
 
         public bool IsCoupled => isCoupled;
@@ -13,7 +13,12 @@ namespace VehicleDynamics
         public void SetState(bool coupled)
         {
             isCoupled = coupled;
-            if (coupling != null) coupling.gameObject.SetActive(coupled);
+            if (coupling == null) return;
+            // Coupled again, the trailer is brought onto the hitch; the joint's locked motions hold it there, free they let it go.
+            if (coupled) coupling.transform.position += coupling.connectedBody.transform.TransformPoint(coupling.connectedAnchor) - coupling.transform.TransformPoint(coupling.anchor);
+            coupling.xMotion = coupling.yMotion = coupling.zMotion = coupled ? ConfigurableJointMotion.Locked : ConfigurableJointMotion.Free;
         }
+
+        public void SetCoupling(ConfigurableJoint joint) => coupling = joint;
     }
 }
