@@ -1,9 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using TellaDor;
 using TellaDor.HUD;
 using TellaDor.Services;
 using TellaDor.Services.EnvironmentService;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using VehicleDynamics;
 using VehicleFactory;
@@ -16,6 +18,7 @@ namespace Program.Tests
     // value chosen on one (right arrow) is stored in the screen's component, accepting (SaveParameters, as the accept
     // button does) puts the parameters in the context, and the exercise that loads next reads it. The arrows reach every
     // vehicle of the vehicle database (the tanker) and every daytime (dawn, dusk): the exercise spawns the tanker at dusk.
+    // Selecting a button (the HUD's atlases load from their placeholder bundle) logs nothing and the next one selects.
     public class HudParametersScreenTests
     {
         [Fact]
@@ -32,9 +35,17 @@ namespace Program.Tests
                 wind.RightArrowClick();
                 Assert.Equal("< LOW >", wind.SelectionValueLabel.text);
                 var vehicle = buttons.Single(b => b.name == "Param_VEHICLE_TYPE");
+                var daytime = buttons.Single(b => b.name == "Param_DAYTIME");
+                var exceptions = new List<string>();
+                Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+                Application.logMessageReceived += log;
+                EventSystem.current.SetSelectedGameObject(vehicle.gameObject);
+                EventSystem.current.SetSelectedGameObject(daytime.gameObject);
+                Application.logMessageReceived -= log;
+                Assert.Empty(exceptions);
+                Assert.Equal(daytime.gameObject, EventSystem.current.currentSelectedGameObject);
                 vehicle.LeftArrowClick();
                 Assert.Equal("< TANKER_TRUCK >", vehicle.SelectionValueLabel.text);
-                var daytime = buttons.Single(b => b.name == "Param_DAYTIME");
                 daytime.LeftArrowClick();
                 Assert.Equal("< DAWN >", daytime.SelectionValueLabel.text);
                 daytime.RightArrowClick();

@@ -14,7 +14,8 @@ namespace UnityEngine
 
     // The asset bundles of Unity's build cannot be read here: a file that exists loads as a bundle known by its file
     // name, whose manifest lists no bundle; an empty file holds no asset, else it is a JSON table of its prefabs by name
-    // (asked by name or asset path, with or without ".prefab", the same object each time), each in the prefab form of PrefabFile;
+    // (asked by name or asset path, with or without ".prefab", the same object each time), each in the prefab form of PrefabFile
+    // (one named "X.spriteatlas" is a blank sprite atlas, with no sprites);
     // a missing file fails (null, with Unity's error in the log), as in Unity.
     public class AssetBundle : Object
     {
@@ -40,7 +41,8 @@ namespace UnityEngine
             if (text.Trim().Length == 0) return null;
             foreach (var p in System.Text.Json.JsonDocument.Parse(text).RootElement.EnumerateObject())
                 if (string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase) || string.Equals(p.Name + ".prefab", name, StringComparison.OrdinalIgnoreCase))
-                    return loaded.TryGetValue(p.Name, out Object asset) ? asset : loaded[p.Name] = PrefabFile.Read(p.Value, Resources.Placeholder(p.Name));
+                    return loaded.TryGetValue(p.Name, out Object asset) ? asset : loaded[p.Name] = p.Name.EndsWith(".spriteatlas", StringComparison.OrdinalIgnoreCase)
+                        ? new U2D.SpriteAtlas { name = Path.GetFileNameWithoutExtension(p.Name) } : PrefabFile.Read(p.Value, Resources.Placeholder(p.Name));
             return null;
         }
         public Object[] LoadAllAssets() => new Object[0];

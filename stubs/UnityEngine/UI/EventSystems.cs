@@ -91,10 +91,17 @@ namespace UnityEngine.EventSystems
             var previous = this.selected;
             this.selected = selected;
             if (previous != null)
-                foreach (var handler in previous.GetComponents<IDeselectHandler>()) handler.OnDeselect(data);
+                foreach (var handler in previous.GetComponents<IDeselectHandler>()) Dispatch(() => handler.OnDeselect(data));
             if (selected != null)
-                foreach (var handler in selected.GetComponents<ISelectHandler>()) handler.OnSelect(data);
+                foreach (var handler in selected.GetComponents<ISelectHandler>()) Dispatch(() => handler.OnSelect(data));
             alreadySelecting = false;
+        }
+
+        // As Unity's event dispatch, a handler's exception is logged and the next handler is told.
+        private static void Dispatch(Action handle)
+        {
+            try { handle(); }
+            catch (Exception e) { Debug.LogException(e); }
         }
 
         /// <summary>No pointer is ever over UI: nothing is drawn.</summary>
