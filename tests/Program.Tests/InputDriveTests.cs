@@ -164,6 +164,16 @@ namespace Program.Tests
                     var trailerVpp = trailer.GetComponent<VPVehicleController>();
                     Assert.True(trailerVpp.speed > 1f && trailerVpp.wheelState[0].wheelCol.transform.IsChildOf(trailer), $"{trailerVpp.speed} m/s");
                     Input.SetKey(KeyCode.LeftArrow, false);
+                    Press(KeyCode.C);
+                    Press(KeyCode.DownArrow);
+                    (speed, float time) = (vpp.speed, Time.time);
+                    Player.Run(10);
+                    float braking = 0f;
+                    foreach (VehicleBase.WheelState w in vpp.wheelState) braking += w.brakeTorque;
+                    Assert.True(trailerVpp.data.Get(Channel.Input)[InputData.Brake] > 0 && trailerVpp.wheelState[0].brakeTorque > 0f, "the semitrailer brakes");
+                    Assert.True((speed - vpp.speed) / (Time.time - time) >= 0.8f * braking / vpp.wheelRadius / vpp.cachedRigidbody.mass, $"{speed} then {vpp.speed} m/s");
+                    Press(KeyCode.DownArrow, false);
+                    Press(KeyCode.C, false);
                     vehicle.BreakdownController.Break(Id.FifthWheelBroken);
                     Player.Run(240);
                     Assert.True(Vector3.Distance(trailer.TransformPoint(coupling.anchor), tractor.TransformPoint(coupling.connectedAnchor)) > 3f && vpp.speed > trailerVpp.speed + 1f, $"{vpp.speed}, {trailerVpp.speed} m/s");
