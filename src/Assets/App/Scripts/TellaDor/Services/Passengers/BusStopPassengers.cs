@@ -106,7 +106,7 @@ namespace TellaDor.Services.Passengers
                 return;
 
             var places = boardPlaces[type];
-            int count = Random.Range(1, places.Count + 1);
+            int count = places.Count == 0 ? 0 : Random.Range(1, places.Count + 1);
             for (int i = 0; i < count; i++)
             {
                 var desc = places[i];
