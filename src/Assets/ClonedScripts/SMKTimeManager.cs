@@ -116,6 +116,7 @@ public class SMKTimeManager : MonoBehaviour
 
     private void OnSessionTimeResponse(BaseNetMessage netMsg)
     {
+        if (!_initialTimePI) return;
         StopCoroutine(_requestTimeCoroutine);
         //Es un valor temporal hasta recibir el valor en segundos correcto
         _initialTimePI = false;
