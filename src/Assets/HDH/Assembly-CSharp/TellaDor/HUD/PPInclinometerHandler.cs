@@ -20,7 +20,7 @@ namespace TellaDor.HUD
 
             _descInclinometerPanel = (HDES_IG_InclinometerPanel)descriptor;
 
-            SubscribeToBus();
+            if (isActiveAndEnabled) SubscribeToBus();
             SetInitialValues();
         }
 
@@ -80,6 +80,13 @@ namespace TellaDor.HUD
             }
             
             _descInclinometerPanel.Rolling.rectTransform.rotation = Quaternion.Euler(0f, 0f, nRot * -1);
+        }
+
+        private void OnEnable() {
+            if (_descInclinometerPanel != null)
+            {
+                SubscribeToBus();
+            }
         }
 
         private void OnDisable() {
