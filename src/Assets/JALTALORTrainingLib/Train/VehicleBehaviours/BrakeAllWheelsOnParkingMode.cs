@@ -22,7 +22,7 @@ namespace VehicleDynamics
                 gearbox = motorVehicle.Dynamics.GetInteriorComponent<IGearbox>();
 
             // if from some reason or another it is not possible to get the gearbox from the root...we check all its childs
-            if (ObjectUtil.IsNull(gearbox))
+            if (ObjectUtil.IsNull(gearbox) && ObjectUtil.IsNotNull(motorVehicle))
             {
                 foreach (IVehicle i in motorVehicle.transform.parent.gameObject.GetComponentsInChildren<IVehicle>(true))
                 {
@@ -39,7 +39,7 @@ namespace VehicleDynamics
 
         public void OnFixedUpdate()
         {
-            bool activate = gearbox.Type() == VehiclePhysics.Gearbox.Type.Automatic && 
+            bool activate = ObjectUtil.IsNotNull(gearbox) && gearbox.Type() == VehiclePhysics.Gearbox.Type.Automatic && 
                 gearbox.GetAutomaticMode() == VehiclePhysics.Gearbox.AutomaticGear.P;
         
             if (activate)
