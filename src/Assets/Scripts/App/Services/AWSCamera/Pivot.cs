@@ -23,7 +23,7 @@ namespace TellaDor.Services.AWSCamera
             for (int i = 0; i < Pivots.Count; i++)
             {
                 if (Pivots[i].pivotType == ptype)
-                    return true;
+                    return Pivots[i].IsActive;
             }
 
             return false;
