@@ -133,6 +133,7 @@ namespace TellaDor.Services.Locutions
         {
             //locutions should be cleared at the moment of loading a new circuit
             locutions.Clear();
+            Speaker.OnSpeakComplete -= OnSpeak;
             Speaker.OnSpeakComplete += OnSpeak;
             SetLanguague(configuration.Language);
             LocutionRate = configuration.ProductModel.LocutionRate;
@@ -144,6 +145,14 @@ namespace TellaDor.Services.Locutions
         /// Destructor.
         /// </summary>
         ~GlobalLocutionService()
+        {
+            Speaker.OnSpeakComplete -= OnSpeak;
+        }
+
+        /// <summary>
+        /// Called when the service object is destroyed.
+        /// </summary>
+        private void OnDestroy()
         {
             Speaker.OnSpeakComplete -= OnSpeak;
         }
