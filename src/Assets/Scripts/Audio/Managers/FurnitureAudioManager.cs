@@ -51,8 +51,6 @@ public class FurnitureAudioManager : BaseAudioManager
 	protected override void FinalizeManager()
 	{
 		StopEvent(ref collisionSound, true);
-		matToAudio.Clear();
-		matToAudio = null;
 	}
 
 	IEnumerator Co_CoolDown()
