@@ -59,10 +59,10 @@ public class TrafficAudioManager : BaseAudioManager
     void PlaySound()
     {
         if (!dicInitialized) return;
-        if (ObjectUtil.IsNull(trafficSound))
+        if (ObjectUtil.IsNull(trafficSound) && typeToAudio.TryGetValue(trafficType, out AudioID trafficAudio))
         {
             globalAudioService.SetSwitch(AudioConstants.Switch.Velocity_Entities_Idle, gameObject);
-            trafficSound = globalAudioService.PlayEvent(typeToAudio[trafficType], gameObject);
+            trafficSound = globalAudioService.PlayEvent(trafficAudio, gameObject);
         }
 
         if (sirenType != SirenType.None && ObjectUtil.IsNull(sirenSound))
