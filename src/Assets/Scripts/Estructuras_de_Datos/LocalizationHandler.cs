@@ -192,18 +192,19 @@ public class LocalizationHandler
     {
         referencedKey = key;
         referencedValue = value;
+        var visitedKeys = new HashSet<string> { key };
 
         while(!string.IsNullOrEmpty(referencedValue) && referencedValue.Length > 2 
                 && referencedValue.Substring(0, 1) == "{" && referencedValue.Substring(referencedValue.Length - 1, 1) == "}")
         {
             // detect reference and update it
             string reference = referencedValue.Substring(1, referencedValue.Length-2).ToLower();
-            if (dictionary.ContainsKey(reference)) {
+            if (dictionary.ContainsKey(reference) && visitedKeys.Add(reference)) {
                 referencedKey = reference;
                 referencedValue = dictionary[referencedKey];
             }
             else {
-                // reference not detected. stop bypassing
+                // reference not detected or already visited. stop bypassing
                 break;
             }
         }
