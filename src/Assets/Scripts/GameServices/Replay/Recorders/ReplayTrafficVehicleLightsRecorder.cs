@@ -61,13 +61,13 @@ namespace TellaDor.Services.Replay
         private bool AnyLightHasChanged()
         {
             descriptor.ChasisRenderer.GetPropertyBlock(materialPropertyBlock);
-            return !(currentStatus.Status[0] == ReplayTrafficVehicleLightsCommon.GetPropertyStatus(materialPropertyBlock, "_PositionDips") &&
-                     currentStatus.Status[1] == ReplayTrafficVehicleLightsCommon.GetPropertyStatus(materialPropertyBlock, "_Brakes") &&
-                     currentStatus.Status[2] == ReplayTrafficVehicleLightsCommon.GetPropertyStatus(materialPropertyBlock, "_LBlinker") &&
-                     currentStatus.Status[3] == ReplayTrafficVehicleLightsCommon.GetPropertyStatus(materialPropertyBlock, "_RBlinker") &&
-                     currentStatus.Status[4] == ObjectUtil.IsNotNull(descriptor.DipLightClone))
-                ? descriptor.DipLightClone.gameObject.activeSelf
-                : currentStatus.Status[5] != ReplayTrafficVehicleLightsCommon.GetPropertyStatus(materialPropertyBlock, "_Emergency");
+            return currentStatus.Status[0] != ReplayTrafficVehicleLightsCommon.GetPropertyStatus(materialPropertyBlock, "_PositionDips") ||
+                   currentStatus.Status[1] != ReplayTrafficVehicleLightsCommon.GetPropertyStatus(materialPropertyBlock, "_Brakes") ||
+                   currentStatus.Status[2] != ReplayTrafficVehicleLightsCommon.GetPropertyStatus(materialPropertyBlock, "_LBlinker") ||
+                   currentStatus.Status[3] != ReplayTrafficVehicleLightsCommon.GetPropertyStatus(materialPropertyBlock, "_RBlinker") ||
+                   (ObjectUtil.IsNotNull(descriptor.DipLightClone) &&
+                    currentStatus.Status[4] != descriptor.DipLightClone.gameObject.activeSelf) ||
+                   currentStatus.Status[5] != ReplayTrafficVehicleLightsCommon.GetPropertyStatus(materialPropertyBlock, "_Emergency");
         }
 
         private ReplayMultipleBoolData GetCurrentStatus()
