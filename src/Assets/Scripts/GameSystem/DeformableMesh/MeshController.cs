@@ -459,7 +459,7 @@ public partial class MeshController : MonoBehaviour
         {
             for (int j = 0; j < Num_X; j++) // Cols
             {
-                vertices[i * Num_X + j] = new Vector3(j * Length_X, VertexArray[ini_X + j, ini_Y + i], i * Width_Y);
+                vertices[i * Num_X + j] = new Vector3(j * Length_X, VertexArray[ini_X + i, ini_Y + j], i * Width_Y);
                 uv2[i * Num_X + j] = new Vector2((float)j / (Num_X - 1), (float)i / (Num_Y - 1));
                 uv[i * Num_X + j] = new Vector2((float)j / (1.0f * (Num_X - 1)), (float)i / (1.0f * (Num_Y - 1)));
                 if (mParent.m_paint)
@@ -513,13 +513,15 @@ public partial class MeshController : MonoBehaviour
             while (col < 1 && t_col < triangles_col.Length)
             {
 
+                double nextRow = Math.Min(row + colcount, 1);
+                double nextCol = Math.Min(col + colcount, 1);
                 triangles_col[t_col++] = (int)(((int)(NumYend * (row))) * Num_X + NumXend * col); // Top right
-                triangles_col[t_col++] = (int)(((int)(NumYend * (row + colcount))) * Num_X + NumXend * col);
-                triangles_col[t_col++] = (int)(((int)(NumYend * (row))) * Num_X + NumXend * (col + colcount));
+                triangles_col[t_col++] = (int)(((int)(NumYend * (nextRow))) * Num_X + NumXend * col);
+                triangles_col[t_col++] = (int)(((int)(NumYend * (row))) * Num_X + NumXend * (nextCol));
 
-                triangles_col[t_col++] = (int)(((int)(NumYend * (row + colcount))) * Num_X + NumXend * col); // Top right
-                triangles_col[t_col++] = (int)(((int)(NumYend * (row + colcount))) * Num_X + NumXend * (colcount + col));
-                triangles_col[t_col++] = (int)(((int)(NumYend * (row))) * Num_X + NumXend * (col + colcount));
+                triangles_col[t_col++] = (int)(((int)(NumYend * (nextRow))) * Num_X + NumXend * col); // Top right
+                triangles_col[t_col++] = (int)(((int)(NumYend * (nextRow))) * Num_X + NumXend * (nextCol));
+                triangles_col[t_col++] = (int)(((int)(NumYend * (row))) * Num_X + NumXend * (nextCol));
                 col += colcount;
             }
             row += colcount;
