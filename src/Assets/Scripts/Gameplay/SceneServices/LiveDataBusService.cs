@@ -53,7 +53,8 @@ public class LiveDataBusService : MonoService, IDataBusService
 
     public T Read<T>(DataBusKey id)
     {
-        return (T) Read(id).Value;
+        DataBusObject entry = Read(id);
+        return entry != null ? (T) entry.Value : default(T);
     }
 
     public bool TryRead(DataBusKey id, out DataBusObject data)
