@@ -150,7 +150,7 @@ namespace TellaDor.HUD
                     for (int k = 0; k < componentNameList.Length; k++)
                     {
                         System.Type component = System.Type.GetType(componentNameList[k].Trim());
-                        if (StaticScreen && ObjectUtil.IsNotNull(GetComponentInChildren(component)))
+                        if (StaticScreen && ObjectUtil.IsNotNull(HComp.gameObject.GetComponent(component)))
                         {
                             IsComponentAlreadyAssigned = true;
                             break;
