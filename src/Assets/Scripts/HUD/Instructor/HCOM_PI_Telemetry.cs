@@ -81,7 +81,7 @@ namespace TellaDor.HUD
         {
             if (_subscribed &&
                 (_simulatorModes.Mode != Mode.Replay || ReplayFileManager.Exists(_contextService.GetVariableValue<string>("TelemetryFilePath"))) &&
-                !_loaded && (!ObjectUtil.IsNull(_vehicleService) || !ObjectUtil.IsNull(_hudVehicleData)) && !ObjectUtil.IsNull(_globaGlobalTelemetryService) && enabled)
+                !_loaded && (_simulatorModes.Mode != Mode.Replay ? !ObjectUtil.IsNull(_vehicleService) : !ObjectUtil.IsNull(_hudVehicleData)) && !ObjectUtil.IsNull(_globaGlobalTelemetryService) && enabled)
             {
                 _loaded = true;
 
@@ -106,6 +106,8 @@ namespace TellaDor.HUD
                 telemetryPanel.transform.SetParent(telemetryDescriptor.TelemetryCanvasGroup.transform, false);
 
                 var telemetryPanelDescriptors = telemetryPanel.GetComponentsInChildren<AbstractHComponentDescriptor>();
+
+                componentsToShow.Clear();
 
                 for (int i = 0; i < telemetryPanelDescriptors.Length; i++)
                 {
@@ -152,6 +154,10 @@ namespace TellaDor.HUD
 
         private void OnDestroy()
         {
+            if (ObjectUtil.IsNotNull(_vehicleService))
+                _vehicleService.OnRemoteVehicle -= OnRemoteVehicle;
+            if (ObjectUtil.IsNotNull(_replayFile))
+                _replayFile.OnSessionInfoLoaded -= OnSessionInfoLoaded;
             _vehicleService = null;
             _subscribed = false;
             _eventHub.UnSubscribe<IVehicleService>(_vehicleSubscription);
