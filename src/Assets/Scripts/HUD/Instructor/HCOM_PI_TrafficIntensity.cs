@@ -123,6 +123,7 @@ namespace TellaDor.HUD
                 return;
             
             trafficService.OnTrafficIntensityChanged -= OnTrafficIntensityChanged;
+            networkMessageService.onNetError -= RestoreCurrentState;
         }
     }
 }
