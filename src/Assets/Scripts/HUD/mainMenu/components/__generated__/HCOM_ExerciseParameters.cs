@@ -1242,6 +1242,16 @@ namespace TellaDor.HUD
             }
         }
 
+        private void OnEnable()
+        {
+            if (subscribed || _eventHub == null) return;
+            paramValueSubscription = _eventHub.Subscribe<ExerciseParam>(OnParamChange);
+            subsParamValueSubscription = _eventHub.Subscribe<ExerciseParamValue>(OnParamValueChange);
+            paramOptionValueSubscription = _eventHub.Subscribe<RefreshParamValues>(OnParamValueRefresh);
+            controlButtonsSubscription = _eventHub.Subscribe<ButtonDescriptionInfo>(OnControlButtonChange);
+            subscribed = true;
+        }
+
         private void OnDisable()
         {
             _eventHub.UnSubscribe(paramValueSubscription);
