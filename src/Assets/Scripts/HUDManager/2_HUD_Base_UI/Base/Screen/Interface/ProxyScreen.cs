@@ -87,7 +87,7 @@ namespace TellaDor.HUD
             {
                 if (m_screens[i] == null) m_screens[i]=CreateScreen(prefabsNames[i]);
                 m_screens[i].ShowScreen(screenData);
-                if (m_screens[i] is ICanShowMessages) canShowMessageScreens.Add((ICanShowMessages) m_screens[i]);
+                if (m_screens[i] is ICanShowMessages && !canShowMessageScreens.Contains((ICanShowMessages) m_screens[i])) canShowMessageScreens.Add((ICanShowMessages) m_screens[i]);
             }
             if (defaultSelectedObjectInScreen != null)
             {
