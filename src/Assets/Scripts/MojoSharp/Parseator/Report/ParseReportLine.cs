@@ -27,7 +27,7 @@ namespace MojoSharp.Parseator.Report
 
         public void CalculateErrorString(int aproxPosition)
         {
-            ErrorString = (aproxPosition > 0 ? Code.Substring(0, aproxPosition - 1) : string.Empty) 
+            ErrorString = (aproxPosition > 0 ? Code.Substring(0, Math.Min(aproxPosition - 1, Code.Length)) : string.Empty) 
                 + "[*Error*]" + 
                 (aproxPosition < 0 ? Code : (aproxPosition < Code.Length ? Code.Substring(aproxPosition - 1) : string.Empty));
         }
