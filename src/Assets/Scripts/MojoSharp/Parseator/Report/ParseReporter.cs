@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using MojoSharp.Syntax;
 using MojoSharp.Utils;
 using Sprache;
@@ -79,7 +80,7 @@ namespace MojoSharp.Parseator.Report
 
         private static string CompleteIfs(string script)
         {
-            if (script.Contains("if") && !script.Contains("endif"))
+            if (Regex.IsMatch(script, @"\bif\b") && !script.Contains("endif"))
                 return script + " endif";
             if (script.StartsWith("endif"))
                 return "if(true) " + script;
