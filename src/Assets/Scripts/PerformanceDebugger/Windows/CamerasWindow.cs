@@ -27,6 +27,8 @@ namespace FENVENIA.PerformanceDebugger.Windows
 
         private PostProcessVolume postVolume;
 
+        private TellaDor.Services.PseudoSimescarGUIService guiService;
+
         private string[] antialiasingNames;
 
         protected override Vector2 WindowSize()
@@ -75,12 +77,16 @@ namespace FENVENIA.PerformanceDebugger.Windows
 
             if (GUILayout.Button("Disable GUI"))
             {
-                FindObjectOfType<TellaDor.Services.PseudoSimescarGUIService>().gameObject.SetActive(false);
+                if (guiService == null)
+                    guiService = FindObjectOfType<TellaDor.Services.PseudoSimescarGUIService>();
+                guiService.gameObject.SetActive(false);
             }
 
             if (GUILayout.Button("Enable GUI"))
             {
-                FindObjectOfType<TellaDor.Services.PseudoSimescarGUIService>().gameObject.SetActive(true);
+                if (guiService == null)
+                    guiService = FindObjectOfType<TellaDor.Services.PseudoSimescarGUIService>();
+                guiService.gameObject.SetActive(true);
             }
 
             GUILayout.EndHorizontal();
@@ -146,7 +152,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
             GUILayout.BeginHorizontal();
 
             GUILayout.Label("Display: " + allCameras[index].targetDisplay);
-            allCameras[index].targetDisplay = (int)GUILayout.HorizontalSlider(allCameras[index].targetDisplay, 1, 8);
+            allCameras[index].targetDisplay = (int)GUILayout.HorizontalSlider(allCameras[index].targetDisplay, 0, 7);
 
             GUILayout.Label("Eyes: " + allCameras[index].stereoTargetEye);
 
@@ -184,10 +190,10 @@ namespace FENVENIA.PerformanceDebugger.Windows
             GUILayout.BeginHorizontal();
             {
                 GUILayout.Label("Near: ");
-                nearClipPlane[index] = Single.Parse(GUILayout.TextArea(nearClipPlane[index].ToString()));
+                nearClipPlane[index] = ParseOrKeep(GUILayout.TextArea(nearClipPlane[index].ToString()), nearClipPlane[index]);
 
                 GUILayout.Label("Far: ");
-                farClipPlane[index] = Single.Parse(GUILayout.TextArea(farClipPlane[index].ToString()));
+                farClipPlane[index] = ParseOrKeep(GUILayout.TextArea(farClipPlane[index].ToString()), farClipPlane[index]);
 
                 if (GUILayout.Button("Set", GUILayout.Width(30)))
                 {
@@ -210,16 +216,16 @@ namespace FENVENIA.PerformanceDebugger.Windows
             {
                 GUILayout.BeginHorizontal();
                 GUILayout.Label("Near: ");
-                expNearClipPlane[index] = Single.Parse(GUILayout.TextArea(expNearClipPlane[index].ToString()));
+                expNearClipPlane[index] = ParseOrKeep(GUILayout.TextArea(expNearClipPlane[index].ToString()), expNearClipPlane[index]);
 
                 GUILayout.Label("Far: ");
-                expFarClipPlane[index] = Single.Parse(GUILayout.TextArea(expFarClipPlane[index].ToString()));
+                expFarClipPlane[index] = ParseOrKeep(GUILayout.TextArea(expFarClipPlane[index].ToString()), expFarClipPlane[index]);
 
                 GUILayout.Label("Fov: ");
-                expFov[index] = Single.Parse(GUILayout.TextArea(expFov[index].ToString()));
+                expFov[index] = ParseOrKeep(GUILayout.TextArea(expFov[index].ToString()), expFov[index]);
 
                 GUILayout.Label("Aspect: ");
-                expAspect[index] = Single.Parse(GUILayout.TextArea(expAspect[index].ToString()));
+                expAspect[index] = ParseOrKeep(GUILayout.TextArea(expAspect[index].ToString()), expAspect[index]);
 
                 if (GUILayout.Button("Set", GUILayout.Width(30)))
                 {
@@ -235,6 +241,12 @@ namespace FENVENIA.PerformanceDebugger.Windows
             GUILayout.Label("Antialiasing: ");
             postLayers[index].antialiasingMode = (PostProcessLayer.Antialiasing)GUILayout.Toolbar((int)postLayers[index].antialiasingMode, antialiasingNames);
             GUILayout.EndHorizontal();
+        }
+
+        private static float ParseOrKeep(string text, float current)
+        {
+            float value;
+            return Single.TryParse(text, out value) ? value : current;
         }
 
         private void DisableCameras()
