@@ -58,7 +58,9 @@ namespace FENVENIA.PerformanceDebugger.Windows
 
             GUILayout.BeginHorizontal();
             GUILayout.Label("Reflection Refresh Delay: ");
-            delayTime = Single.Parse(GUILayout.TextField(delayTime.ToString()));
+            float parsedDelay;
+            if (Single.TryParse(GUILayout.TextField(delayTime.ToString()), out parsedDelay))
+                delayTime = parsedDelay;
             if (GUILayout.Button("Apply"))
                 ApplyDelay();
             GUILayout.EndHorizontal();
@@ -90,8 +92,9 @@ namespace FENVENIA.PerformanceDebugger.Windows
                 GUILayout.BeginHorizontal();
                 GUILayout.Label(l.ToString());
 
-                cullingCameras[0].cullingDistanceScriptable.cullingDistances[(int)l] =
-                    Single.Parse(GUILayout.TextField(cullingCameras[0].cullingDistanceScriptable.cullingDistances[(int)l].ToString()));
+                float parsedDistance;
+                if (Single.TryParse(GUILayout.TextField(cullingCameras[0].cullingDistanceScriptable.cullingDistances[(int)l].ToString()), out parsedDistance))
+                    cullingCameras[0].cullingDistanceScriptable.cullingDistances[(int)l] = parsedDistance;
                 GUILayout.EndHorizontal();
             }
             
