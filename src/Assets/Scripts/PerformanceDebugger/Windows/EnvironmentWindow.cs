@@ -31,7 +31,8 @@ namespace FENVENIA.PerformanceDebugger.Windows
 
             GUILayout.BeginHorizontal();
             GUILayout.Label("Fog Density: ");
-            preset.fogDensity = float.Parse(GUILayout.TextField(preset.fogDensity.ToString()));
+            if (float.TryParse(GUILayout.TextField(preset.fogDensity.ToString()), out float density))
+                preset.fogDensity = density;
             GUILayout.EndHorizontal();
         }
     }
