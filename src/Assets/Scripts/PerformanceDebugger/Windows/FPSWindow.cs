@@ -94,7 +94,9 @@ namespace FENVENIA.PerformanceDebugger.Windows
 
             GUILayout.BeginHorizontal();
             GUILayout.Label("Fixed Time");
-            Time.fixedDeltaTime = Single.Parse(GUILayout.TextField(Time.fixedDeltaTime.ToString()));
+            float fixedTime;
+            if (Single.TryParse(GUILayout.TextField(Time.fixedDeltaTime.ToString()), out fixedTime))
+                Time.fixedDeltaTime = fixedTime;
             GUILayout.EndHorizontal();
 
             GUILayout.BeginHorizontal();
@@ -103,7 +105,9 @@ namespace FENVENIA.PerformanceDebugger.Windows
             GUILayout.EndHorizontal();
 
             GUILayout.BeginHorizontal();
-            targetFPS = Int32.Parse(GUILayout.TextField(targetFPS.ToString()));
+            int parsedFPS;
+            if (Int32.TryParse(GUILayout.TextField(targetFPS.ToString()), out parsedFPS))
+                targetFPS = parsedFPS;
             if (GUILayout.Button("Set Target FPS"))
                 Application.targetFrameRate = targetFPS;
             GUILayout.EndHorizontal();
