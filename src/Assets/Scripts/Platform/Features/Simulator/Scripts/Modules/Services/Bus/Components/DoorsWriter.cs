@@ -93,15 +93,15 @@ namespace TellaDor.Services.Bus
 
 		public void Write()
 		{
-			bus.Write(DataBusKey.BusFrontDoor, doorsOfMainVehicle.IsMainDoorOpen());
-            bus.Write(DataBusKey.BlockedDoor, doorsOfMainVehicle.IsMainDoorBlocked || doorsOfMainVehicle.IsSecondaryDoorBlocked);
+			bus.Write(DataBusKey.BusFrontDoor, doorsOfMainVehicle != null && doorsOfMainVehicle.IsMainDoorOpen());
+            bus.Write(DataBusKey.BlockedDoor, doorsOfMainVehicle != null && (doorsOfMainVehicle.IsMainDoorBlocked || doorsOfMainVehicle.IsSecondaryDoorBlocked));
 			
 			WriteBackDoor();
 		}
 		
 		private void WriteBackDoor()
 		{			
-			bool isMainDoorOpen = doorsOfMainVehicle.DoorsState.Count() > 1 && doorsOfMainVehicle.IsSecondaryDoorsOpen();
+			bool isMainDoorOpen = doorsOfMainVehicle != null && doorsOfMainVehicle.DoorsState.Count() > 1 && doorsOfMainVehicle.IsSecondaryDoorsOpen();
 			if (isMainDoorOpen)
 			{
 				bus.Write(DataBusKey.BusBackDoors, true);
