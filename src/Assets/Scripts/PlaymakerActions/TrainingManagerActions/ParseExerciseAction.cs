@@ -21,9 +21,9 @@ namespace TellaDor.PlayMaker.Actions
         public FsmObject ScreenData;
         public override void OnEnter()
         {
-            var files = Directory.GetFiles("TrainingManager", "*.tm");
+            var files = Directory.Exists("TrainingManager") ? Directory.GetFiles("TrainingManager", "*.tm") : new string[0];
 
-            var file = files[0];
+            var file = files.Length > 0 ? files[0] : null;
 
             var template = _configuration.ExerciseTemplatesDB["TM_TestExercise"];
             var cconfig = new ExerciseConfiguration(template);
