@@ -139,7 +139,7 @@ public partial class TransformSync : NetAuthorityBehaviour {
 			deltaSyncTime = deltaTime;
 			fromPackage = toPackage;
 			toPackage = timeLine.Pop ();
-			if (toPackage.timeStamp - fromPackage.timeStamp > MaxDelay) { // then change time so other reaches in time
+			if (!timeLine.IsEmpty() && toPackage.timeStamp - fromPackage.timeStamp > MaxDelay) { // then change time so other reaches in time
 				fromPackage = timeLine.Pop();
 				SyncTime = fromPackage.timeStamp - delay;
 				for (int i = 0; i < transformsToSync.Count; i++) {
