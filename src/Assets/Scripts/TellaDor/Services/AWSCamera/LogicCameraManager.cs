@@ -177,6 +177,9 @@ namespace TellaDor.Services
 			isCreatingCameras = true;
 
 			ConfigureNewCameraSettings(setting);
+
+			if(changeRenderModeCompleteAction != null)
+				changeRenderModeCompleteAction(this);
 		}
 
 		private void ConfigureNewCameraSettings(LogicCameraSetting setting)
@@ -184,6 +187,8 @@ namespace TellaDor.Services
 			//Let's do that! we are not creating cameras again but we need to configures the exisisting ones from the top of the class variable InstancedCameras
 			var settedLayer = new Dictionary<LOGIC_CAMERA_LAYER_TYPE, bool>(3);
 			settedLayer.Add(LOGIC_CAMERA_LAYER_TYPE.LAYER_ENVIRONMENT, false);
+			settedLayer.Add(LOGIC_CAMERA_LAYER_TYPE.LAYER_GLOBAL, false);
+			settedLayer.Add(LOGIC_CAMERA_LAYER_TYPE.LAYER_PASSENGER, false);
 
 			for(var i = 0; i < setting.CameraLayersWithNumber.Count; i++)
 			{
@@ -354,7 +359,7 @@ namespace TellaDor.Services
 				if(cameraLayer.FlareLayer)
 					camera.AddComponent<FlareLayer>();
 
-				if (!audioListenerHasBeenAdded & includeAudioSource && positionsToUse[i] == audioPosition) //this fix problem when too many cameras
+				if (!audioListenerHasBeenAdded & includeAudioSource && i < positionsToUse.Count && positionsToUse[i] == audioPosition) //this fix problem when too many cameras
 				{
                     audioListenerHasBeenAdded = true;
 					camera.AddComponent<AkAudioListener>();
@@ -559,8 +564,8 @@ namespace TellaDor.Services
 					camera.depth = i + 1;
 					camera.transform.localPosition = data.position;
 					camera.transform.localRotation = Quaternion.Euler(data.orientation);
-					globalCameraService.SetDisplay(camera, layerConfig.positionsToOverride.Any() ? layerConfig.positionsToOverride[j] : setting.PositionsToUse[j]);
-					globalCameraService.SetViewportRect(camera,layerConfig.positionsToOverride.Any() ? layerConfig.positionsToOverride[j] : setting.PositionsToUse[j], false);
+					globalCameraService.SetDisplay(camera, GetPosition(setting, layerConfig, j));
+					globalCameraService.SetViewportRect(camera, GetPosition(setting, layerConfig, j), false);
 					if (!String.IsNullOrEmpty(layerConfig.tag)) camera.tag = layerConfig.tag;
 				}
 			}
