@@ -24,10 +24,10 @@ namespace TellaDor.Services.Replay {
                 GetComponentsInChildren<Rigidbody>().ToList<Component>());
 
             ReplayUtils.DestroyComponents(
-                GetComponents<Component>().ToList());
+                GetComponents<Collider>().ToList<Component>());
 
             ReplayUtils.DestroyComponents(
-                GetComponentsInChildren<Component>(true).ToList());
+                GetComponentsInChildren<Collider>(true).ToList<Component>());
         }
 
         public override void LoadDefaultData(System.IO.BinaryReader reader) { }
