@@ -28,7 +28,7 @@ namespace TellaDor.Services.Replay {
         }
 
         protected override bool HasToRecord() {
-            return MathUtils.AreEquals(currentStatus.Value, GetAnimatorValue());
+            return !MathUtils.AreEquals(currentStatus.Value, GetAnimatorValue());
         }
 
         public override bool ShouldAddRecorder() {
