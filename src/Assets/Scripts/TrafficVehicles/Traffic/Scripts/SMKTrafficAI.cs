@@ -26,11 +26,11 @@ public class SMKTrafficAI : TSTrafficAI
             return;
 
         bool lastWaypoint = navigator.currentWaypoint >= navigator.waypoints.Length - 1;
-        bool noWayOn = navigator.travelingOnConector
-            || navigator.lanes == null
+        bool noWayOn = !navigator.travelingOnConector
+            && (navigator.lanes == null
             || navigator.currentLane < 0
             || navigator.currentLane >= navigator.lanes.Length
-            || navigator.lanes[navigator.currentLane].connectors.Length == 0;
+            || navigator.lanes[navigator.currentLane].connectors.Length == 0);
 
         if (lastWaypoint && noWayOn && CarSpeed <= 0f && !paused && !fullStop)
         {
