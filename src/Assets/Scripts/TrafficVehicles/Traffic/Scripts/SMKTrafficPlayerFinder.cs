@@ -9,7 +9,7 @@ public class SMKTrafficPlayerFinder : MonoBehaviour
 {
     private const float SearchRadius = 30f;
 
-    public int laneFound;
+    public int laneFound = -1;
     public int pointFound;
     public int connectorFound = -1;
 
