@@ -128,7 +128,10 @@ public class TrafficParticleEmmiter : MonoBehaviour, IInitializeInScene, IFinali
         else
         {
             _emissionAuthorized = false;
-            _emitter.enabled = false;
+            if (ObjectUtil.IsNotNull(_dustCloud))
+            {
+                _emitter.enabled = false;
+            }
         }
     }
 }
