@@ -72,6 +72,7 @@ namespace Zenject
                 .Where(mb => mb.GetComponentInParent<ContextRunner>(true) == null) // objects of a running context (sub-containers) are theirs
                 .ToList();
 
+            if (this is SceneContext) SceneContext.ExtraBindingsInstallMethod?.Invoke(c);
             foreach (MonoInstaller installer in Installers)
             {
                 if (installer == null) throw new ZenjectException("A null installer was given to " + GetType().Name);
@@ -83,6 +84,11 @@ namespace Zenject
                 catch (Exception e) { Debug.LogException(e); }
             }
 
+            if (this is SceneContext)
+            {
+                SceneContext.ExtraPostInstallMethod?.Invoke(c);
+                SceneContext.ExtraBindingsInstallMethod = SceneContext.ExtraPostInstallMethod = null;
+            }
             foreach (MonoBehaviour mb in toInject) c.Inject(mb);
 
             ContextRunner runner = gameObject.GetComponent<ContextRunner>() ?? gameObject.AddComponent<ContextRunner>();
@@ -131,6 +137,10 @@ namespace Zenject
     // One per scene: a child container of the project's; injects the live components of its scene at Run().
     public class SceneContext : Context
     {
+        // Bindings the next scene context to run adds before and after its installers' (then cleared).
+        public static Action<DiContainer> ExtraBindingsInstallMethod;
+        public static Action<DiContainer> ExtraPostInstallMethod;
+
         protected override DiContainer MakeContainer()
         {
             ProjectContext project = ProjectContext.Instance;

@@ -13,6 +13,9 @@ public class ZenjectAsyncLoadLevel
         Assert.That(Application.CanStreamedLevelBeLoaded(levelName),
             "Unable to load level '{0}'", levelName);
 
+        SceneContext.ExtraBindingsInstallMethod = preBindings;
+        SceneContext.ExtraPostInstallMethod = postBindings;
+
         var operation = SceneManager.LoadSceneAsync(levelName, isAdditive ? LoadSceneMode.Additive : LoadSceneMode.Single);
         operation.allowSceneActivation = false;
 
