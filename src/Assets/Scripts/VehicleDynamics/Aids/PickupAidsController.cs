@@ -62,7 +62,7 @@ namespace VehicleDynamics {
             tcs.Enabled = enabled;
         }
 
-        public bool ToggleAsr() { return asr.Toggle(); }
+        public bool ToggleAsr() { SetAsrActive(!IsAsrActive); return IsAsrActive; }
         
         public void SetVehiclePhysics(VehiclePhysics.VehicleBase v) {
             vehicleController = (VehiclePhysics.VPVehicleController)v;
