@@ -195,15 +195,16 @@ namespace VehicleDynamics
 		private void UpdateFrontWheel()
 		{
 			var speed = motorcycle.speed;
+			var steer = steerRawValue;
 			if (counterSteering || m_HandleBarCurve.Evaluate(speed / maxSpeed) > 0)
 			{
-				steerRawValue *= m_HandleBarCurve.Evaluate(speed / maxSpeed);
+				steer *= m_HandleBarCurve.Evaluate(speed / maxSpeed);
 			}
 			else
-				steerRawValue = 0;
+				steer = 0;
 			var fix = LeanInput * maxSteerFrontAngleForInclinationHelp * m_InclinationCurve.Evaluate(speed / maxSpeed) / motorcycle.maxSteerAngle;
-			steerRawValue += fix;
-			SetData(0, 0, steerRawValue);
+			steer += fix;
+			SetData(0, 0, steer);
 		}
 
 		private void SetData(int channel, int id, float value)
@@ -220,6 +221,7 @@ namespace VehicleDynamics
 
         private float NormalizeAngle(float angle)
         {
+            angle = Mathf.DeltaAngle(0f, angle);
             if (Mathf.Abs(angle) < headPitchDeadzone)
                 angle = 0;
             else
