@@ -407,8 +407,9 @@ namespace TellaDor.HUD
 
         private void BeltEvent(InputEventData inputEventData)
         {
+            initialStateBelt = !inputService.GetButton(inputEventData.GetActionId());
             if (_isEngineRunning || (_keyState == 0 && !_isEngineRunning))
-                SetActive(_desc.Belt, !inputService.GetButton(inputEventData.GetActionId()));
+                SetActive(_desc.Belt, initialStateBelt);
             else
             {
                 SetActive(_desc.Belt, false);
