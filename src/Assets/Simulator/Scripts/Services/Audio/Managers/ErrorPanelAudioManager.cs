@@ -32,7 +32,7 @@ namespace TellaDor.Services.Audio.Managers
 
         private void OnVehicleBreakdown(DataBusObject dataBusObject)
         {
-            if (ObjectUtil.IsNotNull(Failure)) Failure = null;
+            if (ObjectUtil.IsNotNull(Failure)) { StopEvent(ref Failure, true); Failure = null; }
 
             _isFuelFailure = _isMotorFailure = false;
 
