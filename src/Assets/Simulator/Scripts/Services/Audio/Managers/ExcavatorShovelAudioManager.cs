@@ -39,6 +39,7 @@ namespace TellaDor.Services.Audio.Managers
 
         protected override void UpdateManager()
         {
+            if (ObjectUtil.IsNull(_controller)) return;
             if (_ignitionController.Status != IgnitionState.Off && !_ignitionController.IsBlocked)
             {
                 if (_controller.boomInput != 0 || _controller.stickInput != 0)
@@ -76,6 +77,8 @@ namespace TellaDor.Services.Audio.Managers
             {
                 if (_armIsPlaying || _shovelIsPlaying)
                 {
+                    StopEvent(ref _currentArmEvent, true);
+                    if (ObjectUtil.IsNotNull(_currentShovelEvent)) StopEvent(_currentShovelEvent, true);
                     PlayEvent(AudioConstants.Event.SholveArm_Stop, _model3D);
                     _armIsPlaying = false;
                     _shovelIsPlaying = false;
