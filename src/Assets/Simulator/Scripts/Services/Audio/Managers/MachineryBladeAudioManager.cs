@@ -61,6 +61,8 @@ namespace TellaDor.Services.Audio.Managers
             {
                 if (_armIsPlaying || _shovelIsPlaying)
                 {
+                    StopEvent(_currentArmEvent, true);
+                    StopEvent(_currentShovelEvent, true);
                     PlayEvent(AudioConstants.Event.SholveArm_Stop, vehicle);
                     _armIsPlaying = false;
                     _shovelIsPlaying = false;
