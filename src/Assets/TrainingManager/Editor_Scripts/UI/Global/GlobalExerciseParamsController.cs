@@ -89,6 +89,7 @@ namespace TrainingManager.UI
         void OnDestroy()
         {
             _itmGlobalService.OnLoadExerciseTemplateSuccess -= HandleOnLoadExerciseTemplateSuccess;
+            _itmGlobalService.OnNewExercise -= HandleOnNewExercise;
             _tmGlobalService.OnSaveVideo -= HandleOnSaveVideoSync;
         }
 
@@ -163,9 +164,9 @@ namespace TrainingManager.UI
             string imagePath = _tmGlobalService.GetImagePath();
             if (imagePath != null)
             {
-                string filePath = "file://" + imagePath;
-                WWW www = new WWW(filePath);
-                PreviewImage.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+                Texture2D texture = new Texture2D(2, 2);
+                texture.LoadImage(File.ReadAllBytes(imagePath));
+                PreviewImage.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                 PreviewImage.gameObject.SetActive(true);
                 PreviewImagePlaceholder.SetActive(false);
             }
