@@ -46,6 +46,7 @@ namespace TellaDor.Services.SceneryService
 
         internal void InitializeInScene()
         {
+            _dictionary = new Dictionary<Type, IScenerySetting>();
             GetScenaryLocalization();
             
             ConfigSetting<EnvironmentSetting>();
@@ -102,7 +103,7 @@ namespace TellaDor.Services.SceneryService
             {
                 _scenary = _scenary.ToUpper();
             }
-            _localization = _configuration.Country;
+            _localization = _configuration.Country?.ToUpper();
 
             if (_configuration.Country == "" || !_scenesData.LocalizationContains(_localization))
             {
