@@ -33,7 +33,8 @@ namespace TellaDor.Services.SceneryService
         {
             var data = obj as ScenesLocalizedData;
 
-            return scenary.Equals(data.scenary) &&
+            return data != null &&
+                   scenary.Equals(data.scenary) &&
                    localization.Equals(data.localization);
         }
 
