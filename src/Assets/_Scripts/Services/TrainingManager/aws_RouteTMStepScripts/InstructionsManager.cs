@@ -57,6 +57,9 @@ namespace TellaDor.Services.TrainingManager
 
         public void Update()
         {
+            if (nextIntersectionIndex >= route.Count)
+                return;
+
             RoutePoint currentIntersection = route[nextIntersectionIndex];
 
             float distanceToIntersection = Vector3.Distance(vehicleTransform.Position, currentIntersection.position);
@@ -80,7 +83,7 @@ namespace TellaDor.Services.TrainingManager
                 }
             }
 
-            nextIntersectionIndex = i - 1;
+            nextIntersectionIndex = nextIntersectionIndex + 1 < route.Count ? i - 1 : route.Count;
         }
 
         private void Speak(RoutePoint.Direction direction)
