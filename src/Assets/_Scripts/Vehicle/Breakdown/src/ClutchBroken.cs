@@ -30,7 +30,7 @@ namespace VehicleDynamics.Breakdown
             base.Setup(userVehicle);
             gearbox = vehicle.GetInteriorComponent<IGearbox>();
             gearPreselector = vehicle.GetInteriorComponent<IGearPreselector>();
-            if (gearPreselector == null && gearbox == null)
+            if (gearbox == null)
             {
                 enabled = false;
             }
