@@ -58,7 +58,7 @@ namespace TellaDor.Services.EnvironmentService
 			_sceneryService.OnServiceReady -= OnSceneryServiceReady;
 			_cameraService.OnServiceReady -= OnCameraServiceReady;
 			
-			if (_cameraService.MainLogicCamera.PerceptionController == null)
+			if (_cameraPerceptionController == null)
 				return;
 			
 			_cameraPerceptionController.OnCeilingChanged -= _enviroSkyCeilingManager.OnCeilingChanged;
