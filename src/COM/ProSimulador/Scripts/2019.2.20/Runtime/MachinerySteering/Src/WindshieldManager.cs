@@ -93,11 +93,13 @@ namespace TellaDor.Vehicles
             else
                 _glassHelper = new JALTALORGlassHelper(_environmentService, gameObject, _vehicleSkinnedMesh, _setting);
             _initialized = true;
+            if (_environmentService.IsServiceReady)
+                OnWeather(_environmentService.EnvironmentConfig.CurrentWeather);
         }
 
         void OnWeather(TWeather weather)
         {
-            GlassHelper.OnWeather(weather);
+            _glassHelper?.OnWeather(weather);
         }
 
         void OnIntensity(EnvironmentParams.TIntensity value)
