@@ -24,10 +24,8 @@ public class ForkPalletController : MonoBehaviour
 
         if (pallet != null) {
             OnPalletOut?.Invoke();
-            if (pallet == currentPalletController)
-            {
-                currentPalletController.OnPalletNoHitOnGroundOrFurniture -= HandleOnPalletNoHitOnGroundOrFurniture;
-            }
+            pallet.OnPalletHitOnGroundOrFurniture -= HandleOnPalletHitOnGroundOrFurniture;
+            pallet.OnPalletNoHitOnGroundOrFurniture -= HandleOnPalletNoHitOnGroundOrFurniture;
         }
         else
         {
@@ -50,6 +48,8 @@ public class ForkPalletController : MonoBehaviour
         if (currentPalletController != null)
         {
             OnPalletIn?.Invoke(currentPalletController.gameObject);
+            currentPalletController.OnPalletHitOnGroundOrFurniture -= HandleOnPalletHitOnGroundOrFurniture;
+            currentPalletController.OnPalletNoHitOnGroundOrFurniture -= HandleOnPalletNoHitOnGroundOrFurniture;
             currentPalletController.OnPalletHitOnGroundOrFurniture += HandleOnPalletHitOnGroundOrFurniture;
             currentPalletController.OnPalletNoHitOnGroundOrFurniture += HandleOnPalletNoHitOnGroundOrFurniture;
         }
@@ -91,12 +91,12 @@ public class ForkPalletController : MonoBehaviour
 
         // Comprobamos si el propio objeto colisionado tiene el componente multitag, En muchos casos
         // el componente multitag esta anidado en el padre del objeto concreto que lanza la colision
-        if (multiTagGO == null)
+        if (multiTagGO == null && collision.transform.parent != null)
         {            
             multiTagGO = collision.transform.parent.GetComponent<MultiTag>();
         }
 
-        if (collision.transform.parent.GetComponent<MultiTag>() != null)
+        if (collision.transform.parent != null && collision.transform.parent.GetComponent<MultiTag>() != null)
             selfPallet = true;
 
         if (multiTagGO != null)
