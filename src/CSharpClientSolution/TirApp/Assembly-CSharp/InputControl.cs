@@ -29,7 +29,7 @@ public class InputControl : NormalizedControl {
 
         Update();
 
-        Delta = ( RawValue - lastValue ) / dt;
+        Delta = dt != 0f ? ( RawValue - lastValue ) / dt : 0f;
     }
 
     protected override float CalculateNormalizedValue()
