@@ -29,7 +29,7 @@ public class PalletController : MonoBehaviour
         if (OnPalletNoHitOnGroundOrFurniture == null)
             return;
 
-        var multiTagGO = collision.gameObject.GetComponent<MultiTag>();
+        var multiTagGO = collision.gameObject.GetComponentInParent<MultiTag>();
 
         if (multiTagGO != null)
         {
