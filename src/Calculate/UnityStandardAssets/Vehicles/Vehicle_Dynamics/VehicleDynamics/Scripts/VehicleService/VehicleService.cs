@@ -193,7 +193,10 @@ namespace VehicleDynamics
 
                 foreach (var item in vehicleTransformMessage.instancesId)
                 {
-                    remoteTransformSyncs.Add(ClientScene.FindLocalObject(item).GetComponent<TransformSync>());
+                    GameObject remoteObject = ClientScene.FindLocalObject(item);
+                    TransformSync remoteSync = remoteObject != null ? remoteObject.GetComponent<TransformSync>() : null;
+                    if (remoteSync != null)
+                        remoteTransformSyncs.Add(remoteSync);
                 }
                 SendTransformSyncs();
 
