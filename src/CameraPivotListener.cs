@@ -23,6 +23,14 @@ public class CameraPivotListener : MonoBehaviour
         _cameraService.OnCameraPivotChanged += HandleOnCameraPivotChanged;
     }
 
+    private void OnDestroy()
+    {
+        if (_cameraService != null)
+        {
+            _cameraService.OnCameraPivotChanged -= HandleOnCameraPivotChanged;
+        }
+    }
+
     private void HandleOnCameraPivotChanged(ILogicCamera logicCamera, Pivot pivot, PIVOT_TYPE type)
     {
         if (pivot == null)
