@@ -223,6 +223,7 @@ public class CargoDumperSpawnerManager : MonoBehaviour
         // Pause it till user does claxon action
         dumper.Pause();
 
+        dumperRB = dumper.GetComponent<Rigidbody>();
         StartCoroutine("KinematicDumper");
 
         // Dumper check to spawn new dumper after the user vehicle
@@ -238,6 +239,7 @@ public class CargoDumperSpawnerManager : MonoBehaviour
     {
         if (inputService.GetButton(inputEventData.GetActionId()) && !this.hornPressed && dumper != null && dumper.CarSpeed <= 1.0f)
         {
+            StopCoroutine("KinematicDumper");
             dumperRB.interpolation = RigidbodyInterpolation.Interpolate;
             dumperRB.isKinematic = false;
             //Horn's behaviour
