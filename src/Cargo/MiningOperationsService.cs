@@ -237,6 +237,7 @@ namespace TellaDor.Services
 
             dumper.gameObject.SetActive(true);
             dumper.InitializeMe();
+            dumper.Pause();
             return dumper;
         }
 
