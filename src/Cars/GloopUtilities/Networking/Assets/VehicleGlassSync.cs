@@ -20,7 +20,7 @@ public class VehicleGlassSync : NetAuthorityBehaviour
         glassStatus = new SyncGlass();
         currentGlassStatus = new SyncGlass();
 
-        if (descriptor.mainSkinnedMesh && !hasAuthority)
+        if (descriptor.mainSkinnedMesh)
         {
             _meshRenderer = descriptor.mainSkinnedMesh;
             _block = new MaterialPropertyBlock();
