@@ -822,6 +822,11 @@ namespace TellaDor.Services
         {
             _carsContainer = new GameObject("TrafficCarsContainer");
             _totalcars = CalculateTotalCars();
+            if (_totalcars == 0)
+            {
+                InitSpawner();
+                return;
+            }
             
             // Spawn vehicles
             for (int j = 0; j < _trafficSetting.VehiclesIds.Count; j++)
@@ -1538,6 +1543,11 @@ namespace TellaDor.Services
             {
                 var laneindex = _playerFinder.laneFound;
                 var pointindex = _playerFinder.pointFound;
+                if (laneindex < 0 || laneindex >= _trafficNetworkManager.lanes.Length)
+                {
+                    yield return findWait;
+                    continue;
+                }
                 TSLaneInfo lane = _trafficNetworkManager.lanes[laneindex];
                 float dis = 0f;
                 TSPoints point;
