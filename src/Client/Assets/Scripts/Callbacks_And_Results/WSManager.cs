@@ -148,7 +148,7 @@ public abstract class WS
             SetFakeRequest(ReadFakeRequest());
             SetFakeResponse(ReadFakeResponse());
 
-			m_StartingTime = Time.time;
+			m_StartingTime = Time.realtimeSinceStartup;
 
             logger.Log(GetType().ToString() + "[" + GetHashCode() + "]" + Censor(GetRequest()) + ": " + RequestSummary());
             logger.Log(GetType().ToString() + "[" + GetHashCode() + "]" + Censor(GetRequest()) + ": " + RequestSummary());
@@ -194,7 +194,7 @@ public abstract class WS
 				wsResult = GetWSResult();
 			}
             else
-				if(Time.time - m_StartingTime >= m_Timeout)
+				if(Time.realtimeSinceStartup - m_StartingTime >= m_Timeout)
 				{
 					wsResult= new WSResult(
 						ErrorOffset() + m_CallTimeoutReturnCode,
@@ -229,7 +229,10 @@ public abstract class WS
 			m_ResponseTarget = null;
 		}
 		
-		SetWSResult(null);
+		lock(this)
+		{
+			m_WSResult = null;
+		}
 		
 		return true;
 	}
@@ -660,17 +663,29 @@ public abstract class WS
             string openingNode = "<" + nodeName + ">";
             string closingNode = "</" + nodeName + ">";
 
-            int nodeBodyStart = uncensored.IndexOf(openingNode) + openingNode.Length;
-            int nodeBodyLength = uncensored.IndexOf(closingNode) - nodeBodyStart;
-            string result = "";
-            if (nodeBodyLength > 0)
+            string result = uncensored;
+            int searchFrom = 0;
+            while (true)
             {
-                result = uncensored.Substring(0, nodeBodyStart)
-                    + "###(" + nodeBodyLength + " characters)###"
-                    + uncensored.Substring(nodeBodyStart + nodeBodyLength);
-                return result;
+                int openIndex = result.IndexOf(openingNode, searchFrom);
+                if (openIndex < 0)
+                    break;
+                int nodeBodyStart = openIndex + openingNode.Length;
+                int closeIndex = result.IndexOf(closingNode, nodeBodyStart);
+                if (closeIndex < 0)
+                    break;
+                int nodeBodyLength = closeIndex - nodeBodyStart;
+                string mask = "";
+                if (nodeBodyLength > 0)
+                {
+                    mask = "###(" + nodeBodyLength + " characters)###";
+                    result = result.Substring(0, nodeBodyStart)
+                        + mask
+                        + result.Substring(closeIndex);
+                }
+                searchFrom = nodeBodyStart + mask.Length + closingNode.Length;
             }
-            return uncensored;
+            return result;
         }
         catch (Exception ex)
         {
