@@ -19,6 +19,7 @@ namespace TellaDor.Services.Replay
 		
 		private FileStream stream;
 		private string openFile = string.Empty;
+		private bool openFileIsTemp;
 
 		public System.Action OnSessionInfoLoaded;
 		
@@ -26,6 +27,7 @@ namespace TellaDor.Services.Replay
 		{
 			if (IsOpen)
 				CloseFile();
+			openFileIsTemp = false;
 
 			if (file.Contains("smkrz"))
 			{
@@ -43,6 +45,7 @@ namespace TellaDor.Services.Replay
 					return false;
 				}
 				file = path;
+				openFileIsTemp = true;
 			}
 			
 			stream = new FileStream(file, FileMode.Open);
@@ -155,7 +158,9 @@ namespace TellaDor.Services.Replay
 			Exercise.Destroy();
 			Reader.Close();
 			stream.Close();
-			File.Delete(openFile);
+			if (openFileIsTemp)
+				File.Delete(openFile);
+			openFileIsTemp = false;
 			IsOpen = false;
 		}
 		
