@@ -42,7 +42,7 @@ namespace TellaDor.PlayMaker.Actions
 		{
 			if (nextEvent != null && !nextEventFired)
 			{
-				if (storedResult.ReturnCode != 0)
+				if (storedResult.ReturnCode != 0 || storedResult.ErrorCode != 0 || storedResult.ErrorGroup != 0)
 				{
 					loginGroupErrorCode.Value = storedResult.ErrorGroup.ToString();
 					loginErrorCode.Value = storedResult.ErrorCode.ToString();
@@ -110,8 +110,12 @@ namespace TellaDor.PlayMaker.Actions
 							nextEvent = SuccessEvent;
 							break;
 					}
-					_template = Configuration.ExerciseTemplatesDB[Configuration.ProductExercises[0]];
 				}
+				else
+				{
+					nextEvent = LoginErrorEvent;
+				}
+				_template = Configuration.ExerciseTemplatesDB[Configuration.ProductExercises[0]];
 			}
             else
             {
