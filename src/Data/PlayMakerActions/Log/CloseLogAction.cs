@@ -44,7 +44,13 @@ namespace TellaDor.PlayMaker.Actions
 
 				string dest = savedDir + "\\" + file.Name.Replace("tmplog", "smklog");
 
-				File.Move(file.FullName, dest);
+				try
+				{
+					File.Move(file.FullName, dest);
+				}
+				catch (IOException)
+				{
+				}
 			}
 
 		}
