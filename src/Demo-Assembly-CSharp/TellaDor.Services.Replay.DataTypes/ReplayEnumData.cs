@@ -30,7 +30,7 @@ namespace TellaDor.Services.Replay.DataTypes
         public override bool Equals(object obj)
         {
             var comparer = obj as ReplayEnumData;
-            if (comparer.Value == Value)
+            if (comparer.Value != Value)
                 return false;
 
             return true;
