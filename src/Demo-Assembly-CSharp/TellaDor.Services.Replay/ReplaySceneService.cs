@@ -114,13 +114,13 @@ namespace TellaDor.Services.Replay
             }
 
             replayControllers.Clear();
-            replayControllers = null;
             replayFile.CloseFile();
             orchestrator.OnLoadComplete -= OnOrchestratorLoaded;
         }
 
         public void StartReplay(int index)
         {
+            currentTime = index * ReplayStep;
             IsPlaying = true;
             GoToIndex(index);
         }
