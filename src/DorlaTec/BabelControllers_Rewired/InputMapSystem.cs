@@ -113,7 +113,7 @@ public class InputMapSystem : MonoBehaviour, IInputMapService, IInitializable
         foreach (var map in listMaps)
         {
             var utilMap = map;
-            var mapCategory = Rewired.ReInput.mapping.MapCategories.FirstOrDefault(mapIter =>  mapIter.id == utilMap.sourceMapId);
+            var mapCategory = Rewired.ReInput.mapping.MapCategories.FirstOrDefault(mapIter =>  mapIter.id == utilMap.categoryId);
             if (mapCategory == null)
                 continue;
             maps.Add(mapCategory.name);
