@@ -106,7 +106,7 @@ namespace VehicleDynamics.Input
             if (isContraRotating && Mathf.Approximately(steering, 0))
             {
                 isContraRotating = false;
-                gearbox.SetAutomaticMode((int)Gearbox.AutomaticGear.Forward);
+                gearbox.SetAutomaticMode((int)Gearbox.AutomaticGear.N);
             }
             else if (CurrentMode == Gearbox.AutomaticGear.N && Mathf.Abs(steering) >= 0.01f)
             {
