@@ -113,8 +113,10 @@ namespace TellaDor.Services {
 
     void ApplyUnregisteredMessages() {
       foreach (var unregisteredMessage in unregisteredMessages) {
-        if (unregisteredMessage.Mode.Equals(NETWORK_MODE.CLIENT))
-          RegisterClientMessageHandler(unregisteredMessage.MessageType, unregisteredMessage.NetDelegate, unregisteredMessage.Id);
+        if (unregisteredMessage.Mode.Equals(NETWORK_MODE.CLIENT)) {
+          if (NetMessageAlreadyRegistered(unregisteredMessage.MessageType))
+            RegisterClientMessageHandler(unregisteredMessage.MessageType, unregisteredMessage.NetDelegate, unregisteredMessage.Id);
+        }
         else RegisterServerMessageHandler(unregisteredMessage.MessageType, unregisteredMessage.NetDelegate);
       }
     }	
@@ -302,6 +304,8 @@ namespace TellaDor.Services {
 
     void RegisterErrorMessage() {
       RegisterServerBroadcastOthers<ErrorNetMessage>(NetMessageType.PI_ERROR);
+      if (ObjectUtil.IsNotNull(errorMessage))
+        UnRegisterClientMessageHandler(errorMessage);
       errorMessage = this.RegisterClientMessageHandler<ErrorNetMessage>(NetMessageType.PI_ERROR, NetOnError);
     }
 
