@@ -71,8 +71,8 @@ public partial class StatefulGODescriptor : MonoBehaviour
             rgdBody.isKinematic = true;
                     
             var goState             = goStates[0];
-            transform.localPosition = goState.position;
-            transform.localRotation = goState.rotarion;
+            transform.position = goState.position;
+            transform.rotation = goState.rotarion;
             
             rgdBody.velocity = Vector3.zero;
             rgdBody.Sleep();
@@ -89,7 +89,8 @@ public partial class StatefulGODescriptor : MonoBehaviour
 
                 var rgdBodyAux = goChild.GetComponent<Rigidbody>();
 
-                rgdBodyAux.isKinematic = true;
+                if (rgdBodyAux != null)
+                    rgdBodyAux.isKinematic = true;
 
                 goChild.localPosition = goState.position;
                 goChild.localRotation = goState.rotarion;
@@ -103,9 +104,12 @@ public partial class StatefulGODescriptor : MonoBehaviour
                     fixedJoint.breakForce    = goState.breakforce;
                 }
 
-                rgdBodyAux.velocity = Vector3.zero;
-                rgdBodyAux.Sleep();
-                rgdBodyAux.isKinematic = false;
+                if (rgdBodyAux != null)
+                {
+                    rgdBodyAux.velocity = Vector3.zero;
+                    rgdBodyAux.Sleep();
+                    rgdBodyAux.isKinematic = false;
+                }
                 goChild.gameObject.SetActive(true);
             }
         }
