@@ -47,7 +47,7 @@ namespace TellaDor.HUD
         {
             if (tmGoals == null) return;
 
-            for (int i = 0; i < tmGoals.Count; i++)
+            for (int i = 0; i < Mathf.Min(tmGoals.Count, 4); i++)
             {
                 UpdateGoalValue(i);
             }
