@@ -27,6 +27,7 @@ namespace TellaDor.HUD
         private bool _initialized;
         private bool _checkRetarder;
         private bool _hasRetarder;
+        private bool _hiddenUntilReady;
 
 
         public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
@@ -52,13 +53,21 @@ namespace TellaDor.HUD
         public override void ShowComponent(object screenData)
         {
             if (!_telemetryService.IsServiceReady || !_telemetryService.ExistsTelemetryInfo())
+            {
                 transform.GetComponent<UnityEngine.CanvasGroup>().alpha = 0;
+                _hiddenUntilReady = true;
+            }
 
         }
 
         private void Update()
         {
             if (!_telemetryService.IsServiceReady || !_telemetryService.ExistsTelemetryInfo()) return;
+            if (_hiddenUntilReady)
+            {
+                transform.GetComponent<UnityEngine.CanvasGroup>().alpha = 1;
+                _hiddenUntilReady = false;
+            }
             
             SetTelemetry();
         }
