@@ -251,6 +251,14 @@ namespace TellaDor.HUD
             DrawMaterialUnloaded(dataBusObject, _descLoadPanel.DumperInGamePanel.MaterialUnloadedOnCrusher);
         }
 
+		private void OnEnable()
+		{
+			if (_descLoadPanel == null) return;
+			UnsubscribeToBus();
+			SubscribeToBus();
+			SetInitialValues();
+		}
+
 		private void OnDisable()
 		{
 			UnsubscribeToBus();
