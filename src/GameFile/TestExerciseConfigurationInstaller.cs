@@ -52,6 +52,7 @@ public class TestExerciseConfigurationInstaller : MonoInstaller
                 if (!exerciseParametersDict.ContainsKey(item.key))
                     exerciseParametersDict.Add(item.key, item.value);
             }
+            exerciseParametersDict["VEHICLE_TYPE"] = vehicleMenuKey;
         }
     }
 
