@@ -11,6 +11,8 @@ namespace MojoSharp.Machine
     {
         public const string DeltaTime = "DeltaTime";
 
+        readonly object queueLock = new object();
+
         Queue<Action> toMainThreadActions;
 
         Queue<FuncWithKey> toMainThreadFuncs;
@@ -29,12 +31,18 @@ namespace MojoSharp.Machine
 
         public void Execute(Action methodToExecute)
         {
-            toMainThreadActions.Enqueue(methodToExecute);
+            lock (queueLock)
+            {
+                toMainThreadActions.Enqueue(methodToExecute);
+            }
         }
 
         public void Execute(Func<object> methodToExecute, string key)
         {
-            toMainThreadFuncs.Enqueue(new FuncWithKey(methodToExecute, key));
+            lock (queueLock)
+            {
+                toMainThreadFuncs.Enqueue(new FuncWithKey(methodToExecute, key));
+            }
         }
 
         public object GetValue(string key)
@@ -55,14 +63,25 @@ namespace MojoSharp.Machine
         // Update is called once per frame
         void Update()
         {
-            while (toMainThreadActions.Count > 0)
+            while (true)
             {
-                toMainThreadActions.Dequeue().Invoke();
+                Action action;
+                lock (queueLock)
+                {
+                    if (toMainThreadActions.Count == 0) break;
+                    action = toMainThreadActions.Dequeue();
+                }
+                action.Invoke();
             }
 
-            while (toMainThreadFuncs.Count > 0)
+            while (true)
             {
-                FuncWithKey func = toMainThreadFuncs.Dequeue();
+                FuncWithKey func;
+                lock (queueLock)
+                {
+                    if (toMainThreadFuncs.Count == 0) break;
+                    func = toMainThreadFuncs.Dequeue();
+                }
                 funcsReturnedValue[func.key] = func.method.Invoke();
             }
 
