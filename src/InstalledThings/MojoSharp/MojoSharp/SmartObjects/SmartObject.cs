@@ -121,7 +121,7 @@ namespace MojoSharp.SmartObjects
             virtualMachine.Log(out stackLog, out variableLog, out instructionLog);
         }
 
-        private void OnDestroy()
+        protected virtual void OnDestroy()
         {
             scripts.Clear();
             scripts = null;

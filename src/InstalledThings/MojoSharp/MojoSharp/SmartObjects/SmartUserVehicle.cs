@@ -98,8 +98,9 @@ namespace MojoSharp.SmartObjects
             return engine.IsStalled() && input.KeyState() != 1 && gearbox.Gear() != 0;
         }
 
-        private void OnDestroy()
+        protected override void OnDestroy()
         {
+            base.OnDestroy();
             StopAllCoroutines();
 
             if (rigidBody != null)
