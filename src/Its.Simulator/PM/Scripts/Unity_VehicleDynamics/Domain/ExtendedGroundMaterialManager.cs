@@ -62,9 +62,9 @@ namespace VehicleDynamics
             }
             else
             {
-                UpdateGoundMaterial(lastWeather, 0.5f);
+                if (currentSnowLevel == ThicknessSnowMode.Snow0)
+                    UpdateGoundMaterial(lastWeather, currentWeatherIntensity >= 0 ? currentWeatherIntensity : 0.5f);
                 currentWeather = lastWeather;
-                currentWeatherIntensity = 0.5f;
             }
         }
 
