@@ -42,7 +42,7 @@ namespace VehicleDynamics
         }
         
         public bool Toggle() {
-            setActive(!getActive());
+            SetActive(!getActive());
             return IsActive;
         }
     }
