@@ -133,9 +133,9 @@ public partial class AWSCameraConfigurator: MonoBehaviour
         sliderTransformX.value = t.x;
         sliderTransformY.value = t.y;
         sliderTransformZ.value = t.z;
-        sliderRotationX.value = r.x;
-        sliderRotationY.value = r.y;
-        sliderRotationZ.value = r.z;
+        sliderRotationX.value = Mathf.DeltaAngle(0f, r.x);
+        sliderRotationY.value = Mathf.DeltaAngle(0f, r.y);
+        sliderRotationZ.value = Mathf.DeltaAngle(0f, r.z);
 
         textTransformX.text = string.Format("{0:#0.000}", t.x);
         textTransformY.text = string.Format("{0:#0.000}", t.y);
