@@ -57,9 +57,9 @@ namespace Perception.Sensor
                 if (stop.isVisible && stop.distance <= detectionDistance)
                 {
                     BusStopDetected = true;
-                    if (detected.Add(key)) OnBusStopDetected?.Invoke(descriptor);
+                    if (IsAhead(stop) && detected.Add(key)) OnBusStopDetected?.Invoke(descriptor);
                 }
-                if (stop.distance <= nearbyDistance && nearby.Add(key))
+                if (stop.distance <= nearbyDistance && IsAhead(stop) && nearby.Add(key))
                     OnBusStopNearby?.Invoke(descriptor);
                 if (stop.distance <= enterDistance && speed <= stoppedSpeed && entered.Add(key))
                     OnBusStopEnter?.Invoke(descriptor);
