@@ -38,7 +38,7 @@ namespace Perception.Sensor
             }
             if (current != null && current.Equals(inside.Source)) return;
             current = inside.Source;
-            if (inside.YAngleDiff() <= maxEnterAngle || Vector3.Angle(inside.Transform.forward, inside.direction) <= maxEnterAngle)
+            if (inside.YAngleDiff() <= maxEnterAngle && Vector3.Angle(inside.Transform.forward, inside.direction) <= maxEnterAngle)
                 onStopTriggerEnterFromRightAngle?.Invoke();
         }
     }
