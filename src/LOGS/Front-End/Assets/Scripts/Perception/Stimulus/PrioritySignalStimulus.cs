@@ -58,6 +58,7 @@ namespace Perception.Stimulus
 			var trafficSignalStimulus = stimulus as PrioritySignalStimulus;
 			finishedTimeStamp = trafficSignalStimulus.finishedTimeStamp;
 			signalType = trafficSignalStimulus.signalType;
+			trafficLight = trafficSignalStimulus.trafficLight;
 			Status     = trafficSignalStimulus.Status;
 		}
 
