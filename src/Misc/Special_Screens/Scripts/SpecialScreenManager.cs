@@ -34,7 +34,7 @@ public class SpecialScreenManager : MonoBehaviour {
         screenRect.localPosition = new Vector3(xPos, yPos, 0);
         screenRect.sizeDelta = new Vector2(width, height);
         screenRect.localScale = Vector3.one;
-        screenRect.SetParent(transform);
+        screenRect.SetParent(transform, false);
     }
 
     public void HideScreen(SpecialScreenID id)
