@@ -38,5 +38,12 @@ namespace TellaDor.PlayMaker.Actions
 
             Finish();
         }
+
+        public override void OnExit()
+        {
+            _inputService.UnsubscribeButtonPressed(OnEscapePressed, EscapeInputAction);
+
+            base.OnExit();
+        }
     }
 }
