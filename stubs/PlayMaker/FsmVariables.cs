@@ -52,6 +52,8 @@ namespace HutongGames.PlayMaker
 
         public FsmObject GetFsmObject(string name) => Get(name, n => new FsmObject(n));
 
+        public FsmString GetFsmString(string name) => Get(name, n => new FsmString(n));
+
         // A variable asked for and not declared yet is declared here, so that what is written to it can be read back.
         // A variable of that name but of another kind gives null.
         private T Get<T>(string name, System.Func<string, T> create) where T : NamedVariable

@@ -28,7 +28,7 @@ public class HCOM_CPFDigits : AbstractHComponent
         if (cpfData == null || playMakerFsm == null) return;
 
         if (!string.IsNullOrEmpty(cpfData.CpfStringContainer))
-            playMakerFsm.FsmVariables.Add(new FsmString(cpfData.CpfStringContainer) { Value = cpf.ToString() });
+            playMakerFsm.FsmVariables.GetFsmString(cpfData.CpfStringContainer).Value = cpf.ToString();
         if (!string.IsNullOrEmpty(cpfData.CpfReadFsmEventName))
             playMakerFsm.SendEvent(cpfData.CpfReadFsmEventName);
     }
