@@ -78,6 +78,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
 
         void StartRecording()
         {
+            if (isPlaying) StopPlaying();
             isRecording = true;
             record.Clear();
             time = 0;
@@ -135,6 +136,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
         }
         void LoadRecord()
         {
+            if (isPlaying) StopPlaying();
             record.Clear();
             FileManager.FileReaderUtils.OpenFile(fileName, "pdir");
             while (!FileManager.FileReaderUtils.EndOfFile())
