@@ -82,11 +82,16 @@ namespace FENVENIA.PerformanceDebugger.Windows
             layers.AddRange(UnityEngine.Object.FindObjectsOfType<PostProcessLayer>());
             foreach (PostProcessLayer layer in layers)
             {
-                ctaa.Add(layer.GetComponent<CTAA_PC>());
-                smaa.Add(layer.GetComponent<Smaa.SMAA>());
-                jitter.Add(layer.GetComponent<FrustumJitter>());
-                buffers.Add(layer.GetComponent<VelocityBuffer>());
-                temporal.Add(layer.GetComponent<TemporalReprojection>());
+                var ctaaComponent = layer.GetComponent<CTAA_PC>();
+                if (ctaaComponent != null) ctaa.Add(ctaaComponent);
+                var smaaComponent = layer.GetComponent<Smaa.SMAA>();
+                if (smaaComponent != null) smaa.Add(smaaComponent);
+                var jitterComponent = layer.GetComponent<FrustumJitter>();
+                if (jitterComponent != null) jitter.Add(jitterComponent);
+                var bufferComponent = layer.GetComponent<VelocityBuffer>();
+                if (bufferComponent != null) buffers.Add(bufferComponent);
+                var temporalComponent = layer.GetComponent<TemporalReprojection>();
+                if (temporalComponent != null) temporal.Add(temporalComponent);
             }
 
             antialiasingNames = Enum.GetNames(typeof(PostProcessLayer.Antialiasing));
@@ -115,6 +120,10 @@ namespace FENVENIA.PerformanceDebugger.Windows
                 PrintSMAA();
             if (mode == PostProcessLayer.Antialiasing.TemporalAntialiasing)
                 PrintTAA();
+
+            PrintCTAA();
+            PrintOtherSMAA();
+            PrintPlayDead();
 
             GUILayout.EndScrollView();
 
