@@ -138,7 +138,7 @@ namespace TellaDor.HUD
             // These indicators are based on internal vehicle states
             SetActive(_descPressionHeatBatteryOthers.OverHeatedMotor, _isOverHeatedMotor);
             SetActive(_descPressionHeatBatteryOthers.MotorFailure, _isMotorFailure);
-            SetActive(_descPressionHeatBatteryOthers.FuelFailure, _isFuelFailure);
+            SetActive(_descPressionHeatBatteryOthers.FuelFailure, GetValue(DataBusKey.FuelFailure, state) || _isFuelFailure);
 
             // Load oil and battery level directly from databus and update bars/indicators
             DrawOilLevelBar(new DataBusObject(DataBusKey.OilLevel, GetValue(DataBusKey.OilLevel, 4)));
