@@ -510,8 +510,9 @@ public static class FileManager {
 
 	public static void createFile(string file, string content,bool thisone)
 	{
-		string path = file.Substring(0, file.LastIndexOf("\\"));
-		string name = file.Substring(file.LastIndexOf("\\") + 1);
+		int sep = Math.Max(file.LastIndexOf("\\"), file.LastIndexOf("/"));
+		string path = sep >= 0 ? file.Substring(0, sep) : ".";
+		string name = file.Substring(sep + 1);
 
 		createFile(path, name, content);
 	}
@@ -993,7 +994,7 @@ public static class FileManager {
 	public static string GetChecksum(FileInfo fileinfo)
 	{
 		string result = "";
-		FileStream stream = fileinfo.Open(FileMode.Open);
+		FileStream stream = fileinfo.Open(FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 
 		stream.Position = 0;
 		SHA256Managed sha = new SHA256Managed();
