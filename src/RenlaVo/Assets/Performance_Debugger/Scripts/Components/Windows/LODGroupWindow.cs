@@ -106,6 +106,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
 
         private void ShowMultiple()
         {
+            if (groups.Length == 0) return;
             showMultiple = true;
             tempLods = groups[0].GetLODs();
         }
