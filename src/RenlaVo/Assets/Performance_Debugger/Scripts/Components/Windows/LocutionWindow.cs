@@ -12,7 +12,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
         public float LocutionRate = 1;
         [Inject] private IGlobalLocutionService locutionService;
 
-        private string LocutionText;
+        private string LocutionText = string.Empty;
 
         protected override Vector2 WindowSize() => new Vector2(250, 350);
 
