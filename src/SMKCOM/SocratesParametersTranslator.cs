@@ -171,7 +171,7 @@ public static class SocratesParametersTranslator
     public static string TranslateTransmissionTypeToSocrates(string val)
     {
         string socrates_val = val;
-        socrates_val = socrates_val == "MANUAL" ? "0" : "1";
+        socrates_val = socrates_val == "MANUAL" ? "0" : "2";
         return socrates_val;
     }
 
@@ -219,9 +219,9 @@ public static class SocratesParametersTranslator
     {
         string socrates_val = val;
         float sim_val;
-        if (float.TryParse(val, out sim_val))
+        if (float.TryParse(val, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out sim_val))
         {
-            socrates_val = string.Format("{0}",sim_val * 100);
+            socrates_val = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}", (int)System.Math.Round(sim_val * 100));
         }
         return socrates_val;
     }
