@@ -74,6 +74,7 @@ namespace Legacy.Culling
         {
             //NOTE: this thing cant be done this way, cause it could figth with OnPivotChanged
             coroutineService.StopAllCoroutines(this);
+            _pendingCullingGroups = 0;
 
             if (ObjectUtil.IsNotNull(cameraService))
                 OnPivotChanged(cameraService.MainLogicCamera, null, TellaDor.Services.AWSCamera.PIVOT_TYPE.DRIVING);
@@ -86,6 +87,7 @@ namespace Legacy.Culling
 
         private void OnPivotChanged(ILogicCamera logicCamera, TellaDor.Services.AWSCamera.Pivot pivot, TellaDor.Services.AWSCamera.PIVOT_TYPE type)
         {
+            _pendingCullingGroups++;
             coroutineService.StartCoroutine(this, SetCullingGroups(logicCamera));
         }
 
@@ -96,6 +98,8 @@ namespace Legacy.Culling
 
             yield return CoroutineUtils.WaitForSeconds(1.25f);
 
+            _pendingCullingGroups--;
+
             if (logicCamera != null)
             {
                 if (logicCamera.CameraGameObject != null)
@@ -105,7 +109,8 @@ namespace Legacy.Culling
                     if (_cameras.Length != 0)
                         SetCullingGroups(_cameras);
 
-                    coroutineService.StopAllCoroutines(this);
+                    if (_pendingCullingGroups <= 0)
+                        coroutineService.StopAllCoroutines(this);
                 }
             }
         }
@@ -241,6 +246,7 @@ namespace Legacy.Culling
         IAWSPIPOCameraService pipoCameraService;
 
         Camera[] _cameras;
+        int _pendingCullingGroups;
         Camera[] _rearviewsCameras;
         Camera[] _additionalCameras;
 
