@@ -25,10 +25,16 @@ namespace Perception
         private ISimulatorModes mode;
 
         private static Dictionary<Collider, BasePerceptionController> _dict; //NOTE: Dictionary has no performance penalties (Big O(1))
+        private static int _instanceCount;
         private IAWSPIPOCameraService _pipoCameraService;
         private Collider _col;
         private bool isPIVehicle = false;
 
+
+        private void Awake()
+        {
+            _instanceCount++;
+        }
 
         [Inject]
         void OnInjections()
@@ -84,9 +90,10 @@ namespace Perception
 
         public void OnDestroy()
         {
-            if (_dict != null)
+            if (ObjectUtil.IsNotNull(_vehicleService)) _vehicleService.OnCompletedSpawn -= _vehicleService_OnCompletedSpawn;
+            _instanceCount--;
+            if (_dict != null && _instanceCount <= 0)
             {
-                if (ObjectUtil.IsNotNull(_vehicleService)) _vehicleService.OnCompletedSpawn -= _vehicleService_OnCompletedSpawn;
                 
                 _dict.Clear();
                 _dict = null;
@@ -95,6 +102,8 @@ namespace Perception
 
         private void OnTriggerEnter(Collider c)
         {
+            if (_dict == null)
+                return;
             foreach (var kvp in _dict)
             {
                 // PI cameras control shadows in an independent way
