@@ -79,8 +79,8 @@ namespace TellaDor.Services.Replay
              
             _meshRenderer = go.GetComponent<VehicleMeshDescriptor>().mainSkinnedMesh;
             transform.parent = go.transform;
-            transform.position = Vector3.zero;
-            transform.rotation = Quaternion.identity;
+            transform.localPosition = Vector3.zero;
+            transform.localRotation = Quaternion.identity;
         }
 
         protected override void DoDestroy()
