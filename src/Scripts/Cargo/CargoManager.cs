@@ -27,7 +27,7 @@ namespace VehicleDynamics {
         }
 
         public float WholeWeight {
-            get { return vehicleRb != null ? tare + cargo.Mass : 0; }
+            get { return vehicleRb != null ? tare + LoadWeight : 0; }
         }
 
         public float LoadWeight {
