@@ -14,13 +14,13 @@ namespace VehicleDynamics {
         }
 
         public void Init() {
-            parentRb = GetComponentInParent<Rigidbody>();
+            if (rb == null) parentRb = GetComponentInParent<Rigidbody>();
             
-            rb = gameObject.AddComponent<Rigidbody>();
+            if (rb == null) rb = gameObject.AddComponent<Rigidbody>();
             rb.hideFlags = HideFlags.DontSaveInEditor | HideFlags.NotEditable;
             SetMass(mass);
 
-            joint = gameObject.AddComponent<FixedJoint>();
+            if (joint == null) joint = gameObject.AddComponent<FixedJoint>();
             joint.hideFlags = HideFlags.DontSaveInEditor | HideFlags.NotEditable;
             joint.autoConfigureConnectedAnchor = false;
             joint.anchor = Vector3.zero;
