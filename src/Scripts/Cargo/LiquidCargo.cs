@@ -120,7 +120,7 @@ namespace VehicleDynamics {
         {
             get
             {
-                return rb;
+                return Rb;
             }
         }
     }
