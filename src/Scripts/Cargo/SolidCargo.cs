@@ -31,13 +31,13 @@ namespace VehicleDynamics
             if (body != null) body.mass = tare + mass;
         }
 
-        // Gravity already pulls the load's mass at the body's origin; pulling it where the load lies instead adds its torque.
+        // Gravity already pulls the load's mass at the body's centre of mass; pulling it where the load lies instead adds its torque.
         private void FixedUpdate()
         {
             if (body == null || mass <= 0f) return;
             Vector3 weight = Physics.gravity * mass;
             body.AddForceAtPosition(weight, transform.position);
-            body.AddForceAtPosition(-weight, body.transform.position);
+            body.AddForceAtPosition(-weight, body.worldCenterOfMass);
         }
     }
 }

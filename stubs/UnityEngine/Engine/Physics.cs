@@ -126,6 +126,7 @@ namespace UnityEngine
         public Vector3 angularVelocity { get; set; }
         // In the body's local space; the origin unless set.
         public Vector3 centerOfMass { get; set; }
+        public Vector3 worldCenterOfMass => transform.position + transform.rotation * centerOfMass;
         public float maxAngularVelocity { get; set; } = 7f;
         public float maxDepenetrationVelocity { get; set; } = 1e32f;
         public Quaternion inertiaTensorRotation { get; set; } = Quaternion.identity;
