@@ -80,6 +80,7 @@ namespace TellaDor.HUD
 			}
 			else
 			{
+				if ( sprites.ContainsKey( dataBusObject.Id ) )
 				foreach ( Image image in sprites[dataBusObject.Id] )
 				{
 					SetActive( image, false );
