@@ -81,8 +81,10 @@ namespace TellaDor.HUD
 					{
 						eventHUB.Publish( currentParameterValue );
 					}else{
+						var originalValue = currentParameterValue.Value;
 						currentParameterValue.Value = "-1";
 						eventHUB.Publish( currentParameterValue );
+						currentParameterValue.Value = originalValue;
 					}
 				}
 			}
