@@ -15,7 +15,7 @@ namespace TellaDor.PlayMaker.Actions
 
 		public override void OnEnter ()
 		{
-			PopUpData _popupData = new PopUpData ();
+			PopUpData _popupData = ScriptableObject.CreateInstance<PopUpData> ();
             _popupData.title = Title;
             _popupData.message = Message;
 			PopupDataContainer.Value = _popupData;
