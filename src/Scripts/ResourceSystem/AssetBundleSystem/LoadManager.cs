@@ -54,6 +54,10 @@ namespace ResourceSystem.AssetBundleSystem
         public void LoadAllScenesFromBundle(string bundleName)
         {
             var bundle = LoadBundleAndDependencies(bundleName);
+            if (bundle == null)
+            {
+                return;
+            }
 
             foreach (var scene in bundle.GetAllScenePaths())
             {
@@ -64,6 +68,10 @@ namespace ResourceSystem.AssetBundleSystem
         public Object[] LoadAllObjectsFromBundle(string bundleName)
         {
             var bundle = LoadBundleAndDependencies(bundleName);
+            if (bundle == null)
+            {
+                return new Object[0];
+            }
             var assets = bundle.LoadAllAssets();
             return assets;
         }
@@ -113,6 +121,7 @@ namespace ResourceSystem.AssetBundleSystem
         
         private void UnloadBundle (string bundleName)
         {
+            bundleName = variantManager.RemapVariantName(bundleName);
             if (cache.ContainsAssetBundle(bundleName))
             {
                 var bundle = cache.GetAssetBundle(bundleName);
@@ -156,6 +165,10 @@ namespace ResourceSystem.AssetBundleSystem
             }
             
             AssetBundle bundle   = LoadBundleAndDependencies(bundleName);
+            if (bundle == null)
+            {
+                return null;
+            }
             Object      obj = bundle.LoadAsset(assetName);
 
             if (obj != null)
