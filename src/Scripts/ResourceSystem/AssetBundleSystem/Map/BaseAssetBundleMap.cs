@@ -47,7 +47,7 @@ namespace ResourceSystem.AssetBundleSystem
                 dictionaryFullPath[element.fullPath] = element;
 
                 if(element.isScene)
-                    dictionaryScene.Add(element.name, element);
+                    dictionaryScene[element.name] = element;
             }
         }
 
