@@ -164,10 +164,11 @@ namespace TrainingManager.UI
 			{
 
 				string validationError;
-				if (_currentWizardPage.Validate(out validationError))
+				if (!_currentWizardPage.Validate(out validationError))
 				{
 					if (this.OnValidationError != null)
 						this.OnValidationError.Invoke(validationError);
+					return;
 				}
 				if ((UnityEngine.Object)_currentWizardPage != (UnityEngine.Object)null)
 					_currentWizardPage.Enabled = false;
