@@ -82,6 +82,7 @@ namespace TellaDor.Services
             go.transform.parent = transform;
             Camera cam = go.AddComponent<Camera>();
             cam.targetDisplay = index;
+            pool[index] = cam;
 
             return cam;
         }
