@@ -156,6 +156,8 @@ namespace TellaDor.Services
 					currentInPIMonitor = currentList.First;
 			}
 			// calculate and assign next pivot to current monitor 
+			if (currentList == null)
+				return;
 			LinkedListNode<Pivot> nextPivotNode;
 			if (currentInPIMonitor == null || currentInPIMonitor.Next == null)
 				// restart the cycle
