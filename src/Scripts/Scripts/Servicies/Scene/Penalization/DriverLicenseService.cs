@@ -68,7 +68,7 @@ namespace TellaDor.Services
         public void FinalizeInScene()
         {
             infractionToPoints.Clear();
-            infractionToPoints = null;
+            infractionToPoints = new Dictionary<InfractionId, int>();
         }
 
         public void OnExerciseEndInScene()
