@@ -192,7 +192,7 @@ namespace TellaDor.Services
             int col, row, meshrow, meshcol;
             row = vertex / _verticesPerTileSide;
             col = vertex % _verticesPerTileSide;
-            if ((_limitHeight != null && value_of_digg >= _limitHeight[col, row]) || (_limitHeight == null && value_of_digg >= _minHeight))
+            if ((_limitHeight != null && value_of_digg <= _limitHeight[(mesh_ID % _numOfTiles) * _verticesPerTileSide + col - (mesh_ID % _numOfTiles), (mesh_ID / _numOfTiles) * _verticesPerTileSide + row - (mesh_ID / _numOfTiles)]) || (_limitHeight == null && value_of_digg >= _minHeight))
             {
                 meshrow = mesh_ID / _numOfTiles;
                 meshcol = mesh_ID % _numOfTiles;
