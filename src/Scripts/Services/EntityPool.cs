@@ -111,6 +111,7 @@ namespace TellaDor.Services
             {
                 onLoadCallbacks[obj.name][i](GetObject(obj.name));
             }
+            onLoadCallbacks[obj.name].Clear();
         }
         
         public void ReleaseObject(GameObject obj)
