@@ -199,12 +199,13 @@ namespace TellaDor.Services
         /// <param name="spawnedGo">Spawned game object to be provided through subscribed callback methods</param>
         private void CallCallback(GameObject spawnedGo)
         {
-            for (int i = 0; i < spawnCallback[StringUtils.RemoveCloneSuffix(spawnedGo.name)].Count; i++)
-            {
-                spawnCallback[StringUtils.RemoveCloneSuffix(spawnedGo.name)][i].Invoke(spawnedGo);
-            }
-            spawnCallback[StringUtils.RemoveCloneSuffix(spawnedGo.name)].Clear();
-            spawnCallback.Remove(StringUtils.RemoveCloneSuffix(spawnedGo.name));
+            string key = StringUtils.RemoveCloneSuffix(spawnedGo.name);
+            List<Action<GameObject>> callbacks = spawnCallback[key];
+            Action<GameObject> callback = callbacks[0];
+            callbacks.RemoveAt(0);
+            if (callbacks.Count == 0)
+                spawnCallback.Remove(key);
+            callback.Invoke(spawnedGo);
         }
         
     	/// <summary>
@@ -335,7 +336,7 @@ namespace TellaDor.Services
             DestroyRequestNetMessage msg = netmsg.ReadMessage<DestroyRequestNetMessage>();
             if (ObjectUtil.IsNotNull(msg.identity))
             {
-                GameObject obj = ClientScene.FindLocalObject(msg.identity.netId);
+                GameObject obj = NetworkServer.FindLocalObject(msg.identity.netId);
                 if (ObjectUtil.IsNotNull(obj))
                     NetworkServer.Destroy(obj);
             }
@@ -358,7 +359,7 @@ namespace TellaDor.Services
                 NetworkServer.Destroy(spawnedIdentities[i].gameObject);
             }
             spawnedIdentities.Clear();
-            spawnedIdentities = null;
+            spawnedIdentities = new List<NetworkIdentity>();
         }
 
         /// <summary>

@@ -26,6 +26,8 @@ namespace UnityEngine.Networking
         public static Dictionary<short, NetworkMessageDelegate> handlers => s_Handlers;
         public static Dictionary<NetworkInstanceId, NetworkIdentity> objects => NetworkIdentity.spawned;
 
+        public static GameObject FindLocalObject(NetworkInstanceId netId) => ClientScene.FindLocalObject(netId);
+
         public static bool Listen(int serverPort) => Listen(null, serverPort);
 
         public static bool Listen(string ipAddress, int serverPort)
