@@ -57,6 +57,7 @@ namespace TellaDor.Services.TrainingManager
             private readonly TSLaneInfo[] lanes;
             private readonly ICoroutineService coroutineService;
             private List<TrafficRouteFollower> playingVehicles;
+            private int playGeneration;
 
             public string RouteName { get { return route.info.name; } }
 
@@ -85,7 +86,8 @@ namespace TellaDor.Services.TrainingManager
 				}
 				else
 				{
-					while (true)
+					int generation = playGeneration;
+					while (generation == playGeneration)
 					{
 						yield return WaitUntilDone(_CreateAVehicleAndPlay());
 						yield return CoroutineUtils.WaitForSeconds(route.info.frecuency);
@@ -100,9 +102,15 @@ namespace TellaDor.Services.TrainingManager
 
             private System.Collections.Generic.IEnumerator<float> _CreateAVehicleAndPlay()
             {
+                int generation = playGeneration;
                 CoroutineResult<TSTrafficAI> coroutineResult = new CoroutineResult<TSTrafficAI>();
                 yield return WaitUntilDone(_Create(coroutineResult));
                 TSTrafficAI trafficVehicle = coroutineResult.result;
+                if (generation != playGeneration)
+                {
+                    trafficService.ReleaseTrafficEntity(trafficVehicle);
+                    yield break;
+                }
                 TrafficRouteFollower playingVehicle = trafficVehicle.gameObject
                     .AddComponent<TrafficRouteFollower>();
                 playingVehicle.onRouteCompleted += RouteCompletedHandler;
@@ -148,6 +156,7 @@ namespace TellaDor.Services.TrainingManager
 
             public void Stop()
             {
+                playGeneration++;
                 foreach (TrafficRouteFollower playingVehicle in playingVehicles.ToArray())
                 {
                     Stop(playingVehicle);
