@@ -25,7 +25,7 @@ public abstract class MonoSingleton<T> : MonoBehaviour
 	}
 	private void Awake()
 	{
-		if (m_Instance == null)
+		if (m_Instance == null || m_Instance == this)
 		{
 			m_Instance = this as T;
 			m_Instance.Init();
