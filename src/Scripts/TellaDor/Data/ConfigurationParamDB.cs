@@ -18,6 +18,7 @@ namespace TellaDor.Configuration
 
         public ConfigurationParamDB(){
             this._parameters = new List<ConfigurationParam>();
+            this._parametersDictionary = new Dictionary<string,ConfigurationParam>();
         }
 
         public ConfigurationParam GetParamByID(string id){
