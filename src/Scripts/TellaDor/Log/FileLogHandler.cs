@@ -27,10 +27,10 @@ namespace TellaDor.Log
             if (logType == LogType.Exception || logType == LogType.Error)
                 streamWriter.WriteLine(string.Format(@"\n\r**************** {0}", logType.ToString()));
 
-            if (HasTag(args))
+            if (format == "{0}: {1}" && HasTag(args))
                 streamWriter.WriteLine(string.Format(@"[{0:yyyy/MM/dd hh:mm:ss}] [{1}] [{2}] {3}", DateTime.Now, logType, args[0], args[1]));
             else
-                streamWriter.WriteLine(string.Format(@"[{0:yyyy/MM/dd hh:mm:ss}] [{1}] {2}", DateTime.Now, logType, args[0]));
+                streamWriter.WriteLine(string.Format(@"[{0:yyyy/MM/dd hh:mm:ss}] [{1}] {2}", DateTime.Now, logType, string.Format(format, args)));
             streamWriter.Flush();
         }
 
