@@ -34,6 +34,17 @@ namespace TellaDor.Log
             streamWriter.Flush();
         }
 
+        public override void LogException(Exception exception, UnityEngine.Object context)
+        {
+            if (streamWriter == null)
+                Open();
+            base.LogException(exception, context);
+
+            streamWriter.WriteLine(string.Format(@"\n\r**************** {0}", LogType.Exception));
+            streamWriter.WriteLine(string.Format(@"[{0:yyyy/MM/dd hh:mm:ss}] [{1}] {2}", DateTime.Now, LogType.Exception, exception));
+            streamWriter.Flush();
+        }
+
         void Open()
         {
             filename = string.Format("simuplatform_{0:yyyyMMddhhmmss}", DateTime.Now);

@@ -21,7 +21,7 @@ namespace TellaDor.Log
             defaultLogHandler.LogFormat(logType, context, format, args);
         }
 
-        public void LogException(Exception exception, UnityEngine.Object context)
+        public virtual void LogException(Exception exception, UnityEngine.Object context)
         {
             defaultLogHandler.LogException(exception, context);
         }
