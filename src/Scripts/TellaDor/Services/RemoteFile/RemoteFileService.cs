@@ -26,9 +26,12 @@ namespace TellaDor.Services.RemoteFile {
     }
 
     public void ReloadRemoteFolderInfo(string ip, Action onInfoReloaded) {
-      using (Impersonation.LogonUser(remoteFile.GetDirectoryPath(ip), "ReplayShareUser", "", LogonType.NewCredentials)) {
-        remoteFile.WriteRemoteFolderInfo(ip, onInfoReloaded, true);
-      }
+      IDisposable impersonation = Impersonation.LogonUser(remoteFile.GetDirectoryPath(ip), "ReplayShareUser", "", LogonType.NewCredentials);
+      remoteFile.WriteRemoteFolderInfo(ip, () => {
+        impersonation.Dispose();
+        if (onInfoReloaded != null)
+          onInfoReloaded();
+      }, true);
     }
 
     public List<SessionInfo> GetAllRemoteReplays(string ip) {
