@@ -92,7 +92,7 @@ public class RuntimeOnGUIUtils
 	}
 	public static void PrintColor(string title, Color value, out Color outValue)
 	{
-		Color color = new Color();
+		Color color = value;
 		GUI.backgroundColor = Color.red;
 		PrintSlider(title + " R", value.r, 0f, 1f, out color.r);
 		GUI.backgroundColor = Color.green;
