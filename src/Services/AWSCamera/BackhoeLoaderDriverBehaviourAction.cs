@@ -51,7 +51,7 @@ namespace TellaDor.Services.AWSCamera
             _cachedObject = Fsm.GetOwnerDefaultTarget(gameObject);
             _cachedObject.transform.parent = _rotatingSeatTransform;
             _currentCameraTransform = _cachedObject.transform;
-            _targetRotation = _rotatingSeatTransform.localRotation;
+            _targetRotation = _rotatingSeatTransform == null ? UnityEngine.Quaternion.identity : _rotatingSeatTransform.localRotation;
 
             if(_targetfollower == null)
             {
@@ -86,7 +86,7 @@ namespace TellaDor.Services.AWSCamera
         [Inject]
         void Resolve([InjectOptional] VehicleDynamics.IVehicleService vehicleService, TellaDor.Services.IContextService context, IInputService inputService)
         {
-            if (vehicleService.MainVehicle == null) return;
+            if (vehicleService == null || vehicleService.MainVehicle == null) return;
 
             var backhoeLoaderDescriptor = vehicleService.MainVehicle.Model3D.GetComponent<BackhoeLoaderDescriptor>();
             if (backhoeLoaderDescriptor != null)
@@ -112,13 +112,13 @@ namespace TellaDor.Services.AWSCamera
                     : UnityEngine.Quaternion.Euler(0f, 180f, 0f);
             }
 
-            if (_rotatingSeatTransform.localRotation != _targetRotation)
+            if (_rotatingSeatTransform != null && _rotatingSeatTransform.localRotation != _targetRotation)
             {
                 _rotatingSeatTransform.localRotation = UnityEngine.Quaternion.RotateTowards(_rotatingSeatTransform.localRotation, _targetRotation,
                     UnityEngine.Time.deltaTime * timeSmooth);
             }
 
-            if (_backhoe.SeatPosition == VehicleDynamics.BackhoeLoader.SeatPositionType.front)
+            if (ObjectUtil.IsNotNull(_backhoe) && _backhoe.SeatPosition == VehicleDynamics.BackhoeLoader.SeatPositionType.front)
             {
                 _currentCameraTransform.localRotation = UnityEngine.Quaternion.RotateTowards(_currentCameraTransform.localRotation,
                     UnityEngine.Quaternion.identity, UnityEngine.Time.deltaTime * timeSmooth);
@@ -127,7 +127,7 @@ namespace TellaDor.Services.AWSCamera
 
         private void DoExcavatorFollowingCameraBehaviour()
         {
-            if (_backhoe.SeatPosition == VehicleDynamics.BackhoeLoader.SeatPositionType.back)
+            if (ObjectUtil.IsNotNull(_backhoe) && _backhoe.SeatPosition == VehicleDynamics.BackhoeLoader.SeatPositionType.back)
             {
                 _targetfollower.transform.LookAt(_target);
                 UnityEngine.Quaternion targetRotation = UnityEngine.Quaternion.Euler(_targetfollower.transform.localRotation.eulerAngles.x,
