@@ -56,14 +56,15 @@ namespace TellaDor.Services.Passengers
 			//  If no transfer was in progress when Transfer began then OnTransferStart will be invoked
 			bool notifyTransferStart = TransferingCount == 0 && count > 0 && OnTransferStart != null;
 			
-			for (int i = 0; i < count; i++) 
+			int start = TransferingCount;
+			for (int i = start; i < count; i++) 
 			{
 				IPassenger p = passengerList[i];
 				transferAction(p);
 				p.onTransferCompleted += OnPassengerTransferCompleted;
 			}
 			
-			TransferingCount += count;
+			TransferingCount += Math.Max(0, count - start);
 
 			if (notifyTransferStart)
 				OnTransferStart();
