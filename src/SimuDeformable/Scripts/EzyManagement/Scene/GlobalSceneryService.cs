@@ -68,11 +68,7 @@ namespace TellaDor.Services
             }
             else
             {
-                _zenjectSceneLoader.LoadScene(sceneName);
-                if (OnSceneryLoaded != null)
-                {
-                    OnSceneryLoaded("last");
-                }
+                StartCoroutine(LoadSceneCoroutine(sceneName, LoadSceneMode.Single));
             }
         }
 
