@@ -80,11 +80,11 @@ namespace TellaDor.Services
             snowManager.Init();
 
             extendedGroundMaterialManager = groundFactory.Create();
-            vehicleService.OnServiceReady += OnVehicleReady;
 
 
             if (ObjectUtil.IsNotNull(extendedGroundMaterialManager))
             {
+                vehicleService.OnServiceReady += OnVehicleReady;
                 TransformUtils.AddTransformTo(this.transform, "Environment");
                 extendedGroundMaterialManager.transform.SetParent(this.transform);
 
@@ -240,11 +240,14 @@ namespace TellaDor.Services
 
         public void FinalizeInScene()
         {
+            vehicleService.OnServiceReady -= OnVehicleReady;
             if (transfer != null)
                 transfer.OnChains -= OnChains;
 
-            windManager.Dispose();
-            environmentManager.Dispose();
+            windManager?.Dispose();
+            environmentManager?.Dispose();
+            if (adherenceManager != null)
+                Destroy(adherenceManager);
 
             allColliders = null;
             PhysicMaterialsAvailable = null;
@@ -388,6 +391,7 @@ namespace TellaDor.Services
                     if (hasAquaplaningModifier)
                     {
                         if (vehicleService.MainVehicle.Dynamics.VehicleRigidbody.SpeedInKilometersPerHour() > 75f) ChangeEnvironment(WeatherGroundMaterialData.Weather.Aquaplaning, .5f);
+                        else ChangeEnvironment(WeatherGroundMaterialData.Weather.Wet, .5f);
                     }
                     else
                     {
