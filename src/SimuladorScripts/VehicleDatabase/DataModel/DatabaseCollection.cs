@@ -193,7 +193,7 @@ namespace VehicleDatabase.DataModel
                 }
                 else
                 {
-                    name = name + "0";
+                    return GetUniqueName(name + "0");
                 }
             }
             return name;
