@@ -10,16 +10,16 @@ namespace TellaDor.Configuration
         [XmlAttribute]
         public string interfaceType;
 
-        public new void Bind(DiContainer container)
+        public override void Bind(DiContainer container)
         {
             Type type1 = Type.GetType(interfaceType);
             Type type2 = Type.GetType(implementationType);
 
 
             if (string.IsNullOrEmpty(identifier))
-                container.Bind(type1).AsSingle(type2);
+                container.Bind(type1).To(type2).AsSingle();
             else
-                container.Bind(type1).WithId(identifier).AsSingle(type2);
+                container.Bind(type1).WithId(identifier).To(type2).AsSingle();
         }
     }
 }
