@@ -29,6 +29,7 @@ namespace TellaDor.Configuration
         {
             _parameters = new List<ExerciseParam>();
             _categories = new List<ParamCategory>();
+            _parametersDictionary = new Dictionary<string, ExerciseParam>();
         }
 
 
@@ -130,6 +131,7 @@ namespace TellaDor.Configuration
         public void AddParameter(ExerciseParam p)
         {
             _parameters.Add(p);
+            Parameters = _parameters.ToArray();
         }
 
 
@@ -140,6 +142,7 @@ namespace TellaDor.Configuration
         public void RemoveParameter(ExerciseParam p)
         {
             _parameters.Remove(p);
+            Parameters = _parameters.ToArray();
         }
 
 
