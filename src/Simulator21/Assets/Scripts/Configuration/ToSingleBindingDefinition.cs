@@ -14,7 +14,7 @@ namespace TellaDor.Configuration
         [XmlAttribute]
         public bool resolve;
 
-        public void Bind(DiContainer container)
+        public virtual void Bind(DiContainer container)
         {
             if (string.IsNullOrEmpty(identifier))
                 container.Bind(Type.GetType(implementationType)).AsSingle();

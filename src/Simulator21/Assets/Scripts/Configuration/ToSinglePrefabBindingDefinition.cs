@@ -10,7 +10,7 @@ namespace TellaDor.Configuration
         [XmlAttribute]
         public string prefab;
 
-        public new void Bind(DiContainer container)
+        public override void Bind(DiContainer container)
         {
             Type type = Type.GetType(implementationType);
 
