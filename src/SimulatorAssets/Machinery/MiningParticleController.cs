@@ -54,6 +54,12 @@ public class MiningParticleController: MonoBehaviour, IInitializeInScene, IFinal
         _sandContainer.OnRatioVariation += _cargoContainer_OnRatioVariation;
         _vehicleRigidboby = _vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IVehicleRigidbody>();
         this.enabled = true;
+        if (_environmentService.IsServiceReady) {
+            SubscribeParticlesSystems();
+        }
+        else {
+            _environmentService.OnServiceReady += EnvironmentReady;
+        }
     }
 
     private void _cargoContainer_OnRatioVariation(float previousCargo, float newCargo, CargoType cargoType) {
@@ -108,7 +114,7 @@ public class MiningParticleController: MonoBehaviour, IInitializeInScene, IFinal
                 }
             }
         } else {
-            if ((_isTrackVehicle == true && TracksAreMoving() == false) ||  Mathf.Abs(_vehicleRigidboby.SpeedInKilometersPerHour()) <= _vehicleSpeedThreshold) {
+            if (!(_isTrackVehicle == true && TracksAreMoving() == true) && Mathf.Abs(_vehicleRigidboby.SpeedInKilometersPerHour()) <= _vehicleSpeedThreshold) {
                 foreach (MiningParticleDescriptor pd in _movementParticleDescriptors) {
                     pd.ParticleEmmiter.Stop();
                     movementActive = false;
@@ -136,17 +142,12 @@ public class MiningParticleController: MonoBehaviour, IInitializeInScene, IFinal
 
     public void InitializeInScene() {
         _vehicleService.SubscribeVehicleReady(OnVehicleServiceReady);
-        if (_environmentService.IsServiceReady) {
-            SubscribeParticlesSystems();
-        }
-        else {
-            _environmentService.OnServiceReady += EnvironmentReady;
-        }
     }
     public void FinalizeInScene() {
-        if (particleSystemEnvironmentConfiguration != null) {
-            _environmentService.OnEnvConfiguration -= particleSystemEnvironmentConfiguration.OnEnvConfiguration;
+        foreach (ParticleSystemEnvironmentConfiguration configuration in _subscribedEnvironmentConfigurations) {
+            _environmentService.OnEnvConfiguration -= configuration.OnEnvConfiguration;
         }
+        _subscribedEnvironmentConfigurations.Clear();
     }
 
 
@@ -165,6 +166,7 @@ public class MiningParticleController: MonoBehaviour, IInitializeInScene, IFinal
         {
             particleSystemEnvironmentConfiguration.OnEnvConfiguration(_environmentService.EnvironmentConfig);
             _environmentService.OnEnvConfiguration += particleSystemEnvironmentConfiguration.OnEnvConfiguration;
+            _subscribedEnvironmentConfigurations.Add(particleSystemEnvironmentConfiguration);
         }
     }
 
@@ -194,4 +196,5 @@ public class MiningParticleController: MonoBehaviour, IInitializeInScene, IFinal
     [Inject]
     IEnvironmentService _environmentService;
     private ParticleSystemEnvironmentConfiguration particleSystemEnvironmentConfiguration;
+    private List<ParticleSystemEnvironmentConfiguration> _subscribedEnvironmentConfigurations = new List<ParticleSystemEnvironmentConfiguration>();
 }
