@@ -55,6 +55,7 @@ public class SandContainer: CMaterialContainer {
     float rawInclination;
     float normalizedInclination;
     float timedUpdate;
+    float elapsedUpdateTime;
 
     [Tooltip("Entre los valores maxInclination y minInclination setea el ratio de inclinación en que la maquina empieza a soltar arena")]
     public float _startThrowRatio = 0.5f;
@@ -105,7 +106,7 @@ public class SandContainer: CMaterialContainer {
     }
 
     float SpeedBasedDiggModifier() {
-        Vector3 speed = (_optimumShovelDirection.position - prevOptimumShovelDirection) / Time.deltaTime;
+        Vector3 speed = (_optimumShovelDirection.position - prevOptimumShovelDirection) / elapsedUpdateTime;
         speed = _optimumShovelDirection.InverseTransformVector(speed);
         return Mathf.Clamp(MathUtils.Scale(speed.z, 0.005f, minSpeedToDigg, 0, 1), 0, 1);
     }
@@ -128,6 +129,7 @@ public class SandContainer: CMaterialContainer {
                 _manipulatorsPush[i].SetContainerState(TContainerState.HOLD);
             }
             _containerState = TContainerState.HOLD;
+            elapsedUpdateTime = timedUpdate;
             timedUpdate = 0;
             int drags = 0;
 
