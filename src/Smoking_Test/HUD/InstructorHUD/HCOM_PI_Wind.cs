@@ -46,6 +46,7 @@ namespace TellaDor.HUD
 
         private void RemoveWindDirectionCategory()
         {
+            if (_windDescriptor.FrontDirectionSelectable == null) return;
             _windDescriptor.FrontDirectionSelectable.transform.parent.parent.parent.gameObject.SetActive(false);
             Destroy(_windDescriptor.FrontDirectionSelectable.transform.parent.parent.parent.gameObject);
         }
