@@ -178,8 +178,10 @@ namespace TrainingManager
 		}
 		public void StoreGoal()
 		{
+			int count;
+			if (!int.TryParse(GoalCount.text, out count)) return;
 			var text = _tmGlobal.AddOrModifyExerciseLocution(GoalAlias.text, GoalText.text, true);
-			var goal = _tmGlobal.TMGoalsManager.AddOrModify(GoalAlias.text, System.Convert.ToInt32(GoalCount.text));
+			var goal = _tmGlobal.TMGoalsManager.AddOrModify(GoalAlias.text, count);
 			
 			_goalsController.Refresh();
 
