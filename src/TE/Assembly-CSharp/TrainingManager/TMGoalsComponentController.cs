@@ -81,6 +81,12 @@ namespace TrainingManager
 
 		public void AcceptGoal()
 		{
+			if (ObjectUtil.IsNull(_currentSourceGoal))
+			{
+				_dialogManager.CloseGoalsDialog();
+				return;
+			}
+
 			var exists = TableTmExerciseGoals.DataSource.Any(f => f.Alias != null && f.Alias == _currentSourceGoal.Alias);
 			
 			if (exists)
