@@ -22,9 +22,12 @@ public class SMKSpriteAtlasManager
     {
         if (atlasResolvedCallback == null)
             atlasResolvedCallback = new Stack();
-        atlasResolvedCallback.Push(onAtlasReady);
 
-        bundleService.LoadAsset(atlasName, OnLoadCompleted);
+        bundleService.LoadAsset(atlasName, data =>
+        {
+            atlasResolvedCallback.Push(onAtlasReady);
+            OnLoadCompleted(data);
+        });
         return atlas;
     }
 
