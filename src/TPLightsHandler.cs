@@ -254,12 +254,13 @@ namespace TellaDor.HUD
                     SetActive(_descLights.CentralPanelTruck, true);
             }
 
-            if (ObjectUtil.IsNotNull(atlas) && ObjectUtil.IsNotNull(_descLights.RPMBackground)) 
+            if (ObjectUtil.IsNotNull(atlas) && ObjectUtil.IsNotNull(_descLights.RPMBackground) && ObjectUtil.IsNotNull(_descLights.RPMBackground.sprite)) 
             {
+                var spriteName = _descLights.RPMBackground.sprite.name.Replace("(Clone)", string.Empty);
                 if (lightOn)
-                    _descLights.RPMBackground.sprite = atlas.GetSprite(_descLights.RPMBackground.sprite.name.Replace(DaySuffix, NightSuffix));
+                    _descLights.RPMBackground.sprite = atlas.GetSprite(spriteName.Replace(DaySuffix, NightSuffix));
                 else
-                    _descLights.RPMBackground.sprite = atlas.GetSprite(_descLights.RPMBackground.sprite.name.Replace(NightSuffix, DaySuffix));
+                    _descLights.RPMBackground.sprite = atlas.GetSprite(spriteName.Replace(NightSuffix, DaySuffix));
             }
         }
 
