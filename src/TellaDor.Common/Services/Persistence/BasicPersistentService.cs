@@ -45,6 +45,11 @@ namespace TellaDor.Services
         public void WriteTrace(IPersistent data)
         {
             logger.Log(logTag, "writting line: " + data.PersistentRepresentation);
+            if (file == null)
+            {
+                logger.LogError(logTag, "Persistent file not available in " + ServiceName);
+                return;
+            }
             file.WriteLine(data.PersistentRepresentation);
         }
 
