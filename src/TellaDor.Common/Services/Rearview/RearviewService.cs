@@ -138,15 +138,17 @@ namespace TellaDor.Services
 		public void FinalizeInScene()
         {
             _rearviewsConfigurations = null;
+            _rearviews.Clear();
+            currentRearviewIndex = -1;
             _selectionRearviewsDictionary.Clear();
-            _selectionRearviewsDictionary = null;
+            _selectionRearviewsDictionary = new Dictionary<string, SkinnedMeshRenderer>();
             _rearviewsDescriptor = null;
             _leftMaterialRearview.Clear();
-            _leftMaterialRearview = null;
+            _leftMaterialRearview = new List<Material>();
             _rightMaterialRearview.Clear();
-            _rightMaterialRearview = null;
+            _rightMaterialRearview = new List<Material>();
             rearviewCameras.Clear();
-            rearviewCameras = null;
+            rearviewCameras = new List<Camera>();
 
             if (_rearviewPivots != null)
             {
@@ -273,7 +275,8 @@ namespace TellaDor.Services
             if (inputService.GetButtonDown(246))
             {
                 OnNextCameraConf();
-                inputmapService.SetMapEnabled("Camera", false);
+                if (_checkForTimeout)
+                    inputmapService.SetMapEnabled("Camera", false);
             }
             if (currentRearview != null)
             {
