@@ -304,6 +304,8 @@ namespace TellaDor.Configuration
 				else
 					val = valueFromPlayerPrefs;
 			}
+			else
+				val = valueFromPlayerPrefs;
 
 			return val;
 		}
