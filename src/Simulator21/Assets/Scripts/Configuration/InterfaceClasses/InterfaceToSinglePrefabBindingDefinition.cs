@@ -11,7 +11,7 @@ namespace TellaDor.Configuration
         [XmlAttribute]
         public string interfaceType;
 
-        public new void Bind(DiContainer container)
+        public override void Bind(DiContainer container)
         {
             Type type1 = Type.GetType(interfaceType);
             Type type2 = Type.GetType(implementationType);
