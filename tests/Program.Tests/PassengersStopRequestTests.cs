@@ -29,5 +29,26 @@ namespace Program.Tests
             Assert.False(manager.AnyRequest());
             Object.Destroy(manager.gameObject);
         }
+
+        // A stop with no waiting place for a kind of passenger takes the request for that kind and shows nobody.
+        [Fact]
+        public void StopRequestAtAChosenStopWithNoPlaceOfThatKindIsKept()
+        {
+            var manager = new GameObject("BusStopPassengersManager").AddComponent<BusStopPassengersManager>();
+            var container = new DiContainer();
+            container.BindInstance(Fake.Of<IPassengerFactoryService>());
+            container.Inject(manager);
+            var stop = new GameObject("BusStop").AddComponent<BusStopPassengersDescriptor>();
+            stop.Reset();
+            manager.Init(new[] { stop });
+            manager.SelectBusStop(stop);
+
+            manager.RequestStop(PassengerType.Handicapped);
+
+            Assert.True(manager.IsStopRequested(PassengerType.Handicapped));
+            Assert.Empty(manager.SelectedStop);
+            Object.Destroy(manager.gameObject);
+            Object.Destroy(stop.gameObject);
+        }
     }
 }
