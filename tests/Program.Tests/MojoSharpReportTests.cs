@@ -21,5 +21,14 @@ namespace Program.Tests
             Assert.Single(errors);
             Assert.Equal("Error at line 3: a = b[*Error*] +", errors[0].ToString());
         }
+
+        // A variable whose name holds "if" is no if statement: its lines are reported as correct.
+        [Fact]
+        public void ReportFindsNoErrorInLinesOfAVariableNamedWithIf()
+        {
+            var report = ParseReporter.Report("gvar lifeTime.\n lifeTime = 3");
+
+            Assert.Empty(report.GetAllErrors());
+        }
     }
 }
