@@ -61,5 +61,25 @@ namespace Program.Tests
             File.Delete(saved);
             Directory.Delete(Path.GetFullPath(Path.Combine(Application.dataPath, "../..")), true);
         }
+
+        // The same state with no exercise saved in the TrainingManager folder (the file it looks for is not used): it still
+        // puts TM_TestExercise in the context and fires its success event.
+        [Fact]
+        public void LoadTMExerciseStateWithNoSavedExerciseStillPutsTheTestTemplateInTheContext()
+        {
+            DiContainer project = TrainingManagerEditorTests.BootTrainingManager();
+            var fsm = new GameObject("TMFSM").AddComponent<PlayMakerFSM>();
+            fsm.Fsm.AddState("Load").AddAction<ParseExerciseAction>(a => a.SuccessEvent = FsmEvent.GetFsmEvent("Loaded"));
+            fsm.Fsm.GetState("Load").AddTransition("Loaded", "Menu");
+            fsm.Fsm.AddState("Menu");
+            fsm.gameObject.AddComponent<FsmInjector>();
+            project.InjectGameObject(fsm.gameObject);
+            Player.Run(2);
+
+            Assert.Equal("Menu", fsm.Fsm.ActiveStateName);
+            Assert.Equal("TM_TestExercise", project.Resolve<IContextService>().CurrentExerciseConfiguration.Id);
+            Object.DestroyImmediate(fsm.gameObject);
+            Directory.Delete(Path.GetFullPath(Path.Combine(Application.dataPath, "../..")), true);
+        }
     }
 }
