@@ -87,37 +87,37 @@ namespace FENVENIA.PerformanceDebugger.Windows
             {
                 GUILayout.BeginHorizontal();
                 GUILayout.Label("Max Steer Angle: ", GUILayout.Width(150));
-                vp.maxSteerAngle = float.Parse(GUILayout.TextField(vp.maxSteerAngle.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(vp.maxSteerAngle.ToString(), GUILayout.Width(150)), out float parsedMaxSteerAngle)) vp.maxSteerAngle = parsedMaxSteerAngle;
                 GUILayout.Label("Max Steer Front Angle For Inclination: ", GUILayout.Width(150));
-                leanController.maxSteerFrontAngleForInclinationHelp = float.Parse(GUILayout.TextField(leanController.maxSteerFrontAngleForInclinationHelp.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(leanController.maxSteerFrontAngleForInclinationHelp.ToString(), GUILayout.Width(150)), out float parsedMaxSteerFrontAngleForInclinationHelp)) leanController.maxSteerFrontAngleForInclinationHelp = parsedMaxSteerFrontAngleForInclinationHelp;
                 GUILayout.Label("Max Steer Back Angle: ", GUILayout.Width(150));
-                leanController.maxSteerBackAngle = float.Parse(GUILayout.TextField(leanController.maxSteerBackAngle.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(leanController.maxSteerBackAngle.ToString(), GUILayout.Width(150)), out float parsedMaxSteerBackAngle)) leanController.maxSteerBackAngle = parsedMaxSteerBackAngle;
                 GUILayout.EndHorizontal();
 
                 GUILayout.BeginHorizontal();
                 GUILayout.Label("Max Visual Inclination: ", GUILayout.Width(150));
-                visualInclination.maxLean = float.Parse(GUILayout.TextField(visualInclination.maxLean.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(visualInclination.maxLean.ToString(), GUILayout.Width(150)), out float parsedMaxLean)) visualInclination.maxLean = parsedMaxLean;
                 GUILayout.Label("Max Speed for turning: ", GUILayout.Width(150));
-                leanController.MaxSpeed = float.Parse(GUILayout.TextField(leanController.MaxSpeed.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(leanController.MaxSpeed.ToString(), GUILayout.Width(150)), out float parsedMaxSpeed)) leanController.MaxSpeed = parsedMaxSpeed;
                 GUILayout.Label("Inclination Deadzone: ", GUILayout.Width(150));
-                leanController.inclinationDeadzone = float.Parse(GUILayout.TextField(leanController.inclinationDeadzone.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(leanController.inclinationDeadzone.ToString(), GUILayout.Width(150)), out float parsedInclinationDeadzone)) leanController.inclinationDeadzone = parsedInclinationDeadzone;
                 GUILayout.EndHorizontal();
 
                 GUILayout.BeginHorizontal();
                 GUILayout.Label("Body Inclination Multiplier: ", GUILayout.Width(150));
-                leanController.bodyInclinationMultiplier = float.Parse(GUILayout.TextField(leanController.bodyInclinationMultiplier.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(leanController.bodyInclinationMultiplier.ToString(), GUILayout.Width(150)), out float parsedBodyInclinationMultiplier)) leanController.bodyInclinationMultiplier = parsedBodyInclinationMultiplier;
                 GUILayout.Label("Head Turning Inclination Multiplier: ", GUILayout.Width(150));
-                leanController.headInclinationMultiplier = float.Parse(GUILayout.TextField(leanController.headInclinationMultiplier.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(leanController.headInclinationMultiplier.ToString(), GUILayout.Width(150)), out float parsedHeadInclinationMultiplier)) leanController.headInclinationMultiplier = parsedHeadInclinationMultiplier;
                 GUILayout.Label("Head Pitch Deadzone: ", GUILayout.Width(150));
-                leanController.headPitchDeadzone = float.Parse(GUILayout.TextField(leanController.headPitchDeadzone.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(leanController.headPitchDeadzone.ToString(), GUILayout.Width(150)), out float parsedHeadPitchDeadzone)) leanController.headPitchDeadzone = parsedHeadPitchDeadzone;
                 GUILayout.EndHorizontal();
 
                 GUILayout.BeginHorizontal();
                 leanController.counterSteering = GUILayout.Toggle(leanController.counterSteering, "Activate Counter Steering",GUILayout.Width(150));
                 GUILayout.Label("Seat sensors inclination factor: ", GUILayout.Width(150));
-                leanController.seatSensorLeanFactor = float.Parse(GUILayout.TextField(leanController.seatSensorLeanFactor.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(leanController.seatSensorLeanFactor.ToString(), GUILayout.Width(150)), out float parsedSeatSensorLeanFactor)) leanController.seatSensorLeanFactor = parsedSeatSensorLeanFactor;
                 GUILayout.Label("VR stick inclinometer inclination factor: ", GUILayout.Width(150));
-                leanController.inclinometerLeanFactor = float.Parse(GUILayout.TextField(leanController.inclinometerLeanFactor.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(leanController.inclinometerLeanFactor.ToString(), GUILayout.Width(150)), out float parsedInclinometerLeanFactor)) leanController.inclinometerLeanFactor = parsedInclinometerLeanFactor;
                 GUILayout.EndHorizontal();
 
                 GUILayout.BeginHorizontal();
@@ -154,37 +154,37 @@ namespace FENVENIA.PerformanceDebugger.Windows
             {
                 GUILayout.BeginHorizontal();
                 GUILayout.Label("Idle RPM: ", GUILayout.Width(150));
-                vp.engine.idleRpm = float.Parse(GUILayout.TextField(vp.engine.idleRpm.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(vp.engine.idleRpm.ToString(), GUILayout.Width(150)), out float parsedIdleRpm)) vp.engine.idleRpm = parsedIdleRpm;
                 GUILayout.Label("Peak RPM: ", GUILayout.Width(150));
-                vp.engine.peakRpm = float.Parse(GUILayout.TextField(vp.engine.peakRpm.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(vp.engine.peakRpm.ToString(), GUILayout.Width(150)), out float parsedPeakRpm)) vp.engine.peakRpm = parsedPeakRpm;
                 GUILayout.EndHorizontal();
                 
                 GUILayout.BeginHorizontal();
                 GUILayout.Label("Idle RPM Torque: ", GUILayout.Width(150));
-                vp.engine.idleRpmTorque = float.Parse(GUILayout.TextField(vp.engine.idleRpmTorque.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(vp.engine.idleRpmTorque.ToString(), GUILayout.Width(150)), out float parsedIdleRpmTorque)) vp.engine.idleRpmTorque = parsedIdleRpmTorque;
                 GUILayout.Label("Peak RPM Torque: ", GUILayout.Width(150));
-                vp.engine.peakRpmTorque = float.Parse(GUILayout.TextField(vp.engine.peakRpmTorque.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(vp.engine.peakRpmTorque.ToString(), GUILayout.Width(150)), out float parsedPeakRpmTorque)) vp.engine.peakRpmTorque = parsedPeakRpmTorque;
                 GUILayout.EndHorizontal();
                 GUILayout.Label(" ");
 
                 GUILayout.BeginHorizontal();
                 GUILayout.Label("Max RPM: ", GUILayout.Width(150));
-                vp.engine.maxRpm = float.Parse(GUILayout.TextField(vp.engine.maxRpm.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(vp.engine.maxRpm.ToString(), GUILayout.Width(150)), out float parsedMaxRpm)) vp.engine.maxRpm = parsedMaxRpm;
                 GUILayout.EndHorizontal();
 
                 GUILayout.BeginHorizontal();
                 GUILayout.Label("Gear 1 ratio : ", GUILayout.Width(150));
-                vp.gearbox.forwardGearRatios[0] = float.Parse(GUILayout.TextField(vp.gearbox.forwardGearRatios[0].ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(vp.gearbox.forwardGearRatios[0].ToString(), GUILayout.Width(150)), out float parsedForwardGearRatios0)) vp.gearbox.forwardGearRatios[0] = parsedForwardGearRatios0;
                 GUILayout.Label("Gear 2 ratio : ", GUILayout.Width(150));
-                vp.gearbox.forwardGearRatios[1] = float.Parse(GUILayout.TextField(vp.gearbox.forwardGearRatios[1].ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(vp.gearbox.forwardGearRatios[1].ToString(), GUILayout.Width(150)), out float parsedForwardGearRatios1)) vp.gearbox.forwardGearRatios[1] = parsedForwardGearRatios1;
                 GUILayout.Label("Gear 3 ratio : ", GUILayout.Width(150));
-                vp.gearbox.forwardGearRatios[2] = float.Parse(GUILayout.TextField(vp.gearbox.forwardGearRatios[2].ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(vp.gearbox.forwardGearRatios[2].ToString(), GUILayout.Width(150)), out float parsedForwardGearRatios2)) vp.gearbox.forwardGearRatios[2] = parsedForwardGearRatios2;
                 GUILayout.EndHorizontal();
                 GUILayout.BeginHorizontal();
                 GUILayout.Label("Gear 4 ratio : ", GUILayout.Width(150));
-                vp.gearbox.forwardGearRatios[3] = float.Parse(GUILayout.TextField(vp.gearbox.forwardGearRatios[3].ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(vp.gearbox.forwardGearRatios[3].ToString(), GUILayout.Width(150)), out float parsedForwardGearRatios3)) vp.gearbox.forwardGearRatios[3] = parsedForwardGearRatios3;
                 GUILayout.Label("Gear 5 ratio : ", GUILayout.Width(150));
-                vp.gearbox.forwardGearRatios[4] = float.Parse(GUILayout.TextField(vp.gearbox.forwardGearRatios[4].ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(vp.gearbox.forwardGearRatios[4].ToString(), GUILayout.Width(150)), out float parsedForwardGearRatios4)) vp.gearbox.forwardGearRatios[4] = parsedForwardGearRatios4;
                 GUILayout.EndHorizontal();
             }
         }
@@ -196,9 +196,9 @@ namespace FENVENIA.PerformanceDebugger.Windows
             {
                 GUILayout.BeginHorizontal();
                 GUILayout.Label("Front Brakes: ", GUILayout.Width(150));
-                vp.brakes.maxBrakeTorque = float.Parse(GUILayout.TextField(vp.brakes.maxBrakeTorque.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(vp.brakes.maxBrakeTorque.ToString(), GUILayout.Width(150)), out float parsedMaxBrakeTorque)) vp.brakes.maxBrakeTorque = parsedMaxBrakeTorque;
                 GUILayout.Label("Rear Brakes: ", GUILayout.Width(150));
-                vp.brakes.handbrakeTorque = float.Parse(GUILayout.TextField(vp.brakes.handbrakeTorque.ToString(), GUILayout.Width(150)));
+                if (float.TryParse(GUILayout.TextField(vp.brakes.handbrakeTorque.ToString(), GUILayout.Width(150)), out float parsedHandbrakeTorque)) vp.brakes.handbrakeTorque = parsedHandbrakeTorque;
                 GUILayout.EndHorizontal();
             }
         }
@@ -223,9 +223,9 @@ namespace FENVENIA.PerformanceDebugger.Windows
                 GUILayout.BeginHorizontal();
                 fallOffGenerator.checkHandlebar = GUILayout.Toggle(fallOffGenerator.checkHandlebar, "Fall Off Because Handlebar", GUILayout.Width(250));
                 GUILayout.Label("Start Speed For Posible Handlebar Fall Off : ", GUILayout.Width(250));
-                fallOffGenerator.startingSpeedForHandlerbarFallOff = float.Parse(GUILayout.TextField(fallOffGenerator.startingSpeedForHandlerbarFallOff.ToString(), GUILayout.Width(50)));
+                if (float.TryParse(GUILayout.TextField(fallOffGenerator.startingSpeedForHandlerbarFallOff.ToString(), GUILayout.Width(50)), out float parsedStartingSpeedForHandlerbarFallOff)) fallOffGenerator.startingSpeedForHandlerbarFallOff = parsedStartingSpeedForHandlerbarFallOff;
                 GUILayout.Label("Handlerbar Steer Deadzone For Posible Fall Off : ", GUILayout.Width(250));
-                fallOffGenerator.handlerbarDeadZoneFallOff = float.Parse(GUILayout.TextField(fallOffGenerator.handlerbarDeadZoneFallOff.ToString(), GUILayout.Width(50)));
+                if (float.TryParse(GUILayout.TextField(fallOffGenerator.handlerbarDeadZoneFallOff.ToString(), GUILayout.Width(50)), out float parsedHandlerbarDeadZoneFallOff)) fallOffGenerator.handlerbarDeadZoneFallOff = parsedHandlerbarDeadZoneFallOff;
                 GUILayout.EndHorizontal();
             }
         }
