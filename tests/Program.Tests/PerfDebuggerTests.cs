@@ -49,5 +49,37 @@ namespace Program.Tests
                 QualitySettings.SetQualityLevel(level, true);
             }
         }
+
+        // The FPS window's fixed time field cleared by the user (as while typing a new value) keeps the fixed time, and the
+        // rest of the window still takes the user's typing and clicks in the same pass: the target FPS is set.
+        [Fact]
+        public void FpsWindowWithItsFixedTimeFieldClearedStillSetsTheTargetFps()
+        {
+            string cwd = Directory.GetCurrentDirectory();
+            (float fixedTime, int target) = (Time.fixedDeltaTime, Application.targetFrameRate);
+            try
+            {
+                Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("perf").FullName);
+                StartTests.Boot(TestData.Folder);
+                Input.SetKey(KeyCode.F12, true);
+                Player.Run(1);
+                Input.SetKey(KeyCode.F12, false);
+                GUIUser.Click("FPS", Menu);
+                Player.Run(1);
+                GUIUser.TypeText("Fixed Time", "", "FPSWindow");
+                GUIUser.TypeText("Fixed Time", "45", "FPSWindow"); // the target FPS field follows with no label of its own
+                GUIUser.Click("Set Target FPS", "FPSWindow");
+                Player.Run(1);
+                GUIUser.Click("FPS", Menu);
+                Player.Run(1);
+
+                Assert.Equal((fixedTime, 45), (Time.fixedDeltaTime, Application.targetFrameRate));
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+                (Time.fixedDeltaTime, Application.targetFrameRate) = (fixedTime, target);
+            }
+        }
     }
 }
