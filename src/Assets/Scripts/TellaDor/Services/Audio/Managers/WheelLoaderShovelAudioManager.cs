@@ -39,6 +39,7 @@ namespace TellaDor.Services.Audio.Managers
 
         protected override void UpdateManager()
         {
+            if (ObjectUtil.IsNull(_controller)) return;
             var gm = _vehicleService.MainVehicle.Model3D;
 
             if (_engine.IsWorking())
@@ -77,6 +78,8 @@ namespace TellaDor.Services.Audio.Managers
             {
                if (_armIsPlaying || _shovelIsPlaying)
                {
+                    if (ObjectUtil.IsNotNull(_currentArmEvent)) StopEvent(_currentArmEvent, true);
+                    if (ObjectUtil.IsNotNull(_currentShovelEvent)) StopEvent(_currentShovelEvent, true);
                     PlayEvent(AudioConstants.Event.SholveArm_Stop, gm);
                     _armIsPlaying = false;
                     _shovelIsPlaying = false;
