@@ -70,6 +70,7 @@ namespace TellaDor.Services.Audio.Managers
             {
                 if (_bucketIsPlaying)
                 {
+                    if (ObjectUtil.IsNotNull(_currentBucketEvent)) StopEvent(_currentBucketEvent);
                     PlayEvent(AudioConstants.Event.SholveArm_Stop, model3D);
                     _bucketIsPlaying = false;
                 }
