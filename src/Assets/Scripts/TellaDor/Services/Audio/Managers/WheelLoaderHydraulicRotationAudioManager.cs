@@ -63,6 +63,7 @@ namespace TellaDor.Services.Audio.Managers
             {
                 if (_steerIsPlaying)
                 {
+                    StopEvent(_currentEvent, true);
                     PlayEvent(AudioConstants.Event.SholveArm_Stop, _vehicleService.MainVehicle.Model3D); 
                     _steerIsPlaying = false;
                 }
