@@ -75,7 +75,7 @@ namespace TellaDor.HUD
 			
 			SetActive(_desc.OverHeatedMotor, _isOverHeatedMotor);
 			SetActive(_desc.MotorFailure, _isMotorFailure);
-			SetActive(_desc.FuelFailure, _isFuelFailure);
+			SetActive(_desc.FuelFailure, GetValue(DataBusKey.FuelFailure, state) || _isFuelFailure);
 			SetActive(_desc.LightFailure, _isLightsFailure);
 			
 			SetActive(_desc.Airbag, state);
@@ -95,6 +95,7 @@ namespace TellaDor.HUD
 
 		protected override void ApplyOnPanel(DataBusObject dataBusObject)
 		{
+			if (!sprites.ContainsKey(dataBusObject.Id)) return;
 			if (_isEngineRunning || (_keyState == 0 && !_isEngineRunning))
 			{
 				base.ApplyOnPanel(dataBusObject);
