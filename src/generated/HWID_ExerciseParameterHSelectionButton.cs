@@ -108,8 +108,10 @@ namespace TellaDor.HUD
                     }
                     else
                     {
+                        var originalValue = currentParameterValue.Value;
                         currentParameterValue.Value = "-1";
                         eventHUB.Publish(currentParameterValue);
+                        currentParameterValue.Value = originalValue;
                     } 
                 }
             }
