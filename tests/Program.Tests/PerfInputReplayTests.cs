@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -44,6 +45,37 @@ namespace Program.Tests
             Assert.True(Input.GetKey(KeyCode.W));
             Player.Run(60);
             Assert.False(Input.GetKey(KeyCode.W));
+        }
+
+        // Starting a new recording while a record plays stops the playback first: the window goes on with no exception.
+        [Fact]
+        public void StartingARecordingDuringPlaybackStopsIt()
+        {
+            StartTests.Boot(TestData.Copy());
+            Input.SetKey(KeyCode.F12, true);
+            Player.Run(1);
+            Input.SetKey(KeyCode.F12, false);
+            GUIUser.Click("Input", Menu);
+            Player.Run(1);
+            GUIUser.Click("Start Recording", Window);
+            Player.Run(1);
+            Input.SetKey(KeyCode.W, true);
+            Player.Run(60);
+            Input.SetKey(KeyCode.W, false);
+            Player.Run(1);
+            GUIUser.Click("Stop Recording", Window);
+            Player.Run(1);
+            GUIUser.Click("Play", Window);
+            Player.Run(1);
+
+            var exceptions = new List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+            Application.logMessageReceived += log;
+            GUIUser.Click("Start Recording", Window);
+            Player.Run(5);
+            Application.logMessageReceived -= log;
+
+            Assert.Empty(exceptions);
         }
     }
 }
