@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -80,6 +81,30 @@ namespace Program.Tests
                 Directory.SetCurrentDirectory(cwd);
                 (Time.fixedDeltaTime, Application.targetFrameRate) = (fixedTime, target);
             }
+        }
+
+        // Job (performance debugger, antialiasing window): opened over a camera whose post-process layer has none of the
+        // optional antialiasing components, the window applies its mode to the layer with no exception.
+        [Fact]
+        public void AntialiasingWindowAppliesItsModeToALayerWithoutOptionalComponents()
+        {
+            StartTests.Boot(TestData.Folder);
+            var camera = new GameObject("PostProcessCamera");
+            camera.AddComponent<Camera>();
+            var layer = camera.AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessLayer>();
+            var exceptions = new List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+            Application.logMessageReceived += log;
+            Input.SetKey(KeyCode.F12, true);
+            Player.Run(1);
+            Input.SetKey(KeyCode.F12, false);
+            GUIUser.Click("Antialiasing", Menu);
+            Player.Run(3);
+            Application.logMessageReceived -= log;
+            Object.DestroyImmediate(camera);
+
+            Assert.Empty(exceptions);
+            Assert.Equal(UnityEngine.Rendering.PostProcessing.PostProcessLayer.Antialiasing.TemporalAntialiasing, layer.antialiasingMode);
         }
     }
 }
