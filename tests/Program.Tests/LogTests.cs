@@ -31,5 +31,26 @@ namespace Program.Tests
                 Player.DataPath = saved;
             }
         }
+
+        [Fact]
+        public void LoggedExceptionIsWrittenToTheSessionLogFile()
+        {
+            var saved = Player.DataPath;
+            Player.DataPath = Directory.CreateTempSubdirectory("log").FullName;
+            try
+            {
+                var logger = new ExtendedLogger(new FileLogHandler());
+                logger.LogException(new System.InvalidOperationException("bundle missing"));
+
+                var file = Directory.GetFiles(Path.Combine(Player.DataPath, "logs"), "*.tmplog").Single();
+                using var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
+
+                Assert.Contains("[Exception] System.InvalidOperationException: bundle missing", reader.ReadToEnd());
+            }
+            finally
+            {
+                Player.DataPath = saved;
+            }
+        }
     }
 }
