@@ -30,5 +30,14 @@ namespace Program.Tests
             Assert.Equal("600", loaded.GetParamByID("Exercise_Duration").value);
             Assert.Same(loaded.GetParamByID("Exercise_Duration"), loaded.GetParamByID("duration"));
         }
+
+        [Fact]
+        public void ParameterAddedToANewDatabaseIsFoundByItsKey()
+        {
+            var db = new ParamDB();
+            db.AddParameter(new ExerciseParam("SESSION_TIME", "1800", "Time", "Seconds"));
+
+            Assert.Equal("1800", db.GetParamByID("SESSION_TIME").value);
+        }
     }
 }
