@@ -78,5 +78,21 @@ namespace Program.Tests
                 PlayerPrefs.DeleteKey("K_Screen");
             }
         }
+
+        [Fact]
+        public void StoredChoiceOfAKeyWithoutDomainIsTaken()
+        {
+            var configuration = TestData.Configuration(DataWith(("Application.xml", File.ReadAllText(Path.Combine(TestData.Folder, "configuration/Application.xml"))
+                .Replace("</Configuration>", "<Param key=\"K_Volume\" value=\"5\" /></Configuration>"))));
+            try
+            {
+                configuration.SetIntValue("K_Volume", 8);
+                Assert.Equal(8, configuration.GetIntValue("K_Volume"));
+            }
+            finally
+            {
+                PlayerPrefs.DeleteKey("K_Volume");
+            }
+        }
     }
 }
