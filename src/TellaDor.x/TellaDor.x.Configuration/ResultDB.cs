@@ -32,6 +32,7 @@ namespace TellaDor.Configuration
         public ResultDB()
         {
             _parameters = new List<ResultsParam>();
+            _parametersDictionary = new Dictionary<string, ResultsParam>();
         }
 
         public ResultsParam GetParamByID(String id)
