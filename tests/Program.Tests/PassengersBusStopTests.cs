@@ -1,11 +1,16 @@
 using HutongGames.PlayMaker;
+using Perception.Awareness;
+using Perception.Sensor;
+using Perception.Stimulus;
 using TellaDor.PlayMaker.Actions;
 using TellaDor.Services;
 using TellaDor.Services.Passengers;
 using TellaDor.Signals;
+using TellaDor.Vehicles;
 using UnityEngine;
 using UnityEngine.StandIn;
 using VehicleDynamics;
+using VehiclePhysics;
 using Xunit;
 using Zenject;
 
@@ -53,6 +58,41 @@ namespace Program.Tests
             Player.Run(30);
             Assert.Equal("Flow", fsm.Fsm.ActiveStateName);
             Object.DestroyImmediate(fsm.gameObject);
+        }
+
+        // Rule: a stop the bus came near to and drove past without halting is missed once, not again each frame it
+        // stays in sight behind the bus.
+        [Fact]
+        public void AStopDrivenPastWithoutHaltingIsMissedOnce()
+        {
+            var bus = new GameObject("Bus").AddComponent<VPVehicleController>();
+            var (dynamics, d) = Fake.Pair<IVehicle>();
+            d.Answers["VehicleBase"] = () => bus;
+            var (vehicle, v) = Fake.Pair<IUserVehicle>();
+            v.Answers["Dynamics"] = () => dynamics;
+            var (vehicles, vs) = Fake.Pair<IVehicleService>();
+            vs.Answers["MainVehicle"] = () => vehicle;
+            var (eyes, e) = Fake.Pair<IAwareness>();
+            e.Answers["Position"] = () => bus.transform.position;
+            e.Answers["Forward"] = () => bus.transform.forward;
+            var stopGo = new GameObject("BusStop");
+            stopGo.transform.position = new Vector3(12, 0, 30);
+            var stop = new BusStopStimulus(stopGo.transform, eyes);
+            var sensor = new BusStopSensor();
+            sensor.Init(new[] { stop }, vehicles);
+            int missed = 0;
+            sensor.OnBusStopMissing += _ => missed++;
+
+            foreach (float z in new[] { 0f, 20f, 40f, 45f, 50f, 55f })
+            {
+                bus.transform.position = new Vector3(0, 0, z);
+                stop.Update();
+                sensor.Update();
+            }
+
+            Assert.Equal(1, missed);
+            Object.DestroyImmediate(bus.gameObject);
+            Object.DestroyImmediate(stopGo);
         }
     }
 }
