@@ -99,5 +99,23 @@ namespace Program.Tests
             Assert.Equal((post, 500f), (board.GetComponent<FixedJoint>().connectedBody, board.GetComponent<FixedJoint>().breakForce));
             Object.DestroyImmediate(prop);
         }
+
+        // Rule: a stateful prop with a body of its own, placed under a parent that is not at the origin, respawns where it stood.
+        [Fact]
+        public void APropUnderAnOffsetParentRespawnsWhereItStood()
+        {
+            var props = new GameObject("Props");
+            props.transform.position = new Vector3(10, 0, 0);
+            var barrier = new GameObject("Barrier");
+            barrier.AddComponent<Rigidbody>();
+            barrier.transform.SetParent(props.transform, false);
+            barrier.transform.localPosition = new Vector3(4, 0, 10);
+            var descriptor = barrier.AddComponent<StatefulGODescriptor>();
+
+            barrier.transform.position = new Vector3(30, 0, 5);
+            descriptor.Respawn();
+            Assert.Equal(new Vector3(14, 0, 10), barrier.transform.position);
+            Object.DestroyImmediate(props);
+        }
     }
 }
