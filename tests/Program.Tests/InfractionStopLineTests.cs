@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Perception;
+using Perception.Awareness;
+using Perception.Sensor;
+using Perception.Stimulus;
 using TellaDor.Services.Infraction;
 using TellaDor.Vehicles;
 using UnityEngine;
@@ -67,6 +70,37 @@ namespace Program.Tests
 
             Cross(0.5f);
             Assert.Equal(2, rule.EventCount);
+        }
+
+        // Rule: the stop line tells the rule of a vehicle entering it from its own side, facing its way; a vehicle
+        // driving through it the other way is not entering it "from the right angle".
+        [Fact]
+        public void OnlyAnEntryFromTheStopLinesSideCounts()
+        {
+            var line = new GameObject("StopLine") { tag = "StopTrigger" };
+            Transform car = new GameObject("Car").transform;
+            var (eyes, e) = Fake.Pair<IAwareness>();
+            e.Answers["Position"] = () => car.position;
+            e.Answers["Forward"] = () => car.forward;
+            var stimulus = new SightStimulus(line.transform, eyes);
+            var sensor = new StopTriggerSensor();
+            sensor.Init(new[] { stimulus });
+            int entries = 0;
+            sensor.onStopTriggerEnterFromRightAngle += () => entries++;
+
+            foreach (float side in new[] { -1f, 1f })
+            {
+                car.SetPositionAndRotation(new Vector3(0, 0, 1.5f * side), Quaternion.LookRotation(Vector3.back * side));
+                stimulus.Update();
+                sensor.Update();
+                car.position = new Vector3(0, 0, 20f * side);
+                stimulus.Update();
+                sensor.Update();
+            }
+
+            Assert.Equal(1, entries);
+            UnityEngine.Object.DestroyImmediate(line);
+            UnityEngine.Object.DestroyImmediate(car.gameObject);
         }
     }
 }
