@@ -52,6 +52,19 @@ namespace Program.Tests
             Assert.False(File.Exists(Path.Combine(Path.GetTempPath(), "replay_S1.smkr"))); // unpacked into the temp folder
         }
 
+        // A replay already unpacked (.smkr) is read where it is, and stays there.
+        [Fact]
+        public void UnpackedReplayIsReadAndKept()
+        {
+            string smkr = WriteReplay(Directory.CreateTempSubdirectory("rec").FullName, "S4", true).TrimEnd('z');
+            Assert.Equal(1, lzma.LzmaUtilDecode(smkr + "z", smkr));
+
+            Assert.True(new ReplayFileManager().ReadTopFileInformationAndClose(smkr, out ReplayTopInformation top));
+
+            Assert.Equal("Ana", top.header.StudentName);
+            Assert.True(File.Exists(smkr));
+        }
+
         // A replay without the session header (no -3 mark) still gives its exercise, with an empty header;
         // a file that is not a packed replay is refused.
         [Fact]
