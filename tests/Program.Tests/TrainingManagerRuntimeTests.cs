@@ -109,5 +109,24 @@ namespace Program.Tests
             Assert.Contains("Sigue recto", spoken);
             Assert.Equal("Bienvenido", scene.Resolve<ILocalizationService>().Get("loc_welcome"));
         }
+
+        // Job 3: the trainee standing near the end of the route is told so once, not again on every frame.
+        [Fact]
+        public void TheRouteEndIsSpokenOnce()
+        {
+            var exercise = new TmExercise();
+            exercise.SpawnPoints.Add(new TMSpawnPoint { Id = 0, Name = "Start", Position = new Vector3(0, 0, 10), InitialSpawnPoint = true, Enabled = true });
+            var lane = new TSLaneInfo { points = new[] { 15, 25, 35 }.Select(z => new TSPoints { point = new Vector3(0, 0, z) }).ToArray() };
+            exercise.Routes.userVehicle.Add(lane, 0, 0, 2);
+            DiContainer scene = StartTMExercise(exercise);
+            var spoken = new List<string>();
+            Crosstales.RTVoice.Model.Event.SpeakCompleteEvent listen = w => spoken.Add(w.Text);
+            Crosstales.RTVoice.Speaker.OnSpeakComplete += listen;
+
+            Player.Run(30);
+            Crosstales.RTVoice.Speaker.OnSpeakComplete -= listen;
+
+            Assert.True(spoken.Count <= 1, spoken.Count + " instructions spoken");
+        }
     }
 }
