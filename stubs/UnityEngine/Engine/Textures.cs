@@ -108,7 +108,7 @@ namespace UnityEngine
         // ImageConversion.LoadImage: takes the image's size and pixels (PNG, as the WWW stand-in reads); false where it cannot.
         public bool LoadImage(byte[] data)
         {
-            Texture2D image = PngDecoder.TryDecode(data, out _, out _, out _) ? PngDecoder.ToTexture(data, "LoadImage") : null;
+            Texture2D image = PngDecoder.Read(data);
             if (image == null) return false;
             Allocate(image.width, image.height);
             SetPixels(image.pixels);

@@ -161,19 +161,9 @@ namespace UnityEngine
     {
         internal static Texture2D ToTexture(byte[] data, string source)
         {
-            Color32[] pixels;
-            int width, height;
-            if (TryDecode(data, out width, out height, out pixels))
-            {
-                var colors = new Color[width * height];
-                for (int y = 0; y < height; y++)
-                    for (int x = 0; x < width; x++)
-                        colors[(height - 1 - y) * width + x] = pixels[y * width + x];
-                var texture = new Texture2D(width, height);
-                texture.SetPixels(colors);
-                texture.Apply();
+            Texture2D texture = Read(data);
+            if (texture != null)
                 return texture;
-            }
             // As Unity: an image it cannot read gives a small placeholder texture.
             Debug.LogError("WWW: the data from " + source + " is not an image this stand-in can read (PNG only).");
             var placeholder = new Texture2D(8, 8);
@@ -182,6 +172,23 @@ namespace UnityEngine
             placeholder.SetPixels(fill);
             placeholder.Apply();
             return placeholder;
+        }
+
+        // The image as a texture; null when it is not a PNG this reader can read.
+        internal static Texture2D Read(byte[] data)
+        {
+            Color32[] pixels;
+            int width, height;
+            if (!TryDecode(data, out width, out height, out pixels))
+                return null;
+            var colors = new Color[width * height];
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                    colors[(height - 1 - y) * width + x] = pixels[y * width + x];
+            var texture = new Texture2D(width, height);
+            texture.SetPixels(colors);
+            texture.Apply();
+            return texture;
         }
 
         private static uint BE(byte[] b, int at) => (uint)(b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]);
