@@ -24,14 +24,10 @@ namespace TellaDor.Log
                 Open();
             base.LogFormat(logType, context, format, args);
 
-            if (logType == LogType.Exception || logType == LogType.Error)
-                streamWriter.WriteLine(string.Format(@"\n\r**************** {0}", logType.ToString()));
-
             if (format == "{0}: {1}" && HasTag(args))
-                streamWriter.WriteLine(string.Format(@"[{0:yyyy/MM/dd hh:mm:ss}] [{1}] [{2}] {3}", DateTime.Now, logType, args[0], args[1]));
+                Write(logType, string.Format("[{0}] {1}", args[0], args[1]));
             else
-                streamWriter.WriteLine(string.Format(@"[{0:yyyy/MM/dd hh:mm:ss}] [{1}] {2}", DateTime.Now, logType, string.Format(format, args)));
-            streamWriter.Flush();
+                Write(logType, string.Format(format, args));
         }
 
         public override void LogException(Exception exception, UnityEngine.Object context)
@@ -40,8 +36,15 @@ namespace TellaDor.Log
                 Open();
             base.LogException(exception, context);
 
-            streamWriter.WriteLine(string.Format(@"\n\r**************** {0}", LogType.Exception));
-            streamWriter.WriteLine(string.Format(@"[{0:yyyy/MM/dd hh:mm:ss}] [{1}] {2}", DateTime.Now, LogType.Exception, exception));
+            Write(LogType.Exception, exception.ToString());
+        }
+
+        void Write(LogType logType, string message)
+        {
+            if (logType == LogType.Exception || logType == LogType.Error)
+                streamWriter.WriteLine(string.Format(@"\n\r**************** {0}", logType.ToString()));
+
+            streamWriter.WriteLine(string.Format(@"[{0:yyyy/MM/dd hh:mm:ss}] [{1}] {2}", DateTime.Now, logType, message));
             streamWriter.Flush();
         }
 
