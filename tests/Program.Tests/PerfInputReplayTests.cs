@@ -17,19 +17,7 @@ namespace Program.Tests
         {
             string data = TestData.Copy();
             StartTests.Boot(data);
-            Input.SetKey(KeyCode.F12, true);
-            Player.Run(1);
-            Input.SetKey(KeyCode.F12, false);
-            GUIUser.Click("Input", Menu);
-            Player.Run(1);
-            GUIUser.Click("Start Recording", Window);
-            Player.Run(1);
-            Input.SetKey(KeyCode.W, true);
-            Player.Run(60);
-            Input.SetKey(KeyCode.W, false);
-            Player.Run(1);
-            GUIUser.Click("Stop Recording", Window);
-            Player.Run(1);
+            RecordW();
             Assert.True(File.Exists(Path.Combine(data, "../InputRecord.pdir")));
 
             GUIUser.Click("Input", Menu);
@@ -52,6 +40,23 @@ namespace Program.Tests
         public void StartingARecordingDuringPlaybackStopsIt()
         {
             StartTests.Boot(TestData.Copy());
+            RecordW();
+            GUIUser.Click("Play", Window);
+            Player.Run(1);
+
+            var exceptions = new List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+            Application.logMessageReceived += log;
+            GUIUser.Click("Start Recording", Window);
+            Player.Run(5);
+            Application.logMessageReceived -= log;
+
+            Assert.Empty(exceptions);
+        }
+
+        // Opens the debugger's input window and records W held for 60 frames.
+        private static void RecordW()
+        {
             Input.SetKey(KeyCode.F12, true);
             Player.Run(1);
             Input.SetKey(KeyCode.F12, false);
@@ -65,17 +70,6 @@ namespace Program.Tests
             Player.Run(1);
             GUIUser.Click("Stop Recording", Window);
             Player.Run(1);
-            GUIUser.Click("Play", Window);
-            Player.Run(1);
-
-            var exceptions = new List<string>();
-            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
-            Application.logMessageReceived += log;
-            GUIUser.Click("Start Recording", Window);
-            Player.Run(5);
-            Application.logMessageReceived -= log;
-
-            Assert.Empty(exceptions);
         }
     }
 }

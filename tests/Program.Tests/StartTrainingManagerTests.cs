@@ -46,13 +46,7 @@ namespace Program.Tests
             menu.SaveExerciseTemplate();
             string saved = Path.Combine("TrainingManager", tm.Exercise.Id + ".tm");
             File.Copy(Path.Combine(tm.ExercisePath, tm.Exercise.Id + ".tm"), saved);
-            var fsm = new GameObject("TMFSM").AddComponent<PlayMakerFSM>();
-            fsm.Fsm.AddState("Load").AddAction<ParseExerciseAction>(a => a.SuccessEvent = FsmEvent.GetFsmEvent("Loaded"));
-            fsm.Fsm.GetState("Load").AddTransition("Loaded", "Menu");
-            fsm.Fsm.AddState("Menu");
-            fsm.gameObject.AddComponent<FsmInjector>();
-            project.InjectGameObject(fsm.gameObject);
-            Player.Run(2);
+            PlayMakerFSM fsm = RunLoadState(project);
 
             Assert.Equal("Menu", fsm.Fsm.ActiveStateName);
             var context = project.Resolve<IContextService>();
@@ -68,6 +62,17 @@ namespace Program.Tests
         public void LoadTMExerciseStateWithNoSavedExerciseStillPutsTheTestTemplateInTheContext()
         {
             DiContainer project = TrainingManagerEditorTests.BootTrainingManager();
+            PlayMakerFSM fsm = RunLoadState(project);
+
+            Assert.Equal("Menu", fsm.Fsm.ActiveStateName);
+            Assert.Equal("TM_TestExercise", project.Resolve<IContextService>().CurrentExerciseConfiguration.Id);
+            Object.DestroyImmediate(fsm.gameObject);
+            Directory.Delete(Path.GetFullPath(Path.Combine(Application.dataPath, "../..")), true);
+        }
+
+        // A PlayMaker FSM whose "Load" state runs ParseExerciseAction and goes to "Menu" on its success event, run 2 frames.
+        private static PlayMakerFSM RunLoadState(DiContainer project)
+        {
             var fsm = new GameObject("TMFSM").AddComponent<PlayMakerFSM>();
             fsm.Fsm.AddState("Load").AddAction<ParseExerciseAction>(a => a.SuccessEvent = FsmEvent.GetFsmEvent("Loaded"));
             fsm.Fsm.GetState("Load").AddTransition("Loaded", "Menu");
@@ -75,11 +80,7 @@ namespace Program.Tests
             fsm.gameObject.AddComponent<FsmInjector>();
             project.InjectGameObject(fsm.gameObject);
             Player.Run(2);
-
-            Assert.Equal("Menu", fsm.Fsm.ActiveStateName);
-            Assert.Equal("TM_TestExercise", project.Resolve<IContextService>().CurrentExerciseConfiguration.Id);
-            Object.DestroyImmediate(fsm.gameObject);
-            Directory.Delete(Path.GetFullPath(Path.Combine(Application.dataPath, "../..")), true);
+            return fsm;
         }
     }
 }
