@@ -61,7 +61,7 @@ namespace TellaDor.HUD
            OnClickDistanceObstacleButton(50);
         }
 
-        private void OnDisable()
+        private void OnDestroy()
         {
             netMessageService.UnRegisterClientMessageHandler(networkMessageId);
         }
