@@ -481,7 +481,7 @@ namespace TellaDor.Configuration
         {
             get
             {
-                float value = float.Parse(_overrideValuesOfKeys["Product_Timeout"].value);
+                float value = float.Parse(_overrideValuesOfKeys["Product_Timeout"].value, CultureInfo.InvariantCulture);
                 return value;
             }
         }
@@ -490,7 +490,7 @@ namespace TellaDor.Configuration
         {
             get
             {
-                float value = float.Parse(_overrideValuesOfKeys["Product_LogoutTime"].value);
+                float value = float.Parse(_overrideValuesOfKeys["Product_LogoutTime"].value, CultureInfo.InvariantCulture);
                 return value;
             }
         }
@@ -499,7 +499,7 @@ namespace TellaDor.Configuration
         {
             get
             {
-                float value = float.Parse(_overrideValuesOfKeys["Product_ResultsTime"].value);
+                float value = float.Parse(_overrideValuesOfKeys["Product_ResultsTime"].value, CultureInfo.InvariantCulture);
                 return value;
             }
         }
