@@ -791,6 +791,7 @@ namespace TellaDor.Services
                 if (Time.time - lastOperationTimeStamp > operationsTimeOut)
                 {
                     isOperationTimeout = true;
+                    isOperationInProgress = false;
 
                     // set the corret code for the timeout case now only login operations are in use
                     int errorCode = (int)lastOperationType;
