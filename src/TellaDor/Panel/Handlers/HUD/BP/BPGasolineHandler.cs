@@ -90,7 +90,7 @@ namespace TellaDor.HUD
         {
             base.UnsubscribeToBus();
 
-            databus.UnsubscribeOnChangeValue(DataBusKey.Breakdown, OnVehicleBreakdown);
+            databus.UnsubscribeOnWriteValue(DataBusKey.Breakdown, OnVehicleBreakdown);
             databus.UnsubscribeOnChangeValue(DataBusKey.IgnitionKey, IndicatorsAnimation);
             databus.UnsubscribeOnChangeValue(DataBusKey.EngineRunning, IsEngineRunning);
         }
