@@ -26,12 +26,14 @@ namespace TellaDor.HUD
 
             _descOdometersBike = GetComponent<HDES_BP_Odometers>();
             databus.SubscribeOnChangeValue(DataBusKey.Odometer, SetOdometer);
+            databus.SubscribeOnChangeValue(DataBusKey.DistanceTraveled, SetDistanceTraveled);
         }
 
         protected override void UnsubscribeToBus()
         {
             base.UnsubscribeToBus();
             databus.UnsubscribeOnChangeValue(DataBusKey.Odometer, SetOdometer);
+            databus.UnsubscribeOnChangeValue(DataBusKey.DistanceTraveled, SetDistanceTraveled);
         }
 
         protected override void SetInitialValues()
