@@ -307,7 +307,8 @@ namespace TellaDor.Services
 
             logger.Log(this.logTag, string.Format("OnClientDisconnect [{0}]", conn.address));
 
-            Connection.UnregisterHandler(1000);
+            if (Connection.IsNotNull())
+                Connection.UnregisterHandler(1000);
             if (OnClientDisconnected.IsNotNull())
                 OnClientDisconnected(conn);
 
@@ -504,7 +505,7 @@ namespace TellaDor.Services
 
         public void StartNetwork(NETWORK_MODE mode)
         {
-            if (this._networkMode == NETWORK_MODE.HOST)
+            if (mode == NETWORK_MODE.HOST)
             {
                 logger.Log(this.logTag, "StartNetwork -> Starting HOST node");
                 this.serverBindToIP = true;
@@ -609,7 +610,8 @@ namespace TellaDor.Services
         #region MonoBehaviour functions
         private void OnDestroy()
         {
-            CloseUdpCommunication();
+            if (this.udpClient != null)
+                CloseUdpCommunication();
 
             // delete the observers so the event triggers doesnt get called (it brings an unity crash)
             NetworkManager.Shutdown();
