@@ -32,7 +32,7 @@ namespace VehicleDynamics
             descriptor.Fork.position = fork.GetFork().position + rotatedOffset;
             descriptor.Fork.rotation = fork.GetFork().rotation;
 
-            animator.Play(runningMastStateHash, 0, fork.Lift);
+            animator.Play(runningMastStateHash, 1, fork.Lift);
         }
 
         public void OnFixedUpdate()
