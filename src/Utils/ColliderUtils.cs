@@ -101,7 +101,7 @@ public static class ColliderUtils
         Collider[] localColliders = localGO.GetComponentsInChildren<Collider>(true);
 
         // Gets only local colliders
-        localColliders = localColliders.Where(x => x.gameObject.layer == (int)layerMask).ToArray();
+        localColliders = localColliders.Where(x => ((1 << x.gameObject.layer) & layerMask.value) != 0).ToArray();
 
         foreach (var remoteCollider in remoteColliders)
         {
