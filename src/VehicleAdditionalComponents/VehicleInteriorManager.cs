@@ -17,6 +17,8 @@ public class VehicleInteriorManager : IVehicleInteriorManager, IInitializable, I
 	private static string InteriorBundleName = "common/interiorpresets";
 	private List<VehicleInteriorPreset> presets = new List<VehicleInteriorPreset>();
 	private List<Transform> vehicleInterior;
+	private bool isInitialized;
+	private bool arePresetsLoaded;
 
 	/// <summary>
 	/// Vehicle service.
@@ -56,6 +58,10 @@ public class VehicleInteriorManager : IVehicleInteriorManager, IInitializable, I
     [Inject]
     public void Initialize()
     {
+        if (isInitialized)
+            return;
+        isInitialized = true;
+
         if (bundleService.IsServiceReady)
             OnBundleReady(null);
         else
@@ -100,6 +106,7 @@ public class VehicleInteriorManager : IVehicleInteriorManager, IInitializable, I
     private void OnBundleLoaded(UnityEngine.Object[] objects)
     {
         LoadPresets(objects);
+        arePresetsLoaded = true;
         TryToFinishInitialization();
     }
 
@@ -191,7 +198,7 @@ public class VehicleInteriorManager : IVehicleInteriorManager, IInitializable, I
 	/// </summary>
 	private bool IsReady()
 	{
-		return (ObjectUtil.IsNotNull(vehicleInterior) && ObjectUtil.IsNotNull(presets));
+		return (ObjectUtil.IsNotNull(vehicleInterior) && arePresetsLoaded);
 	}
 
 	#endregion PRIVATE
