@@ -107,9 +107,17 @@ namespace TellaDor.Services.Passengers
 			{
 				_gameObjectCreationService.NetCreate(passengerDescriptor._hairs[UnityEngine.Random.Range(0, passengerDescriptor._hairs.Length)].gameObject, onPieceSpawn);
 			}
+			else
+			{
+				CountPiece();
+			}
 			if (passengerDescriptor._shirts.Length != 0)
 			{
 				_gameObjectCreationService.NetCreate(passengerDescriptor._shirts[UnityEngine.Random.Range(0, passengerDescriptor._shirts.Length)].gameObject, onPieceSpawn);
+			}
+			else
+			{
+				CountPiece();
 			}
 
 			CreatorTemplates.Instantiate(passenger, Mode.Simulation);
@@ -200,6 +208,11 @@ namespace TellaDor.Services.Passengers
 
 			CreatorTemplates.Instantiate(piece, Mode.Simulation);
 			
+			CountPiece();
+		}
+
+		private void CountPiece()
+		{
 			index++;
 			if (index == poolSize*2)
 				if (OnPoolCreated != null) OnPoolCreated.Invoke();
