@@ -41,7 +41,11 @@ namespace TellaDor.PlayMaker.Actions
             if (ObjectUtil.IsNull(passengersService))
                 return;
 
-           requieresRamp.Value = passengersService.GetSelectedBusStop().RampRequired;
+           var busStop = passengersService.GetSelectedBusStop();
+           if (busStop == null)
+               return;
+
+           requieresRamp.Value = busStop.RampRequired;
         }
     }
 }
