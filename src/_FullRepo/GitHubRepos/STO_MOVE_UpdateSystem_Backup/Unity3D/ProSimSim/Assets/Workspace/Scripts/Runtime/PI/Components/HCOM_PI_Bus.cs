@@ -60,6 +60,7 @@ namespace TellaDor.HUD
                 busDescriptor.UploadRequestedForHandicappedSelectable.transform.parent.gameObject.SetActive(false);
             }
 
+            if (passengersService == null) return;
              passengersService.OnNetRequestBusStop += ReceiveReleaseStopRequested;
              passengersService.OnNetUploadRequested += ReceiveReleaseUploadRequested;
              passengersService.OnNetReleaseAllPassengersRequests += ReceiveReleasePassengersRequests;
@@ -164,6 +165,7 @@ namespace TellaDor.HUD
             busDescriptor.StopRequestedForCommonSelectable.GetComponent<HCOM_PI_Value>().OnClickPIButton -= OnClickPIButton;
             busDescriptor.UploadRequestedForCommonSelectable.GetComponent<HCOM_PI_Value>().OnClickPIButton -= OnClickPIButton;
 
+            if (passengersService == null) return;
             passengersService.OnNetRequestBusStop -= ReceiveReleaseStopRequested;
             passengersService.OnNetUploadRequested -= ReceiveReleaseUploadRequested;
             passengersService.OnNetReleaseAllPassengersRequests -= ReceiveReleasePassengersRequests;
