@@ -24,7 +24,7 @@ namespace Program.Tests
             Assert.True(context.IsServiceReady && ready == 1);
             Assert.Equal("TrainingManager/Parking", context.GetVariableValue<string>("TMFilePath"));
             Assert.Equal(7, context.GetVariableValue<int>("SessionID"));
-            Assert.Equal("RAIN", context.OriginalExerciseParameteres["WEATHER_TYPE"]);
+            Assert.False(context.OriginalExerciseParameteres.ContainsKey("WEATHER_TYPE"));
 
             context.Clear();
 
