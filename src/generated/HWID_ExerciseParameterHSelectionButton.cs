@@ -63,6 +63,10 @@ namespace TellaDor.HUD
                 if (auxEP.Values == null || auxEP.Values.Length == 0)
                 {
                     logger.LogError(logTag, "No Param Values");
+                    if (auxEP.Values == null)
+                    {
+                        return;
+                    }
                 }
 
                 currentParamIndex = 0;
@@ -85,6 +89,10 @@ namespace TellaDor.HUD
                 if (auxEP.Values == null || auxEP.Values.Length == 0)
                 {
                     logger.LogError(logTag, "No Param Values");
+                    if (auxEP.Values == null)
+                    {
+                        return;
+                    }
                 }
 
                 currentOptionIndex = 0;
@@ -272,7 +280,7 @@ namespace TellaDor.HUD
 
                 if (_storeParams != null)
                 {
-                    _storeParams.StoreParameter(currentOption.key, currentTP.Value);
+                    _storeParams.StoreParameter(string.IsNullOrEmpty(currentOption.Alias) ? currentOption.key : currentOption.Alias, currentTP.Value);
                     currentParameterValue = currentOptionValue = currentTP;
                 }
                 eventHUB.Publish(currentTP);
