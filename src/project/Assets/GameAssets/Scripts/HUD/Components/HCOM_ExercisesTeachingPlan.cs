@@ -169,7 +169,8 @@ namespace TellaDor.HUD
             MenuGrid.SetLayoutHorizontal();
             MenuGrid.SetLayoutVertical();
 
-            EventSystem.current.SetSelectedGameObject(firstWidget.gameObject);
+            if (firstWidget != null)
+                EventSystem.current.SetSelectedGameObject(firstWidget.gameObject);
 		}
 	}
 }
