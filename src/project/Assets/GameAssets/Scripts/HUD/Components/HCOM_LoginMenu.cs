@@ -128,7 +128,7 @@ namespace TellaDor.HUD
                 try {
                     lastVersionID = System.Environment.GetEnvironmentVariable("latestVersion", System.EnvironmentVariableTarget.User);
 
-                    if (System.Environment.GetEnvironmentVariable("restartWhenReady", System.EnvironmentVariableTarget.User).Equals(bool.TrueString)) {
+                    if (bool.TrueString.Equals(System.Environment.GetEnvironmentVariable("restartWhenReady", System.EnvironmentVariableTarget.User))) {
                         System.Environment.SetEnvironmentVariable("UserAuthorization", bool.TrueString, System.EnvironmentVariableTarget.User);
                         Application.Quit();
                     }
