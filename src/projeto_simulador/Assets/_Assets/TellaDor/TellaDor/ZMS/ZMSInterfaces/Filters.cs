@@ -45,6 +45,7 @@ namespace TellaDor.ZMS
         public readonly bool IsStatic = false;
         public readonly IMessageFilter<TMessageType> messageFilter;
         private bool isDisposed = false;
+        private readonly object closureTarget;
 
         public Subscription(System.Action<TMessageType> action, EventHUB eventAggregator)
         {
@@ -52,6 +53,8 @@ namespace TellaDor.ZMS
             if (action.Target == null)
                 IsStatic = true;
             TargetObjet = new System.WeakReference(action.Target);
+            if (action.Target != null && action.Target.GetType().IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false))
+                closureTarget = action.Target;
             EventAggregator = eventAggregator;
         }
 
