@@ -47,6 +47,7 @@ namespace TellaDor.Services.Audio.Managers
             if (Time.timeSinceLevelLoad - _lastVariationTime >= _inactivityOffset)
             {
                 PlayEvent(AudioConstants.Event.Drop_Earth_Off, model3D);
+                _lastVariationTime = float.MaxValue;
             }
 
             if (_engine.IsWorking())
