@@ -20,7 +20,9 @@ public static class MultiTagUtils
     public static bool HasTag(this GameObject go, Tags tagToCheck)
     {
         MultiTag multiTag = FindMultiTagComponent(go);
-        return multiTag != null && multiTag.Tags.Contains(tagToCheck);
+        while (multiTag != null && !multiTag.Tags.Contains(tagToCheck))
+            multiTag = multiTag.transform.parent != null ? FindMultiTagComponent(multiTag.transform.parent.gameObject) : null;
+        return multiTag != null;
     }
 
     private static MultiTag FindMultiTagComponent(GameObject gameObject)
