@@ -105,7 +105,7 @@ namespace TellaDor.PlayMaker.Actions
             {
                 _reportedAvailable = true;
             }
-            else if (!IsShovelLowerThanTheSnow())
+            else if (IsShovelLowerThanTheSnow())
             {
                 _reportedAvailable = true;
             }
