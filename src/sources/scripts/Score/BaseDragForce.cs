@@ -133,7 +133,7 @@ public abstract partial class BaseDragForce : MonoBehaviour, IDragForce
     
     void CalculateAngleOfAttack()
     {
-        Quaternion localRotation = projectedArea.rotation * rb.transform.rotation;
+        Quaternion localRotation = Quaternion.Inverse(rb.transform.rotation) * projectedArea.rotation;
         AngleOfAttack = localRotation.eulerAngles;
     }
 
