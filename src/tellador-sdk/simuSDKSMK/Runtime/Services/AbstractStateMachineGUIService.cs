@@ -639,7 +639,7 @@ namespace TellaDor.Services
             MonitorSettingsPopupData popupData = ScriptableObject.CreateInstance<MonitorSettingsPopupData>();
             popupData.title = "Monitor settings";
             popupData.hideScreenOnShow = false;
-            popupData.defaultMonitor = false;
+            popupData.defaultMonitor = true;
             popupData.numMonitorContainer = -1;
             popupData.autoClose = false;
             popupData.buttons = 3;
@@ -782,7 +782,7 @@ namespace TellaDor.Services
                 anim.spritePrefix = node.Attributes["prefix"].Value;
                 anim.minValue = int.Parse( node.Attributes["minValue"].Value );
                 anim.maxValue = int.Parse( node.Attributes["maxValue"].Value );
-                anim.frameSeconds = float.Parse( node.Attributes["duration"].Value );
+                anim.frameSeconds = float.Parse( node.Attributes["duration"].Value, System.Globalization.CultureInfo.InvariantCulture );
                 anim.playbackType = ( ANIM_PLAYBACK_MODE ) Enum.Parse( typeof( ANIM_PLAYBACK_MODE ), node.Attributes["mode"].Value );
 
                 animDefinitions.Add( node.Attributes["name"].Value, anim );
@@ -949,12 +949,12 @@ namespace TellaDor.Services
             HUDMonitor actualMonitor = Monitors[monitor];
 
             RectTransform rt = actualMonitor.gameObject.GetComponent<RectTransform>();
-            actualMonitor.m_offsetPosition = new Vector3( float.Parse( monitorsConfiguration[monitor.ToString()].posX ),
-                                                          float.Parse( monitorsConfiguration[monitor.ToString()].posY ),
+            actualMonitor.m_offsetPosition = new Vector3( float.Parse( monitorsConfiguration[monitor.ToString()].posX, System.Globalization.CultureInfo.InvariantCulture ),
+                                                          float.Parse( monitorsConfiguration[monitor.ToString()].posY, System.Globalization.CultureInfo.InvariantCulture ),
                                                           0 );
 
-            actualMonitor.m_offsetScale = new Vector3( float.Parse( monitorsConfiguration[monitor.ToString()].scaleX ),
-                                                       float.Parse( monitorsConfiguration[monitor.ToString()].scaleY ),
+            actualMonitor.m_offsetScale = new Vector3( float.Parse( monitorsConfiguration[monitor.ToString()].scaleX, System.Globalization.CultureInfo.InvariantCulture ),
+                                                       float.Parse( monitorsConfiguration[monitor.ToString()].scaleY, System.Globalization.CultureInfo.InvariantCulture ),
                                                        0 );
 
             rt.localPosition = new Vector3( actualMonitor.m_localPosition.x + actualMonitor.m_offsetPosition.x,
