@@ -227,6 +227,8 @@ public class FileReader
                     parts[0] = parts[0].TrimEnd(' ').TrimStart(' ');
                     parts[1] = parts[1].TrimEnd(' ').TrimStart(' ');
                     float value;
+                    if (dictionary.ContainsKey(parts[0]))
+                        continue;
                     if (Single.TryParse(parts[1], out value))
                         dictionary.Add(parts[0], value);
                     else
