@@ -71,10 +71,12 @@ namespace TellaDor.Configuration
 
         public void AddParameter(ConfigurationParam p){
             _parameters.Add(p);
+            Parameters = _parameters.ToArray();
         }
 
         public void RemoveParameter(ConfigurationParam p){
             _parameters.Remove(p);
+            Parameters = _parameters.ToArray();
         }
 
         public static ConfigurationParamDB LoadConfigFile(string configFilePath){
