@@ -85,11 +85,13 @@ namespace TellaDor.Configuration
         public void AddParameter(ResultsParam p)
         {
             _parameters.Add(p);
+            Refresh();
         }
 
         public void RemoveParameter(ResultsParam p)
         {
             _parameters.Remove(p);
+            Refresh();
         }
 
         public static ResultDB LoadConfigFile(String configFilePath)
