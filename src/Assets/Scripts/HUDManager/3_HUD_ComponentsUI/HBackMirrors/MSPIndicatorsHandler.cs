@@ -54,6 +54,8 @@ namespace TellaDor.HUD
             ForceDisplayIndicators(true);
             yield return CoroutineUtils.WaitForSeconds(seconds);
             _isInitialAnimation = false;
+            if (_keyState == -1)
+                yield break;
             DisplayIndications(false);
         }
 
