@@ -349,6 +349,8 @@ namespace TellaDor.HUD
 
             yield return CoroutineUtils.WaitForSeconds(seconds);
 
+            if (_keyState == -1)
+                yield break;
             DisplayIndicators();
         }
 
