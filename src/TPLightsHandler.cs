@@ -161,7 +161,8 @@ namespace TellaDor.HUD
             _isInitialAnimation = true;
             ForceDisplayIndicators(true);
             yield return CoroutineUtils.WaitForSeconds(seconds);
-            DisplayIndicators(false);
+            if (_keyState != -1)
+                DisplayIndicators(false);
             _isInitialAnimation = false;
         }
 
