@@ -192,6 +192,8 @@ namespace TellaDor.HUD
         {
             ForceDisplayIndicators(true);
             yield return CoroutineUtils.WaitForSeconds(seconds);
+            if (_keyState == -1)
+                yield break;
             DisplayIndicators(false);
         }
 
