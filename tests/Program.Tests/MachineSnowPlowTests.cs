@@ -1,5 +1,9 @@
+using HutongGames.PlayMaker;
 using TellaDor;
+using TellaDor.PlayMaker.Actions;
 using TellaDor.Services;
+using TellaDor.Services.EnvironmentService;
+using TellaDor.Vehicles;
 using TellaDor.Signals;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -48,6 +52,53 @@ namespace Program.Tests
             Hold(5, RewiredActions.SaltControlK, RewiredActions.SaltSpreaderLevelK);
             Assert.True(snowPlow.SaltSpreader.IsOn && snowPlow.SaltSpreader.SpreadRate > 0f);
             Assert.True(model.Find("SaltSpreader/Salt").GetComponent<ParticleSystem>().isPlaying);
+        }
+
+        // Rule (the snowplow's infraction "blade raised with snow on the road"): driving on snow with the blade down,
+        // clearing it, is no infraction; with the blade raised over the snow the exercise FSM's check reports it.
+        [Fact]
+        public void DrivingOnSnowWithTheBladeRaisedIsTheInfraction()
+        {
+            float affectedHeight = 0.2f;
+            var (blade, b) = Fake.Pair<IBlade>();
+            b.Answers["AffectedHeight"] = () => affectedHeight;
+            var (snowPlow, s) = Fake.Pair<ISnowPlow>();
+            s.Answers["LeftBlade"] = s.Answers["RightBlade"] = () => blade;
+            var (dynamics, d) = Fake.Pair<IVehicle>();
+            d.Answers["GetInteriorComponent"] = () => snowPlow;
+            var (vehicle, v) = Fake.Pair<IUserVehicle>();
+            v.Answers["Dynamics"] = () => dynamics;
+            var (vehicles, vs) = Fake.Pair<IVehicleService>();
+            vs.Answers["MainVehicle"] = () => vehicle;
+            var surface = new GameObject("Snow").AddComponent<DeformableSurfaceEnvironment>();
+            surface.SetThicknessSnow(ThicknessSnowMode.Snow15);
+            var (environment, e) = Fake.Pair<IEnvironmentComponents>();
+            e.Answers["DeformableSurfaceEnvironment"] = () => surface;
+
+            var fsm = new GameObject("ExerciseFSM").AddComponent<PlayMakerFSM>();
+            fsm.Fsm.AddState("Plough").AddAction<CheckShovelWithSnow>(a =>
+            {
+                a.vehicleSpeed = new FsmFloat { Value = 20f };
+                a.minVehicleSpeed = 5f;
+                a.negligibleHDif = 0.01f;
+                a.sendInfractionEvent = FsmEvent.GetFsmEvent("Infraction");
+            });
+            fsm.Fsm.GetState("Plough").AddTransition("Infraction", "Reported");
+            fsm.Fsm.AddState("Reported");
+            var container = new DiContainer();
+            container.BindInstance(vehicles);
+            container.BindInstance(Fake.Of<IDataBusService>());
+            container.BindInstance(environment);
+            fsm.gameObject.AddComponent<FsmInjector>();
+            container.InjectGameObject(fsm.gameObject);
+            ((System.Action)vs.Calls.Find(c => c.Name == "SubscribeVehicleReady").Args[0])();
+
+            Player.Run(30);
+            Assert.Equal("Plough", fsm.Fsm.ActiveStateName);
+            affectedHeight = 0f;
+            Player.Run(30);
+            Assert.Equal("Reported", fsm.Fsm.ActiveStateName);
+            Object.DestroyImmediate(fsm.gameObject);
         }
     }
 }
