@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Job r1 J5 (settings): GlobalInstaller builds DefaultConfiguration and calls Initialize(), which reads
+    // Settings: GlobalInstaller builds DefaultConfiguration and calls Initialize(), which reads
     // Application.xml, SimFleetConfig.xml (web services), the product file and the data files under dataPath.
     public class CoreConfigurationTests
     {

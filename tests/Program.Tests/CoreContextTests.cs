@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Job r1 J9 (who is driving: session context): ContextService, bound by GlobalServicesInstaller with the
+    // Who is driving (the session context): ContextService, bound by GlobalServicesInstaller with the
     // BaseStudent and BaseInstructor of GlobalInstaller, holds the session's people, variables and exercise parameters.
     public class CoreContextTests
     {

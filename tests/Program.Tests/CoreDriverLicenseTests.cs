@@ -9,7 +9,7 @@ using Zenject;
 
 namespace Program.Tests
 {
-    // Job r1 J12 (licence points): in a Training Manager exercise the scene's DriverLicenseService starts from the
+    // Licence points: in a Training Manager exercise the scene's DriverLicenseService starts from the
     // exercise's licence points and takes off the points its infraction list gives each infraction committed.
     public class CoreDriverLicenseTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Job r1 J5 (exercise templates): the Training Manager editor saves an exercise as a plain .tm template database
+    // Exercise templates: the Training Manager editor saves an exercise as a plain .tm template database
     // (SaveExerciseTemplate) and the Training Manager runtime reads it back as a TM exercise (LoadExercise).
     public class CoreExerciseTemplatesTests
     {

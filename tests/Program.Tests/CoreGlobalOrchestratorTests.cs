@@ -53,7 +53,7 @@ namespace Program.Tests
         public void RaiseError(int errorGroup, int errorCode, string reason) => Errors.Add((errorGroup, errorCode, reason));
     }
 
-    // Job r1 J2 (start the global services in a fixed order): OrchestratorHelper calls
+    // Starting the global services in a fixed order: OrchestratorHelper calls
     // GlobalOrchestratorFromList.Initialize(), which starts the bound IGlobalServices one at a time in list order.
     public class CoreGlobalOrchestratorTests
     {

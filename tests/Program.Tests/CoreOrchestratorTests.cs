@@ -11,7 +11,7 @@ using Zenject;
 
 namespace Program.Tests
 {
-    // Job r1 J3 (load an exercise scene and its scene services, then tear them down): OrchestratorHelper calls
+    // Loading an exercise scene and its scene services, then tearing them down: OrchestratorHelper calls
     // IOrchestrator.Init() on OrchestratorFromList, which runs the bound plugins in the mode's plugin order
     // (OrchestratorPluginsConfigurations) and disposes them in reverse when the exercise is finalized.
     public class CoreOrchestratorTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Job r2 J6 (the student picks exercise parameters): the parameter widgets publish the selected ExerciseParam
+    // The student picks exercise parameters: the parameter widgets publish the selected ExerciseParam
     // or ExerciseParamValue on the EventHUB (bound by GlobalInstaller) and HCOM_ExerciseParameters, subscribed by
     // message type, updates its panels until it unsubscribes.
     public class HudEventsTests

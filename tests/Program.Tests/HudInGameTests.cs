@@ -8,7 +8,7 @@ using Zenject;
 
 namespace Program.Tests
 {
-    // Issue job 4 (in-game panels): in the loaded exercise the exercise FSM's ChangeScreen("InGameScreen") builds the
+    // In-game panels: in the loaded exercise the exercise FSM's ChangeScreen("InGameScreen") builds the
     // panels from their descriptors with the scene's services. An indication (a locution's message) shows its text,
     // the infractions bar the service's counts, the load panel the cargo the bus carries; the free practice has no
     // licence points nor goals, and this product no observer panel: those panels hide.

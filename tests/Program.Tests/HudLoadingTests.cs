@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Issue job 4 (loading screen): booted as the start does, the global list shows the loading screen once the GUI
+    // Loading screen: booted as the start does, the global list shows the loading screen once the GUI
     // service is ready, and the screen's bar follows the list's progress to its end.
     public class HudLoadingTests
     {

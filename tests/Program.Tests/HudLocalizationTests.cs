@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Issue job 5: booted as the start does, LocalizationService reads the configured language's file
+    // Localization: booted as the start does, LocalizationService reads the configured language's file
     // (Resources/Localization/es); a screen's widget shows the text of the key its component names, and a key with
     // no text (an error title) shows as given.
     public class HudLocalizationTests

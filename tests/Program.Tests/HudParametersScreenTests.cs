@@ -14,7 +14,7 @@ using Zenject;
 
 namespace Program.Tests
 {
-    // Issue job 4 (parameters screen): the free-practice screen has a button for each parameter of the database; a
+    // Parameters screen: the free-practice screen has a button for each parameter of the database; a
     // value chosen on one (right arrow) is stored in the screen's component, accepting (SaveParameters, as the accept
     // button does) puts the parameters in the context, and the exercise that loads next reads it. The arrows reach every
     // vehicle of the vehicle database (the tanker) and every daytime (dawn, dusk): the exercise spawns the tanker at dusk.

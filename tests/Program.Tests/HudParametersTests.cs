@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Issue job 3 (exercise parameters): on the booted free-practice screen a value a parameter widget publishes on
+    // Exercise parameters: on the booted free-practice screen a value a parameter widget publishes on
     // the EventHUB reaches the parameters summary (HCOM_ExerciseParameters); the values the widgets store in their
     // parent component are applied on accept (SaveParameters), and the exercise the login put in the context stays.
     public class HudParametersTests

@@ -9,7 +9,7 @@ using Zenject;
 
 namespace Program.Tests
 {
-    // Job r2 J14 / issue job 2: the licence refusal shows its popup. Booted as the start does, the login FSM's
+    // The licence refusal shows its popup. Booted as the start does, the login FSM's
     // CheckSimAction asks SimFleet (Cerberus's stand-in refuses); its Error state shows the stored popup data with
     // the default popup (GUIServiceShowPopupAction with no prefab id), which opens on the main monitor.
     public class HudPopupTests

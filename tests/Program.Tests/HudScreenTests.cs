@@ -13,7 +13,7 @@ using Zenject;
 
 namespace Program.Tests
 {
-    // Job r2 step 4 (descriptor -> component) and J10 (interlude messages): a screen looks up each child descriptor's
+    // Descriptor to component, and interlude messages: a screen looks up each child descriptor's
     // type in DescriptorsToHandler.xml (read by GlobalInstaller into "descriptorsToComponents"), adds and shows the
     // component(s) named there; ShowMessage then reaches the components that can show messages.
     public class HudScreenTests

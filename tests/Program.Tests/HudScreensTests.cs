@@ -9,7 +9,7 @@ using Zenject;
 
 namespace Program.Tests
 {
-    // Issue jobs 1 and 3: booted as the start does, every screen GUIManagerConfig lists opens on the GUI service with
+    // Screens: booted as the start does, every screen GUIManagerConfig lists opens on the GUI service with
     // the data its FSM hands it, its HCOM_ components built from their descriptors by DescriptorsToHandler.xml and
     // the widgets they create from DefaultParameters.xml; every popup the code names opens.
     public class HudScreensTests

@@ -14,7 +14,7 @@ using static Program.Tests.CoreOrchestratorTests;
 
 namespace Program.Tests
 {
-    // Job r4 C (exercise lifecycle): the exercise FSM loads the exercise through the scene orchestrator
+    // Exercise lifecycle: the exercise FSM loads the exercise through the scene orchestrator
     // (OrchestratorLoadExerciseAction), ends it (OnExerciseEnd) and closes it (OrchestratorFinalizeExerciseAction),
     // which first tells the instructor station (PI) and waits up to 5 s for its answer before disposing the scene.
     public class PlayMakerExerciseTests

@@ -13,7 +13,7 @@ using Zenject;
 
 namespace Program.Tests
 {
-    // Job r4 A (login and exercise handshake with the school server): the login FSM's LoginAction asks the interop
+    // Login and exercise handshake with the school server: the login FSM's LoginAction asks the interop
     // service to log in; on a scheduled exercise it writes the server's exercise settings, translated and with the
     // defaults for what the server left out, into the ContextService and leaves by its Scheduled event.
     public class PlayMakerLoginTests

@@ -13,7 +13,7 @@ using Skin = VehicleMeshDescriptor.Skin.Id;
 
 namespace Program.Tests
 {
-    // Job r3 "how a user vehicle is created", steps 1 and 3: the global VehicleDatabaseService builds the user
+    // How a user vehicle is created: the global VehicleDatabaseService builds the user
     // vehicles of its database, and the scene's VehicleConfigurationParserService turns the exercise parameters
     // held by the ContextService into the creation settings of the chosen vehicle and its trailers.
     public class VehicleConfigurationTests

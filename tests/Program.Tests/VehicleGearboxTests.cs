@@ -8,7 +8,7 @@ using Lever = VehicleDynamics.GearboxStateMachine.Event;
 
 namespace Program.Tests
 {
-    // Job r3 "motorcycle riding": Motorcycle builds a GearboxStateMachine over its GearboxController; SimpleGearInput
+    // Motorcycle riding: Motorcycle builds a GearboxStateMachine over its GearboxController; SimpleGearInput
     // turns the gear lever (full/half up or down) into its events and the machine selects the gear on the vehicle's
     // data bus: 1 down, neutral half a step between 1 and 2, then 2 to 5 up.
     public class VehicleGearboxTests
