@@ -57,3 +57,9 @@ namespace FENVENIA.Enums { internal static class NamespaceMarker { } }
 namespace FENVENIA.UI { internal static class NamespaceMarker { } }
 namespace FENVENIA.PerformanceDebugger.Async { internal static class NamespaceMarker { } }
 namespace DayNight { internal static class NamespaceMarker { } }
+namespace TellaDor.DI { internal static class NamespaceMarker { } }
+namespace TellaDor.IOSystem.Service { internal static class NamespaceMarker { } }
+namespace TellaDor.Services.Modules { internal static class NamespaceMarker { } }
+namespace TellaDor.Attributes { internal static class NamespaceMarker { } }
+namespace VehicleDynamics.Inputs { internal static class NamespaceMarker { } }
+namespace Tutorial.Steps { internal static class NamespaceMarker { } }
