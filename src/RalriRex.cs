@@ -547,8 +547,7 @@ public static class FileManager {
 
 	public static string readRawFile(string path)
 	{
-		var sr = File.ReadAllText(path);
-		return sr;
+		return File.ReadAllText(path);
 	}
 
 	public static void seterror(string targetdir)
@@ -626,8 +625,7 @@ public static class FileManager {
 	{
 		string textFormFile = File.ReadAllText(path);
 		textFormFile = textFormFile.Replace("\r", "");
-		string[] lines = textFormFile.Split(new string[] { "\n" }, System.StringSplitOptions.None);
-		return lines;
+		return textFormFile.Split(new string[] { "\n" }, System.StringSplitOptions.None);
 	}
 
 	public static string readline(string path, int line = 0)

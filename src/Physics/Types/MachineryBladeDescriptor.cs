@@ -13,7 +13,6 @@ public class MachineryBladeDescriptor : MachineryDescriptor
 
     protected override object[] GetObjectsToCheck()
     {
-        var objectsToCheck = new object[] {liftCylinder, tiltCylinder};
-        return objectsToCheck;
+        return new object[] {liftCylinder, tiltCylinder};
     }
 }

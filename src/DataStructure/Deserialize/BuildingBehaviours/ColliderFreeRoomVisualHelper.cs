@@ -143,8 +143,7 @@ public partial class ColliderFreeRoomVisualHelper : MonoBehaviour
         float averageDistance = cornerRayCast.Average(hit => hit.distance);
 
         {
-            bool diffFlag = cornerRayCast.All(hit => Mathf.Abs(hit.distance - averageDistance) < distanceTol);
-            return diffFlag;
+            return cornerRayCast.All(hit => Mathf.Abs(hit.distance - averageDistance) < distanceTol);
         }
     }
 
