@@ -268,7 +268,7 @@ public class CrossingEntityMovement : MonoBehaviour
             if (autoDestroy)
             {
                 CancelInvoke("DestroyEntity");
-                Invoke("DestroyEntity", 3f);
+                Invoke("DestroyEntity", COLLISION_DESTROY_TIME);
             }
         }
     }

@@ -16,7 +16,7 @@ namespace TellaDor.Services
         [Inject]
         private IConfiguration configuration;
         private bool m_IsServiceReady;
-        private string m_ServiceName = "BasicPersistentService";
+        private string m_ServiceName = SERVICE_NAME;
 
         private StreamWriter file;
 
