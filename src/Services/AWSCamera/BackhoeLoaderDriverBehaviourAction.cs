@@ -46,8 +46,7 @@ namespace TellaDor.Services.AWSCamera
                 }
             }
 
-            UnityEngine.Object data = cameraBehaviourData.Value;
-            _sfData = (BackhoeLoaderDriverBehaviourData)data;
+            _sfData = (BackhoeLoaderDriverBehaviourData)cameraBehaviourData.Value;
             _cachedObject = Fsm.GetOwnerDefaultTarget(gameObject);
             _cachedObject.transform.parent = _rotatingSeatTransform;
             _currentCameraTransform = _cachedObject.transform;

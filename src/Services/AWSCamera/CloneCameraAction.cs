@@ -16,8 +16,7 @@ namespace TellaDor.Services.AWSCamera
         {
             base.OnEnter();
 
-            UnityEngine.Object data = cameraBehaviourData.Value;
-            sfData = (SimpleCameraBehaviourData)data;
+            sfData = (SimpleCameraBehaviourData)cameraBehaviourData.Value;
 
             cachedObject = Fsm.GetOwnerDefaultTarget(gameObject);
             myTransform = cachedObject.transform;

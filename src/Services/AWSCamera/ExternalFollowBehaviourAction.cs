@@ -17,8 +17,7 @@ namespace TellaDor.Services.AWSCamera
         {
             base.OnEnter();
 
-            UnityEngine.Object data = cameraBehaviourData.Value;
-            sfData = (FollowTransformBehaviourData)data;
+            sfData = (FollowTransformBehaviourData)cameraBehaviourData.Value;
 
             cachedObject = Fsm.GetOwnerDefaultTarget(gameObject);
             myTransform = cachedObject.transform;

@@ -451,8 +451,7 @@ namespace TellaDor.Services
                 List<string> deletedKeys = new List<string>();
                 for (int i = 0; i < ses.Count; i++)
                 {
-                    var ts = Time.time;
-                    if (ses[i].LastTimeStamp + this.networkDiscovery.broadcastInterval / 1000f < ts)
+                    if (ses[i].LastTimeStamp + this.networkDiscovery.broadcastInterval / 1000f < Time.time)
                     {
                         deletedAddress.Add(ses[i].Address);
                         deletedKeys.Add(ses[i].Address + ses[i].Port);

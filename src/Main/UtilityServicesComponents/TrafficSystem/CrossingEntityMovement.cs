@@ -207,8 +207,7 @@ public class CrossingEntityMovement : MonoBehaviour
             }
             else if (myParams.Length == 1)
             {
-                object[] p = new object[] { param };
-                methodBase.Invoke(this, p);
+                methodBase.Invoke(this, new object[] { param });
             }
         }
         else LogActionNotFoundError(action);

@@ -212,8 +212,7 @@ namespace TellaDor.Services.Passengers
 
 			foreach (var kvp in busStopPassengers)
 			{
-				IBusStopPassengers value = kvp.Value;
-				value.Dispose();
+				kvp.Value.Dispose();
 			}
 
 			busStopPassengers.Clear();

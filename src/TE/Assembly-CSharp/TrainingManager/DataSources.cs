@@ -110,8 +110,7 @@ namespace TrainingManager
 
 			for (var i = 0; i < rp.Values.Length; i++)
 			{
-				var rpv = rp.Values[i];
-				result[i] = rpv.CloneLocalized(localization);
+				result[i] = rp.Values[i].CloneLocalized(localization);
 			}
 
 			return result;

@@ -56,8 +56,7 @@ namespace TrainingManager
             Ray ray = camera.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
             var layerMask = -1;
-            var trigger = QueryTriggerInteraction.Collide;
-            if (Physics.Raycast(ray, out hit, maxDistance, layerMask, trigger))
+            if (Physics.Raycast(ray, out hit, maxDistance, layerMask, QueryTriggerInteraction.Collide))
             {
                 NotifyEvent(hit.point, null, key);
             }

@@ -35,8 +35,7 @@ namespace TellaDor.Services.Replay
 		
 		public override bool ShouldAddRecorder()
 		{
-			var recorder = GetComponent<WheelsPivotDescriptor>();
-			return ObjectUtil.IsNotNull(recorder);
+			return ObjectUtil.IsNotNull(GetComponent<WheelsPivotDescriptor>());
 		}
 		
 		public override void DefaultConfiguration()
