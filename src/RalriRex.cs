@@ -504,8 +504,8 @@ public static class FileManager {
 	public static void setolderthan(string sourcedir, string targetdir)
 	{
 		DateTime dat = Directory.GetLastWriteTime(sourcedir);
-		DateTime yesterday = dat.AddSeconds(5);
-		Directory.SetLastWriteTime(targetdir, yesterday);
+		DateTime newWriteTime = dat.AddSeconds(5);
+		Directory.SetLastWriteTime(targetdir, newWriteTime);
 	}
 
 	public static void createFile(string file, string content,bool thisone)
@@ -541,8 +541,8 @@ public static class FileManager {
 	public static void setolderthanFile(string sourcedir, string filepath)
 	{
 		DateTime dat = Directory.GetLastWriteTime(sourcedir);
-		DateTime yesterday = dat.AddSeconds(5);
-		File.SetLastWriteTime(filepath, yesterday);
+		DateTime newWriteTime = dat.AddSeconds(5);
+		File.SetLastWriteTime(filepath, newWriteTime);
 	}
 
 	public static string readRawFile(string path)

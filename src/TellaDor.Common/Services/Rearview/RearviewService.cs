@@ -166,8 +166,8 @@ namespace TellaDor.Services
 
         private void LoadSelectionRearviews()
         {
-            List<SkinnedMeshRenderer> _selectionRearviews = vehicleService.MainVehicle.GetComponentInVehicle<SelectionRearviewsDescriptor>().selectionRearviews;
-            foreach (SkinnedMeshRenderer srd in _selectionRearviews)
+            List<SkinnedMeshRenderer> selectionRearviews = vehicleService.MainVehicle.GetComponentInVehicle<SelectionRearviewsDescriptor>().selectionRearviews;
+            foreach (SkinnedMeshRenderer srd in selectionRearviews)
             {
                 if (!_selectionRearviewsDictionary.ContainsKey(srd.name))
                     _selectionRearviewsDictionary.Add(srd.name, srd);

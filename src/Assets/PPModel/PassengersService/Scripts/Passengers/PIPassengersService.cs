@@ -136,18 +136,18 @@ namespace TellaDor.Services.Passengers
             {    
                 for (int i = 0; i < length; i++)
                 {                  
-                    GameObject passender = UnityEngine.Networking.ClientScene.FindLocalObject(piecesPassengersNetIds[i].PassengerId);   
+                    GameObject passenger = UnityEngine.Networking.ClientScene.FindLocalObject(piecesPassengersNetIds[i].PassengerId);   
                     for (var j = 0; j < piecesPassengersNetIds[i].Length; j++)
                     {      
                         GameObject piece = UnityEngine.Networking.ClientScene.FindLocalObject(piecesPassengersNetIds[i].PiecesPassengerId[j]);  
                         
-                        TransformUtils.AddChildAndResetItsLocalPositionAndRotation(passender.transform, piece.transform);
+                        TransformUtils.AddChildAndResetItsLocalPositionAndRotation(passenger.transform, piece.transform);
                         
                     }
-                    passender.GetComponent<PassengerAnimationController>().Init();
+                    passenger.GetComponent<PassengerAnimationController>().Init();
                     if (piecesPassengersNetIds[i].status == false)
                     {
-                        passender.transform.position = new Vector3(50000, 50000, 50000);
+                        passenger.transform.position = new Vector3(50000, 50000, 50000);
                     }
                 }
             }

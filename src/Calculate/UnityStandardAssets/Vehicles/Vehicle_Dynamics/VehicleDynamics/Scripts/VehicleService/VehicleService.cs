@@ -428,8 +428,8 @@ public void SubscribeVehicleReady(Action callback) {
 
         bool IsVehicleServiceReady()
         {
-            bool anyTrailerNull = trailers.Length == trailerCount;
-            if (anyTrailerNull)
+            bool trailerCountMatches = trailers.Length == trailerCount;
+            if (trailerCountMatches)
             {
                 bool allTrailersReady = trailers.All(trailer => trailer.IsReady);
                 if (allTrailersReady)
