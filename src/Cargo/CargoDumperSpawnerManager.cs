@@ -84,18 +84,18 @@ public class CargoDumperSpawnerManager : MonoBehaviour
         if (col.tag == "Player")
         {
             // Get the DCZD component that contains the logic
-            DumperCallZoneDescriptor DCZescriptor = self.GetComponent<DumperCallZoneDescriptor>();
+            DumperCallZoneDescriptor dumperCallZoneDescriptor = self.GetComponent<DumperCallZoneDescriptor>();
 
-            _securityZone = DCZescriptor.securityTrigger;
+            _securityZone = dumperCallZoneDescriptor.securityTrigger;
             _securityZone.OnTriggerEnterObserver += SecurityStopDumperFlow;
             _securityZone.OnTriggerExitObserver += SecurityStartDumperFlow;
 
             // En caso de querer respawnear volquete con tspler dentro de -> ColliderManager Collides with object
-            if (DCZescriptor != _currentZone  && dumper != null)
+            if (dumperCallZoneDescriptor != _currentZone  && dumper != null)
                 miningOperationsService.DisableDumper(dumper);
 
-            _currentZone = DCZescriptor;
-            zoneID = DCZescriptor.LaneID;
+            _currentZone = dumperCallZoneDescriptor;
+            zoneID = dumperCallZoneDescriptor.LaneID;
             
 
             // Subscribe dumper Callback for a dumper spawn
@@ -260,8 +260,8 @@ public class CargoDumperSpawnerManager : MonoBehaviour
     private IEnumerator UnsubscribeDumper()
     {
         yield return new WaitForSeconds(1.0f);
-        var UZContainer = dumper.GetComponentInChildren<UnloadZoneContainer>();
-        sceneryCargoManager.UnsubscribeToCargoOperations(UZContainer);
+        var unloadZoneContainer = dumper.GetComponentInChildren<UnloadZoneContainer>();
+        sceneryCargoManager.UnsubscribeToCargoOperations(unloadZoneContainer);
 
     }
 

@@ -217,14 +217,14 @@ namespace TellaDor.HUD
         private void SetTimeTravel(float timeInSeconds)
         {
 
-            string recipteString;
+            string recipteTenSecondString;
             string recipteUnitMinuteString;
             string recipteTenMinuteString;
             string recipteUnitSecondString = string.Empty;
 
             if (_isEngineRunning || _isIgnitionKey || (_keyState == 0 && !_isEngineRunning))
             {
-                TimeUtils.GetSpritesNameForTime(timeInSeconds, out recipteTenMinuteString, out recipteUnitMinuteString, out recipteString, out recipteUnitSecondString, "");
+                TimeUtils.GetSpritesNameForTime(timeInSeconds, out recipteTenMinuteString, out recipteUnitMinuteString, out recipteTenSecondString, out recipteUnitSecondString, "");
 
                 if (ObjectUtil.IsNotNull(_descBasicParameters.TimeTravel.MinuteSecondPoints))
                     SetActive(_descBasicParameters.TimeTravel.MinuteSecondPoints, true);
@@ -254,7 +254,7 @@ namespace TellaDor.HUD
                     for (int i = 0; i < _descBasicParameters.TimeTravel.NumbersTenSecond.Length; i++)
                     {
                         if (ObjectUtil.IsNotNull(_descBasicParameters.TimeTravel.NumbersTenSecond[i]))
-                            SetActive(_descBasicParameters.TimeTravel.NumbersTenSecond[i], i.ToString() == recipteString);
+                            SetActive(_descBasicParameters.TimeTravel.NumbersTenSecond[i], i.ToString() == recipteTenSecondString);
                     }
             }
             else

@@ -178,11 +178,11 @@ namespace TellaDor.HUD
         {
             if (dataBusObject.Value is Breakdown)
             {
-                var v = ((Breakdown) dataBusObject.Value).IsBrokenDown;
+                var isBrokenDown = ((Breakdown) dataBusObject.Value).IsBrokenDown;
 
                 if (((Breakdown) dataBusObject.Value).Id == Id.NoFuel)
                 {
-                    _isFuelFailure = v;
+                    _isFuelFailure = isBrokenDown;
                     if (_isFuelFailure) InitialState();
                     else FinishState();
                 }
