@@ -135,9 +135,9 @@ namespace RouteCreator
                 
                 if (isLaneId)
                 {
-                    bool lidEqualsLaneId = rp.laneId != LaneId;
+                    bool isOtherLaneId = rp.laneId != LaneId;
 
-                    if (lidEqualsLaneId)
+                    if (isOtherLaneId)
                     {
                         return currentRebuildIndex;
                     }
