@@ -366,7 +366,7 @@ namespace TellaDor.Services
                     destroyed++;
                 }
             }
-            ((ILogger)logger).Log(logTag, string.Format("Destroyed [{0}] of [{1}]", destroyed, total));
+            logger.Log(logTag, string.Format("Destroyed [{0}] of [{1}]", destroyed, total));
 
             if (ObjectUtil.IsNotNull(_trafficVehicles))
                 _trafficVehicles.Clear();

@@ -67,7 +67,7 @@ namespace TellaDor.PlayMaker.Actions
         public override void OnEnter()
         {
             base.OnEnter();
-            if (((TellaDor.Services.IService)vehicleService).IsServiceReady)
+            if (vehicleService.IsServiceReady)
                 SubscribeToBus();
         }
 
