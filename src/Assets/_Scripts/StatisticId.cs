@@ -114,8 +114,7 @@ namespace TellaDor.Services.Statistics
 
         public static System.Collections.Generic.List<StatisticId> GetStatistics()
         {
-            var lst = ReflectionUtils.GetAllPublicStaticFieldsInType<StatisticId>();
-            return lst;
+            return ReflectionUtils.GetAllPublicStaticFieldsInType<StatisticId>();
         }
 
         # endregion

@@ -193,8 +193,7 @@ namespace VehicleDynamics
 
         public int GetGear()
         {
-            int gear = vehicle.data.bus[VEHICLE_CHANNEL][VEHICLE_GEAR];
-            return gear;
+            return vehicle.data.bus[VEHICLE_CHANNEL][VEHICLE_GEAR];
         }
 
         public bool IsGearboxShifting()

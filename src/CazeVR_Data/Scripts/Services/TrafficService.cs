@@ -1184,8 +1184,7 @@ namespace TellaDor.Services
         {
             Vector3 mainPoint = _vehicleService.MainVehicle.Dynamics.VehicleTransform.Position;
             Vector3 lastPoint = _lastVehicleQuery.VehicleTransform.Position;
-            float lenth = (mainPoint - lastPoint).magnitude;
-            return lenth;
+            return (mainPoint - lastPoint).magnitude;
         }
 
         /// <summary>

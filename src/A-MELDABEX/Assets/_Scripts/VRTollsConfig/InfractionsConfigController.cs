@@ -213,8 +213,7 @@ public class InfractionsConfigController : MonoBehaviour {
 	}
 
 	string GetInfractionKey(string value) {
-		string key = infractionDict.FirstOrDefault(x => x.Value == value).Key;
-		return key;
+		return infractionDict.FirstOrDefault(x => x.Value == value).Key;
 	}
 
 	void RefreshDropdowns() {

@@ -44,8 +44,7 @@ namespace RouteCreator
         {
             Vector3    p    = GetPosition();
             Vector3    up = CalculateUp(p);
-            Quaternion rot  = Quaternion.LookRotation(up);
-            return rot;
+            return Quaternion.LookRotation(up);
         }
         
         protected Vector3 CalculateUp(Vector3 point)

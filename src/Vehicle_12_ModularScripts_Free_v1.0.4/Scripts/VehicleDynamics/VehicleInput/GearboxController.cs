@@ -98,8 +98,7 @@ namespace VehicleDynamics
 
         public int Gear()
         {
-            int gear = GetData(VEHICLE_CHANNEL, VEHICLE_GEAR);
-            return gear;
+            return GetData(VEHICLE_CHANNEL, VEHICLE_GEAR);
         }
 
         public bool IsShifting()
@@ -109,8 +108,7 @@ namespace VehicleDynamics
 
         public VehiclePhysics.Gearbox.Type Type()
         {
-            VehiclePhysics.Gearbox.Type GearboxType = gearbox.settings.type;
-            return GearboxType;
+            return gearbox.settings.type;
         }
 
         public VehiclePhysics.Gearbox.AutomaticGear GetAutomaticMode()

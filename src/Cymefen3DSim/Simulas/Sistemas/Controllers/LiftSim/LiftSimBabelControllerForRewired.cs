@@ -98,8 +98,7 @@ public class LiftSimBabelControllerForRewired : AbstractBabelControllerForRewire
 
     private float ScaleVal(float val)
     {
-        var result = MathUtils.Scale(val, 0f, 1f, -1f, 1f);
-        return result;
+        return MathUtils.Scale(val, 0f, 1f, -1f, 1f);
     }
 
 }
