@@ -79,8 +79,7 @@ namespace TellaDor.Vehicles
         {
             TransformUtils.AddChild(p, transform);
             dynamics = GetComponent<Vehicle>();
-            var baseBreakdownController = dynamics.GetComponent<BaseBreakdownController>();
-            breakdownController = baseBreakdownController;
+            breakdownController = dynamics.GetComponent<BaseBreakdownController>();
         }
 
         protected virtual void InstantiatePhysics(Transform p)

@@ -58,8 +58,7 @@ namespace TellaDor.Configuration
 
 			paramSerializer.Serialize(outFile, hardwareConfiguration.HardwareParameters.Select(obj =>
 					   {
-						   var kv = obj;
-						   return kv.Value;
+						   return obj.Value;
 					   }).ToArray());
 
 			outFile.Flush();

@@ -181,8 +181,7 @@ public abstract partial class BaseDragForce : MonoBehaviour, IDragForce
         Gizmos.color = Color.cyan;
         foreach (var v in projectedArea.projectedPoints)
         {
-            Vector3 vector = v;
-            Vector3 pos = vector;
+            Vector3 pos = v;
             pos.z = minZ;
 
             Gizmos.DrawSphere(pos, 0.05f);

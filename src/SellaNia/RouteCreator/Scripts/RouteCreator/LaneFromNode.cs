@@ -54,8 +54,7 @@ namespace RouteCreator
         
         private void DrawLine(int fromPointId)
         {
-            int   pointId       = fromPointId;
-            Vector3[] nodes        = MyLane.points.Skip(pointId).Select(p => p.point).ToArray();
+            Vector3[] nodes        = MyLane.points.Skip(fromPointId).Select(p => p.point).ToArray();
             lineRenderer.positionCount = nodes.Length;
             lineRenderer.SetPositions(nodes);
         }

@@ -140,8 +140,7 @@ public class NitgenFingerprintService : IFingerprintService, ITickable
         try
         {
             string path = FileNamesPaths.GetApplicationDataPath() + "/Fingerprint/reader.ok";
-            bool obj = File.Exists(path);
-            IsWorkingAnswerReceived?.Invoke(obj);
+            IsWorkingAnswerReceived?.Invoke(File.Exists(path));
         }
         catch (Exception ex)
         {

@@ -98,9 +98,7 @@ namespace TellaDor.Services.Infraction
                 return;
 
             ApproachedForward();
-            var flag = hasInfringed;
-
-            flankedWrongApproachToCrusher.Update(flag);
+            flankedWrongApproachToCrusher.Update(hasInfringed);
         }
 
         public override bool IsInfringing()
