@@ -48,7 +48,7 @@ namespace RouteCreator
         private void DrawLastNode()
         {
             LastPoint lastPoint = Create<LastPoint>();
-            lastPoint.Expand(new ExpandStream(LaneId, -1));
+            lastPoint.Expand(new ExpandStream(LaneId, MEANINGLESS_ID));
             RegisterUpstreamHandler(lastPoint, ReturnAllPoints);
         }
         
@@ -110,7 +110,7 @@ namespace RouteCreator
             // último nodo
             LastPoint lastPoint = Create<LastPoint>();
             rebuildStream.LaneId = LaneId;
-            rebuildStream.PointId = -1;
+            rebuildStream.PointId = MEANINGLESS_ID;
             lastPoint.Rebuild(rebuildStream);
             RegisterUpstreamHandler(lastPoint, ReturnAllPoints);
             

@@ -32,7 +32,7 @@ namespace RouteCreator
         private void DrawConnectors()
         {
             Connectors connectors = Create<Connectors>();
-            connectors.Expand(new ExpandStream(LaneId, -1));
+            connectors.Expand(new ExpandStream(LaneId, MEANINGLESS_ID));
             RegisterUpstreamHandler(connectors, CreateSelectedLane);
         }
         
@@ -74,7 +74,7 @@ namespace RouteCreator
         {
             ConfirmPopup confirmPopup = Create<ConfirmPopup>();
             RegisterUpstreamHandler(confirmPopup, DestroyExpandedLaneAndReset);
-            confirmPopup.Expand(new ExpandStream(-1, -1));
+            confirmPopup.Expand(new ExpandStream(MEANINGLESS_ID, MEANINGLESS_ID));
             SetConfirmPopup(confirmPopup);
         }
         
@@ -106,7 +106,7 @@ namespace RouteCreator
             lastIndexRebuildHasBeen = SearchRebuildIndexOfNextLane(lastIndexRebuildHasBeen);
             
             // Si no hubo un siguiente carril en la ruta, entonces sólo dibujo la conexión, sino reconstruyo el próximo carril de la ruta
-            if (lastIndexRebuildHasBeen == -1)
+            if (lastIndexRebuildHasBeen == MEANINGLESS_ID)
             {
                 DrawConnectors();
             }

@@ -28,7 +28,7 @@ namespace RouteCreator
             direction = Direction.None;
         }
         
-        public RoutePoint(Vector3 position) : this(position, -1, -1, Direction.None) {}
+        public RoutePoint(Vector3 position) : this(position, Node.MEANINGLESS_ID, Node.MEANINGLESS_ID, Direction.None) {}
         public RoutePoint(Vector3 position, int laneId, int pointId) : this(position, laneId, pointId, Direction.None) {}
         public RoutePoint(Vector3 position, int laneId, int pointId, Direction direction)
         {

@@ -50,7 +50,7 @@ namespace RouteCreator
         private void OpenEdit(Upstream upstream)
         {
             EditRoutePopup editRoutePopup = Create<EditRoutePopup>();
-            editRoutePopup.Expand(new ExpandStream(-1, -1));
+            editRoutePopup.Expand(new ExpandStream(MEANINGLESS_ID, MEANINGLESS_ID));
             RegisterUpstreamHandler(editRoutePopup, UpwardEvaluation);
         }
 

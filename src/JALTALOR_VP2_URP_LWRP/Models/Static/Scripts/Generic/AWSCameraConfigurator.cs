@@ -78,13 +78,13 @@ public partial class AWSCameraConfigurator: MonoBehaviour
 
 
         sliderRotationX.maxValue = MAX_ROTATION_ANGLE;
-        sliderRotationX.minValue = -15f;
+        sliderRotationX.minValue = -MAX_ROTATION_ANGLE;
         sliderRotationX.onValueChanged.AddListener((float v) => UpdateRotationValues(v, textRotationX, _cameraService.MainCamera, Vector3.right));
         sliderRotationY.maxValue = MAX_ROTATION_ANGLE;
-        sliderRotationY.minValue = -15f;
+        sliderRotationY.minValue = -MAX_ROTATION_ANGLE;
         sliderRotationY.onValueChanged.AddListener((float v) => UpdateRotationValues(v, textRotationY, _cameraService.MainCamera, Vector3.up));
         sliderRotationZ.maxValue = MAX_ROTATION_ANGLE;
-        sliderRotationZ.minValue = -15f;
+        sliderRotationZ.minValue = -MAX_ROTATION_ANGLE;
         sliderRotationZ.onValueChanged.AddListener((float v) => UpdateRotationValues(v, textRotationZ, _cameraService.MainCamera, Vector3.forward));
     }
 
