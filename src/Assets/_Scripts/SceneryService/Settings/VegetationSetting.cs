@@ -105,9 +105,9 @@ namespace TellaDor.Services.SceneryService
             Array vals = Enum.GetNames(typeof(TIntensity));
             for (int i = 0; i < vals.Length; i++)
             {
-                TIntensity itenty = ((TIntensity)i);
+                TIntensity intensity = ((TIntensity)i);
 
-                VegetationKey key = new VegetationKey(itenty);
+                VegetationKey key = new VegetationKey(intensity);
 
                 if (!Setting.ContainsKey(key))
                 {

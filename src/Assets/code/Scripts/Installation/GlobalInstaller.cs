@@ -31,10 +31,10 @@ public class GlobalInstaller : SMKMonoInstaller
     {
         InitializeLog();
 
-        Process[] sinkProcesses = Process.GetProcessesByName("BabelCalibration");
-        if (sinkProcesses.Length != 0)
+        Process[] calibrationProcesses = Process.GetProcessesByName("BabelCalibration");
+        if (calibrationProcesses.Length != 0)
         {
-            foreach (Process p in sinkProcesses) { p.CloseMainWindow(); }
+            foreach (Process p in calibrationProcesses) { p.CloseMainWindow(); }
         }
         
         ParseDescriptorToComponentHandler(Application.dataPath + "/configuration/hud/Resources/DescriptorsToHandler.xml");

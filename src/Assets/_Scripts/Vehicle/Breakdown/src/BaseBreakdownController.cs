@@ -96,7 +96,7 @@ namespace VehicleDynamics.Breakdown
 
         private void CreateCollections()
         {
-            breakdownList = ReflectionUtils.GetAllFields<Breakdown>(this).Where(breadown => breadown.enabled).ToList();
+            breakdownList = ReflectionUtils.GetAllFields<Breakdown>(this).Where(breakdown => breakdown.enabled).ToList();
             breakdownDictionary = new Dictionary<Id, Breakdown>();
             foreach (Breakdown b in breakdownList)
             {
