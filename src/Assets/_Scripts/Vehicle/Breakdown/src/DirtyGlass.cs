@@ -49,10 +49,10 @@ namespace VehicleDynamics.Breakdown
             BreakDirtyGlass();
 
             if (_vehicleWiperManager.GetWiperStatus() > 0)
-                _coroutineService.StartCoroutine(this, DelayBreakDirtyGlass(_vehicleWiperManager.GetWiperStatus()));
+                _coroutineService.StartCoroutine(this, DelayRepairDirtyGlass(_vehicleWiperManager.GetWiperStatus()));
         }
 
-        private IEnumerator<float> DelayBreakDirtyGlass(int wiperStatus)
+        private IEnumerator<float> DelayRepairDirtyGlass(int wiperStatus)
         {
             yield return CoroutineUtils.WaitForSeconds(5f - wiperStatus);
             Repair();
@@ -75,7 +75,7 @@ namespace VehicleDynamics.Breakdown
 
         private void OnPlayWiper(Animator obj)
         {
-            _coroutineService.StartCoroutine(this, DelayBreakDirtyGlass(_vehicleWiperManager.GetWiperStatus()));
+            _coroutineService.StartCoroutine(this, DelayRepairDirtyGlass(_vehicleWiperManager.GetWiperStatus()));
             _netMessageService.ServerSendMessageToOthers(NetMessageType.REPAIR_FAILURE, new IntNetMessage((int)Id));
         }
     }
