@@ -110,14 +110,14 @@ namespace TellaDor.PlayMaker.Actions
 
         private bool IsShovelLowerThanTheSnow()
         {
-            var publicHdifP = _snowPlow.LeftBlade.AffectedHeight;
-            if (_snowPlow.RightBlade.AffectedHeight > publicHdifP) publicHdifP = _snowPlow.RightBlade.AffectedHeight;
+            var highestAffectedHeight = _snowPlow.LeftBlade.AffectedHeight;
+            if (_snowPlow.RightBlade.AffectedHeight > highestAffectedHeight) highestAffectedHeight = _snowPlow.RightBlade.AffectedHeight;
             var HdifP = 0f;
-            if (publicHdifP > 0)
+            if (highestAffectedHeight > 0)
             {
                 _saveAffectedHeight = true;
             }
-            if (_saveAffectedHeight && publicHdifP <= 0)
+            if (_saveAffectedHeight && highestAffectedHeight <= 0)
             {
                 _possibleFalsePositiveTime = Time.time;
                 _saveAffectedHeight = false;
@@ -125,7 +125,7 @@ namespace TellaDor.PlayMaker.Actions
 
 
             if (Time.time - _possibleFalsePositiveTime > confirmationTime)
-                HdifP = publicHdifP;
+                HdifP = highestAffectedHeight;
 
             return HdifP > negligibleHDif;
         }

@@ -138,19 +138,19 @@ namespace TellaDor.PlayMaker.Actions
         /// <returns><c>true</c> si la cuchilla está elevada, <c>false</c> en otro caso.</returns>
         bool IsShovelLowerThanTheSnow()
         {
-            float stateLeftBlade = _snowPlow.LeftBlade.AffectedHeight;
-            if (_snowPlow.RightBlade.AffectedHeight > stateLeftBlade)
-                stateLeftBlade = _snowPlow.RightBlade.AffectedHeight;
+            float highestAffectedHeight = _snowPlow.LeftBlade.AffectedHeight;
+            if (_snowPlow.RightBlade.AffectedHeight > highestAffectedHeight)
+                highestAffectedHeight = _snowPlow.RightBlade.AffectedHeight;
             float stateBlade = 0;
-            if (stateLeftBlade > 0)
+            if (highestAffectedHeight > 0)
                 _saveAffectedHeight = true;
-            if (_saveAffectedHeight && stateLeftBlade <= 0)
+            if (_saveAffectedHeight && highestAffectedHeight <= 0)
             {
                 _possibleFalsePositiveTime = UnityEngine.Time.time;
                 _saveAffectedHeight = false;
             }
             if (UnityEngine.Time.time - _possibleFalsePositiveTime > confirmationTime)
-                stateBlade = stateLeftBlade;
+                stateBlade = highestAffectedHeight;
             return stateBlade > negligibleHDif;
         }
 
