@@ -41,7 +41,7 @@ namespace VehicleDynamics.Input
 
         public void SetBrakeToMaximun()
         {
-            SetValue(2, Utils.Float2ODBII(1, 1000f));
+            SetValue(InputData.Brake, Utils.Float2ODBII(1, 1000f));
         }
 
         protected virtual void SetBrake()

@@ -115,7 +115,7 @@ namespace VehicleDynamics.Input
             }
             bulldozer.IsContraRotating = isContraRotating;
 
-            SetValue(0, Utils.Float2ODBII(steering, 10000f));
+            SetValue(InputData.Steer, Utils.Float2ODBII(steering, 10000f));
         }
 
         private void SetBrakes()
@@ -128,8 +128,8 @@ namespace VehicleDynamics.Input
                 brakeValveHidden = 1;
             }
             vehicleInput.SetHiddenBrake(brakeValveHidden);
-            SetValue(2, Utils.Float2ODBII(brakePedal, 10000f));
-            SetAxisValue(parkingBrakeInputId, 3);
+            SetValue(InputData.Brake, Utils.Float2ODBII(brakePedal, 10000f));
+            SetAxisValue(parkingBrakeInputId, InputData.Handbrake);
         }
 
         public override void Dispose()

@@ -35,7 +35,7 @@ public class RalleriaDiagnosticsChart : PerformanceChart
         angularSpeed.Write(angularSpeedValue);
 
         var speedVP = vehicle.data.Get(Channel.Vehicle);
-        float speedThousand = (float)speedVP[0] / 1000.0f;
+        float speedThousand = (float)speedVP[VehicleData.Speed] / 1000.0f;
         speed.Write(speedThousand);
 
         VehicleBase.WheelState wheelState = vehicle.wheelState[0];

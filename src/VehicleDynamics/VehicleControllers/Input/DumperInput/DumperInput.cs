@@ -20,7 +20,7 @@ namespace VehicleDynamics.Input
 
         public void SetBrakeToMaximun()
         {
-            SetValue(2, Utils.Float2ODBII(1f, 10000f));
+            SetValue(InputData.Brake, Utils.Float2ODBII(1f, 10000f));
         }
 
 
@@ -53,7 +53,7 @@ namespace VehicleDynamics.Input
                     else
                     {
                         _gearbox.SetBlocked(false);
-                        SetValue(2, BrakeValueWithAdditionalTorque());
+                        SetValue(InputData.Brake, BrakeValueWithAdditionalTorque());
                         var isInPerfectStateToLeave =
                         ((wantShiftToForward && currentGearModeState == Gearbox.AutomaticGear.D) ||
                         (wantShiftToReverse && currentGearModeState == Gearbox.AutomaticGear.R))

@@ -51,7 +51,7 @@ namespace VehicleDynamics.Input
 
             int brakeOD2InputValue = Utils.Float2ODBII(brakeInputValue, 10000);
             vehicleInput.SetHiddenBrake(hiddenBrake);
-            SetValue(2, brakeOD2InputValue);
+            SetValue(InputData.Brake, brakeOD2InputValue);
         }
     }
 }
