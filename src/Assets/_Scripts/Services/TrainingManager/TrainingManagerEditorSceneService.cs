@@ -110,8 +110,8 @@ namespace TellaDor.Services.TrainingManager
                     pValue = "1"; // Default Spawn Point
                 }
 
-                var l = _spawnPointService.GetSpawnPointByIndex(Convert.ToInt32(pValue));
-                _tmCameraService.UpdateCameraPosition(l.CalculatedSpawnPoint + new Vector3(0,40,0));
+                var spawnPoint = _spawnPointService.GetSpawnPointByIndex(Convert.ToInt32(pValue));
+                _tmCameraService.UpdateCameraPosition(spawnPoint.CalculatedSpawnPoint + new Vector3(0,40,0));
                 
                 _tmCameraService.Start();
 
