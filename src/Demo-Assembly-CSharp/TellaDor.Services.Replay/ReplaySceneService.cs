@@ -66,7 +66,7 @@ namespace TellaDor.Services.Replay
         {
             if (CheckInstance())
             {
-                if(OnServiceFailed != null) OnServiceFailed(this, ServiceInitializationFailedError.ServiceAlreadyInitialized, 1, 
+                if(OnServiceFailed != null) OnServiceFailed(this, ServiceInitializationFailedError.ServiceAlreadyInitialized, ErrorCodes.CODE_SERVICES_INSTANCED_TWICE, 
                     string.Format("Service {0} has been instanced twice", ServiceName));
                 return;
             }
@@ -74,7 +74,7 @@ namespace TellaDor.Services.Replay
             if (!replayFile.IsOpen)
             {
                 if (ObjectUtil.IsNotNull(OnServiceFailed)) OnServiceFailed.Invoke(this, ServiceInitializationFailedError.FilesRequiredForServiceNotFound, 
-                    6,
+                    ErrorCodes.CODE_REPLAY_READER_NULL,
                     "binary_reader_null");
                 return;
             }

@@ -68,7 +68,7 @@ public class GlobalInputInstaller : SMKMonoInstaller
         else
         {
             string message = $"BABEL error {BabelInput.initStatusCode}. Installing Input for Editor";
-            SMKException exception = new SMKException(20, 2, message);
+            SMKException exception = new SMKException(ErrorCodes.GROUP_INPUT, ErrorCodes.CODE_INPUT_BABEL_INIT_ERROR, message);
             logger.LogException(exception);
             logger.LogError(logTag, exception.Message);
             InitializeInputForEditorWithFilter();

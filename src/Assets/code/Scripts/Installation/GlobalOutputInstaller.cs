@@ -50,7 +50,7 @@ public class GlobalOutputInstaller : SMKMonoInstaller
     private void InstallBabelError()
     {
         string message = $"BABEL error {BabelInput.initStatusCode}. Installing Output for Editor";
-        SMKException exception = new SMKException(41, 3, message);
+        SMKException exception = new SMKException(ErrorCodes.GROUP_OUTPUT_SERVICE, ErrorCodes.CODE_OUTPUT_BABEL_INIT_ERROR, message);
         logger.LogWarning(logTag, exception.Message);
         InstallFakeOutput();
     }
