@@ -152,13 +152,11 @@ public class SMKTrafficSpawner : TSTrafficSpawner
 
         if (_container != null && !initializeOnStart)
         {
-            var temp = _container.InstantiatePrefab(gameObject);
-            return temp;
+            return _container.InstantiatePrefab(gameObject);
         }
 
         {
-            var temp = base.InstantiateVehicle(gameObject);
-            return temp;
+            return base.InstantiateVehicle(gameObject);
         }
     }
 
