@@ -15,7 +15,7 @@ public class VehicleSoundsFactory : IFactory<VehicleSounds, GameObject, bool>
 		DiContainer container = this.container.CreateSubContainer();
 		foreach (GameObject audioSource in param.audioPieces)
 		{
-			GameObject audio = container.InstantiatePrefab(audioSource) as GameObject;
+			GameObject audio = container.InstantiatePrefab(audioSource);
 			audio.transform.SetParent(parent.transform);
 		}
 

@@ -463,7 +463,7 @@ public partial class MeshController : MonoBehaviour
                 uv2[i * Num_X + j] = new Vector2((float)j / (Num_X - 1), (float)i / (Num_Y - 1));
                 uv[i * Num_X + j] = new Vector2((float)j / (1.0f * (Num_X - 1)), (float)i / (1.0f * (Num_Y - 1)));
                 if (mParent.m_paint)
-                    auxVertexModColor[i * Num_X + j] = new Color(0.0f, 0.0f, 0.0f, (float)VertexModified[ini_X + i, ini_Y + j].actualValue);
+                    auxVertexModColor[i * Num_X + j] = new Color(0.0f, 0.0f, 0.0f, VertexModified[ini_X + i, ini_Y + j].actualValue);
 
 
                 if (i == 0)

@@ -289,7 +289,7 @@ public partial class TransformSync : NetAuthorityBehaviour {
 			Debug.LogError("Command CmdFinishStream called on client.");
 			return;
 		}
-		((TransformSync)obj).CmdFinishStream((float)reader.ReadSingle(), reader.ReadBoolean());
+		((TransformSync)obj).CmdFinishStream(reader.ReadSingle(), reader.ReadBoolean());
 	}
 
 	public void CallCmdSendTransform (int i, Vector3 position, Quaternion rotation) {
@@ -326,7 +326,7 @@ public partial class TransformSync : NetAuthorityBehaviour {
 		writer.Write((short)5);
 		writer.WritePackedUInt32((uint)kCmdCmdFinishStream);
 		writer.Write(GetComponent<NetworkIdentity>().netId);
-		writer.Write((float)timeStamp);
+		writer.Write(timeStamp);
 		writer.Write(spawn);
 		SendCommandInternal(writer, 4, "CmdFinishStream");
 	}
@@ -344,7 +344,7 @@ public partial class TransformSync : NetAuthorityBehaviour {
 			Debug.LogError("RPC RpcFinishStream called on server.");
 			return;
 		}
-		((TransformSync)obj).RpcFinishStream((float)reader.ReadSingle(), reader.ReadBoolean());
+		((TransformSync)obj).RpcFinishStream(reader.ReadSingle(), reader.ReadBoolean());
 	}
 
 	public void CallRpcReceiveTransform (int i, Vector3 position, Quaternion rotation) {
@@ -373,7 +373,7 @@ public partial class TransformSync : NetAuthorityBehaviour {
 		writer.Write((short)2);
 		writer.WritePackedUInt32((uint)kRpcRpcFinishStream);
 		writer.Write(GetComponent<NetworkIdentity>().netId);
-		writer.Write((float)timeStamp);
+		writer.Write(timeStamp);
 		writer.Write(spawn);
 		SendRPCInternal(writer, 4, "RpcFinishStream");
 	}

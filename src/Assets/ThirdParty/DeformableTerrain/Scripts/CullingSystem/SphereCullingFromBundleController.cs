@@ -75,7 +75,7 @@ namespace FENVENIA.DeformableSurfaceCulling
         {
             foreach (GameObject loaded in objects)
             {
-                GameObject go = Instantiate(loaded) as GameObject;
+                GameObject go = Instantiate(loaded);
                 go.transform.parent = objectsRoot.transform;
 
                 if (ObjectUtil.IsNotNull(OnSpawn)) OnSpawn(go.GetComponent<DeformableSurface>());

@@ -316,13 +316,13 @@ namespace TellaDor.HUD
         private void DisplayIndicators(bool state)
         {
             _isIgnitionKey = false;
-            SetActive(_desc.HandBrake, (bool)this.GetValue(DataBusKey.HandBrake, state));
-            SetActive(_desc.ABS, !(bool)this.GetValue(DataBusKey.Abs, state));
-            SetActive(_desc.ESP, !(bool)this.GetValue(DataBusKey.Esp, state));
-            SetActive(_desc.ASR, !(bool)this.GetValue(DataBusKey.Asr, state));
+            SetActive(_desc.HandBrake, this.GetValue(DataBusKey.HandBrake, state));
+            SetActive(_desc.ABS, !this.GetValue(DataBusKey.Abs, state));
+            SetActive(_desc.ESP, !this.GetValue(DataBusKey.Esp, state));
+            SetActive(_desc.ASR, !this.GetValue(DataBusKey.Asr, state));
             SetActive(_desc.TirePressure, _isPuncture);
-            SetActive(_desc.StabilitySensor, (bool)this.GetValue(DataBusKey.StabilitySensor, state));
-            SetActive(_desc.Block1, (bool)this.GetValue(DataBusKey.DifferentialLock, state));
+            SetActive(_desc.StabilitySensor, this.GetValue(DataBusKey.StabilitySensor, state));
+            SetActive(_desc.Block1, this.GetValue(DataBusKey.DifferentialLock, state));
             SetActive(_desc.Belt, initialStateBelt);
             SetActive(_desc.ASREngaged, false);
             SetActive(_desc.ESPEngaged, false);
@@ -362,14 +362,14 @@ namespace TellaDor.HUD
             }
 
             _fuelConsumption = 0;
-            SetFuelConsumption(new DataBusObject(DataBusKey.FuelConsumption, (float)this.GetValue(DataBusKey.FuelConsumption, _fuelConsumption)));
+            SetFuelConsumption(new DataBusObject(DataBusKey.FuelConsumption, this.GetValue(DataBusKey.FuelConsumption, _fuelConsumption)));
             _averageFuelConsumption = 0;
             SetAverageFuelConsumption(
-                new DataBusObject(DataBusKey.AverageFuelConsumption, (float)this.GetValue(DataBusKey.AverageFuelConsumption, _averageFuelConsumption)));
-            SetDistanceTraveled(new DataBusObject(DataBusKey.DistanceTraveled, (float)this.GetValue(DataBusKey.DistanceTraveled, 0f)));
-            SetOdometer(new DataBusObject(DataBusKey.Odometer, (float)this.GetValue(DataBusKey.Odometer, 0f)));
+                new DataBusObject(DataBusKey.AverageFuelConsumption, this.GetValue(DataBusKey.AverageFuelConsumption, _averageFuelConsumption)));
+            SetDistanceTraveled(new DataBusObject(DataBusKey.DistanceTraveled, this.GetValue(DataBusKey.DistanceTraveled, 0f)));
+            SetOdometer(new DataBusObject(DataBusKey.Odometer, this.GetValue(DataBusKey.Odometer, 0f)));
 
-            SetActive(_desc.Differential, _isTransmissionBroken || (bool)this.GetValue(DataBusKey.DifferentialLock, state));
+            SetActive(_desc.Differential, _isTransmissionBroken || this.GetValue(DataBusKey.DifferentialLock, state));
 
             if (_isEngineRunning)
                 SetTransfer(true);
@@ -391,14 +391,14 @@ namespace TellaDor.HUD
             SetActive(_desc.ClutchBroken, false);
             SetActive(_desc.WheelMisalingnment, false);
             SetActive(_desc.TirePressure, false);
-            SetDistanceTraveled(new DataBusObject(DataBusKey.DistanceTraveled, (float)this.GetValue(DataBusKey.DistanceTraveled, 0f)));
-            SetOdometer(new DataBusObject(DataBusKey.Odometer, (float)this.GetValue(DataBusKey.Odometer, 0f)));
+            SetDistanceTraveled(new DataBusObject(DataBusKey.DistanceTraveled, this.GetValue(DataBusKey.DistanceTraveled, 0f)));
+            SetOdometer(new DataBusObject(DataBusKey.Odometer, this.GetValue(DataBusKey.Odometer, 0f)));
 
             _fuelConsumption = 0;
-            SetFuelConsumption(new DataBusObject(DataBusKey.FuelConsumption, (float)this.GetValue(DataBusKey.FuelConsumption, _fuelConsumption)));
+            SetFuelConsumption(new DataBusObject(DataBusKey.FuelConsumption, this.GetValue(DataBusKey.FuelConsumption, _fuelConsumption)));
             _averageFuelConsumption = 0;
             SetAverageFuelConsumption(
-                new DataBusObject(DataBusKey.AverageFuelConsumption, (float)this.GetValue(DataBusKey.AverageFuelConsumption, _averageFuelConsumption)));
+                new DataBusObject(DataBusKey.AverageFuelConsumption, this.GetValue(DataBusKey.AverageFuelConsumption, _averageFuelConsumption)));
 
             //Diferencial y transmisión OFF the forma predeterminada al apagarse los indicadores durante la animación inicial o el apagado de los indicadores.
             //Se hacen efectivos los bloqueos del diferencial y de la transmisión durante estados de indicadores encendidos.
@@ -445,7 +445,7 @@ namespace TellaDor.HUD
                 return;
             }
             _sufficientSpeed = (bool) dataBusObject.Value;
-            SetFuelConsumption(new DataBusObject(DataBusKey.FuelConsumption, (float)this.GetValue(DataBusKey.FuelConsumption, _fuelConsumption)));
+            SetFuelConsumption(new DataBusObject(DataBusKey.FuelConsumption, this.GetValue(DataBusKey.FuelConsumption, _fuelConsumption)));
 
         }
         private void IsSufficientMeanSpeed(DataBusObject dataBusObject)

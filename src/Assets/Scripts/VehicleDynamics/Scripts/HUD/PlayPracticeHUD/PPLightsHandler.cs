@@ -57,14 +57,14 @@ namespace TellaDor.HUD
 
         protected override void DisplayIndicators(bool state)
         {
-            SetActive(_descLights.BeamLights, (bool)this.GetValue(DataBusKey.BeamLights, state));
-            SetActive(_descLights.FrontFogLights, (bool)this.GetValue(DataBusKey.FrontFogLights, state));
-            SetActive(_descLights.RearFogLights, (bool)this.GetValue(DataBusKey.RearFogLights, state));
-            SetActive(_descLights.FullBeamLights, (bool)this.GetValue(DataBusKey.FullBeamLights, state));
-            SetActive(_descLights.PositionLights, (bool)this.GetValue(DataBusKey.PositionLights, state));
-            SetActive(_descLights.LeftBlinker, (bool)this.GetValue(DataBusKey.LeftBlinkerLights, state));
-            SetActive(_descLights.RightBlinker, (bool)this.GetValue(DataBusKey.RightBlinkerLights, state));
-            SetActive(_descLights.Warning, (bool)this.GetValue(DataBusKey.WarningLights, state));
+            SetActive(_descLights.BeamLights, this.GetValue(DataBusKey.BeamLights, state));
+            SetActive(_descLights.FrontFogLights, this.GetValue(DataBusKey.FrontFogLights, state));
+            SetActive(_descLights.RearFogLights, this.GetValue(DataBusKey.RearFogLights, state));
+            SetActive(_descLights.FullBeamLights, this.GetValue(DataBusKey.FullBeamLights, state));
+            SetActive(_descLights.PositionLights, this.GetValue(DataBusKey.PositionLights, state));
+            SetActive(_descLights.LeftBlinker, this.GetValue(DataBusKey.LeftBlinkerLights, state));
+            SetActive(_descLights.RightBlinker, this.GetValue(DataBusKey.RightBlinkerLights, state));
+            SetActive(_descLights.Warning, this.GetValue(DataBusKey.WarningLights, state));
         }
 
         protected override void ForceDisplayIndicators(bool state)
