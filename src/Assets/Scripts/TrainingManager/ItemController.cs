@@ -43,7 +43,7 @@ public abstract class ItemController : PanelController
     {
         this.cameraService = cameraService;
         this.inputService = inputService;
-        cra = tmGlobalService as TrainingManagerEditorGlobalService;
+        _tmEditorGlobalService = tmGlobalService as TrainingManagerEditorGlobalService;
         _cameraEnableMovement = cameraEnableMovement;
         this.tmRuntimeMenu = tmRuntimeMenu;
 
@@ -102,7 +102,7 @@ public abstract class ItemController : PanelController
     protected void AddScriptsToRemove(List<TMScript> tmScripts)
     {
         foreach (TMScript tmScript in tmScripts)
-            cra.AddScriptToRemove(tmScript.FileName);
+            _tmEditorGlobalService.AddScriptToRemove(tmScript.FileName);
     }
 
 

@@ -17,7 +17,7 @@ public class LocutionsController : PanelController
     [Inject]
     private void Construct(ITrainingManagerEditorGlobalService tmGlobalService, CameraEnableMovement cameraEnableMovement)
     {
-        cra = tmGlobalService as TrainingManagerEditorGlobalService;
+        _tmEditorGlobalService = tmGlobalService as TrainingManagerEditorGlobalService;
         _cameraEnableMovement = cameraEnableMovement;
 
         RefreshLocutions();
@@ -45,7 +45,7 @@ public class LocutionsController : PanelController
         {
             TransformUtils.DestroyAllChildrens(LocutionsContainer);
         }
-        List<TMText> tmLocutions = cra.GetLocutions();
+        List<TMText> tmLocutions = _tmEditorGlobalService.GetLocutions();
         foreach (TMText loc in tmLocutions)
         {
             GameObject instance = Instantiate(LocutionPrefab);
@@ -60,7 +60,7 @@ public class LocutionsController : PanelController
 
     private void DestroyLocution(string alias)
     {
-        cra.DeleteLocution(alias);
+        _tmEditorGlobalService.DeleteLocution(alias);
         RefreshLocutions();
     }
 }

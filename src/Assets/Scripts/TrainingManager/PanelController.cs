@@ -19,7 +19,7 @@ public class PanelController : MonoBehaviour
     protected Vector2 buttonSize;
 
     // The editor's global service (the exercise being edited and its item managers).
-    protected TrainingManagerEditorGlobalService cra;
+    protected TrainingManagerEditorGlobalService _tmEditorGlobalService;
     [InjectOptional]
     protected CameraEnableMovement _cameraEnableMovement;
     protected SmartObject _smartObject;
@@ -35,9 +35,9 @@ public class PanelController : MonoBehaviour
     private IInputMapService _inputMapService;
 
     // The item managers of the exercise being edited.
-    protected TrainingManagerEditorSpawnPointsManager TMSpawnPointsManager => cra.TMSpawnPointsManager;
-    protected TrainingManagerEditorTriggersManager TMTriggersManager => cra.TMTriggersManager;
-    protected TrainingManagerEditorAssetsManager TMAssetsManager => cra.TMAssetsManager;
+    protected TrainingManagerEditorSpawnPointsManager TMSpawnPointsManager => _tmEditorGlobalService.TMSpawnPointsManager;
+    protected TrainingManagerEditorTriggersManager TMTriggersManager => _tmEditorGlobalService.TMTriggersManager;
+    protected TrainingManagerEditorAssetsManager TMAssetsManager => _tmEditorGlobalService.TMAssetsManager;
 
     public void SetCanvasCamera(Camera camera)
     {
