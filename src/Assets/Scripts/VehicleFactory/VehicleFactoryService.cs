@@ -83,8 +83,8 @@ namespace VehicleFactory
 		{
 			var idinst = parser.MotorVehicleParsedSettings.id;
 			var motorVehiclePieces = piecesCollection.GetMotorVehiclePieceCollection(idinst);
-			SerializedSettings um = UserVehicleStaticInfo.MotorVehicle.SerializedSettings;
-			MotorVehicleFactory = new MotorVehicleFactory(motorVehiclePieces, parser.MotorVehicleParsedSettings, um, container);
+			SerializedSettings serializedSettings = UserVehicleStaticInfo.MotorVehicle.SerializedSettings;
+			MotorVehicleFactory = new MotorVehicleFactory(motorVehiclePieces, parser.MotorVehicleParsedSettings, serializedSettings, container);
 			MotorVehicleFactory.IsPIVehicle = simMode.IsInstructorMode();
 		}
 
