@@ -26,8 +26,7 @@ namespace TellaDor.PlayMaker.Actions
             var file = files.Length > 0 ? files[0] : null;
 
             var template = _configuration.ExerciseTemplatesDB["TM_TestExercise"];
-            var cconfig = new ExerciseConfiguration(template);
-            _contextService.CurrentExerciseConfiguration = cconfig;
+            _contextService.CurrentExerciseConfiguration = new ExerciseConfiguration(template);
             var parameters = template.Parameters;
             foreach (var param in parameters)
             {
