@@ -15,7 +15,7 @@ namespace VehicleDynamics
         public int inputActionId;
 
         [SerializeField]
-        private float maxSpeed = 120f / 3.6f;
+        private float maxSpeed = 120f / Utils.MeterPerSecond2KilometerPerHour;
 
 		public bool doConstraints = true;
 		public float threshold = 0.1f;

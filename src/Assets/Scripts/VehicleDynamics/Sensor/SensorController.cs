@@ -33,7 +33,7 @@ namespace VehicleDynamics.Sensor
         public Vector3 RotationNormalized => Clamp(RotationRaw / maxRotationDegrees);
         public float SlopePercentage => Mathf.Tan(-RotationRaw.x * Mathf.Deg2Rad);
         public Vector3 LocalVelocityRawInMeterPerSeconds { get; private set; }
-        public float SpeedInKmPerHour => LocalVelocityRawInMeterPerSeconds.magnitude * 3.6f;
+        public float SpeedInKmPerHour => LocalVelocityRawInMeterPerSeconds.magnitude * Utils.MeterPerSecond2KilometerPerHour;
         public float SpeedNormalized
         {
             get
