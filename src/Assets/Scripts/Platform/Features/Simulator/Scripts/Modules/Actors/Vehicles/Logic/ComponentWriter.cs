@@ -31,9 +31,9 @@ namespace TellaDor.Services.Bus
 		{
 			foreach (IUserVehicle userVehicle in userVehicles)
 			{
-				var jack = Create(bus, userVehicle.Dynamics);
-				if (jack != null)
-					return jack;
+				var writer = Create(bus, userVehicle.Dynamics);
+				if (writer != null)
+					return writer;
 			}
 			return default(TClass);
 		}
