@@ -41,11 +41,11 @@ namespace TellaDor.Services.Replay {
         }
 
         private ReplayMultipleAnimationFloatData GetTracksAnimatorSpeeds() {
-            List<float> statues = new List<float>(2);
-            statues.Insert(0, _descriptor.leftTrack.GetFloat("Speed"));
-            statues.Insert(1, _descriptor.rightTrack.GetFloat("Speed"));
+            List<float> trackSpeeds = new List<float>(2);
+            trackSpeeds.Insert(0, _descriptor.leftTrack.GetFloat("Speed"));
+            trackSpeeds.Insert(1, _descriptor.rightTrack.GetFloat("Speed"));
 
-            return new ReplayMultipleAnimationFloatData(statues);
+            return new ReplayMultipleAnimationFloatData(trackSpeeds);
         }
 
         public override void DefaultConfiguration() {
