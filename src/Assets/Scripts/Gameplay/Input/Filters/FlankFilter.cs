@@ -76,8 +76,7 @@ public class FlankFilter : InputServiceDecorator
 
     private void InvertValue(int actionId)
     {
-        var currentValue = !flankedDict[actionId];
-        flankedDict[actionId] = currentValue;
+        flankedDict[actionId] = !flankedDict[actionId];
     }
 
     private void InitDictionary()

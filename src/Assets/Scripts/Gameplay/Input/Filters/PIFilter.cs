@@ -102,8 +102,7 @@ public class PIFilter : InputServiceDecorator
 
     private void InvertValue(int actionId)
     {
-        var currentValue = !flankedDict[actionId];
-        flankedDict[actionId] = currentValue;
+        flankedDict[actionId] = !flankedDict[actionId];
     }
 
     private void FlankHandbrake()
