@@ -16,9 +16,9 @@ namespace TellaDor.Services.Replay
         {
             var _root = TransformUtils.FindChildByName(transform, "root");
 
-            foreach (Transform VARIABLE in _root)
+            foreach (Transform bellow in _root)
             {
-                bellows.Add(VARIABLE);
+                bellows.Add(bellow);
             }
 
             data = new ReplayMultipleTransformData(bellows);

@@ -23,10 +23,10 @@ namespace TellaDor.Services.Replay
             var script = GetComponent<DoorsHandler>();
             foreach (var doorsDescritor in script.doorsDescritors)
             {
-                foreach (var VARIABLE in TransformUtils.FindAllChildsByPartialName(doorsDescritor.animator.transform,
+                foreach (var door in TransformUtils.FindAllChildsByPartialName(doorsDescritor.animator.transform,
                     "Door_0"))
                 {
-                    Doors.Add(VARIABLE);
+                    Doors.Add(door);
                 }
 
                 doorsDescritor.animator.enabled = false;
