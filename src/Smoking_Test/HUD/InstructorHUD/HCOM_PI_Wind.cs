@@ -51,9 +51,9 @@ namespace TellaDor.HUD
             Destroy(_windDescriptor.FrontDirectionSelectable.transform.parent.parent.parent.gameObject);
         }
 
-        private void OnWindConfiguration(EnvironmentParams.TIntensity value, EnvironmentParams.TDirection value1)
+        private void OnWindConfiguration(EnvironmentParams.TIntensity intensity, EnvironmentParams.TDirection direction)
         {
-            SetCurrentWindIntensity(value);
+            SetCurrentWindIntensity(intensity);
         }
 
         private void SetCurrentWindDirection(PhysicEnvironmentService.WindDirection direction)
