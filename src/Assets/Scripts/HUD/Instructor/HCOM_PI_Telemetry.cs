@@ -29,7 +29,7 @@ namespace TellaDor.HUD
         private IVehicleService _vehicleService;
         private DiContainer _container;
         private ISimulatorModes _simulatorModes;
-        private IGlobalTelemetryService _globaGlobalTelemetryService;
+        private IGlobalTelemetryService _globalTelemetryService;
         private IVehicleDatabaseService _vehicleDb;
         private ReplayFileManager _replayFile;
 
@@ -41,7 +41,7 @@ namespace TellaDor.HUD
 
         [Inject]
         private void Initialize(IConfiguration configuration, IContextService contextService, GlobalOrchestratorFromList globalOrchestrator, 
-            IEventHUB eventHub, DiContainer container, ISimulatorModes simulatorModes, IGlobalTelemetryService gloaGlobalTelemetryService, IVehicleDatabaseService vehicleDb,
+            IEventHUB eventHub, DiContainer container, ISimulatorModes simulatorModes, IGlobalTelemetryService globalTelemetryService, IVehicleDatabaseService vehicleDb,
             ReplayFileManager replayFile)
         {
 			_contextService = contextService;
@@ -49,7 +49,7 @@ namespace TellaDor.HUD
             _eventHub = eventHub;
             _container = container;
             _simulatorModes = simulatorModes;
-            _globaGlobalTelemetryService = gloaGlobalTelemetryService;
+            _globalTelemetryService = globalTelemetryService;
             _vehicleDb = vehicleDb;
             _replayFile = replayFile;
 
@@ -81,14 +81,14 @@ namespace TellaDor.HUD
         {
             if (_subscribed &&
                 (_simulatorModes.Mode != Mode.Replay || ReplayFileManager.Exists(_contextService.GetVariableValue<string>("TelemetryFilePath"))) &&
-                !_loaded && (_simulatorModes.Mode != Mode.Replay ? !ObjectUtil.IsNull(_vehicleService) : !ObjectUtil.IsNull(_hudVehicleData)) && !ObjectUtil.IsNull(_globaGlobalTelemetryService) && enabled)
+                !_loaded && (_simulatorModes.Mode != Mode.Replay ? !ObjectUtil.IsNull(_vehicleService) : !ObjectUtil.IsNull(_hudVehicleData)) && !ObjectUtil.IsNull(_globalTelemetryService) && enabled)
             {
                 _loaded = true;
 
                 if (_simulatorModes.Mode != Mode.Replay)
                     _hudVehicleData = _vehicleService.RemoteStaticInfo.HudData;
 
-				(_globaGlobalTelemetryService as GlobalTelemetryService).VehicleInfo = _hudVehicleData;
+				(_globalTelemetryService as GlobalTelemetryService).VehicleInfo = _hudVehicleData;
 
 				GameObject _telemetryCanvas = telemetryDescriptor.TelemetryCanvasGroup.transform.GetChild(0).gameObject;
                 UnityEngine.Object.DestroyImmediate(_telemetryCanvas);
