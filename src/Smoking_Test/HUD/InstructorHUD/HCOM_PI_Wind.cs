@@ -17,7 +17,7 @@ namespace TellaDor.HUD
         private IPhysicEnvironmentService physicEnvironment;
 
         [Inject]
-        private IConfiguration _configutation;
+        private IConfiguration _configuration;
 
 
         public override void ShowComponent(object screenData)
@@ -96,7 +96,7 @@ namespace TellaDor.HUD
 
         protected override void CheckCategoryAvailability()
         {
-            Available = _configutation.ProductModel.ProductHasWindPanel;
+            Available = _configuration.ProductModel.ProductHasWindPanel;
         }
 
         private void FilterItems()

@@ -26,7 +26,7 @@ namespace TellaDor.HUD
         private INetworkMessageService networkMessageService;
 
         [Inject]
-        private IConfiguration _configutation;
+        private IConfiguration _configuration;
 
         public override void ShowComponent(object screenData)
         {
@@ -109,7 +109,7 @@ namespace TellaDor.HUD
             string scene = string.Empty;
             if (_contextService.OriginalExerciseParameteres.TryGetValue("SCENARIO", out scene))
             {
-                var param = _configutation.OriginalSimParametersDB.GetParamByID("SCENARIO");
+                var param = _configuration.OriginalSimParametersDB.GetParamByID("SCENARIO");
                 ExerciseParamValue scenario = param.Values.First(x => x.Value.Equals(scene));
 
                 Available = ObjectUtil.IsNotNull(scenario) && scenario.HasTraffic.Equals("1");
