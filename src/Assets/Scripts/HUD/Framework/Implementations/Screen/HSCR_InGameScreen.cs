@@ -99,7 +99,7 @@ namespace TellaDor.HUD
 
 		public void ShowMessage(string message)
 		{
-            ShowMessage((IHUDMessage)new IndicationMessageData(message, string.Empty));
+            ShowMessage(new IndicationMessageData(message, string.Empty));
 		}
 
 		public void ShowMessage(IHUDMessage message)

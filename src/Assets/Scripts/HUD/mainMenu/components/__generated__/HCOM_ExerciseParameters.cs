@@ -222,7 +222,7 @@ namespace TellaDor.HUD
 
         void OnParamValueRefresh(RefreshParamValues pValue)
         {
-            ExerciseParamValue paramValue = pValue as ExerciseParamValue;
+            ExerciseParamValue paramValue = pValue;
             if (paramValue.Value == "-1")
             {
 
