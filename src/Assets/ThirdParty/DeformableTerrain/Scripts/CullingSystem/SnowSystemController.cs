@@ -84,17 +84,17 @@ namespace FENVENIA.DeformableSurfaceCulling
 
         public void SetCullingGroupForCamera(Camera camera)
         {
-            CullingGroup a = new CullingGroup();
-            a.targetCamera = camera;
+            CullingGroup cullingGroup = new CullingGroup();
+            cullingGroup.targetCamera = camera;
 
             if (!_cameras.Contains(camera))
                 _cameras.Add(camera);
 
-            a.SetBoundingSpheres(boundingSpheres);
-            a.SetBoundingSphereCount(boundingSpheres.Length);
-            a.onStateChanged = new CullingGroup.StateChanged(OnStateChanged);
+            cullingGroup.SetBoundingSpheres(boundingSpheres);
+            cullingGroup.SetBoundingSphereCount(boundingSpheres.Length);
+            cullingGroup.onStateChanged = new CullingGroup.StateChanged(OnStateChanged);
 
-            cullingGroups.Add(a);
+            cullingGroups.Add(cullingGroup);
 
             foreach (SphereCullingFromBundleController controller in controllers)
             {
@@ -104,17 +104,17 @@ namespace FENVENIA.DeformableSurfaceCulling
 
         public void SetCullingGroupForRearview(Camera camera)
         {
-            CullingGroup a = new CullingGroup();
-            a.targetCamera = camera;
+            CullingGroup cullingGroup = new CullingGroup();
+            cullingGroup.targetCamera = camera;
 
             if (!_rearviews.Contains(camera))
                 _rearviews.Add(camera);
 
-            a.SetBoundingSpheres(boundingSpheres);
-            a.SetBoundingSphereCount(boundingSpheres.Length);
-            a.onStateChanged = new CullingGroup.StateChanged(OnRearview);
+            cullingGroup.SetBoundingSpheres(boundingSpheres);
+            cullingGroup.SetBoundingSphereCount(boundingSpheres.Length);
+            cullingGroup.onStateChanged = new CullingGroup.StateChanged(OnRearview);
 
-            rearviewGroups.Add(a);
+            rearviewGroups.Add(cullingGroup);
 
             foreach (SphereCullingFromBundleController controller in controllers)
             {
@@ -124,17 +124,17 @@ namespace FENVENIA.DeformableSurfaceCulling
 
         public void SetCullingGroupForAdditional(Camera camera)
         {
-            CullingGroup a = new CullingGroup();
-            a.targetCamera = camera;
+            CullingGroup cullingGroup = new CullingGroup();
+            cullingGroup.targetCamera = camera;
 
             if (!_additionalCameras.Contains(camera))
                 _additionalCameras.Add(camera);
 
-            a.SetBoundingSpheres(boundingSpheres);
-            a.SetBoundingSphereCount(boundingSpheres.Length);
-            a.onStateChanged = new CullingGroup.StateChanged(OnAdditionalCameras);
+            cullingGroup.SetBoundingSpheres(boundingSpheres);
+            cullingGroup.SetBoundingSphereCount(boundingSpheres.Length);
+            cullingGroup.onStateChanged = new CullingGroup.StateChanged(OnAdditionalCameras);
 
-            _additionalCamerasGroups.Add(a);
+            _additionalCamerasGroups.Add(cullingGroup);
 
             foreach (SphereCullingFromBundleController controller in controllers)
             {
