@@ -24,11 +24,11 @@ public class LiveDataBusService : MonoService, IDataBusService
             return;
         }
 
-        DataBusKeyComparer s = new DataBusKeyComparer();
+        DataBusKeyComparer keyComparer = new DataBusKeyComparer();
 
-        busInfo = new Dictionary<DataBusKey, DataBusObject>(s);
-        busCallbacksOnWrite = new Dictionary<DataBusKey, List<Action<DataBusObject>>>(s);
-        busCallbacksOnChange = new Dictionary<DataBusKey, List<Action<DataBusObject>>>(s);
+        busInfo = new Dictionary<DataBusKey, DataBusObject>(keyComparer);
+        busCallbacksOnWrite = new Dictionary<DataBusKey, List<Action<DataBusObject>>>(keyComparer);
+        busCallbacksOnChange = new Dictionary<DataBusKey, List<Action<DataBusObject>>>(keyComparer);
 
         IsServiceReady = true;
         

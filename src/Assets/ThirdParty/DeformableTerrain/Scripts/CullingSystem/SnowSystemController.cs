@@ -243,9 +243,9 @@ namespace FENVENIA.DeformableSurfaceCulling
                     return true;
                 }
 
-                var o = new Vector3(0, sphere.Radius/2f,0);
+                var offset = new Vector3(0, sphere.Radius/2f,0);
 
-                if (!Physics.Linecast(camera.transform.position, sphere.transform.position + o, out hit, layerMask))
+                if (!Physics.Linecast(camera.transform.position, sphere.transform.position + offset, out hit, layerMask))
                 {
 
                 }

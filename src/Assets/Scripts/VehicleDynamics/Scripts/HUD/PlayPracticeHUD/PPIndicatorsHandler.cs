@@ -468,29 +468,29 @@ namespace TellaDor.HUD
             {
                 if (_isEngineRunning || _isIgnitionKey || (_keyState == 0 && !_isEngineRunning))
                 {
-                    int o = 10;
+                    int digit = 10;
 
                     if (ObjectUtil.IsNotNull(_desc.CurrentFuelConsumption.DecimalPoint))
                         SetActive(_desc.CurrentFuelConsumption.DecimalPoint, false);
 
                     for (int i = 0; i < _desc.CurrentFuelConsumption.NumbersUnit.Length; i++)
                     {
-                        SetActive(_desc.CurrentFuelConsumption.NumbersUnit[i], i == o);
+                        SetActive(_desc.CurrentFuelConsumption.NumbersUnit[i], i == digit);
                     }
 
                     for (int i = 0; i < _desc.CurrentFuelConsumption.NumbersTen.Length; i++)
                     {
-                        SetActive(_desc.CurrentFuelConsumption.NumbersTen[i], i == o);
+                        SetActive(_desc.CurrentFuelConsumption.NumbersTen[i], i == digit);
                     }
 
                     for (int i = 0; i < _desc.CurrentFuelConsumption.NumbersHundred.Length; i++)
                     {
-                        SetActive(_desc.CurrentFuelConsumption.NumbersHundred[i], i == o);
+                        SetActive(_desc.CurrentFuelConsumption.NumbersHundred[i], i == digit);
                     }
 
                     for (int i = 0; i < _desc.CurrentFuelConsumption.NumbersDecimal.Length; i++)
                     {
-                        SetActive(_desc.CurrentFuelConsumption.NumbersDecimal[i], i == o);
+                        SetActive(_desc.CurrentFuelConsumption.NumbersDecimal[i], i == digit);
                     }
 
                 }
@@ -511,29 +511,29 @@ namespace TellaDor.HUD
             {
                 if(_isEngineRunning || _isIgnitionKey || (_keyState == 0 && !_isEngineRunning))
                 {
-                    int o = 0;
+                    int digit = 0;
 
                     if (ObjectUtil.IsNotNull(_desc.AverageFuelConsumption.DecimalPoint))
                         SetActive(_desc.AverageFuelConsumption.DecimalPoint, true);
 
                     for (int i = 0; i < _desc.AverageFuelConsumption.NumbersUnit.Length; i++)
                     {
-                        SetActive(_desc.AverageFuelConsumption.NumbersUnit[i], i == o);
+                        SetActive(_desc.AverageFuelConsumption.NumbersUnit[i], i == digit);
                     }
 
                     for (int i = 0; i < _desc.AverageFuelConsumption.NumbersTen.Length; i++)
                     {
-                        SetActive(_desc.AverageFuelConsumption.NumbersTen[i], i == o);
+                        SetActive(_desc.AverageFuelConsumption.NumbersTen[i], i == digit);
                     }
 
                     for (int i = 0; i < _desc.AverageFuelConsumption.NumbersHundred.Length; i++)
                     {
-                        SetActive(_desc.AverageFuelConsumption.NumbersHundred[i], i == o);
+                        SetActive(_desc.AverageFuelConsumption.NumbersHundred[i], i == digit);
                     }
 
                     for (int i = 0; i < _desc.AverageFuelConsumption.NumbersDecimal.Length; i++)
                     {
-                        SetActive(_desc.AverageFuelConsumption.NumbersDecimal[i], i == o);
+                        SetActive(_desc.AverageFuelConsumption.NumbersDecimal[i], i == digit);
                     }
                     
                 }
