@@ -17,7 +17,7 @@ public class COM_InterludePopup : SimplePopup
 
     public override void Show(IPopupData data, System.Func<string, bool> callback)
     {
-        messageLabel.text = ion.Get(data.title);
+        messageLabel.text = localizationService.Get(data.title);
         updateTimerProc = UpdateTimer(messageLabel.text);
         isRunning = true;
         StartCoroutine(updateTimerProc);

@@ -17,7 +17,7 @@ namespace TellaDor.HUD
                 titleLabel.text = data.title;
                 HUDTools.SetActive(titleLabel.gameObject, !String.IsNullOrEmpty(data.title));
             }
-            messageLabel.text = ion.Get(data.message);
+            messageLabel.text = localizationService.Get(data.message);
             if (callback != null) callback(string.Empty);
             CheckFontsAccordingResolution();
         }

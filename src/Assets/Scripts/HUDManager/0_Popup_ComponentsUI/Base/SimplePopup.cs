@@ -24,7 +24,7 @@ namespace TellaDor.HUD
 
         #region Variables
         [Inject]
-        protected ILocalizationService ion;
+        protected ILocalizationService localizationService;
         [Inject]
         private ISimulatorModes _simulatorModes;
 
@@ -64,7 +64,7 @@ namespace TellaDor.HUD
             if (titleLabel != null)
             {
                 titleLabel.gameObject.SetActive(!String.IsNullOrEmpty(data.title));
-                titleLabel.text = ion.Get(data.title);
+                titleLabel.text = localizationService.Get(data.title);
             }
 
             if (acceptButton != null)
@@ -95,7 +95,7 @@ namespace TellaDor.HUD
 
             if (messageLabel != null)
             {
-                messageLabel.text = ion.Get(data.message);
+                messageLabel.text = localizationService.Get(data.message);
             }
 
             CheckFontCharacter();
