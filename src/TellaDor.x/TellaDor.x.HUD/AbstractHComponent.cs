@@ -25,7 +25,7 @@ namespace TellaDor.HUD
         private ILocalizationService _localization;
 
         protected object _screenData;
-        protected IHScreen hzz;   //< Avoids the use of ShowScreen From the HUDManager
+        protected IHScreen _parentScreen;   //< Avoids the use of ShowScreen From the HUDManager
 
 
         [Inject]
@@ -79,11 +79,11 @@ namespace TellaDor.HUD
         {
             get
             {
-                return hzz;
+                return _parentScreen;
             }
             protected set
             {
-                hzz = value;
+                _parentScreen = value;
             }
         }
 
@@ -99,7 +99,7 @@ namespace TellaDor.HUD
         /// <param name="descriptor">The object that describes the subcomponents of this component.</param>
         public virtual void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
         {
-            hzz = screen;
+            _parentScreen = screen;
             ComponentDescriptor = descriptor;
 
             if (hudComponents == null)

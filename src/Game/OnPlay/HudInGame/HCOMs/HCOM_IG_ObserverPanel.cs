@@ -145,7 +145,7 @@ namespace TellaDor.HUD
             {
                 multiplier = _globalTelemetryService.VehicleInfo.multiplier;
             }
-            var even = Math.Abs(gear) % multiplier == 1; //Es par o impar
+            var isOdd = Math.Abs(gear) % multiplier == 1; //Es par o impar
 
             //Decidimos si gestionar las flechas o no segun el multiplicador
             if (multiplier == 1)  //No gestionamos flechas si es multiplicador 1
@@ -156,12 +156,12 @@ namespace TellaDor.HUD
             else
 
             {
-                HUDTools.SetActive(ledGear.ShortGearArrow.gameObject, even && gear != 0 && !(gear < 0)); //Si 0 ó negativo, no marcamos flecha ninguna
-                HUDTools.SetActive(ledGear.LongGearArrow.gameObject, !even && gear != 0 && !(gear < 0)); //Si 0 ó negativo, no marcamos flecha ninguna
+                HUDTools.SetActive(ledGear.ShortGearArrow.gameObject, isOdd && gear != 0 && !(gear < 0)); //Si 0 ó negativo, no marcamos flecha ninguna
+                HUDTools.SetActive(ledGear.LongGearArrow.gameObject, !isOdd && gear != 0 && !(gear < 0)); //Si 0 ó negativo, no marcamos flecha ninguna
             }
 
             //Calculamos desplaza
-            var valueToDesplaza = (even ? gear + 1 : gear)/multiplier;
+            var valueToDesplaza = (isOdd ? gear + 1 : gear)/multiplier;
             //Si es negativo  es marcha atrás
             valueToDesplaza = gear < 0 ? 9 : valueToDesplaza;
 

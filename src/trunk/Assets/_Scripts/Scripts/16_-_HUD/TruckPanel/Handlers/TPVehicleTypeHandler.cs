@@ -251,7 +251,7 @@ namespace TellaDor.HUD
             SetTimeTravel(new DataBusObject(DataBusKey.TimeTravelInSeconds, GetValue(DataBusKey.TimeTravelInSeconds, _timeTravel)));
             if (ObjectUtil.IsNotNull(_descVehicleType.TrailerBrake)) SetActive(_descVehicleType.TrailerBrake, GetValue(DataBusKey.IsTrailerBrake, state));
             if (ObjectUtil.IsNotNull(_descVehicleType.OpenningBox)) SetActive(_descVehicleType.OpenningBox, !_isBus ? GetValue(DataBusKey.BreakDoor, state) : GetValue(DataBusKey.BreakDoor, false));
-            foreach (AbstractHComponentDescriptor.VehicleGroup vghu in vehicleTypes.Values) vghu.vehicleImage.gameObject.SetActive(false);
+            foreach (AbstractHComponentDescriptor.VehicleGroup vehicleGroup in vehicleTypes.Values) vehicleGroup.vehicleImage.gameObject.SetActive(false);
             DrawLockSubject(new DataBusObject(DataBusKey.FifthWheel, GetValue(DataBusKey.FifthWheel, state)));
             if (ObjectUtil.IsNotNull(_descVehicleType.BusFrontDoor) && ObjectUtil.IsNotNull(_descVehicleType.BusBackDoor))
                 ApplyEventOpenDoors(new bool[] { state, state });
