@@ -26,8 +26,7 @@ public class DynAdvert
     public static string SendMessage(string request)
     {
         DynadvertDLL.Dynadvert dyn = new DynadvertDLL.Dynadvert();
-        string response = dyn.sendSoapMessage(request);
-        return response;
+        return dyn.sendSoapMessage(request);
 
     }
 

@@ -65,8 +65,7 @@ namespace TellaDor.Configuration
         /// <returns></returns>
         public ResultsParamValue CloneLocalized(ILocalizationService localization)
         {
-            ResultsParamValue rpv = new ResultsParamValue(ID, localization.Get(Title), localization.Get(Description), localization.Get(Value), _showValueAs, MiniIcon, Atlas, Category);
-            return rpv;
+            return new ResultsParamValue(ID, localization.Get(Title), localization.Get(Description), localization.Get(Value), _showValueAs, MiniIcon, Atlas, Category);
         }
 
         #region atributos XmlAttribute

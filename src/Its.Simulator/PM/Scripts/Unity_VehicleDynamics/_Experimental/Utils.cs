@@ -102,8 +102,7 @@ namespace VehicleDynamics
 
         public static int GetGearboxGear(VehicleBase vehicle)
         {
-            var gear = vehicle.data.Get(Channel.Vehicle, VehicleData.GearboxGear);
-            return gear;
+            return vehicle.data.Get(Channel.Vehicle, VehicleData.GearboxGear);
         }
 
         public static bool IsGearboxShifting(VehicleBase vehicle)
