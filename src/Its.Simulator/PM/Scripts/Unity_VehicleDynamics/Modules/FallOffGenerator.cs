@@ -23,7 +23,7 @@ namespace VehicleDynamics
         private bool doGetUp = false;
 
         [SerializeField]
-        private float maxSpeed = 120.0f / 3.6f;
+        private float maxSpeed = 120.0f / Utils.MeterPerSecond2KilometerPerHour;
 
         [SerializeField]
         public bool checkFallOff = true;
