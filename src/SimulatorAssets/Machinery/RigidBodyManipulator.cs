@@ -15,8 +15,8 @@ public class RigidBodyManipulator : MonoBehaviour {
     void OnTriggerStay(Collider col) {
         Rigidbody auxRB = col.attachedRigidbody;
         if (auxRB && auxRB.CompareTag("Carriable") && !_rigidBodysLoaded.Contains(auxRB)) {
-            bool maxCargo = ((_rockContainer.GetCargo() + auxRB.mass) < _rockContainer.GetMaxCargo());
-            if (maxCargo) {
+            bool fitsBelowMaxCargo = ((_rockContainer.GetCargo() + auxRB.mass) < _rockContainer.GetMaxCargo());
+            if (fitsBelowMaxCargo) {
                 _rigidBodysLoaded.Add(auxRB);
                 _rockContainer.AddCargo(auxRB.mass);
             }
