@@ -46,8 +46,7 @@ public class SocratesSessionEndWS: SocratesWS
 
     protected override string RequestSummary()
     {
-        string requestSummary = "";
-        return requestSummary;
+        return "";
     }
 
     protected override string ResponseSummary()

@@ -43,8 +43,7 @@ public class SocratesLoginWS: SocratesWS
 		
     protected override WSResult ReadResponse(string response)
 	{
-		LoginResponse parsedResponse = XMLUtils.ParseMessage<LoginResponse>(response);
-        LoginResponse responseMessage = parsedResponse;
+		LoginResponse responseMessage = XMLUtils.ParseMessage<LoginResponse>(response);
         int returnCode;
         if (!int.TryParse(responseMessage.ReturnCode, out returnCode))
         {
@@ -57,8 +56,7 @@ public class SocratesLoginWS: SocratesWS
 		
     protected override string RequestSummary()
     {
-        string requestSummary = "";
-        return requestSummary;
+        return "";
     }
 
     protected override string ResponseSummary()

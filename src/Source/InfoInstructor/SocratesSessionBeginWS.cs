@@ -38,8 +38,7 @@ public class SocratesSessionBeginWS: SocratesWS
 		
     protected override WSResult ReadResponse(string response)
 	{
-		SessionBeginResponseMessage parsedResponse = XMLUtils.ParseMessage<SessionBeginResponseMessage>(response);
-		SessionBeginResponseMessage responseMessage = parsedResponse;
+		SessionBeginResponseMessage responseMessage = XMLUtils.ParseMessage<SessionBeginResponseMessage>(response);
         int returnCode;
         if (!int.TryParse(responseMessage.ReturnCode, out returnCode))
         {
