@@ -247,7 +247,7 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
     private void InstallSceneVrService()
     {
         Container.Bind<ISceneVRService>().To<SceneVRService>().AsSingle();
-        //JALTALOR-20200 this binding is temporal until Zenject is up to date
+        //this binding is temporal until Zenject is up to date
 		Container.Bind<ISceneService>().To<SceneVRService>().AsSingle();
     }
 
@@ -260,14 +260,14 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
     private void InstallCullingService()
     {
         Container.Bind<ICullingService>().To<CullingService>().AsSingle().NonLazy();
-        //JALTALOR-20200 this binding is temporal until Zenject is up to date
+        //this binding is temporal until Zenject is up to date
         Container.Bind<ISceneService>().To<CullingService>().AsSingle().NonLazy();
     }
 
     private void InstallStateFullService()
     {
         Container.Bind<IStatefulGOsService>().To<StatefulGOsService>().AsSingle();
-        //JALTALOR-20200 this binding is temporal until Zenject is up to date
+        //this binding is temporal until Zenject is up to date
         Container.Bind<ISceneService>().To<StatefulGOsService>().AsSingle();
     }
 
@@ -275,21 +275,21 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
     {
         Container.Bind<ITrainingManagerSceneService>().To<TrainingManagerSceneService>().FromPrefabResource(TrainingRuntimePrefabName).AsSingle();
 
-        //JALTALOR-20200 this binding is temporal until Zenject is up to date
+        //this binding is temporal until Zenject is up to date
         Container.Bind<ISceneService>().To<TrainingManagerSceneService>().FromPrefabResource(TrainingRuntimePrefabName).AsSingle();
     }
 
     private void InstallSpecialScreenService()
     {
         Container.Bind<ISpecialScreenService>().To<SpecialScreenService>().FromPrefab(specialScreenService).AsSingle();
-        //JALTALOR-20200 this binding is temporal until Zenject is up to date
+        //this binding is temporal until Zenject is up to date
         Container.Bind<ISceneService>().To<SpecialScreenService>().FromPrefab(specialScreenService).AsSingle();
     }
 
     private void InstallDriverLicenseService()
     {
         Container.Bind<IDriverLicenseService>().To<DriverLicenseService>().AsSingle();
-        //JALTALOR-20200 this binding is temporal until Zenject is up to date
+        //this binding is temporal until Zenject is up to date
         Container.Bind<ISceneService>().To<DriverLicenseService>().AsSingle();
     }
 
