@@ -19,7 +19,7 @@ public class MiningParticleController: MonoBehaviour, IInitializeInScene, IFinal
     public float particleOffsetTime = 2;
     public bool isBackArm = false;
 
-    private IVehicleRigidbody _vehicleRigidboby;
+    private IVehicleRigidbody _vehicleRigidbody;
 
     [SerializeField]
     double _vehicleSpeedThreshold = 5;
@@ -52,7 +52,7 @@ public class MiningParticleController: MonoBehaviour, IInitializeInScene, IFinal
             }
         }
         _sandContainer.OnRatioVariation += _cargoContainer_OnRatioVariation;
-        _vehicleRigidboby = _vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IVehicleRigidbody>();
+        _vehicleRigidbody = _vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IVehicleRigidbody>();
         this.enabled = true;
         if (_environmentService.IsServiceReady) {
             SubscribeParticlesSystems();
@@ -107,14 +107,14 @@ public class MiningParticleController: MonoBehaviour, IInitializeInScene, IFinal
             }
         }
         if (!movementActive) {
-            if ((_isTrackVehicle == true && TracksAreMoving() == true) || Mathf.Abs(_vehicleRigidboby.SpeedInKilometersPerHour()) > _vehicleSpeedThreshold) {
+            if ((_isTrackVehicle == true && TracksAreMoving() == true) || Mathf.Abs(_vehicleRigidbody.SpeedInKilometersPerHour()) > _vehicleSpeedThreshold) {
                 foreach (MiningParticleDescriptor pd in _movementParticleDescriptors) {
                     pd.ParticleEmmiter.Play();
                     movementActive = true;
                 }
             }
         } else {
-            if (!(_isTrackVehicle == true && TracksAreMoving() == true) && Mathf.Abs(_vehicleRigidboby.SpeedInKilometersPerHour()) <= _vehicleSpeedThreshold) {
+            if (!(_isTrackVehicle == true && TracksAreMoving() == true) && Mathf.Abs(_vehicleRigidbody.SpeedInKilometersPerHour()) <= _vehicleSpeedThreshold) {
                 foreach (MiningParticleDescriptor pd in _movementParticleDescriptors) {
                     pd.ParticleEmmiter.Stop();
                     movementActive = false;

@@ -36,14 +36,14 @@ namespace VehicleDynamics
             }
         }
 
-        public void UpdateWeather(WeatherGroundMaterialData.Weather weather, float intesity)
+        public void UpdateWeather(WeatherGroundMaterialData.Weather weather, float intensity)
         {
             if (currentSnowLevel == ThicknessSnowMode.Snow0)
             {
-                UpdateGoundMaterial(weather, intesity);
+                UpdateGoundMaterial(weather, intensity);
             }
             currentWeather = weather;
-            currentWeatherIntensity = intesity;
+            currentWeatherIntensity = intensity;
         }
 
         public void UpdateWeatherWithChains(bool state)
@@ -93,11 +93,11 @@ namespace VehicleDynamics
                 UpdateGoundMaterial(currentWeather, currentWeatherIntensity);
             }
         }
-        public void UpdateGoundMaterial(WeatherGroundMaterialData.Weather weather, float intesity)
+        public void UpdateGoundMaterial(WeatherGroundMaterialData.Weather weather, float intensity)
         {
             foreach (var ext in extendedGroundMaterials)
             {
-                ext.SetWeather(weather, intesity);
+                ext.SetWeather(weather, intensity);
             }
         }
 

@@ -26,13 +26,13 @@ namespace VehicleDynamics
             return ODBII2Float(value);
         }
 
-        public static float MaxSpeedInKmPerHour(VehicleBase vehicle, float defautlValue)
+        public static float MaxSpeedInKmPerHour(VehicleBase vehicle, float defaultValue)
         {
             var vp = vehicle as VPVehicleController;
             if (vp != null)
                 return MaxSpeedInKmPerHour(vp);
             else
-                return defautlValue;
+                return defaultValue;
         }
 
         public static float GetMaxRpm(VehicleBase vehicle, float defaultValue)
