@@ -31,7 +31,7 @@ public class VehicleLightsController : MonoBehaviour, IVehicleLightsController, 
     private const string AnimationBoolName = "Rotate";
     private const string AnimationLayerName = "RotateLights";
     private Animator _animator;
-    const int RotaryActionName = 248;
+    const int RotaryActionName = (int) SimpleCarKeys.ROTATING_STACK_LIGHT;
 
     public bool IsReady { get; private set; }
     public event Action OnReady;
