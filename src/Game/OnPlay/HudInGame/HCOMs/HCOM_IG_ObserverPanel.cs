@@ -182,21 +182,21 @@ namespace TellaDor.HUD
         {
             var unit = Math.Abs((int) kilometer) % 10;
             var ten = Math.Abs((int) kilometer) / 10;
-            var hundred = Math.Abs(ten) % 10;
+            var tenDigit = Math.Abs(ten) % 10;
             ten = Math.Abs(ten) / 10;
-            var tenTousand = Math.Abs(ten) % 10;
+            var hundredDigit = Math.Abs(ten) % 10;
 
             if (ledKilometer.KilometerUnit != null)
                 HUDTools.SetActive(ledKilometer.KilometerUnit.gameObject, kilometer > 0); //No marcamos nada con negativos
 
             for (var i = 0; i < ledKilometer.NumbersHundred.Length; i++)
             {
-                HUDTools.SetActive(ledKilometer.NumbersHundred[i].gameObject, i == tenTousand);
+                HUDTools.SetActive(ledKilometer.NumbersHundred[i].gameObject, i == hundredDigit);
             }
 
             for (var i = 0; i < ledKilometer.NumbersTen.Length; i++)
             {
-                HUDTools.SetActive(ledKilometer.NumbersTen[i].gameObject, i == hundred);
+                HUDTools.SetActive(ledKilometer.NumbersTen[i].gameObject, i == tenDigit);
             }
 
             for (var i = 0; i < ledKilometer.NumbersUnit.Length; i++)

@@ -91,9 +91,9 @@ namespace TellaDor.Services.Passengers
         public override void RequestStop(PassengerType type)
         {
             var section = sectionDictionary[type];
-            bool isPersisted = section.IsStopRequested;
+            bool wasStopRequested = section.IsStopRequested;
             base.RequestStop(type);
-            if (!isPersisted)
+            if (!wasStopRequested)
                 BecomeVisible(type);
         }
 

@@ -196,7 +196,7 @@ namespace TellaDor.HUD
 
         private void SetKilometersPerHour(AbstractHComponentDescriptor.LedKilometer ledKilometer, float kilometer)
         {
-            int unity = System.Math.Abs((int)kilometer) % 10;
+            int unit = System.Math.Abs((int)kilometer) % 10;
             int ten = System.Math.Abs((int)kilometer) / 10;
             int decena = System.Math.Abs(ten) % 10;
             ten = System.Math.Abs(ten) / 10;
@@ -212,7 +212,7 @@ namespace TellaDor.HUD
                 HUDTools.SetActive(ledKilometer.NumbersTen[i].gameObject, i == decena);
 
             for (int i = 0; i < ledKilometer.NumbersUnit.Length; i++)
-                HUDTools.SetActive(ledKilometer.NumbersUnit[i].gameObject, i == unity);
+                HUDTools.SetActive(ledKilometer.NumbersUnit[i].gameObject, i == unit);
         }
 
         private void ShutOffKilometer(AbstractHComponentDescriptor.LedKilometer ledKilometer)
