@@ -551,18 +551,18 @@ namespace TellaDor.HUD
             if ((_isEngineRunning || _isIgnitionKey) || (_keyState == 0 && !_isEngineRunning))
             {
                 int imageIndexUnitNum = Math.Abs((int)kilometer) % 10;
-                int imageIndexTenNum = (Math.Abs((int)kilometer)) / 10;
-                int imageIndexHundredNum = Math.Abs(imageIndexTenNum) % 10;
-                imageIndexTenNum = (Math.Abs(imageIndexTenNum)) / 10;
-                int imageIndexThousandNum = Math.Abs(imageIndexTenNum) % 10;
+                int remainingKilometers = (Math.Abs((int)kilometer)) / 10;
+                int imageIndexTenNum = Math.Abs(remainingKilometers) % 10;
+                remainingKilometers = (Math.Abs(remainingKilometers)) / 10;
+                int imageIndexHundredNum = Math.Abs(remainingKilometers) % 10;
                 if (ledKilometer.KilometerUnit != null) SetActive(ledKilometer.KilometerUnit, kilometer > 0);
                 for (int i = 0; i < ledKilometer.NumbersHundred.Length; i++)
                 {
-                    SetActive(ledKilometer.NumbersHundred[i], i == imageIndexThousandNum);
+                    SetActive(ledKilometer.NumbersHundred[i], i == imageIndexHundredNum);
                 }
                 for (int i = 0; i < ledKilometer.NumbersTen.Length; i++)
                 {
-                    SetActive(ledKilometer.NumbersTen[i], i == imageIndexHundredNum);
+                    SetActive(ledKilometer.NumbersTen[i], i == imageIndexTenNum);
                 }
                 for (int i = 0; i < ledKilometer.NumbersUnit.Length; i++)
                 {
@@ -580,21 +580,21 @@ namespace TellaDor.HUD
             if ((_isEngineRunning || _isIgnitionKey) || (_keyState == 0 && !_isEngineRunning))
             {
                 int imageIndexUnitNum = Math.Abs((int)kilometer) % 10;
-                int imageIndexTenNum = (Math.Abs((int)kilometer)) / 10;
-                int imageIndexHundredNum = Math.Abs(imageIndexTenNum) % 10;
-                imageIndexTenNum = (Math.Abs(imageIndexTenNum)) / 10;
-                int imageIndexThousandNum = Math.Abs(imageIndexTenNum) % 10;
-                imageIndexTenNum = (Math.Abs(imageIndexTenNum)) / 10;
-                int imageIndexUnitThousandNum = Math.Abs(imageIndexTenNum) % 10;
-                imageIndexTenNum = (Math.Abs(imageIndexTenNum)) / 10;
-                int imageIndexTenThousandNum = Math.Abs(imageIndexTenNum) % 10;
-                imageIndexTenNum = (Math.Abs(imageIndexTenNum)) / 10;
-                int imageIndexHundredThousandNum = Math.Abs(imageIndexTenNum) % 10;
-                imageIndexTenNum = (Math.Abs(imageIndexTenNum)) / 10;
-                int imageIndexMillionNum = Math.Abs(imageIndexTenNum) % 10;
+                int remainingKilometers = (Math.Abs((int)kilometer)) / 10;
+                int imageIndexTenNum = Math.Abs(remainingKilometers) % 10;
+                remainingKilometers = (Math.Abs(remainingKilometers)) / 10;
+                int imageIndexHundredNum = Math.Abs(remainingKilometers) % 10;
+                remainingKilometers = (Math.Abs(remainingKilometers)) / 10;
+                int imageIndexUnitThousandNum = Math.Abs(remainingKilometers) % 10;
+                remainingKilometers = (Math.Abs(remainingKilometers)) / 10;
+                int imageIndexTenThousandNum = Math.Abs(remainingKilometers) % 10;
+                remainingKilometers = (Math.Abs(remainingKilometers)) / 10;
+                int imageIndexHundredThousandNum = Math.Abs(remainingKilometers) % 10;
+                remainingKilometers = (Math.Abs(remainingKilometers)) / 10;
+                int imageIndexMillionNum = Math.Abs(remainingKilometers) % 10;
                 for (int i = 0; i < ledKilometer.NumbersUnit.Length; i++) SetActive(ledKilometer.NumbersUnit[i], i == imageIndexUnitNum);
-                for (int i = 0; i < ledKilometer.NumbersTen.Length; i++) SetActive(ledKilometer.NumbersTen[i], i == imageIndexHundredNum);
-                for (int i = 0; i < ledKilometer.NumbersHundred.Length; i++) SetActive(ledKilometer.NumbersHundred[i], i == imageIndexThousandNum);
+                for (int i = 0; i < ledKilometer.NumbersTen.Length; i++) SetActive(ledKilometer.NumbersTen[i], i == imageIndexTenNum);
+                for (int i = 0; i < ledKilometer.NumbersHundred.Length; i++) SetActive(ledKilometer.NumbersHundred[i], i == imageIndexHundredNum);
                 for (int i = 0; i < ledKilometer.NumbersUnitThousand.Length; i++) SetActive(ledKilometer.NumbersUnitThousand[i], i == imageIndexUnitThousandNum);
                 for (int i = 0; i < ledKilometer.NumbersTenThousand.Length; i++) SetActive(ledKilometer.NumbersTenThousand[i], i == imageIndexTenThousandNum);
                 for (int i = 0; i < ledKilometer.NumbersHundredThousand.Length; i++) SetActive(ledKilometer.NumbersHundredThousand[i], i == imageIndexHundredThousandNum);
@@ -660,9 +660,9 @@ namespace TellaDor.HUD
             if ((_isEngineRunning || _isIgnitionKey) || (_keyState == 0 && !_isEngineRunning))
             {
                 int imageUnitNum = (int)(Math.Abs(fuelConsumption) % 10);
-                int imageTenNum = (int)(Math.Abs(fuelConsumption) / 10);
-                int imageHundredNum = Math.Abs(imageTenNum) % 10;
-                imageTenNum = Math.Abs(imageTenNum) / 10;
+                int imageHundredNum = (int)(Math.Abs(fuelConsumption) / 10);
+                int imageTenNum = Math.Abs(imageHundredNum) % 10;
+                imageHundredNum = Math.Abs(imageHundredNum) / 10;
                 int imageDecimalNum = (int)((fuelConsumption - (int)fuelConsumption) * 10);
                 if (ObjectUtil.IsNotNull(ledLitres.DecimalPoint)) SetActive(ledLitres.DecimalPoint, fuelConsumption > 0);
                 for (int i = 0; i < ledLitres.NumbersUnit.Length; i++)
@@ -671,11 +671,11 @@ namespace TellaDor.HUD
                 }
                 for (int i = 0; i < ledLitres.NumbersTen.Length; i++)
                 {
-                    SetActive(ledLitres.NumbersTen[i], i == imageHundredNum);
+                    SetActive(ledLitres.NumbersTen[i], i == imageTenNum);
                 }
                 for (int i = 0; i < ledLitres.NumbersHundred.Length; i++)
                 {
-                    SetActive(ledLitres.NumbersHundred[i], i == imageTenNum);
+                    SetActive(ledLitres.NumbersHundred[i], i == imageHundredNum);
                 }
                 for (int i = 0; i < ledLitres.NumbersDecimal.Length; i++)
                 {
