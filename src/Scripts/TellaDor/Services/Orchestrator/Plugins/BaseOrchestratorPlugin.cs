@@ -11,7 +11,7 @@ namespace TellaDor.Services.Orchestrator.Plugins {
     [Inject]
     protected IConfiguration globalConfiguration;
     [Inject]
-    protected ICoroutineService jbr;
+    protected ICoroutineService coroutineService;
     [Inject]
     private  IGUIService guiService;
 
@@ -47,7 +47,7 @@ namespace TellaDor.Services.Orchestrator.Plugins {
     }
 
     protected void DoDelay(string message, Action actionAfterDelay) {
-      jbr.StartCoroutine(this, DelayCall(message, actionAfterDelay));
+      coroutineService.StartCoroutine(this, DelayCall(message, actionAfterDelay));
     }
 
     private IEnumerator<float> DelayCall(string message, Action actionAfterDelay) {
