@@ -3,13 +3,13 @@ using TellaDor.Services.Statistics;
 public class StatistCounter: Statist
 {
     protected int counter = 0;
-    protected object cie = 0;
+    protected object lastValue = 0;
 
     public StatistCounter(string header, DataBusKey key) : base(header, key) { }
 
     protected override void OnChangedValue(DataBusObject obj)
     {
-        cie = obj.Value;
+        lastValue = obj.Value;
         if(obj.Id.key.Equals(StatisticId.GearNumberOfChanges.Header) && (int)obj.Value == 0) return;
         
         counter++;
