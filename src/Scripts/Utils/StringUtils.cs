@@ -77,15 +77,15 @@ public static class StringUtils
 		if (string.IsNullOrEmpty(input))
 			return string.Empty;
 
-		var string2 = input.First().ToString();
-		var string3 = string2.ToUpper() + input.Substring(1);
+		var firstLetter = input.First().ToString();
+		var capitalized = firstLetter.ToUpper() + input.Substring(1);
 
 		var regex = new Regex(@"
                 (?<=[A-Z])(?=[A-Z][a-z]) |
                  (?<=[^A-Z])(?=[A-Z]) |
                  (?<=[A-Za-z])(?=[^A-Za-z])", RegexOptions.IgnorePatternWhitespace);
 
-		return regex.Replace(string3, " ");
+		return regex.Replace(capitalized, " ");
 	}
 	public static string RemovePath(this string value)
 	{

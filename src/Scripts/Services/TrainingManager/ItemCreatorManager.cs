@@ -60,8 +60,8 @@ namespace TellaDor.Services.TrainingManager
         private void InstantiateDescriptors(GameObject go)
         {
             CreatorTemplates.Instantiate(go, Mode.Simulation);
-            var descOpe = go.GetComponentsInChildren<MaterialDescriptor>();
-            foreach (var materialDescriptor in descOpe)
+            var materialDescriptors = go.GetComponentsInChildren<MaterialDescriptor>();
+            foreach (var materialDescriptor in materialDescriptors)
             {
                 CreatorTemplates.Instantiate(materialDescriptor.gameObject, Mode.Simulation);
             }
