@@ -17,7 +17,7 @@ public class ControllerChecker : MonoBehaviour
 
     void CheckTrigger(SteamVR_Controller.DeviceRelation deviceRelation, out bool triggerToSet)
     {
-        var device = SteamVR_Controller.Input((int)SteamVR_Controller.GetDeviceIndex(deviceRelation));
+        var device = SteamVR_Controller.Input(SteamVR_Controller.GetDeviceIndex(deviceRelation));
 
         triggerToSet = device != null && device.GetPress(EVRButtonId.k_EButton_Axis1);
     }
