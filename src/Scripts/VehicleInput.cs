@@ -2,8 +2,7 @@ namespace VehicleDynamics {
     public class VehicleInput : IVehicleInput, IComponent, IVehiclePhysicsReliant {
         public int KeyState()
         {
-            int value = GetData( 0, 9 );
-            return value;
+            return GetData( 0, 9 );
         }
 
         public float Throttle()

@@ -101,9 +101,7 @@ namespace TellaDor.Services
         {
             if (entitiesCache.ContainsKey(entityName))
             {
-                GameObject inst = container.InstantiatePrefab(entitiesCache[entityName]);
-
-                return inst;
+                return container.InstantiatePrefab(entitiesCache[entityName]);
             }
             else
             {
@@ -118,8 +116,7 @@ namespace TellaDor.Services
             {
                 AddAssetToCache(prefab);
             }
-            GameObject inst = container.InstantiatePrefab(entitiesCache[prefab.name]);
-            return inst;
+            return container.InstantiatePrefab(entitiesCache[prefab.name]);
         }
 
 

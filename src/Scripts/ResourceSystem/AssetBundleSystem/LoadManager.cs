@@ -72,8 +72,7 @@ namespace ResourceSystem.AssetBundleSystem
             {
                 return new Object[0];
             }
-            var assets = bundle.LoadAllAssets();
-            return assets;
+            return bundle.LoadAllAssets();
         }
 
         public AssetBundle LoadBundleAndDependencies(string bundleName)

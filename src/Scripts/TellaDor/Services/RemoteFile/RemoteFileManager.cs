@@ -119,8 +119,7 @@ namespace TellaDor.Services.RemoteFile {
       string path = GetDirectoryPath(ip);
       if (!Directory.Exists(path) && path.Contains(RemoteFileConstants.LOCAL_DIRECTORY))
         Directory.CreateDirectory(path);
-      DirectoryInfo info = new DirectoryInfo(path);
-      return info;
+      return new DirectoryInfo(path);
     }
 
     public string GetDirectoryPath(string ip) {
