@@ -23,7 +23,7 @@ namespace TellaDor.Services
         {
             if (CheckInstance())
             {
-                OnServiceFailed?.Invoke(this, 19, 1, string.Format("Service {0} has been instanced twice", ServiceName));
+                OnServiceFailed?.Invoke(this, ErrorCodes.GROUP_SERVICES, ErrorCodes.CODE_SERVICES_INSTANCED_TWICE, string.Format("Service {0} has been instanced twice", ServiceName));
                 return;
             }
 

@@ -147,7 +147,7 @@ public class POServiceInfo : ServiceInfo
     #region Public Overloaded Methods
     public override string factoryKeyName
     {
-        get { return "TellaDor.Services.IPOServiceFactory"; }
+        get { return FactoryInfo.DEFAULT_PO_FACTORY; }
     }
     #endregion
 }
@@ -187,7 +187,7 @@ public class PrefabServiceInfo : ServiceInfo
     #region Public Overloaded Methods
     public override string factoryKeyName
     {
-        get { return "TellaDor.Services.IPrefabServiceFactory"; }
+        get { return FactoryInfo.DEFAULT_PREFAB_FACTORY; }
     }
     public override string ToString()
     {

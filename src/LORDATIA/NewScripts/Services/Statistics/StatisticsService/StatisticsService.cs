@@ -38,7 +38,7 @@ public class StatisticsService : MonoService, IStatisticService
         if (CheckInstance())
         {
             if (OnServiceFailed != null) 
-                OnServiceFailed(this, 19, 1, string.Format("Service {0} has been instanced twice", ServiceName));
+                OnServiceFailed(this, ErrorCodes.GROUP_SERVICES, ErrorCodes.CODE_SERVICES_INSTANCED_TWICE, string.Format("Service {0} has been instanced twice", ServiceName));
             return;
         }
         
@@ -58,7 +58,7 @@ public class StatisticsService : MonoService, IStatisticService
         catch (Exception e)
         {
             logger.LogError(logTag, e.ToString());
-            if (ObjectUtil.IsNotNull(OnServiceFailed)) OnServiceFailed(this, 40, 1, e.Message);
+            if (ObjectUtil.IsNotNull(OnServiceFailed)) OnServiceFailed(this, ErrorCodes.GROUP_STATS, ErrorCodes.CODE_STATS_CANNOT_SUBSCRIBE_BUS, e.Message);
             error = true;
         }
 
