@@ -35,7 +35,7 @@ namespace TellaDor.Services.Replay
             if (descriptor.mainSkinnedMesh)
             {
                 descriptor.mainSkinnedMesh.GetPropertyBlock(_block);
-                _brokenGlass = WindshieldManager.EnabledAmplify ? "_BrokenIntensity" : "_BrokenGlass";
+                _brokenGlass = WindshieldManager.EnabledAmplify ? CustomGlassHelper.BROKEN_GLASS_SHADER_PROPERTY : JALTALORGlassHelper.BROKEN_GLASS_SHADER_PROPERTY;
             }
             else
             {
@@ -55,8 +55,8 @@ namespace TellaDor.Services.Replay
             
             data = RecordData.Get(index);
             
-            SetGlassStatusForProperty("_BrokenIntensity", data.Broken);
-            SetGlassStatusForProperty("_BrokenGlass", data.Broken);
+            SetGlassStatusForProperty(CustomGlassHelper.BROKEN_GLASS_SHADER_PROPERTY, data.Broken);
+            SetGlassStatusForProperty(JALTALORGlassHelper.BROKEN_GLASS_SHADER_PROPERTY, data.Broken);
             SetGlassStatusForProperty(GlassHelper.MudGlassShaderProperty, data.Mud);
         }
 
@@ -95,7 +95,7 @@ namespace TellaDor.Services.Replay
             if (descriptor.mainSkinnedMesh)
             {
                 descriptor.mainSkinnedMesh.GetPropertyBlock(_block);
-                _brokenGlass = WindshieldManager.EnabledAmplify ? "_BrokenIntensity" : "_BrokenGlass";
+                _brokenGlass = WindshieldManager.EnabledAmplify ? CustomGlassHelper.BROKEN_GLASS_SHADER_PROPERTY : JALTALORGlassHelper.BROKEN_GLASS_SHADER_PROPERTY;
             }
             else
             {

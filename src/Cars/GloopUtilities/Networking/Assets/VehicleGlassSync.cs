@@ -47,12 +47,12 @@ public class VehicleGlassSync : NetAuthorityBehaviour
     {
         _meshRenderer.GetPropertyBlock(_block);
 
-        currentGlassStatus.brokenValue = _block.GetFloat("_BrokenGlass");
-        currentGlassStatus.customBrokenValue = _block.GetFloat("_BrokenIntensity");
+        currentGlassStatus.brokenValue = _block.GetFloat(JALTALORGlassHelper.BROKEN_GLASS_SHADER_PROPERTY);
+        currentGlassStatus.customBrokenValue = _block.GetFloat(CustomGlassHelper.BROKEN_GLASS_SHADER_PROPERTY);
         currentGlassStatus.mudValue = _block.GetFloat(GlassHelper.MudGlassShaderProperty);
-        currentGlassStatus.rainRefractionIntensity = _block.GetFloat("_RainRefractionIntensity");
+        currentGlassStatus.rainRefractionIntensity = _block.GetFloat(JALTALORGlassHelper.RAIN_REFRACTION_INTENSITY);
         currentGlassStatus.staticRainIntensity = _block.GetFloat(GlassHelper.StaticRainIntensityShaderProperty);
-        currentGlassStatus.rainDropIntensity = _block.GetFloat("_RainDropIntensity");
+        currentGlassStatus.rainDropIntensity = _block.GetFloat(CustomGlassHelper.RAIN_DROP_INTENSITY);
     }
 
     private bool EqualStatus()
@@ -107,12 +107,12 @@ public class VehicleGlassSync : NetAuthorityBehaviour
 
         _meshRenderer.GetPropertyBlock(_block);
 
-        _block.SetFloat("_BrokenGlass", status.brokenValue);
-        _block.SetFloat("_BrokenIntensity", status.customBrokenValue);
+        _block.SetFloat(JALTALORGlassHelper.BROKEN_GLASS_SHADER_PROPERTY, status.brokenValue);
+        _block.SetFloat(CustomGlassHelper.BROKEN_GLASS_SHADER_PROPERTY, status.customBrokenValue);
         _block.SetFloat(GlassHelper.MudGlassShaderProperty, status.mudValue);
-        _block.SetFloat("_RainRefractionIntensity", status.rainRefractionIntensity);
+        _block.SetFloat(JALTALORGlassHelper.RAIN_REFRACTION_INTENSITY, status.rainRefractionIntensity);
         _block.SetFloat(GlassHelper.StaticRainIntensityShaderProperty, status.staticRainIntensity);
-        _block.SetFloat("_RainDropIntensity", status.rainDropIntensity);
+        _block.SetFloat(CustomGlassHelper.RAIN_DROP_INTENSITY, status.rainDropIntensity);
 
         _meshRenderer.SetPropertyBlock(_block);
     }
