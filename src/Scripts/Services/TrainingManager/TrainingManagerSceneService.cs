@@ -95,7 +95,7 @@ namespace TellaDor.Services.TrainingManager
         
         public string GetExerciseFolder ()
         {
-            string exercisesFolderpath = context.GetVariableValue<string>("TMFilePath");
+            string exercisesFolderpath = context.GetVariableValue<string>(ContextParamKeys.PARAM_TM_FILE);
             string content = Path.GetDirectoryName(exercisesFolderpath);
             string exercisesFolder = content.Split('\\', '/').Last();  
             return exercisesFolder;

@@ -43,8 +43,8 @@ namespace TellaDor.Services.RemoteFile {
     public RemoteFileDownloadPaths DownloadRemoteReplay(string ip, string sid) {
       using (Impersonation.LogonUser(remoteFile.GetDirectoryPath(ip), "ReplayShareUser", "", LogonType.NewCredentials)) {
         RemoteFileDownloadPaths paths = remoteFile.DownloadRemoteReplayFile(ip, sid);
-        context.SetVariableValue("ReplayFilePath", paths.ReplayPath); // what Replay mode plays (ReplayExerciseConfigurationPlugin, ReplayTelemetryService)
-        context.SetVariableValue("TelemetryFilePath", paths.TelemetryPath);
+        context.SetVariableValue(ContextParamKeys.PARAM_REPLAY_FILE, paths.ReplayPath); // what Replay mode plays (ReplayExerciseConfigurationPlugin, ReplayTelemetryService)
+        context.SetVariableValue(ContextParamKeys.PARAM_TELEMETRY_FILE, paths.TelemetryPath);
         return paths;
       }
     }

@@ -24,7 +24,7 @@ namespace TellaDor.Services.Orchestrator.Plugins {
     private string ReplayFileName() {
       string fileName = null;
       try {
-        fileName = context.GetVariableValue<string>("ReplayFilePath");
+        fileName = context.GetVariableValue<string>(ContextParamKeys.PARAM_REPLAY_FILE);
       }
       catch (Exception e) {
         LogError(e.Message);
