@@ -94,17 +94,17 @@ namespace TellaDor.Services.Replay
         {
             ReplayMultipleBoolData data = RecordData.Get(index);
             CheckLights(data.Status);
-            ApplyLight(descriptor.PositionLights, data, 0, "_Position");
-            ApplyLight(descriptor.BeamLights, data, 1, "_Dips");
-            ApplyLight(descriptor.FullBeamLights, data, 2, "_Beams");
-            ApplyLight(descriptor.RearFogLights, data, 3, "_BFog");
-            ApplyLight(descriptor.FrontFogLights, data, 4, "_FFog");
-            ApplyLight(descriptor.LeftBlinkerLights, data, 5, "_LBlinker");
-            ApplyLight(descriptor.RightBlinkerLights, data, 6, "_RBlinker");
-            ApplyLight(descriptor.RearGearLights, data, 7, "_BackGear");
-            ApplyLight(descriptor.BrakeLights, data, 8, "_Brakes");
-            ApplyLight(descriptor.RearEmergencyLights, data, 9, "_Emergency");
-            ApplyLight(descriptor.RotatingLights, data, 10, "_R");
+            ApplyLight(descriptor.PositionLights, data, 0, VehicleLight.ShaderKeys.Position);
+            ApplyLight(descriptor.BeamLights, data, 1, VehicleLight.ShaderKeys.DippedBeam);
+            ApplyLight(descriptor.FullBeamLights, data, 2, VehicleLight.ShaderKeys.FullBeam);
+            ApplyLight(descriptor.RearFogLights, data, 3, VehicleLight.ShaderKeys.RearFog);
+            ApplyLight(descriptor.FrontFogLights, data, 4, VehicleLight.ShaderKeys.FrontFog);
+            ApplyLight(descriptor.LeftBlinkerLights, data, 5, VehicleLight.ShaderKeys.LeftBlinker);
+            ApplyLight(descriptor.RightBlinkerLights, data, 6, VehicleLight.ShaderKeys.RightBlinker);
+            ApplyLight(descriptor.RearGearLights, data, 7, VehicleLight.ShaderKeys.RearGear);
+            ApplyLight(descriptor.BrakeLights, data, 8, VehicleLight.ShaderKeys.Brake);
+            ApplyLight(descriptor.RearEmergencyLights, data, 9, VehicleLight.ShaderKeys.Emergency);
+            ApplyLight(descriptor.RotatingLights, data, 10, VehicleLight.ShaderKeys.Rotative);
         }
 
         private void CheckLights(List<bool> status)

@@ -74,17 +74,17 @@ public class VehicleLightsSync : NetAuthorityBehaviour
     private void ApplyLightStatus(SyncLights status)
     {
         CheckLights(status);
-        ApplyLight(descriptor.PositionLights, status.PositionLights, "_Position");
-        ApplyLight(descriptor.BeamLights, status.BeamLights, "_Dips");
-        ApplyLight(descriptor.FullBeamLights, status.FullBeamLights, "_Beams");
-        ApplyLight(descriptor.RearFogLights, status.RearFogLights, "_BFog");
-        ApplyLight(descriptor.FrontFogLights, status.FrontFogLights, "_FFog");
-        ApplyLight(descriptor.LeftBlinkerLights, status.LeftBlinkerLights, "_LBlinker");
-        ApplyLight(descriptor.RightBlinkerLights, status.RightBlinkerLights, "_RBlinker");
-        ApplyLight(descriptor.RearGearLights, status.RearGearLights, "_BackGear");
-        ApplyLight(descriptor.BrakeLights, status.BrakeLights, "_Brakes");
-        ApplyLight(descriptor.RearEmergencyLights, status.RearEmergencyLights, "_Emergency");
-        ApplyLight(descriptor.RotatingLights, status.RotatingLights, "_R");
+        ApplyLight(descriptor.PositionLights, status.PositionLights, VehicleLight.ShaderKeys.Position);
+        ApplyLight(descriptor.BeamLights, status.BeamLights, VehicleLight.ShaderKeys.DippedBeam);
+        ApplyLight(descriptor.FullBeamLights, status.FullBeamLights, VehicleLight.ShaderKeys.FullBeam);
+        ApplyLight(descriptor.RearFogLights, status.RearFogLights, VehicleLight.ShaderKeys.RearFog);
+        ApplyLight(descriptor.FrontFogLights, status.FrontFogLights, VehicleLight.ShaderKeys.FrontFog);
+        ApplyLight(descriptor.LeftBlinkerLights, status.LeftBlinkerLights, VehicleLight.ShaderKeys.LeftBlinker);
+        ApplyLight(descriptor.RightBlinkerLights, status.RightBlinkerLights, VehicleLight.ShaderKeys.RightBlinker);
+        ApplyLight(descriptor.RearGearLights, status.RearGearLights, VehicleLight.ShaderKeys.RearGear);
+        ApplyLight(descriptor.BrakeLights, status.BrakeLights, VehicleLight.ShaderKeys.Brake);
+        ApplyLight(descriptor.RearEmergencyLights, status.RearEmergencyLights, VehicleLight.ShaderKeys.Emergency);
+        ApplyLight(descriptor.RotatingLights, status.RotatingLights, VehicleLight.ShaderKeys.Rotative);
     }
 
     private void CheckLights(SyncLights status)
