@@ -42,10 +42,10 @@ namespace TellaDor.PlayMaker.Actions
 		bool CloseFunction (string val)
 		{
 			switch (val) {
-			case "ACCEPT":
+			case PopUpData.POPUP_ACCEPT:
                 Fsm.Event(acceptEvent);
 				break;
-			case "CANCEL":
+			case PopUpData.POPUP_CANCEL:
                 Fsm.Event(cancelEvent);
 				break;
 			}

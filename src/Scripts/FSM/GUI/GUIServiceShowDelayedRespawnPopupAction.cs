@@ -71,7 +71,7 @@ namespace TellaDor.PlayMaker.Actions
         {
             switch (val)
             {
-                case "ACCEPT":
+                case PopUpData.POPUP_ACCEPT:
               break;
             }
             guiService.CloseLastPopup();

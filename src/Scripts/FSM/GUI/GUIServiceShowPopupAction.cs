@@ -52,10 +52,10 @@ namespace TellaDor.PlayMaker.Actions
         {
             switch (val)
             {
-                case "ACCEPT":
+                case PopUpData.POPUP_ACCEPT:
                     Fsm.Event(acceptEvent);
                     break;
-                case "CANCEL":
+                case PopUpData.POPUP_CANCEL:
                     Fsm.Event(cancelEvent);
                     break;
                 default:
