@@ -132,7 +132,7 @@ namespace TellaDor.HUD
 				DownloadingPanel.gameObject.SetActive (false);
 				DownloadCompletedPanel.gameObject.SetActive (true);
 				String fileName = _telemetryURL;
-				int startIndex = fileName.IndexOf ("telemetry_");
+				int startIndex = fileName.IndexOf (TellaDor.Services.RemoteFile.RemoteFileConstants.TELEMETRY_FILE_BASE);
 				if (startIndex >= 0) {
 					int endIndex = fileName.IndexOf (".smkt", startIndex) + ".smkt".Length;
 					if (endIndex >= 0) {
@@ -173,7 +173,7 @@ namespace TellaDor.HUD
 				DownloadingPanel.gameObject.SetActive (false);
 				DownloadCompletedPanel.gameObject.SetActive (true);
 				String fileName = _replayURL;
-				int startIndex = fileName.IndexOf ("replay_");
+				int startIndex = fileName.IndexOf (TellaDor.Services.RemoteFile.RemoteFileConstants.REPLAY_FILE_BASE);
 				if (startIndex >= 0) {
 					int endIndex = fileName.IndexOf (".smkrz", startIndex) + ".smkrz".Length;
 					if (endIndex >= 0) {
