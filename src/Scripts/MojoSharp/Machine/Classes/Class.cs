@@ -6,7 +6,7 @@ namespace MojoSharp.Machine
 
         protected Stack Stack;
 
-        protected int DeltaTime => (int)((float)MainThread.GetValue("DeltaTime") * 1000);
+        protected int DeltaTime => (int)((float)MainThread.GetValue(MainThreadHelper.DeltaTime) * 1000);
 
         protected Context.Context Context;
 
