@@ -93,7 +93,7 @@ namespace TellaDor.Services
         }
 
         /// <summary>
-        /// Create an instance from a prefab already loaded in entityCache
+        /// Create an instance from a prefab already loaded in entitiesCache
         /// </summary>
         /// <param name="entityName">Exercise context specific</param>
         /// <returns>Entity instance</returns>

@@ -8,7 +8,7 @@ namespace TellaDor.Services
 /// A MonoBehaviour base class derivated from IService.
 /// 
 /// Each service must be able to notifiy when a Service is ready to work: OnServiceReady and
-/// also must be able to notify when it fails. OnServeciFailed event.
+/// also must be able to notify when it fails. OnServiceFailed event.
 /// 
 /// A ReferenceCount is used to controll that only one instance exists, when get more than one
 /// will launch a debug error.
