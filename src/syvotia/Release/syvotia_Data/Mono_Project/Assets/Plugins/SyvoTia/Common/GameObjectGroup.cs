@@ -32,15 +32,15 @@ public class GameObjectGroup : MonoBehaviour {
         public static float MinRadius(List<GameObject>gosToCheck)
         {
             Vector3 CenterOfG = CenterOfGroup(gosToCheck);
-            float minDist = float.MinValue;
+            float maxDist = float.MinValue;
 
             foreach (GameObject go in gosToCheck)
             {
                 float dist = Vector3.Distance(CenterOfG, go.transform.position);
-                minDist = dist > minDist ? dist : minDist;
+                maxDist = dist > maxDist ? dist : maxDist;
             }
 
-            return minDist;
+            return maxDist;
         }
     }
 }
