@@ -10,7 +10,7 @@ public class RearviewRuntimeTool : MonoBehaviour
     private IInputService inputService;
 
     private bool shouldShow = false;
-    private const int cameraToolInputName = 96;
+    private const int cameraToolInputId = 96;
 
     //List of all vehicle rearviews
     private const string LeftRvName = "RearViewLeft_bn";
@@ -45,7 +45,7 @@ public class RearviewRuntimeTool : MonoBehaviour
         if (service != null)
             inputService.OnServiceReady -= OnInputReady;
 
-        inputService.SubscribeButtonPressed(OnButtonPressed, cameraToolInputName);
+        inputService.SubscribeButtonPressed(OnButtonPressed, cameraToolInputId);
     }
 
     #region Rear Views
