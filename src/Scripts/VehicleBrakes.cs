@@ -64,13 +64,13 @@ namespace VehicleDynamics {
         void SetBrakes( float ratio )
         {
             int value = Utils.Float2ODBII( ratio, 10000 );
-            vehicle.data.Set( 0, 2, value );
+            vehicle.data.Set( VehiclePhysics.Channel.Input, VehiclePhysics.InputData.Brake, value );
         }
 
         void SetHandbrake( float ratio )
         {
             int value = Utils.Float2ODBII( ratio, 10000 );
-            vehicle.data.Set( 0, 3, value );
+            vehicle.data.Set( VehiclePhysics.Channel.Input, VehiclePhysics.InputData.Handbrake, value );
         }
 
         VehiclePhysics.VehicleBase vehicle;

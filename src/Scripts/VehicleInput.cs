@@ -2,30 +2,30 @@ namespace VehicleDynamics {
     public class VehicleInput : IVehicleInput, IComponent, IVehiclePhysicsReliant {
         public int KeyState()
         {
-            return GetData( 0, 9 );
+            return GetData( VehiclePhysics.Channel.Input, VehiclePhysics.InputData.Key );
         }
 
         public float Throttle()
         {
-            int value = GetData( 0, 1 );
+            int value = GetData( VehiclePhysics.Channel.Input, VehiclePhysics.InputData.Throttle );
             return Utils.ODBII2Float( value, 10000 );
         }
 
         public bool IsHandbrake()
         {
-            int value = GetData( 0, 3 );
+            int value = GetData( VehiclePhysics.Channel.Input, VehiclePhysics.InputData.Handbrake );
             return value > 0;
         }
 
         public float FrontBrake()
         {
-            int value = GetData( 0, 2 );
+            int value = GetData( VehiclePhysics.Channel.Input, VehiclePhysics.InputData.Brake );
             return Utils.ODBII2Float( value, 10000 );
         }
 
         public float RearBrake()
         {
-            int value = GetData( 0, 3 );
+            int value = GetData( VehiclePhysics.Channel.Input, VehiclePhysics.InputData.Handbrake );
             return Utils.ODBII2Float( value, 10000 );
         }
 
@@ -37,7 +37,7 @@ namespace VehicleDynamics {
         public void SetClutchPedal( float value )
         {
             int newValue = Utils.Float2ODBII( value,10000 );
-            vehicleBase.data.Set( 0, 4, newValue );
+            vehicleBase.data.Set( VehiclePhysics.Channel.Input, VehiclePhysics.InputData.Clutch, newValue );
         }
 
         public bool IsBraking()
@@ -47,7 +47,7 @@ namespace VehicleDynamics {
 
         public int RetarderPosition()
         {
-            return GetData( 0, 8 );
+            return GetData( VehiclePhysics.Channel.Input, VehiclePhysics.InputData.Retarder );
         }
 
         float trailerBrake = 0;
@@ -76,7 +76,7 @@ namespace VehicleDynamics {
 
         public float Steer()
         {
-            int data = GetData( 0, 0 );
+            int data = GetData( VehiclePhysics.Channel.Input, VehiclePhysics.InputData.Steer );
             return Utils.ODBII2Float( data, 10000 );
         }
 

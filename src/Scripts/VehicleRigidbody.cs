@@ -35,7 +35,7 @@ namespace VehicleDynamics
 
         public float SpeedInMeterPerSecond()
         {
-            int value = GetData(1, 0);
+            int value = GetData(Channel.Vehicle, VehicleData.Speed);
             return Utils.ODBII2Float(value, 1000);
         }
 
