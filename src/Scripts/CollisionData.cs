@@ -29,7 +29,7 @@ namespace VehicleDynamics {
 
         public CollisionData( float speedMeterPerSeconds, Collider lastCollider, Vector3 contactPoint )
         {
-            speedInKmPerHour = speedMeterPerSeconds * 3.6f;
+            speedInKmPerHour = speedMeterPerSeconds * Utils.MeterPerSecond2KilometerPerHour;
             type = speedInKmPerHour >= HardCollisionSpeed ? CollisionType.Hard : CollisionType.Soft;
             LastContactedCollider = lastCollider;
             ContactPoint = contactPoint;

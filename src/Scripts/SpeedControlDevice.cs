@@ -57,9 +57,9 @@ namespace VehicleDynamics
             get
             {
                 if( CurrentMode == Mode.SpeedLimiter )
-                    return SpeedLimit * 3.6f;
+                    return SpeedLimit * Utils.MeterPerSecond2KilometerPerHour;
                 else if( CurrentMode == Mode.CruiseControl )
-                    return CruiseSpeed * 3.6f;
+                    return CruiseSpeed * Utils.MeterPerSecond2KilometerPerHour;
                 else
                     return 0;
             }

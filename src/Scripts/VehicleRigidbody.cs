@@ -41,7 +41,7 @@ namespace VehicleDynamics
 
         public float SpeedInKilometersPerHour()
         {
-            return SpeedInMeterPerSecond() * 3.6f;
+            return SpeedInMeterPerSecond() * Utils.MeterPerSecond2KilometerPerHour;
         }
 
         public event System.Action<CollisionData> OnVehicleCollision;
