@@ -11,9 +11,7 @@ namespace RouteCreator
             var up = CalculateUp(position);
             
             var dir =  next - position;
-            var rotation = Quaternion.LookRotation(up, dir);
-
-            return rotation;
+            return Quaternion.LookRotation(up, dir);
         }
 
         private Vector3 GetNextPosition()
