@@ -72,7 +72,7 @@ namespace TellaDor.HUD
 		/// <summary>
 		/// Shows a component 
 		/// </summary>
-		/// <param name="screenInfo">Screen info.</param>
+		/// <param name="screenData">Screen data.</param>
 		public override void ShowComponent (object screenData)
 		{
 			try {
