@@ -95,9 +95,9 @@ namespace TellaDor.Services.TrainingManager
         
         public string GetExerciseFolder ()
         {
-            string exercisesFolderpath = context.GetVariableValue<string>(ContextParamKeys.PARAM_TM_FILE);
-            string content = Path.GetDirectoryName(exercisesFolderpath);
-            string exercisesFolder = content.Split('\\', '/').Last();  
+            string tmFilePath = context.GetVariableValue<string>(ContextParamKeys.PARAM_TM_FILE);
+            string exerciseFolderPath = Path.GetDirectoryName(tmFilePath);
+            string exercisesFolder = exerciseFolderPath.Split('\\', '/').Last();  
             return exercisesFolder;
         }
 
