@@ -4,8 +4,10 @@ using TellaDor;
 using TellaDor.Configuration;
 using TellaDor.PlayMaker.Actions;
 using TellaDor.Services;
+using TellaDor.Services.Network.Messages;
 using TellaDor.Signals;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.StandIn;
 using VehicleDynamics;
 using Xunit;
@@ -90,6 +92,29 @@ namespace Program.Tests
             Assert.Equal("Menu", fsm.Fsm.ActiveStateName);
             Assert.False(vehicles.IsServiceReady);
             Object.DestroyImmediate(fsm.gameObject);
+        }
+
+        // A network object of the exercise (NetCreate, spawned by the host with its requester's authority) is destroyed at
+        // its owner's request, and not at another station's.
+        [Fact]
+        public void NetObjectIsDestroyedOnlyAtItsOwnersRequest()
+        {
+            DiContainer scene = StartExercise();
+            var creation = scene.Resolve<IGameObjectCreationService>();
+            GameObject cameras = null;
+            creation.NetCreate(Resources.Load<GameObject>("Vehicles/TruckExternalCameras"), go => cameras = go);
+            var other = new NetworkClient();
+            other.Connect("localhost", NetworkServer.listenPort);
+            Player.Run(3);
+            Assert.NotNull(cameras);
+
+            other.connection.Send((short)NetMessageType.DESTROY_REQUEST, new DestroyRequestNetMessage(cameras.GetComponent<NetworkIdentity>()));
+            Player.Run(3);
+            Assert.True(cameras != null);
+            creation.Destroy(cameras);
+            Player.Run(3);
+            Assert.True(cameras == null);
+            other.Shutdown();
         }
     }
 }

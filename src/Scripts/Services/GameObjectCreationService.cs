@@ -337,7 +337,7 @@ namespace TellaDor.Services
             if (ObjectUtil.IsNotNull(msg.identity))
             {
                 GameObject obj = NetworkServer.FindLocalObject(msg.identity.netId);
-                if (ObjectUtil.IsNotNull(obj))
+                if (ObjectUtil.IsNotNull(obj) && obj.GetComponent<NetworkIdentity>().clientAuthorityOwner == netmsg.conn)
                     NetworkServer.Destroy(obj);
             }
         }
