@@ -26,12 +26,14 @@ namespace Program.Tests
             TSTrafficAI[] Placed() => spawner.TrafficCars.Where(c => c.transform.position != spawner.unusedCarsPosition).ToArray();
             Assert.Equal(cars, spawner.Amount);
             Assert.Equal(2, spawner.TrafficCars.Length);
+            // the first car holds lane 0's points (2 m apart) for one and a half times its own length and 3 m
+            TSTrafficAI car = spawner.TrafficCars[0];
+            Assert.True(car.GetComponent<TSNavigation>().reservedPoints.Count * 2f >= 1.5f * (car.carDepth + 3f));
             scene.Resolve<SpawnRequestedSignalByTransform>().Fire(scene.Resolve<ISpawnPointService>().GetSpawnPointByIndex(1).transform);
             Player.Run(2);
             Assert.Equal(cars, Placed().Length);
             Assert.All(Placed(), c => Assert.True(c.aiEnabled && c.gameObject.activeSelf && c.CarSpeed > 0 && c.transform.position.x == 0f));
 
-            TSTrafficAI car = spawner.TrafficCars[0];
             var navigation = car.GetComponent<TSNavigation>();
             for (int i = 0; i < 600 && navigation.currentLane == 0; i++) Player.Run(1);
             Assert.Equal(1, navigation.currentLane);

@@ -241,6 +241,13 @@ public class SMKTrafficSpawner : TSTrafficSpawner
             for (var i = 0; i < _vehiclestoSpawn.Count; i++)
             {
                 gameObject = _vehiclestoSpawn[i];
+                gameObject.SetActive(true);
+
+                InitializeVehicle(ref gameObject);
+                size = CarSize(gameObject);
+
+                gameObject.SetActive(false);
+
                 laneIndex = UnityEngine.Random.Range(0, manager.lanes.Length - 1);
                 colliderLenght = size.size.z + 3;
                 waypointIndex = UnityEngine.Random.Range(0, manager.lanes[laneIndex].points.Length - 1);
@@ -254,13 +261,6 @@ public class SMKTrafficSpawner : TSTrafficSpawner
                 var ai = gameObject.GetComponent<SMKTrafficAI>();
                 var navigator = gameObject.GetComponent<SMKTrafficNavigator>();
                 var physics = gameObject.GetComponent<SMKTrafficSimpleCar>();
-
-                gameObject.SetActive(true);
-
-                InitializeVehicle(ref gameObject);
-                size = CarSize(gameObject);
-
-                gameObject.SetActive(false);
 
                 navigator.lanes = manager.lanes;
 
