@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using TellaDor;
 using TellaDor.Services.TrainingManager;
 using TrainingManager;
 using TrainingManager.UI;
@@ -109,6 +110,21 @@ namespace Program.Tests
             Assert.Equal(("Salir", "¿Salir del editor? Lo que no se haya guardado se perderá"), (dialog.transform.Find("ClosePopup/CloseTitle").GetComponent<TMPro.TextMeshProUGUI>().text,
                 dialog.transform.Find("ClosePopup/CloseSubtitle").GetComponent<TMPro.TextMeshProUGUI>().text));
             Directory.Delete(Path.GetFullPath(Path.Combine(Application.dataPath, "../..")), true);
+        }
+
+        // A trigger handed back to the editor's triggers manager (as TriggerController.Restore does on undo) replaces the
+        // stored one's settings, its visibility among them.
+        [Fact]
+        public void TriggerSetAgainTakesAllItsSettings()
+        {
+            var triggers = new TrainingManagerEditorTriggersManager();
+            triggers.Init(new ExerciseTemplate { TrainingManagerExercise = new TmExercise() });
+            int id = triggers.AddOrModify("Trigger", Vector3.zero, Vector3.zero, Vector3.one);
+
+            triggers.SetItem(new TMTrigger { Id = id, Name = "Gate", Enabled = true, Visible = false, HaloType = 2 });
+
+            TMTrigger stored = triggers.GetItem(id);
+            Assert.Equal(("Gate", true, false, 2), (stored.Name, stored.Enabled, stored.Visible, stored.HaloType));
         }
     }
 }

@@ -229,6 +229,7 @@ namespace TrainingManager
             destination.Angle = source.Angle;
             destination.Size = source.Size;
             destination.Enabled = source.Enabled;
+            destination.Visible = source.Visible;
             destination.HaloType = source.HaloType;
             destination.Scripts = source.Scripts;
         }
