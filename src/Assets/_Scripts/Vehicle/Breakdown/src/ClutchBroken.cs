@@ -38,6 +38,7 @@ namespace VehicleDynamics.Breakdown
 
         public override void Break()
         {
+            if (!enabled) return;
             if (gearbox.IsAutomatic())
             {
                 netService.ClientSendErrorMessage(NetError.BREAKDOWN);
