@@ -8,11 +8,13 @@ public abstract class CustomControllerDecorator : CustomControllerForRewired
     public override void Initialize()
     {
         controllerToDecorate.Initialize();
+        base.Initialize();
     }
 
     public override void Dispose()
     {
         controllerToDecorate.Dispose();
+        base.Dispose();
     }
 
     public override string GetControllerName()
