@@ -17,7 +17,7 @@ namespace TellaDor.Services.Replay
 
         protected override void Init()
         {
-
+            Status = RecordStatus.NotReady;
         }
 
         protected override void WriteDefaultData()
@@ -38,6 +38,7 @@ namespace TellaDor.Services.Replay
         {
             int _vehicleId =  _vehicleService.MainVehicle.Model3D.GetComponent<TellaDor.Services.Registry.RegistrableIdentity>().InstanceID;
             Writer.Write(_vehicleId);
+            Status = RecordStatus.Ready;
         }
 
         protected override void DoRecord()

@@ -15,7 +15,10 @@ namespace TellaDor.Services.Replay
 
         public override RecorderID ID => RecorderID.GRAPHIC_VEHICLE;
 
-        protected override void Init() { }
+        protected override void Init()
+        {
+            Status = RecordStatus.NotReady;
+        }
 
         protected override void WriteDefaultData()
         {
@@ -43,6 +46,7 @@ namespace TellaDor.Services.Replay
             Writer.Write(ids.Count);
             foreach (int id in ids)
                 Writer.Write(id);
+            Status = RecordStatus.Ready;
         }
 
         protected override void DoRecord() { }
