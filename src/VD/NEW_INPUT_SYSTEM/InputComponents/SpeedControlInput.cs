@@ -105,19 +105,19 @@ namespace VehicleDynamics.Input
             {
                 if (backLeverPressedTime.IsShortTimePulse)
                 {
-                    speedControl.IncreaseCruiseSpeed();
+                    speedControl.DecreaseCruiseSpeed();
                 }
                 else if (backLeverPressedTime.IsLongTime)
                 {
-                    speedControl.ContinuousIncreaseCruiseSpeed();
+                    speedControl.ContinuousDecreaseCruiseSpeed();
                 }
                 if (frontLeverPressedTime.IsShortTimePulse)
                 {
-                    speedControl.DecreaseCruiseSpeed();
+                    speedControl.IncreaseCruiseSpeed();
                 }
                 else if (frontLeverPressedTime.IsLongTime)
                 {
-                    speedControl.ContinuousDecreaseCruiseSpeed();
+                    speedControl.ContinuousIncreaseCruiseSpeed();
                 }
             }
         }
