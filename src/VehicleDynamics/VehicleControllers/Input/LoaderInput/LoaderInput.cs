@@ -12,6 +12,8 @@ namespace VehicleDynamics.Input
         {
             float bucketValue = inputService.GetAxis(bucketId);
             component.SetBucketInput(bucketValue);
+            float boomValue = inputService.GetAxis(boomId);
+            component.SetBoomInput(boomValue);
         }
     }
 }
