@@ -143,7 +143,7 @@ public class OutputService : MonoBehaviour, TellaDor.Services.IOutputService
     public void RumbleOnStallSituation()
     {
         platform.PlayRumble(RumbleType.StallEffect, 1);
-        PlayRumble(RumbleType.StallEffect, 0);
+        PlayRumble(RumbleType.StallEffect, 1);
     }
 
     public void RumbleOnIgnitionSituation(float intensity)
