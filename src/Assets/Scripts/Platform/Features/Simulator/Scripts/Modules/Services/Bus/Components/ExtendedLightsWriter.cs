@@ -15,12 +15,12 @@ namespace TellaDor.Services.Bus
 			IVehicleService vehicle, 
 			IVehicleLightsController lightController)
 		{
+			hasEmergencyLights =
+				vehicle.MainVehicle.Model3D.GetComponent<SnowPlowDescriptor>() != null;
+
 			var snowplow = vehicle.MainVehicle.Model3D.GetComponent<SelectionRotatingLightContainerDescriptor>();
 			if (snowplow != null)
 				return new ExtendedLightsWriter(bus, lightController);
-
-			hasEmergencyLights =
-				vehicle.MainVehicle.Model3D.GetComponent<SnowPlowDescriptor>() != null;
 			
 			return null;
 		}
