@@ -22,7 +22,7 @@ namespace Program.Tests
 
         // Job (cameras in the exercise): the camera starts at the truck's driver pivot; F2 steps through its external
         // pivots, F1 goes back to the driver's view. The FSM's head-tracking check finds the service bound and, with no
-        // tracker started, not ready.
+        // tracker started, not ready, and finishes its state.
         [Fact]
         public void KeysChangeBetweenDriverAndExternalPivotsAndHeadTrackingIsAsked()
         {
@@ -43,10 +43,12 @@ namespace Program.Tests
             var fsm = go.AddComponent<PlayMakerFSM>();
             var enabled = new FsmBool { Value = true };
             fsm.Fsm.AddState("Check").AddAction<HeadTrackingAction>(a => a.EnableHT = enabled);
+            fsm.Fsm.GetState("Check").AddTransition("FINISHED", "Checked");
+            fsm.Fsm.AddState("Checked");
             go.AddComponent<FsmInjector>();
             scene.InjectGameObject(go);
             Player.Run(1);
-            Assert.False(enabled.Value);
+            Assert.Equal((false, "Checked"), (enabled.Value, fsm.Fsm.ActiveStateName));
             Object.DestroyImmediate(go);
         }
 

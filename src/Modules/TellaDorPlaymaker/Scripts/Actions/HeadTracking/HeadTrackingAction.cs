@@ -21,6 +21,7 @@ public class HeadTrackingAction : HeadTrackingFsmStateAction
         {
             EnableHT.Value = false;
         }
+        Finish();
     }
 }
 }
