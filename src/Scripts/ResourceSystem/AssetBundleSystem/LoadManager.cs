@@ -126,6 +126,7 @@ namespace ResourceSystem.AssetBundleSystem
                 var bundle = cache.GetAssetBundle(bundleName);
                 bundle.Unload(true);
                 cache.RemoveAssetBundle(bundleName);
+                cache.ClearObjects();
             }
         }
 
