@@ -23,7 +23,7 @@ public abstract class SocratesWS: WS
 
     public override bool IsError(int errorCode)
     {
-        return true;
+        return (errorCode != 0);
     }
 
     protected override void GetError(int internalErrorCode, string internalErrorMessage, out string groupErrorCode, out string errorCode, out string errorMessage, out bool hasToInterrupt)
