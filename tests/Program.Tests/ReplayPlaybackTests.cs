@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Text;
 using HutongGames.PlayMaker;
 using TellaDor;
 using TellaDor.HUD;
@@ -18,6 +20,26 @@ namespace Program.Tests
 {
     public class ReplayPlaybackTests
     {
+        // The PI's FSM sets Replay mode (SetSimulatorModeAction) and loads the simulation scene, whose orchestrator loads
+        // the fetched replay; failed, if given, hears the load fail. The scene's container once the load is over.
+        private static DiContainer PlayBack(DiContainer pi, LoadFailed failed = null)
+        {
+            var fsm = new GameObject("PIReplay").AddComponent<PlayMakerFSM>();
+            fsm.Fsm.AddState("Replay").AddAction<SetSimulatorModeAction>(a => a.modeSelected = Mode.Replay);
+            fsm.gameObject.AddComponent<FsmInjector>();
+            pi.InjectGameObject(fsm.gameObject);
+            Player.Run(1);
+            Assert.True(pi.Resolve<ISimulatorModes>().IsReplayMode());
+            SceneManager.LoadScene(1, LoadSceneMode.Single);
+            Player.Run(2);
+            DiContainer scene = Object.FindObjectsOfType<SceneContext>().Single().Container;
+            bool over = false;
+            scene.Resolve<IOrchestrator>().OnLoadFailed += (group, code, reason) => over = true;
+            if (failed != null) scene.Resolve<IOrchestrator>().OnLoadFailed += failed;
+            for (int i = 0; i < 900 && !over && !scene.Resolve<IOrchestrator>().OrchestratorReady; i++) Player.Run(1);
+            return scene;
+        }
+
         // Job (play back): on the PI, with the fetched session as ReplayFilePath, the FSM sets Replay mode
         // (SetSimulatorModeAction), loads the simulation scene and shows the replay screen. The replay service has read
         // the file and spawned its objects, the user vehicles' graphics among them (the Actros's: the tractor's and the
@@ -29,16 +51,7 @@ namespace Program.Tests
         public void FetchedReplayPlaysPausesSeeksToItsEnd(string vehicleType)
         {
             DiContainer pi = ReplayFetchTests.Fetch(vehicleType, out Vector3[] stopped);
-            var fsm = new GameObject("PIReplay").AddComponent<PlayMakerFSM>();
-            fsm.Fsm.AddState("Replay").AddAction<SetSimulatorModeAction>(a => a.modeSelected = Mode.Replay);
-            fsm.gameObject.AddComponent<FsmInjector>();
-            pi.InjectGameObject(fsm.gameObject);
-            Player.Run(1);
-            Assert.True(pi.Resolve<ISimulatorModes>().IsReplayMode());
-            SceneManager.LoadScene(1, LoadSceneMode.Single);
-            Player.Run(2);
-            DiContainer scene = Object.FindObjectsOfType<SceneContext>().Single().Container;
-            for (int i = 0; i < 900 && !scene.Resolve<IOrchestrator>().OrchestratorReady; i++) Player.Run(1);
+            DiContainer scene = PlayBack(pi);
             pi.Resolve<IGUIService>().ChangeScreen("ReplayScreen", null);
             Player.Run(1);
             var replay = scene.Resolve<ISceneReplayService>();
@@ -70,6 +83,25 @@ namespace Program.Tests
             Player.Run(60);
             Assert.True(bar.playButton.gameObject.activeSelf);
             Assert.Equal(stopped, Graphics());
+        }
+
+        // A replay that names an object the registry does not hold fails the scene's load with the replay's error.
+        [Fact]
+        public void ReplayOfAnUnknownObjectFailsTheLoad()
+        {
+            DiContainer pi = ReplayFetchTests.Fetch("RIGID_TRUCK", out _);
+            var context = pi.Resolve<IContextService>();
+            string unpacked = Path.Combine(Path.GetTempPath(), "unknown_object.smkr"), replay = unpacked + "z";
+            Assert.Equal(1, lzma.LzmaUtilDecode(context.GetVariableValue<string>("ReplayFilePath"), unpacked));
+            string content = Encoding.Latin1.GetString(File.ReadAllBytes(unpacked));
+            File.WriteAllBytes(unpacked, Encoding.Latin1.GetBytes(content.Replace("TruckModel", "TruckModeX")));
+            Assert.Equal(1, lzma.LzmaUtilEncode(unpacked, replay));
+            context.SetVariableValue("ReplayFilePath", replay);
+            string failure = null;
+
+            PlayBack(pi, (group, code, reason) => failure = reason);
+
+            Assert.Equal("GameObject with replayID [TruckModeX] not found", failure);
         }
     }
 }

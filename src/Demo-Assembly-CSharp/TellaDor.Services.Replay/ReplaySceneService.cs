@@ -212,6 +212,8 @@ namespace TellaDor.Services.Replay
                 if (ObjectUtil.IsNull(go))
                 {
                     logger.LogError(logTag, string.Format("GameObject with replayID [{0}] not found", guid));
+                    if (ObjectUtil.IsNotNull(OnServiceFailed)) OnServiceFailed.Invoke(this, ServiceInitializationFailedError.FilesRequiredForServiceNotFound,
+                        ErrorCodes.CODE_REPLAY_ERR_GETTING_REGPREFAB, string.Format("GameObject with replayID [{0}] not found", guid));
                     yield break;
                 }
 

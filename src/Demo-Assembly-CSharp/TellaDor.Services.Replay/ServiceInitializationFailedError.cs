@@ -1,5 +1,6 @@
-// The error groups the ReplaySceneService raises through OnServiceFailed: instanced twice (services group) and
-// replay file not open (replay group, with CODE_REPLAY_READER_NULL).
+// The error groups the ReplaySceneService raises through OnServiceFailed: instanced twice (services group),
+// replay file not open (replay group, with CODE_REPLAY_READER_NULL) and an object of the file not in the registry
+// (replay group, with CODE_REPLAY_ERR_GETTING_REGPREFAB).
 namespace TellaDor.Services.Replay
 {
     public static class ServiceInitializationFailedError
