@@ -207,7 +207,7 @@ public partial class RainDepthCamera : MonoBehaviour
     Color32[] colores;
     void Update()
     {
-        if (getColors)
+        if (getColors || colores == null)
             colores = m_Texture.GetPixels32();
         float zNear = m_Camera.nearClipPlane;
         float zFar = m_Camera.farClipPlane;
