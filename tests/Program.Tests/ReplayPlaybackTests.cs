@@ -34,8 +34,7 @@ namespace Program.Tests
             Player.Run(2);
             DiContainer scene = Object.FindObjectsOfType<SceneContext>().Single().Container;
             bool over = false;
-            scene.Resolve<IOrchestrator>().OnLoadFailed += (group, code, reason) => over = true;
-            if (failed != null) scene.Resolve<IOrchestrator>().OnLoadFailed += failed;
+            scene.Resolve<IOrchestrator>().OnLoadFailed += (group, code, reason) => { over = true; failed?.Invoke(group, code, reason); };
             for (int i = 0; i < 900 && !over && !scene.Resolve<IOrchestrator>().OrchestratorReady; i++) Player.Run(1);
             return scene;
         }

@@ -211,9 +211,10 @@ namespace TellaDor.Services.Replay
                 var instanceId = reader.ReadInt32();
                 if (ObjectUtil.IsNull(go))
                 {
-                    logger.LogError(logTag, string.Format("GameObject with replayID [{0}] not found", guid));
+                    string notFound = string.Format("GameObject with replayID [{0}] not found", guid);
+                    logger.LogError(logTag, notFound);
                     if (ObjectUtil.IsNotNull(OnServiceFailed)) OnServiceFailed.Invoke(this, ServiceInitializationFailedError.FilesRequiredForServiceNotFound,
-                        ErrorCodes.CODE_REPLAY_ERR_GETTING_REGPREFAB, string.Format("GameObject with replayID [{0}] not found", guid));
+                        ErrorCodes.CODE_REPLAY_ERR_GETTING_REGPREFAB, notFound);
                     yield break;
                 }
 
